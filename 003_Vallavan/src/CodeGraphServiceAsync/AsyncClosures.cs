@@ -1,0 +1,372 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Threading.Channels;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Vallavan.Basis;
+using Vallavan.Basis.Agent;
+using Vallavan.Graph;
+using Vallavan.Graph.Server;
+using Graph = Vallavan.Graph;
+using Sparql = Vallavan.Graph.Sparql;
+
+namespace CodeGraphServiceAsync;
+
+static partial class AsyncClosures
+{
+  internal static bool MessageEquals(GraphServerServiceMessage @this, GraphServerServiceMessage that, Unit unitVar)
+  {
+    switch (@this.Tag)
+    {
+      // Every tag not matched below is handled as Start.
+      default:
+        GraphServerServiceMessage.Start thisStart = (GraphServerServiceMessage.Start) @this;
+        GraphServerServiceMessage.Start thatStart = (GraphServerServiceMessage.Start) that;
+        // Progress and reply are compared with F# generic equality, so two messages holding
+        // different reply or progress objects are unequal even when all the other fields match.
+        return thisStart._detail.Equals(thatStart._detail) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<IProgress<CodeGraphStartProgressInfo>>(thisStart._progress, thatStart._progress) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<Unit>>(thisStart._reply, thatStart._reply);
+
+      case 1:
+        GraphServerServiceMessage.Stop thisStop = (GraphServerServiceMessage.Stop) @this;
+        GraphServerServiceMessage.Stop thatStop = (GraphServerServiceMessage.Stop) that;
+        return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<IProgress<ProgressInfo>>(thisStop._progress, thatStop._progress) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<Unit>>(thisStop._reply, thatStop._reply);
+
+      case 2:
+        GraphServerServiceMessage.SparqlQuery thisQuery = (GraphServerServiceMessage.SparqlQuery) @this;
+        GraphServerServiceMessage.SparqlQuery thatQuery = (GraphServerServiceMessage.SparqlQuery) that;
+        return thisQuery._query == thatQuery._query && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpSet<Sparql.SparqlResultsFormat>>(thisQuery._accept, thatQuery._accept) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<Sparql.SparqlResultsStream>>(thisQuery._reply, thatQuery._reply);
+
+      case 3:
+        GraphServerServiceMessage.FindNodes thisFindNodes = (GraphServerServiceMessage.FindNodes) @this;
+        GraphServerServiceMessage.FindNodes thatFindNodes = (GraphServerServiceMessage.FindNodes) that;
+        // All six fields must match, including the optional limit and the optional reader stop
+        // token. None equals only None.
+        return thisFindNodes._originNode == thatFindNodes._originNode && thisFindNodes._direction == thatFindNodes._direction && thisFindNodes._detail.Equals(thatFindNodes._detail) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<int>>(thisFindNodes._limit, thatFindNodes._limit) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<int>>>(thisFindNodes._reply, thatFindNodes._reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisFindNodes._readerStopToken, thatFindNodes._readerStopToken);
+
+      case 4:
+        GraphServerServiceMessage.ContextualizeNodes thisContextualize = (GraphServerServiceMessage.ContextualizeNodes) @this;
+        GraphServerServiceMessage.ContextualizeNodes thatContextualize = (GraphServerServiceMessage.ContextualizeNodes) that;
+        // DataStream is compared through its own Equals, not F# generic equality.
+        Graph.DataStream<int> nodeStream = thisContextualize._nodeStream;
+        return nodeStream.Equals(thatContextualize._nodeStream) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<GraphNodePath>>>(thisContextualize._reply, thatContextualize._reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisContextualize._readerStopToken, thatContextualize._readerStopToken);
+
+      case 5:
+        GraphServerServiceMessage.FindGraphAsync thisFindGraph = (GraphServerServiceMessage.FindGraphAsync) @this;
+        GraphServerServiceMessage.FindGraphAsync thatFindGraph = (GraphServerServiceMessage.FindGraphAsync) that;
+        return thisFindGraph._originNode == thatFindGraph._originNode && thisFindGraph._direction == thatFindGraph._direction && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<int>>(thisFindGraph._limit, thatFindGraph._limit) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<GraphSearchStep>>>(thisFindGraph._reply, thatFindGraph._reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisFindGraph._readerStopToken, thatFindGraph._readerStopToken);
+
+      case 6:
+        GraphServerServiceMessage.FindImmediateInsightsAsync thisInsights = (GraphServerServiceMessage.FindImmediateInsightsAsync) @this;
+        GraphServerServiceMessage.FindImmediateInsightsAsync thatInsights = (GraphServerServiceMessage.FindImmediateInsightsAsync) that;
+        return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<int>>(thisInsights._baseObjectSymbol, thatInsights._baseObjectSymbol) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ImmediateInsights>>(thisInsights._reply, thatInsights._reply);
+
+      case 7:
+        GraphServerServiceMessage.FindShortestPathAsync thisShortestPath = (GraphServerServiceMessage.FindShortestPathAsync) @this;
+        GraphServerServiceMessage.FindShortestPathAsync thatShortestPath = (GraphServerServiceMessage.FindShortestPathAsync) that;
+        return thisShortestPath._fromNode == thatShortestPath._fromNode && thisShortestPath._toNode == thatShortestPath._toNode && thisShortestPath._detail.Equals(thatShortestPath._detail) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<int>>>(thisShortestPath._reply, thatShortestPath._reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisShortestPath._readerStopToken, thatShortestPath._readerStopToken);
+
+      case 8:
+        GraphServerServiceMessage.FindCommitsAsync thisCommits = (GraphServerServiceMessage.FindCommitsAsync) @this;
+        GraphServerServiceMessage.FindCommitsAsync thatCommits = (GraphServerServiceMessage.FindCommitsAsync) that;
+        return thisCommits._originNode == thatCommits._originNode && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<int>>>(thisCommits._reply, thatCommits._reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisCommits._readerStopToken, thatCommits._readerStopToken);
+
+      case 9:
+        GraphServerServiceMessage.FindRimdAsync thisRimd = (GraphServerServiceMessage.FindRimdAsync) @this;
+        GraphServerServiceMessage.FindRimdAsync thatRimd = (GraphServerServiceMessage.FindRimdAsync) that;
+        return thisRimd._originNode == thatRimd._originNode && thisRimd._table == thatRimd._table && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<RimdingAnalysisResult>>>(thisRimd._reply, thatRimd._reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisRimd._readerStopToken, thatRimd._readerStopToken);
+
+      case 10:
+        GraphServerServiceMessage.FindOnPremProcedureUsages thisUsages = (GraphServerServiceMessage.FindOnPremProcedureUsages) @this;
+        GraphServerServiceMessage.FindOnPremProcedureUsages thatUsages = (GraphServerServiceMessage.FindOnPremProcedureUsages) that;
+        // This case carries only a reply and a stop token, so those two decide equality.
+        return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<OnPremProcedureUsage>>>(thisUsages._reply, thatUsages._reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisUsages._readerStopToken, thatUsages._readerStopToken);
+    }
+  }
+
+  /// <summary>
+  /// Delay keeps DelayedFailureAsync from running until the returned async is started, and it runs
+  /// again each time that async is started.
+  /// </summary>
+  internal static FSharpAsync<Unit> StartWithProgressAsync(GraphServerService _this, IProgress<CodeGraphStartProgressInfo> progress, FSharpOption<Exception> error)
+  {
+    return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>) new DelayedFailureAsync(_this, progress, error));
+  }
+
+  /// <summary>
+  /// Returns None for any value that is not a URI, and for a URI that ClassifyUri does not put in
+  /// its fifth case. Example: id text "42" gives Some 42.
+  /// </summary>
+  [SpecialName]
+  internal static FSharpOption<int> UriToIntOption(Sparql.RdfValue value)
+  {
+    if (value.Tag != 0)
+      return null;
+    Sparql.RdfUri uri = ((Sparql.RdfValue.Uri) value).item;
+    FSharpChoice<string, string, string, string, string, Unit> choice = Graph.Rdf.RdfUriActivePatterns.ClassifyUri(uri.UriString);
+    if (choice.Tag != 4)
+      return null;
+    string idText = ((FSharpChoice<string, string, string, string, string, Unit>.Choice5Of6) choice).Item;
+    // NumberStyles.Integer allows surrounding whitespace and a leading sign. The null provider
+    // means the current culture. Text that is not an integer throws FormatException, and text
+    // outside the Int32 range throws OverflowException; neither is caught here.
+    return FSharpOption<int>.Some(int.Parse(idText.AsSpan(), NumberStyles.Integer, null));
+  }
+
+  [Serializable]
+  internal sealed partial class ProcessKilledHandler : FSharpFunc<ProcessShutdownKind, FSharpAsync<Unit>>
+  {
+    public GraphServerService @this;
+    public System.Diagnostics.Activity span;
+
+    /// <summary>
+    /// Only shutdown kind tag 1 records a span event and logs a warning. Every other kind completes
+    /// silently.
+    /// </summary>
+    public override FSharpAsync<Unit> Invoke(ProcessShutdownKind _arg4)
+    {
+      if (_arg4.Tag != 1)
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+      Typex_OTel.AddEvent(this.span, "GraphServerProcessKilled");
+      this.@this.logger.Warning("Graph server process was killed");
+      return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+    }
+  }
+
+  [Serializable]
+  internal sealed partial class ShutdownBinder : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+  {
+    public GraphServerService @this;
+    public System.Diagnostics.Activity span;
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public FSharpAsync<ProcessShutdownKind> computation;
+
+    public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
+    {
+      return AsyncPrimitives.Bind<Unit, ProcessShutdownKind>(ctxt, this.computation, (FSharpFunc<ProcessShutdownKind, FSharpAsync<Unit>>) new ProcessKilledHandler(this.@this, this.span));
+    }
+  }
+
+  [Serializable]
+  internal sealed partial class ShutdownWithTimeout : FSharpFunc<Unit, FSharpAsync<Unit>>
+  {
+    public GraphServerService @this;
+    public ProcessToken processToken;
+    public System.Diagnostics.Activity span;
+
+    public override FSharpAsync<Unit> Invoke(Unit unitVar)
+    {
+      // The process gets up to 2 seconds to shut down. The shutdown kind that comes back decides
+      // whether the kill is reported.
+      FSharpAsync<ProcessShutdownKind> computation = this.processToken.ShutdownAsync(FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(2.0)));
+      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new ShutdownBinder(this.@this, this.span, computation));
+    }
+  }
+
+  [Serializable]
+  internal sealed class DisposedExceptionHandler : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
+  {
+    public System.Diagnostics.Activity span;
+
+    [DebuggerNonUserCode]
+    internal DisposedExceptionHandler(System.Diagnostics.Activity span) => this.span = span;
+
+    /// <summary>
+    /// Only ObjectDisposedException is recorded on the span and swallowed. ExceptionDispatchInfo
+    /// rethrows any other exception with its original stack trace, so the Some below is reached
+    /// only in the disposed case.
+    /// </summary>
+    public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception x)
+    {
+      FSharpAsync<Unit> fsharpAsync;
+      if (x is System.ObjectDisposedException odex)
+      {
+        Typex_OTel.RecordException(this.span, (Exception) odex);
+        fsharpAsync = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+      }
+      else
+      {
+        ExceptionDispatchInfo.Capture(x).Throw();
+        fsharpAsync = (FSharpAsync<Unit>) null;
+      }
+      return FSharpOption<FSharpAsync<Unit>>.Some(fsharpAsync);
+    }
+  }
+
+  [Serializable]
+  internal sealed class DisposedExceptionGuard : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+  {
+    public System.Diagnostics.Activity span;
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public FSharpAsync<Unit> computation;
+
+    [DebuggerNonUserCode]
+    internal DisposedExceptionGuard(System.Diagnostics.Activity span, FSharpAsync<Unit> computation)
+    {
+      this.span = span;
+      this.computation = computation;
+    }
+
+    public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
+    {
+      return AsyncPrimitives.TryWith<Unit>(ctxt, this.computation, (FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>) new DisposedExceptionHandler(this.span));
+    }
+  }
+
+  [Serializable]
+  internal sealed partial class ProcessTokenShutdownScope : FSharpFunc<System.Diagnostics.Activity, FSharpAsync<Unit>>
+  {
+    public GraphServerService @this;
+    public ProcessToken processToken;
+
+    /// <summary>
+    /// ShutdownWithTimeout sits inside Delay, so ShutdownAsync is not called until the guarded
+    /// async runs. Any ObjectDisposedException it raises is therefore caught by
+    /// DisposedExceptionGuard.
+    /// </summary>
+    public override FSharpAsync<Unit> Invoke(System.Diagnostics.Activity span)
+    {
+      FSharpAsync<Unit> computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>) new ShutdownWithTimeout(this.@this, this.processToken, span));
+      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new DisposedExceptionGuard(span, computation));
+    }
+  }
+
+  [Serializable]
+  internal sealed partial class ServerProcessCancel : FSharpFunc<Unit, FSharpAsync<Unit>>
+  {
+    public GraphServerService @this;
+
+    public override FSharpAsync<Unit> Invoke(Unit unitVar)
+    {
+      // If no process token is held, cancellation is a no-op.
+      FSharpOption<ProcessToken> serverProcessToken = this.@this.serverProcessToken;
+      if (serverProcessToken == null)
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+      ProcessToken processToken = serverProcessToken.Value;
+      // FailStaticInit raises an error if the class's static initialization has not completed.
+      // This check must come before the static trace field is read.
+      if (GraphServerService.CreationCount < 2)
+        LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
+      System.Diagnostics.Activity span = GraphServerService.trace.Info("serverProcessToken.Cancel");
+      // Using disposes the span when the shutdown scope ends, whether it succeeds or fails, so the
+      // activity is always closed.
+      return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<System.Diagnostics.Activity, Unit>(span, (FSharpFunc<System.Diagnostics.Activity, FSharpAsync<Unit>>) new ProcessTokenShutdownScope(this.@this, processToken));
+    }
+  }
+
+  [Serializable]
+  internal sealed partial class CancelTokenErrorHandler : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
+  {
+    public GraphServerService @this;
+
+    /// <summary>
+    /// Any exception from cancelling or disposing the process token is logged and then handled, so
+    /// it does not propagate out of this step.
+    /// </summary>
+    public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
+    {
+      Typex_ILogger.LogError(this.@this.logger, ex, "Error canceling or disposing graph server process token", new object[0]);
+      return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
+    }
+  }
+
+  [Serializable]
+  internal sealed partial class CancelTokenGuard : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+  {
+    public GraphServerService @this;
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public FSharpAsync<Unit> computation;
+
+    public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
+    {
+      return AsyncPrimitives.TryWith<Unit>(ctxt, this.computation, (FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>) new CancelTokenErrorHandler(this.@this));
+    }
+  }
+
+  [Serializable]
+  internal sealed partial class SparqlClientDispose : FSharpFunc<Unit, FSharpAsync<Unit>>
+  {
+    public GraphServerService @this;
+
+    /// <summary>
+    /// If no SPARQL client is held, disposal is skipped. Exceptions from Dispose are left to
+    /// SparqlDisposeGuard.
+    /// </summary>
+    public override FSharpAsync<Unit> Invoke(Unit unitVar)
+    {
+      FSharpOption<SparqlHttpClient> sparqlClient = this.@this.sparqlClient;
+      if (sparqlClient == null)
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+      SparqlHttpClient sparqlHttpClient = sparqlClient.Value;
+      ((IDisposable) sparqlHttpClient).Dispose();
+      return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+    }
+  }
+
+  [Serializable]
+  internal sealed partial class SparqlDisposeErrorHandler : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
+  {
+    public GraphServerService @this;
+
+    /// <summary>
+    /// A failed disposal of the SPARQL client is logged and handled, not rethrown.
+    /// </summary>
+    public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
+    {
+      Typex_ILogger.LogError(this.@this.logger, ex, "Error disposing SPARQL client", new object[0]);
+      return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
+    }
+  }
+
+  [Serializable]
+  internal sealed partial class SparqlDisposeGuard : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+  {
+    public GraphServerService @this;
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public FSharpAsync<Unit> computation;
+
+    public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
+    {
+      return AsyncPrimitives.TryWith<Unit>(ctxt, this.computation, (FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>) new SparqlDisposeErrorHandler(this.@this));
+    }
+  }
+
+  [Serializable]
+  internal sealed partial class GraphClientDispose : FSharpFunc<Unit, FSharpAsync<Unit>>
+  {
+    public GraphServerService @this;
+
+    /// <summary>
+    /// If no graph client is held, disposal is skipped. Exceptions from Dispose go to
+    /// GraphDisposeErrorHandler when the call runs under a matching guard.
+    /// </summary>
+    public override FSharpAsync<Unit> Invoke(Unit unitVar)
+    {
+      FSharpOption<GraphHttpClient> graphClient = this.@this.graphClient;
+      if (graphClient == null)
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+      GraphHttpClient graphHttpClient = graphClient.Value;
+      ((IDisposable) graphHttpClient).Dispose();
+      return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+    }
+  }
+
+  [Serializable]
+  internal sealed partial class GraphDisposeErrorHandler : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
+  {
+    public GraphServerService @this;
+
+    /// <summary>
+    /// A failed disposal of the graph client is logged and handled, not rethrown.
+    /// </summary>
+    public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
+    {
+      Typex_ILogger.LogError(this.@this.logger, ex, "Error disposing graph client", new object[0]);
+      return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
+    }
+  }
+}

@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Immutable;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Vallavan.Basis;
+using Vallavan.Basis.Agent;
+using Vallavan.FileSystem;
+
+namespace Vallavan.Workspace
+{
+  [Serializable]
+  [Resource(ResourceOptions.Workspace)]
+  public sealed partial class WorkspacePackageModuleAgent
+    : ChannelAgent<WorkspacePackageModuleAgentMessage>
+    , IWorkspaceModuleAgent
+    , IProcessAgent<Unit>
+    , IWorkspaceFileScope
+    , IAgentProtocol<WorkspacePackageModuleAgentMessage>
+  {
+    /// <summary>
+    /// Holds a reference to this same agent, so code built later can be wired back to the instance
+    /// without capturing the constructor's local.
+    /// </summary>
+    internal FSharpRef<WorkspacePackageModuleAgent> self;
+    internal WorkspacePackageModuleAgentOptions Options;
+
+    #region log
+    internal static Trace<WorkspacePackageModuleAgent> trace;
+    #endregion
+
+    internal ResolvedModule resolution;
+    internal Guid moduleId;
+    internal string agentDescriptor;
+    internal CancellationTokenSource cts;
+    internal SafeTaskCompletionSource<Unit> completion;
+    internal WorkspacePackageModuleAgentState state;
+    internal FSharpOption<IPackageCacheModuleAgent> package;
+    /// <summary>
+    /// Files are prepended as they arrive, so this list runs newest first; the Files property
+    /// reverses it back to arrival order.
+    /// </summary>
+    internal FSharpList<WorkspaceFile> files;
+    internal ImmutableArray<TranslationFileMetadata> translations;
+    internal Task translationsTask;
+    /// <summary>
+    /// Carries the final file count; CompleteAsync waits on it before signalling completion, so
+    /// completion never comes ahead of the tally.
+    /// </summary>
+    internal SafeTaskCompletionSource<uint> fileTally;
+    internal ProgressIndex progress;
+    internal EventAgent<WorkspaceFile> fileUpdated;
+
+    public static IWorkspaceModuleAgent New(
+      WorkspacePackageModuleAgentOptions options)
+    {
+      return new WorkspacePackageModuleAgent(options);
+    }
+
+    /// <summary>
+    /// Each message is handled inside a child source-root scope that is disposed once processing
+    /// finishes, even when processing throws.
+    /// </summary>
+    FSharpAsync<Unit> IAgentProtocol<WorkspacePackageModuleAgentMessage>
+      .OnMessageAsync(WorkspacePackageModuleAgentMessage msg)
+    {
+      var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
+      return builder.Delay(FuncConvert.FromFunc((Unit _) =>
+        builder.Using<IDisposable, Unit>(createChildSourceRootScope(),
+          FuncConvert.FromFunc((IDisposable scope) => processMessageAsync(msg)))));
+    }
+
+    /// <summary>
+    /// Any exception raised while handling a message yields Fail, whatever the message was.
+    /// </summary>
+    FSharpAsync<ErrorDirective> IAgentProtocol<WorkspacePackageModuleAgentMessage>
+      .OnErrorAsync(WorkspacePackageModuleAgentMessage msg, Exception ex)
+    {
+      var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
+      return builder.Delay(FuncConvert.FromFunc((Unit _) =>
+        builder.Return(ErrorDirective.Fail)));
+    }
+
+    FSharpAsync<Unit> IAgentProtocol<WorkspacePackageModuleAgentMessage>
+      .OnShutdownAsync()
+    {
+      var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
+      return builder.Delay(FuncConvert.FromFunc((Unit _) => builder.Zero()));
+    }
+
+    async ValueTask IAgentProtocol<WorkspacePackageModuleAgentMessage>
+      .OnDisposeAsync()
+    {
+      // The cache agent exists only after it has been created, so there may be nothing to dispose
+      // here.
+      if (package != null)
+      {
+        await package.Value.DisposeAsync();
+      }
+    }
+
+    IFileProvider IWorkspaceFileScope.FileProvider => getPackageCacheModuleFileProvider();
+    FilePath IWorkspaceFileScope.Path => Options.packageCacheScopePath;
+    /// <summary>
+    /// Reversed on every read, so callers see files in arrival order (the first one received comes
+    /// first).
+    /// </summary>
+    FSharpList<WorkspaceFile> IWorkspaceFileScope.Files => ListModule.Reverse(files);
+    IEventAgent<WorkspaceFile> IWorkspaceFileScope.FileUpdated => fileUpdated;
+    Task<uint> IWorkspaceFileScope.FileTally => fileTally.Task;
+
+    string IProcessAgent<Unit>.Descriptor => agentDescriptor;
+    Task<Unit> IProcessAgent<Unit>.Completion => completion.Task;
+    ProgressIndex IProcessAgent<Unit>.Progress => progress;
+
+    /// <summary>
+    /// Starts the work and then waits on completion, so the returned async finishes only after
+    /// CompleteAsync has set the result.
+    /// </summary>
+    FSharpAsync<Unit> IProcessAgent<Unit>.StartAsync()
+    {
+      var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
+      return builder.Delay(FuncConvert.FromFunc((Unit _) =>
+      {
+        onStartAsync();
+        return FSharpAsync.AwaitTask(completion.Task);
+      }));
+    }
+
+    FSharpAsync<Unit> IProcessAgent<Unit>.CompleteAsync()
+    {
+      var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
+      return builder.Delay(FuncConvert.FromFunc((Unit _) =>
+      {
+        // The result is set only once the file tally is known; TrySetResult leaves an earlier
+        // result unchanged instead of throwing.
+        onComplete();
+        return builder.Bind(FSharpAsync.AwaitTask(fileTally.Task),
+          FuncConvert.FromFunc((uint tally) =>
+          {
+            completion.TrySetResult(null);
+            return builder.Zero();
+          }));
+      }));
+    }
+
+    Guid IWorkspaceModuleAgent.Id => moduleId;
+    RequiredModuleStatus IWorkspaceModuleAgent.Module => Options.moduleStatus;
+    FSharpOption<IPackageCacheModuleAgent> IWorkspaceModuleAgent.Cache => package;
+
+    void IWorkspaceModuleAgent.CompilationUnitParseResult(CompilationUnitFile file)
+    {
+      // Queued rather than handled inline, so parse results are processed in order on the agent's
+      // own message loop.
+      Post(WorkspacePackageModuleAgentMessage.NewCompilationUnitParseResult(file), null);
+    }
+
+    ImmutableArray<TranslationFileMetadata> IWorkspaceModuleAgent.TranslationFileMetadata => translations;
+
+    /// <summary>
+    /// Throws when called before the cache agent exists, so the file-scope FileProvider is usable
+    /// only after creation.
+    /// </summary>
+    internal IFileProvider getPackageCacheModuleFileProvider()
+    {
+      if (package == null)
+      {
+        throw new Exception(
+          $"Attempt to access {agentDescriptor} file provider before cache agent has been created.");
+      }
+
+      return package.Value.FileProvider;
+    }
+  }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Threading.Tasks;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+
+namespace Vallavan.Basis.Agent;
+
+/// <summary>
+/// Hooks run as F# asyncs; disposal stays a ValueTask so it can finish synchronously.
+/// </summary>
+[Interface] public interface IAgentProtocol<Msg> {
+    FSharpAsync<Unit> OnStartupAsync();
+    FSharpAsync<Unit> OnMessageAsync(Msg msg);
+    FSharpAsync<ErrorDirective> OnErrorAsync(Msg msg, Exception error);
+    FSharpAsync<Unit> OnShutdownAsync();
+    ValueTask OnDisposeAsync();
+}
+
+[Interface] public interface IReply {
+    void Fail(Exception error);
+    void Cancel();
+}
+
+[Sealed] [Serializable] public sealed class Reply<Result> : IReply {
+    internal TaskCompletionSource<Result> completion;
+
+    /// <summary>
+    /// SetException throws if the task already completed, so each reply must be failed or cancelled
+    /// at most once.
+    /// </summary>
+    void IReply.Fail(Exception error) => this.completion.SetException(error);
+    void IReply.Cancel() => this.completion.SetCanceled();
+}
