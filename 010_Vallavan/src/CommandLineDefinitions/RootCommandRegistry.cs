@@ -7,7 +7,7 @@ namespace CommandLineDefinitions
     /// initialized. The fields without readonly can be reassigned at any time, so code that reads
     /// them sees whatever was set last.
     /// </summary>
-    internal static class RootCommandRegistry
+    internal static partial class RootCommandRegistry
     {
         internal static readonly Command RootCommand;
         internal static readonly Command SecondaryCommand;

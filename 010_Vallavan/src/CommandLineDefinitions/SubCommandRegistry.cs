@@ -5,7 +5,7 @@ namespace CommandLineDefinitions
     /// <summary>
     /// Parallel table for the child command and its options.
     /// </summary>
-    internal static class SubCommandRegistry
+    internal static partial class SubCommandRegistry
     {
         internal static readonly Command PrimaryRootCommand;
         internal static readonly Command PrimaryChildCommand;
