@@ -931,5 +931,10 @@ public static partial class LexerHelper
 		internal ow()
         {
 		}
+
+		public override Parser.token Invoke(string Item)
+        {
+			return Parser.token.NewT_PROPERTYTYPE_INTERFACEIMPLEMENTATIONS(Item);
+		}
 	}
 }

@@ -1,9 +1,7 @@
 #nullable disable
 using System;
 using System.Diagnostics;
-using FParsec;
 using Vallavan.Syntax;
-using Vallavan.Common;
 using Microsoft.FSharp.Core;
 
 public static partial class LexerHelper
@@ -931,6 +929,11 @@ public static partial class LexerHelper
         [DebuggerNonUserCode]
         internal TrailingPropertyToken()
         {
+        }
+
+        public override Vallavan.Syntax.Parser.token Invoke(string Item)
+        {
+            return Vallavan.Syntax.Parser.token.NewT_PROPERTYTYPE_REFERENCE(Item);
         }
     }
 }

@@ -663,5 +663,9 @@ public static partial class LexerHelper
         /// </summary>
         [global::System.Diagnostics.DebuggerNonUserCode]
         internal kp() { }
+        public override token Invoke(string Item)
+        {
+            return token.NewT_PROPERTYTYPE_BOOLEAN(Item);
+        }
     }
 }

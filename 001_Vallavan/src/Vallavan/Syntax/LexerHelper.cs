@@ -754,6 +754,7 @@ namespace Vallavan.Syntax
         internal Converter_172_17()
         {
         }
+        public override Parser.token Invoke(string Item) => Parser.token.NewT_PROPERTYTYPE_STRINGLITERAL(Item);
     }
   }
 }
