@@ -279,13 +279,13 @@ namespace Vallavan.Semantics
         Syntax.Key key = k;
         if (!(key is Syntax.Key.KeySequence))
         {
-          if (!(key is Syntax.Key.Key))
+          if (!(key is Syntax.Key._Key))
           {
             result = nodePath;
           }
           else
           {
-            Syntax.Key.Key item = (Syntax.Key.Key)k;
+            Syntax.Key._Key item = (Syntax.Key._Key)k;
             Syntax.Identifier subject;
             // The key tuple is read twice, once for the subject (second item) and once for the key
             // list (third item). The leading bool, the property and the positions are not kept in
@@ -342,7 +342,7 @@ namespace Vallavan.Semantics
       public override SemanticAnalysis.NodePath Invoke(Syntax.Field f, SemanticAnalysis.NodePath nodePath)
       {
         SemanticAnalysis.NodePath result;
-        if (f is Syntax.Field.Field item)
+        if (f is Syntax.Field._Field item)
         {
           ValueTuple<Tuple<int, bool, Syntax.Identifier, Syntax.TypeDefinition>, Syntax.Property, ImmutableArray<Syntax.Position>> item3 = item.Item;
           Tuple<int, bool, Syntax.Identifier, Syntax.TypeDefinition> item2 = item3.Item1;
@@ -432,7 +432,7 @@ namespace Vallavan.Semantics
       public override SemanticAnalysis.NodePath Invoke(Syntax.FieldGroup fg, SemanticAnalysis.NodePath nodePath)
       {
         SemanticAnalysis.NodePath result;
-        if (fg is Syntax.FieldGroup.FieldGroup item)
+        if (fg is Syntax.FieldGroup._FieldGroup item)
         {
           Syntax.Identifier name = item.Name;
           FSharpList<Syntax.Identifier> fields = item.Fields;
