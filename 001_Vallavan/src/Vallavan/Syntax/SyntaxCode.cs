@@ -123,8 +123,9 @@ namespace Vallavan.Syntax
         public sealed record StringLiteral(string Item1, Ps Item2) : Expression;
         public sealed record StringConstant(string Item1, Ps Item2) : Expression;
         public sealed record QuotedLiteral(string Item1, Ps Item2) : Expression;
-        /// <summary>A date, time or datetime literal, as written.</summary>
-        public sealed record DateTimeLiteral(string Item1, Ps Item2) : Expression;
+        /// <summary>A decimal, date, time or datetime literal, as written.</summary>
+        public sealed record Literal(string Item1, Ps Item2) : Expression;
+        public sealed record Name(string Item1, Ps Item2) : Expression;
         public sealed record Integer(int Item1, Ps Item2) : Expression;
         public sealed record True(Ps Item) : Expression;
         public sealed record False(Ps Item) : Expression;
