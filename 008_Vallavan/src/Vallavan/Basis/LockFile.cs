@@ -30,9 +30,9 @@ namespace Vallavan.Basis
       {
         switch (ex)
         {
-          // Only this HResult becomes FileLockedException; every other failure is rethrown
-          // unchanged with its original stack.
-          case IOException ioEx when ioEx.HResult == -2147024864:
+          // Only a sharing violation (Windows' HResult, or EWOULDBLOCK 11 on Linux) becomes
+          // FileLockedException; every other failure is rethrown unchanged with its original stack.
+          case IOException ioEx when ioEx.HResult == -2147024864 || ioEx.HResult == 11:
             throw new FileLockedException(ioEx.Message, ioEx);
           default:
             throw;

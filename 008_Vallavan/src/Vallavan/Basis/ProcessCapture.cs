@@ -37,7 +37,7 @@ namespace Vallavan.Basis {
     /// using the enumeration's cancellation token.
     /// </summary>
     public static FSharp.Control.IAsyncEnumerable<ProcessDataLine> StartToAsyncSeq(ProcessStartInfo processStartInfo, ILogger logger) {
-      AsyncSeq.AsyncSeqBuilder asyncSeq = AsyncSeqExtensions.asyncSeq;
+      FSharp.Control.AsyncSeq.AsyncSeqBuilder asyncSeq = AsyncSeqExtensions.asyncSeq;
       return asyncSeq.Delay(FuncConvert.FromFunc<Unit, FSharp.Control.IAsyncEnumerable<ProcessDataLine>>(unitVar =>
         asyncSeq.Bind(FSharpAsync.CancellationToken, FuncConvert.FromFunc<CancellationToken, FSharp.Control.IAsyncEnumerable<ProcessDataLine>>(cancellationToken => {
           ChannelReader<ProcessDataLine> reader = StartToChannel(processStartInfo, cancellationToken, logger);
@@ -49,7 +49,7 @@ namespace Vallavan.Basis {
             asyncSeq.Delay(FuncConvert.FromFunc<Unit, FSharp.Control.IAsyncEnumerable<ProcessDataLine>>(stepVar =>
               asyncSeq.Bind(
                 FSharpAsync.AwaitTask(reader.ReadAsync(cancellationToken).AsTask()),
-                FuncConvert.FromFunc<ProcessDataLine, FSharp.Control.IAsyncEnumerable<ProcessDataLine>>(dataLine => AsyncSeq.singleton<ProcessDataLine>(dataLine))))));
+                FuncConvert.FromFunc<ProcessDataLine, FSharp.Control.IAsyncEnumerable<ProcessDataLine>>(dataLine => FSharp.Control.AsyncSeq.singleton<ProcessDataLine>(dataLine))))));
         }))));
     }
 

@@ -9,7 +9,7 @@ namespace Vallavan.Basis.Agent;
 /// Hooks run as F# asyncs; disposal stays a ValueTask so it can finish synchronously.
 /// </summary>
 [Interface] public interface IAgentProtocol<Msg> {
-    FSharpAsync<Unit> OnStartupAsync();
+    FSharpAsync<Unit> OnStartupAsync() => ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
     FSharpAsync<Unit> OnMessageAsync(Msg msg);
     FSharpAsync<ErrorDirective> OnErrorAsync(Msg msg, Exception error);
     FSharpAsync<Unit> OnShutdownAsync();
@@ -21,7 +21,7 @@ namespace Vallavan.Basis.Agent;
     void Cancel();
 }
 
-[Sealed] [Serializable] public sealed class Reply<Result> : IReply {
+[Sealed] [Serializable] public sealed partial class Reply<Result> : IReply {
     internal TaskCompletionSource<Result> completion;
 
     /// <summary>

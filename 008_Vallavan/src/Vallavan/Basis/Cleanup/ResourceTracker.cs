@@ -9,7 +9,7 @@ using Serilog;
 namespace Vallavan.Basis.Cleanup
 {
     [Serializable]
-    public sealed class ResourceTracker<TOwner>
+    public sealed partial class ResourceTracker<TOwner>
     {
         // resource metrics
 
