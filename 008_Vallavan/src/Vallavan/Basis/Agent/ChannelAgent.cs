@@ -162,7 +162,24 @@ public abstract class ChannelAgent<Msg> : IAsyncDisposable where Msg : IAgentMes
             Reply<T> reply = new Reply<T>();
             Post(build.Invoke(reply), cancellationToken);
             Task<T> task = cancellationToken == null ? reply.Task : reply.Task.WaitAsync(cancellationToken.Value);
-            return FSharpAsync.AwaitTask(task);
+            return AwaitReply(task);
+        }));
+    }
+
+    /// <summary>Like AwaitTask, but a failed reply raises its own exception, not an AggregateException.</summary>
+    static FSharpAsync<T> AwaitReply<T>(Task<T> task) {
+        return FSharpAsync.FromContinuations(FuncConvert.FromFunc<Tuple<FSharpFunc<T, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit>(continuations => {
+            task.ContinueWith(done => {
+                if (done.IsCanceled) {
+                    continuations.Item3.Invoke(new OperationCanceledException());
+                } else if (done.IsFaulted) {
+                    AggregateException errors = done.Exception;
+                    continuations.Item2.Invoke(errors.InnerExceptions.Count == 1 ? errors.InnerException : errors);
+                } else {
+                    continuations.Item1.Invoke(done.Result);
+                }
+            }, TaskScheduler.Default);
+            return null;
         }));
     }
 
