@@ -276,21 +276,22 @@ public static class Block {
 public static class ChannelWriter {
     /// <summary>
     /// Runs the writing computation, then completes the writer: with the error if it failed, so
-    /// readers see it.
+    /// readers see it (the error is not raised further).
     /// </summary>
     public static FSharpAsync<Unit> withCompletion<T>(ChannelWriter<T> writer, FSharpAsync<Unit> writing) {
-        return FSharpAsync.AwaitTask(CompleteAfter(writer, writing));
-    }
-
-    static async Task CompleteAfter<T>(ChannelWriter<T> writer, FSharpAsync<Unit> writing) {
-        CancellationToken token = await FSharpAsync.StartAsTask(FSharpAsync.CancellationToken, null, null);
-        try {
-            await FSharpAsync.StartAsTask(writing, null, FSharpOption<CancellationToken>.Some(token));
-            writer.TryComplete();
-        } catch (Exception ex) {
-            writer.TryComplete(ex);
-            throw;
-        }
+        FSharpAsyncBuilder builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
+        return builder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ => {
+            Exception error = null;
+            FSharpAsync<Unit> guarded = builder.TryWith(writing, FuncConvert.FromFunc<Exception, FSharpAsync<Unit>>(ex => {
+                error = ex;
+                return builder.Zero();
+            }));
+            // Finally also runs on cancellation, so a reader never waits on a writer left open.
+            return builder.TryFinally(guarded, FuncConvert.FromFunc<Unit, Unit>(__ => {
+                writer.TryComplete(error);
+                return null;
+            }));
+        }));
     }
 }
 

@@ -124,7 +124,7 @@ namespace Vallavan.Index
       return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Index.WorkspaceSymbolsAgentMessage, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Index.WorkspaceSymbolsAgentMessage, string>, global::Microsoft.FSharp.Core.Unit, string, string, global::Vallavan.Index.WorkspaceSymbolsAgentMessage>("%+A")).Invoke(this);
     }
 
-    public global::Vallavan.Workspace.AgentMessageDescriptor Descriptor
+    public global::Vallavan.Basis.Agent.AgentMessageDescriptor Descriptor
     {
       get
       {
@@ -132,19 +132,19 @@ namespace Vallavan.Index
         {
           case 0:
             {
-              return global::Vallavan.Workspace.AgentMessageDescriptor.CriticalExternalCommand("Start");
+              return global::Vallavan.Basis.Agent.AgentMessageDescriptor.CriticalExternalCommand("Start");
             }
           case 1:
             {
-              return global::Vallavan.Workspace.AgentMessageDescriptor.ExternalEvent("HandleFileTotal");
+              return global::Vallavan.Basis.Agent.AgentMessageDescriptor.ExternalEvent("HandleFileTotal");
             }
           case 2:
             {
-              return global::Vallavan.Workspace.AgentMessageDescriptor.ExternalEvent("HandleFileUpdated");
+              return global::Vallavan.Basis.Agent.AgentMessageDescriptor.ExternalEvent("HandleFileUpdated");
             }
           default:
             {
-              return global::Vallavan.Workspace.AgentMessageDescriptor.CriticalExternalEvent("HandleFileUpdatesCompleted");
+              return global::Vallavan.Basis.Agent.AgentMessageDescriptor.CriticalExternalEvent("HandleFileUpdatesCompleted");
             }
         }
       }
