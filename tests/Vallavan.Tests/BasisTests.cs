@@ -45,7 +45,8 @@ public class BasisTests
         ValueTask IAgentProtocol<Msg>.OnDisposeAsync() => ValueTask.CompletedTask;
 
         public Task<int> Ask(int value) => FSharpAsync.StartAsTask(
-            PostAndAsyncReply(FuncConvert.FromFunc<Reply<int>, Msg>(r => new Msg { Value = value, ReplyTo = r }), null), null, null);
+            PostAndAsyncReply(FuncConvert.FromFunc<Reply<int>, Msg>(r => new Msg { Value = value, ReplyTo = r }), null), null, null)
+            .WaitAsync(TimeSpan.FromSeconds(10));
     }
 
     [Fact]
