@@ -3,6 +3,7 @@ using System.Collections;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.FileSystem;
+using Vallavan.Syntax;
 
 namespace Vallavan.Workspace;
 
@@ -92,12 +93,14 @@ public sealed record Module(
     Version Version,
     FSharpSet<ModuleDependency> Dependencies,
     FSharpOption<Version> Platform,
-    FSharpOption<Version> Application) {
+    FSharpOption<Version> Application,
+    FSharpSet<PreprocessorSymbol> PreprocessorSymbols) {
     public Guid Identity => Id;
     public Guid crq => Id;
     public string crr => Name;
     public string crs => Publisher;
     public Version crv => Version;
+    public FSharpSet<PreprocessorSymbol> csr => PreprocessorSymbols;
     public override string ToString() => $"{Publisher} {Name} {Version} ({Id})";
 }
 

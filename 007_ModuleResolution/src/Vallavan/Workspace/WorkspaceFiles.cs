@@ -4,6 +4,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Vallavan.FileSystem;
+using Vallavan.Syntax;
 
 namespace Vallavan.Workspace;
 
@@ -314,5 +315,12 @@ public static class Typex_IFileProvider {
     }
 }
 
-/// <summary>TEMP until the Syntax types arrive.</summary>
-public sealed record AlObjectInfo();
+/// <summary>An object declared in a compilation unit, with its source span.</summary>
+[Serializable]
+public sealed record AlObjectInfo(ObjectReference Object, Position Start, Position Stop) {
+    public ObjectReference ObjectReference => Object;
+}
+
+/// <summary>An object reference qualified by the scope (compilation unit path) it is declared in.</summary>
+[Serializable]
+public sealed record QualifiedObjectReference(FilePath ScopePath, ObjectReference Object);
