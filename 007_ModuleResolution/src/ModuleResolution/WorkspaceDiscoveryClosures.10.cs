@@ -259,7 +259,7 @@ namespace ModuleResolution
                 // The resolution is copied with its module reference replaced by
                 // ModuleRef.Application. It is then recorded under Application rather than under
                 // the module it was resolved from.
-                updated = updated.AddResolution(ModuleRef.Application, new ResolvedModule(resolution.id, resolution.version, resolution.exports, resolution.dependencies, resolution.moduleSourcePath, resolution.filePath, resolution.source, resolution.isReified, resolution.isPackaged, ModuleRef.Application));
+                updated = updated.AddResolution(ModuleRef.Application, resolution with { RequiredModuleRef = ModuleRef.Application });
                 return updated;
             }
         }
@@ -351,7 +351,7 @@ namespace ModuleResolution
             public override RequiredModuleStatus Invoke(RequiredModuleStatus status)
             {
                 // Keyed by the resolution's own moduleRef, so no separate target is needed.
-                return status.AddResolution(this.resolution.moduleRef, this.resolution);
+                return status.AddResolution(this.resolution.RequiredModuleRef, this.resolution);
             }
         }
 

@@ -29,7 +29,7 @@ namespace ModuleResolution
         // The resolved module is copied with every field kept except its order, which is taken
         // fresh from nextResolvedOrder. Because tryFirst stops after one element, the counter
         // advances only for modules that are actually committed.
-        return FSharp.Control.AsyncSeq.singleton<global::Vallavan.Workspace.ResolvedModule>(new global::Vallavan.Workspace.ResolvedModule(resolved.ModuleRef, @this.nextResolvedOrder(), resolved.Version, resolved.Source, resolved.Module, resolved.Timestamp, resolved.Priority, resolved.Location, resolved.Dependencies, resolved.Discovery));
+        return FSharp.Control.AsyncSeq.singleton<global::Vallavan.Workspace.ResolvedModule>(resolved with { Order = @this.nextResolvedOrder() });
       }
     }
 

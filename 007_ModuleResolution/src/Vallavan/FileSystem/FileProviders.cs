@@ -51,7 +51,7 @@ public sealed class FileProviderFileAccessor : IFileAccessor {
 public sealed class PhysicalFileProvider : IFileProvider {
     readonly string root;
 
-    public PhysicalFileProvider(FilePath root) { this.root = System.IO.Path.GetFullPath(root.Name); }
+    public PhysicalFileProvider(FilePath root) { this.root = System.IO.Path.GetFullPath(root.Name.Length == 0 ? "." : root.Name); }
 
     string Full(FilePath path) => System.IO.Path.Join(root, path.Name);
 

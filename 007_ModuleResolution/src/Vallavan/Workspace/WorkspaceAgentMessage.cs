@@ -4,7 +4,7 @@ namespace Vallavan.Workspace;
 /// <summary>
 /// <see cref="Vallavan.Basis.Agent.IAgentMessage"/> implementation for the message notification system of <see cref="Vallavan.Workspace.WorkspaceAgent"/>.
 /// </summary>
-public abstract class WorkspaceAgentMessage : Vallavan.Basis.Agent.IAgentMessage {
+public abstract partial class WorkspaceAgentMessage : Vallavan.Basis.Agent.IAgentMessage {
     /// <summary>
     /// The internal constructor keeps subclasses inside this assembly, so the five nested cases are
     /// the only kinds the switches here must handle.

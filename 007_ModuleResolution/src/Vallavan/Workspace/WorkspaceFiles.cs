@@ -324,3 +324,26 @@ public sealed record AlObjectInfo(ObjectReference Object, Position Start, Positi
 /// <summary>An object reference qualified by the scope (compilation unit path) it is declared in.</summary>
 [Serializable]
 public sealed record QualifiedObjectReference(FilePath ScopePath, ObjectReference Object);
+
+[CompilationMapping(SourceConstructFlags.Module)]
+public static class Typex_WorkspaceSourceRef {
+    /// <summary>
+    /// The provider a workspace is read through: its folder (for app.json, the file's folder; for
+    /// an .app, that one file), kept in memory after the first read when memoryCacheFiles is Some
+    /// true.
+    /// </summary>
+    public static FSharpAsync<IFileProvider> CreateDefaultFileProviderAsync(WorkspaceSourceRef sourceRef, Serilog.ILogger logger, FSharpOption<Synchronicity> loading, FSharpOption<bool> memoryCacheFiles, FSharpOption<CancellationToken> cancellationToken) {
+        IFileProvider provider = sourceRef switch {
+            WorkspaceSourceRef.AlProject p => new PhysicalFileProvider(p.Item),
+            WorkspaceSourceRef.Folder f => new PhysicalFileProvider(f.Item),
+            WorkspaceSourceRef.AppJson j => new PhysicalFileProvider(j.Item.Parent),
+            WorkspaceSourceRef.AppPackage a => new PathRestrictedFileProvider(new PhysicalFileProvider(a.Item.Parent), a.Item.LastNameAsPath),
+            WorkspaceSourceRef.FileProvider p => p.Item,
+            _ => throw new NotSupportedException($"{sourceRef.Type} has no file provider."),
+        };
+        if (memoryCacheFiles != null && memoryCacheFiles.Value)
+            provider = new MemoryCachedFileProvider(provider);
+        FileSystem.Typex_IFileProvider.LogSummary(provider, logger, Serilog.Events.LogEventLevel.Debug, FSharpOption<string>.Some(sourceRef.Type.ToString()));
+        return FSharpAsync.AwaitTask(Task.FromResult(provider));
+    }
+}

@@ -5,8 +5,6 @@ using Microsoft.FSharp.Core;
 using Serilog;
 using Vallavan.Basis;
 using Vallavan.Basis.Agent;
-using Vallavan.Basis.Cs;
-using Vallavan.Basis.Resource;
 using Vallavan.FileSystem;
 
 namespace Vallavan.Workspace
