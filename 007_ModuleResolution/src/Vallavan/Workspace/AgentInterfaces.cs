@@ -31,6 +31,14 @@ public interface IWorkspaceFileScope {
     Task<uint> FileTally { get; }
 }
 
+/// <summary>A file scope with its files indexed by path, module and declared object.</summary>
+public interface IIndexedWorkspaceFileScope : IWorkspaceFileScope {
+    IEqualityComparer<QualifiedObjectReference> ObjectReferenceEqualityComparer { get; }
+    IImmutableDictionary<FilePath, WorkspaceFile> WorkspaceFileMap { get; }
+    IImmutableDictionary<Guid, ModuleFile> ModuleDefinitionMap { get; }
+    IImmutableDictionary<QualifiedObjectReference, CompilationUnitFile> ObjectCompilationUnitMap { get; }
+}
+
 /// <summary>The files of one resolved module.</summary>
 public interface IWorkspaceModuleAgent : IProcessAgent<Unit>, IWorkspaceFileScope {
     Guid Id { get; }

@@ -73,6 +73,31 @@ public abstract record WorkspaceFile {
     }
 }
 
+[CompilationMapping(SourceConstructFlags.Module)]
+public static class Typex_WorkspaceFile {
+    /// <summary>The stamp of the file (its path and read times).</summary>
+    public static FileStamp FileRef(WorkspaceFile file) => file switch {
+        WorkspaceFile.ModuleFile m => m.Item.Stamp,
+        WorkspaceFile.CompilationUnitFile c => c.Item.Stamp,
+        _ => throw new System.Diagnostics.UnreachableException(),
+    };
+
+    /// <summary>The file with its text dropped from the stamp.</summary>
+    public static WorkspaceFile WithoutContents(WorkspaceFile file) => file switch {
+        WorkspaceFile.ModuleFile m => WorkspaceFile.NewModuleFile(m.Item with { Stamp = m.Item.Stamp with { Contents = null } }),
+        WorkspaceFile.CompilationUnitFile c => WorkspaceFile.NewCompilationUnitFile(c.Item with { Stamp = c.Item.Stamp with { Contents = null } }),
+        _ => throw new System.Diagnostics.UnreachableException(),
+    };
+
+    public static WorkspaceFile edn(WorkspaceFile file) => WithoutContents(file);
+
+    /// <summary>The kind of compilation unit path names, by its file name.</summary>
+    public static FSharpValueOption<CompilationUnitType> TryGetCompilationUnitType(FilePath path, StringComparison comparison) =>
+        WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern.IsMatch(path.LastName, comparison) ? FSharpValueOption<CompilationUnitType>.NewValueSome(CompilationUnitType.SymbolReference)
+        : WorkspaceFilePatterns.ALFilePathPattern.IsMatch(path.LastName, comparison) ? FSharpValueOption<CompilationUnitType>.NewValueSome(CompilationUnitType.Al)
+        : FSharpValueOption<CompilationUnitType>.ValueNone;
+}
+
 /// <summary>The metadata of one translation (XLIFF) file of a module.</summary>
 [Serializable]
 public sealed record TranslationFileMetadata(FilePath Path, string SourceLanguage, string TargetLanguage);
