@@ -73,6 +73,31 @@ public abstract record WorkspaceFile {
     }
 }
 
+[CompilationMapping(SourceConstructFlags.Module)]
+public static class Typex_WorkspaceFile {
+    /// <summary>The stamp of the file (its path and read times).</summary>
+    public static FileStamp FileRef(WorkspaceFile file) => file switch {
+        WorkspaceFile.ModuleFile m => m.Item.Stamp,
+        WorkspaceFile.CompilationUnitFile c => c.Item.Stamp,
+        _ => throw new System.Diagnostics.UnreachableException(),
+    };
+
+    /// <summary>The file with its text dropped from the stamp.</summary>
+    public static WorkspaceFile WithoutContents(WorkspaceFile file) => file switch {
+        WorkspaceFile.ModuleFile m => WorkspaceFile.NewModuleFile(m.Item with { Stamp = m.Item.Stamp with { Contents = null } }),
+        WorkspaceFile.CompilationUnitFile c => WorkspaceFile.NewCompilationUnitFile(c.Item with { Stamp = c.Item.Stamp with { Contents = null } }),
+        _ => throw new System.Diagnostics.UnreachableException(),
+    };
+
+    public static WorkspaceFile edn(WorkspaceFile file) => WithoutContents(file);
+
+    /// <summary>The kind of compilation unit path names, by its file name.</summary>
+    public static FSharpValueOption<CompilationUnitType> TryGetCompilationUnitType(FilePath path, StringComparison comparison) =>
+        WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern.IsMatch(path.LastName, comparison) ? FSharpValueOption<CompilationUnitType>.NewValueSome(CompilationUnitType.SymbolReference)
+        : WorkspaceFilePatterns.ALFilePathPattern.IsMatch(path.LastName, comparison) ? FSharpValueOption<CompilationUnitType>.NewValueSome(CompilationUnitType.Al)
+        : FSharpValueOption<CompilationUnitType>.ValueNone;
+}
+
 /// <summary>The metadata of one translation (XLIFF) file of a module.</summary>
 [Serializable]
 public sealed record TranslationFileMetadata(FilePath Path, string SourceLanguage, string TargetLanguage);
@@ -324,3 +349,26 @@ public sealed record AlObjectInfo(ObjectReference Object, Position Start, Positi
 /// <summary>An object reference qualified by the scope (compilation unit path) it is declared in.</summary>
 [Serializable]
 public sealed record QualifiedObjectReference(FilePath ScopePath, ObjectReference Object);
+
+[CompilationMapping(SourceConstructFlags.Module)]
+public static class Typex_WorkspaceSourceRef {
+    /// <summary>
+    /// The provider a workspace is read through: its folder (for app.json, the file's folder; for
+    /// an .app, that one file), kept in memory after the first read when memoryCacheFiles is Some
+    /// true.
+    /// </summary>
+    public static FSharpAsync<IFileProvider> CreateDefaultFileProviderAsync(WorkspaceSourceRef sourceRef, Serilog.ILogger logger, FSharpOption<Synchronicity> loading, FSharpOption<bool> memoryCacheFiles, FSharpOption<CancellationToken> cancellationToken) {
+        IFileProvider provider = sourceRef switch {
+            WorkspaceSourceRef.AlProject p => new PhysicalFileProvider(p.Item),
+            WorkspaceSourceRef.Folder f => new PhysicalFileProvider(f.Item),
+            WorkspaceSourceRef.AppJson j => new PhysicalFileProvider(j.Item.Parent),
+            WorkspaceSourceRef.AppPackage a => new PathRestrictedFileProvider(new PhysicalFileProvider(a.Item.Parent), a.Item.LastNameAsPath),
+            WorkspaceSourceRef.FileProvider p => p.Item,
+            _ => throw new NotSupportedException($"{sourceRef.Type} has no file provider."),
+        };
+        if (memoryCacheFiles != null && memoryCacheFiles.Value)
+            provider = new MemoryCachedFileProvider(provider);
+        FileSystem.Typex_IFileProvider.LogSummary(provider, logger, Serilog.Events.LogEventLevel.Debug, FSharpOption<string>.Some(sourceRef.Type.ToString()));
+        return FSharpAsync.AwaitTask(Task.FromResult(provider));
+    }
+}
