@@ -134,6 +134,8 @@ namespace Vallavan.Syntax
         public sealed record Binary(Expression Item1, BinaryOperator Item2, Expression Item3, Ps Item4) : Expression;
         public sealed record Conditional(Expression Item1, Expression Item2, Expression Item3, Ps Item4) : Expression;
         public sealed record ArrayLookup(Expression Item1, Expression Item2, Ps Item3) : Expression;
+        /// <summary>No expression: an empty argument list, an attribute without arguments.</summary>
+        public sealed record Empty : Expression;
     }
 
     public enum UnaryOperator { Not, Negate, Plus }
