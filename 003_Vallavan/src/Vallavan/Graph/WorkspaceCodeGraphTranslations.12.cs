@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using Vallavan.Analyser;
+
 using Vallavan.Folder;
 using Vallavan.Semantics;
 using Vallavan.Syntax;

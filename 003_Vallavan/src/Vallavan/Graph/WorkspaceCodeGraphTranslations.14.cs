@@ -1,15 +1,15 @@
-using Basis;
+
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Folder;
-using Vallavan.Language;
-using Vallavan.Markup;
+
+
 using Vallavan.Syntax;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
-using TypexLib.Xml.V2019;
+
 
 namespace Vallavan.Graph;
 
@@ -424,7 +424,7 @@ if (detailingOptions.Declarations)
 if (tdOpt.IsSome)
 {
 // The type edge also takes the source of the folded type definition, not only its node index.
-Typex_CodeGraphWriter.WriteFieldType(graphWriter, tag, EdgeLabel.Type0, tdacc.Source, tdOpt.Value.Index);
+Typex_CodeGraphWriter.WriteFieldType(graphWriter, tag, EdgeLabel.Type, tdacc.Source, tdOpt.Value.Index);
 }
 }
 // Property edges are connected whatever the detailing options are.

@@ -3,9 +3,10 @@ using System.Diagnostics;
 using Vallavan.Folder;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
-using SyntaxTranslation;
-using Workspace;
-using Workspace.Folds;
+
+using static SyntaxTranslation;
+
+
 
 namespace Vallavan.Graph {
     public static partial class WorkspaceCodeGraphTranslations {

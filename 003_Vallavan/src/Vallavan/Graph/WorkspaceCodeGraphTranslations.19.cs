@@ -2,7 +2,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Folder;
 using Vallavan.Syntax;
-using SyntaxTranslation;
+using static SyntaxTranslation;
 using System.Collections.Immutable;
 
 namespace Vallavan.Graph;

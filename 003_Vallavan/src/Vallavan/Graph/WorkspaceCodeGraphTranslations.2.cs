@@ -6,11 +6,13 @@ using System.Collections.Immutable;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Collections;
+using Vallavan.Workspace;
 using Vallavan;
 using Vallavan.Folder;
 using Vallavan.Graph;
 using Vallavan.Syntax;
-using Vallavan.Workspace;
+
 using AssignOperator = Vallavan.Syntax.AssignOperator;
 using Expression = Vallavan.Syntax.Expression;
 using Statement = Vallavan.Syntax.Statement;
@@ -26,7 +28,7 @@ public static partial class WorkspaceCodeGraphTranslations
     [Serializable]
     public class UnmappedResultException : Exception
     {
-        internal SyntaxNode syntaxNode;
+        internal SyntaxNode syntaxNode; public UnmappedResultException(SyntaxNode n) { syntaxNode = n; } public UnmappedResultException() {}
         public override string ToString() => $"Folding result of SyntaxNode {{ Id = {syntaxNode.Id}; Kind = {Enum.GetName(typeof(SyntaxKind), syntaxNode.Kind)}}} was not mapped";
     }
 

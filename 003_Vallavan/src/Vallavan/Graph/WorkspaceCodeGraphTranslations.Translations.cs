@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using Microsoft.FSharp.Core.OptimizedClosures;
+
 using Vallavan.Syntax;
 using S = Vallavan.Syntax;
 
@@ -19,7 +19,7 @@ public static partial class WorkspaceCodeGraphTranslations
 /// field access source. The Field edge is written only when detailingOptions.bjk is true, while the
 /// property children are always attached.
 /// </summary>
-internal sealed class FieldAccessTranslation : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<Identifier, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<Property, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+internal sealed class FieldAccessTranslation : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<Identifier, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<Property, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
   public ICodeGraphWriter graphWriter;
   public GraphDetailingOptions detailingOptions;
 
@@ -61,7 +61,7 @@ internal sealed class FieldAccessTranslation : FSharpFunc<FSharpList<SyntaxTrans
 /// Passes the folded field result through unchanged. This stateless function is shared as a
 /// singleton.
 /// </summary>
-internal sealed class FieldResultSelector : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<Field, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+internal sealed class FieldResultSelector : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<Field, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
   internal static readonly FieldResultSelector Shared = new FieldResultSelector();
 
   internal FieldResultSelector() {
@@ -88,7 +88,7 @@ internal sealed class EmptyStepNodesFunction : FSharpFunc<FSharpList<SyntaxTrans
 /// Joins two field-group results in order, with the first list's nodes before the second's. If
 /// either list is empty, the result is just the other list.
 /// </summary>
-internal sealed class FieldGroupConcatenation : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<FieldGroup, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<FieldGroup, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>> {
+internal sealed class FieldGroupConcatenation : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<FieldGroup, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<FieldGroup, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>> {
   internal static readonly FieldGroupConcatenation Shared = new FieldGroupConcatenation();
 
   internal FieldGroupConcatenation() {
@@ -104,7 +104,7 @@ internal sealed class FieldGroupConcatenation : FSharpFunc<FSharpList<SyntaxTran
 /// Curried step that captures the parsed parts of a field-group declaration. The graph is not
 /// touched until the positions are applied to the returned FieldGroupDeclaration.
 /// </summary>
-internal sealed class FieldGroupDeclarationBuilder : FSharpFunc<FSharpList<SyntaxTranslation.Step>, FSharpOption<int>, Identifier, Vallavan.Folder.Folded<FSharpList<Identifier>, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<Property, ImmutableList<SyntaxNode>>, Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>>> {
+internal sealed class FieldGroupDeclarationBuilder : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, FSharpOption<int>, Identifier, Vallavan.Folder.Folded<FSharpList<Identifier>, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<Property, ImmutableList<SyntaxNode>>, Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>>> {
   public ICodeGraphWriter graphWriter;
   public GraphDetailingOptions detailingOptions;
   public Dictionary<int, int> declarationIndex;
@@ -174,7 +174,7 @@ internal sealed class FieldGroupDeclaration : Microsoft.FSharp.Core.FSharpFunc<I
 /// Curried step for a field-group modification. It captures the modified group's identifier result,
 /// the field list and the properties, and defers writing until positions are applied.
 /// </summary>
-internal sealed class FieldGroupModificationBuilder : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<Identifier, ImmutableList<SyntaxNode>>, FieldGroupModification, Vallavan.Folder.Folded<FSharpList<Identifier>, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<Property, ImmutableList<SyntaxNode>>, Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>>> {
+internal sealed class FieldGroupModificationBuilder : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<Identifier, ImmutableList<SyntaxNode>>, FieldGroupModification, Vallavan.Folder.Folded<FSharpList<Identifier>, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<Property, ImmutableList<SyntaxNode>>, Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>>> {
   public ICodeGraphWriter graphWriter;
   public GraphDetailingOptions detailingOptions;
 
@@ -241,7 +241,7 @@ internal sealed class FieldGroupAppend : Microsoft.FSharp.Core.FSharpFunc<Immuta
 /// Passes the folded field-group result through unchanged. This stateless function is shared as a
 /// singleton.
 /// </summary>
-internal sealed class FieldGroupResultSelector : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<FieldGroup, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+internal sealed class FieldGroupResultSelector : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<FieldGroup, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
   internal static readonly FieldGroupResultSelector Shared = new FieldGroupResultSelector();
 
   internal FieldGroupResultSelector() {
@@ -255,7 +255,7 @@ internal sealed class FieldGroupResultSelector : FSharpFunc<FSharpList<SyntaxTra
 /// Wraps a query's elements in a single QueryElements node. That node is always written, even when
 /// the element list is empty, and each element is linked from it by an Element edge.
 /// </summary>
-internal sealed class QueryElementsTranslation : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<QueryElement, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+internal sealed class QueryElementsTranslation : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<QueryElement, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
   public ICodeGraphWriter graphWriter;
 
   internal QueryElementsTranslation(ICodeGraphWriter graphWriter) {
@@ -285,7 +285,7 @@ internal sealed class EmptyStepNodesList : FSharpFunc<FSharpList<SyntaxTranslati
 /// <summary>
 /// Joins two query-element results in order, with the first list's nodes before the second's.
 /// </summary>
-internal sealed class QueryElementConcatenation : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<QueryElement, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<QueryElement, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>> {
+internal sealed class QueryElementConcatenation : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<QueryElement, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<QueryElement, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>> {
   internal static readonly QueryElementConcatenation Shared = new QueryElementConcatenation();
 
   internal QueryElementConcatenation() {
@@ -301,7 +301,7 @@ internal sealed class QueryElementConcatenation : FSharpFunc<FSharpList<SyntaxTr
 /// Passes the folded abstract query element result through unchanged. This stateless function is
 /// shared as a singleton.
 /// </summary>
-internal sealed class AbstractQueryElementResultSelector : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<S.AbstractQueryElement, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+internal sealed class AbstractQueryElementResultSelector : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<S.AbstractQueryElement, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
   internal static readonly AbstractQueryElementResultSelector Shared = new AbstractQueryElementResultSelector();
 
   internal AbstractQueryElementResultSelector() {
@@ -339,7 +339,7 @@ internal sealed class TableEdgeWriter3 : Microsoft.FSharp.Core.FSharpFunc<int, M
 /// reference, links its nested elements, attaches its properties, and returns one QueryElement
 /// node.
 /// </summary>
-internal sealed class QueryElementDeclaration : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Identifier, ObjectReference, Vallavan.Folder.Folded<QueryElement, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<Property, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>> {
+internal sealed class QueryElementDeclaration : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Identifier, ObjectReference, Vallavan.Folder.Folded<QueryElement, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<Property, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>> {
   public int currentObject;
   public ICodeGraphWriter graphWriter;
   public BuildContext context;
@@ -369,7 +369,7 @@ internal sealed class QueryElementDeclaration : FSharpFunc<FSharpList<SyntaxTran
     return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(dataItemId, SyntaxKind.QueryElement));
   }
 }
-internal sealed partial class FieldDeclarationWithOptionBuilder : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Identifier, Vallavan.Folder.Folded<FSharpOption<Identifier>, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<Property, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>> {
+internal sealed partial class FieldDeclarationWithOptionBuilder : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Identifier, Vallavan.Folder.Folded<FSharpOption<Identifier>, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<Property, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>> {
   public ICodeGraphWriter graphWriter;
   public GraphDetailingOptions detailingOptions;
   public Dictionary<int, int> declarationIndex;

@@ -4,13 +4,13 @@ using System.Collections.Immutable;
 using System.Linq;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using Microsoft.FSharp.Core.OptimizedClosures;
+
 using Vallavan.Folder;
 using Vallavan.Syntax;
 
 namespace Vallavan.Graph {
   static public partial class WorkspaceCodeGraphTranslations {
-    sealed internal partial class IdentifierOptionCollector : FSharpFunc<FSharpList<SyntaxTranslation.Step>, TypeDefinition, Folded<FSharpList<FSharpOption<Identifier>>, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+    sealed internal partial class IdentifierOptionCollector : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, TypeDefinition, Folded<FSharpList<FSharpOption<Identifier>>, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> ctx, TypeDefinition td, Folded<FSharpList<FSharpOption<Identifier>>, ImmutableList<SyntaxNode>> valuesacc, ImmutableArray<Position> p) {
         // The type definition itself is ignored here. Only the results already folded from the
         // identifier options are forwarded.
@@ -20,7 +20,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class EmptyOptionValue : FSharpFunc<FSharpList<SyntaxTranslation.Step>, OptionValue, ImmutableList<SyntaxNode>> {
+    sealed internal class EmptyOptionValue : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, OptionValue, ImmutableList<SyntaxNode>> {
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> ctx, OptionValue idOpt) {
         // Option values contribute no nodes to the graph.
         return ResultCollection.empty;
@@ -29,7 +29,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class IdentifierListMerger : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Folded<FSharpOption<Identifier>, ImmutableList<SyntaxNode>>, Folded<FSharpList<FSharpOption<Identifier>>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>> {
+    sealed internal class IdentifierListMerger : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Folded<FSharpOption<Identifier>, ImmutableList<SyntaxNode>>, Folded<FSharpList<FSharpOption<Identifier>>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>> {
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> ctx, Folded<FSharpOption<Identifier>, ImmutableList<SyntaxNode>> idacc, Folded<FSharpList<FSharpOption<Identifier>>, ImmutableList<SyntaxNode>> idsacc) {
         var idResults = idacc.Result;
         var idsResults = idsacc.Result;
@@ -41,7 +41,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class TypeListPassthrough : FSharpFunc<FSharpList<SyntaxTranslation.Step>, TypeDefinition, FSharpList<int>, Folded<TypeDefinition, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+    sealed internal class TypeListPassthrough : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, TypeDefinition, FSharpList<int>, Folded<TypeDefinition, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, TypeDefinition typeDef, FSharpList<int> dimensions, Folded<TypeDefinition, ImmutableList<SyntaxNode>> etacc, ImmutableArray<Position> positions) {
         // The element type's folded results are forwarded unchanged. The dimension list adds no
         // node of its own.
@@ -51,7 +51,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class DictionaryNodeWriter : FSharpFunc<FSharpList<SyntaxTranslation.Step>, TypeDefinition, Folded<TypeDefinition, ImmutableList<SyntaxNode>>, Folded<TypeDefinition, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+    sealed internal class DictionaryNodeWriter : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, TypeDefinition, Folded<TypeDefinition, ImmutableList<SyntaxNode>>, Folded<TypeDefinition, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
       public ICodeGraphWriter graphWriter;
       public GraphDetailingOptions detailingOptions;
       internal DictionaryNodeWriter(ICodeGraphWriter graphWriter, GraphDetailingOptions detailingOptions) {
@@ -87,7 +87,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class ListNodeWriter : FSharpFunc<FSharpList<SyntaxTranslation.Step>, TypeDefinition, Folded<TypeDefinition, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+    sealed internal class ListNodeWriter : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, TypeDefinition, Folded<TypeDefinition, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
       public ICodeGraphWriter graphWriter;
       public GraphDetailingOptions detailingOptions;
       internal ListNodeWriter(ICodeGraphWriter graphWriter, GraphDetailingOptions detailingOptions) {
@@ -113,7 +113,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class TypeDefinitionNodeBuilder : FSharpFunc<FSharpList<SyntaxTranslation.Step>, TypeDefinition, ImmutableList<SyntaxNode>> {
+    sealed internal class TypeDefinitionNodeBuilder : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, TypeDefinition, ImmutableList<SyntaxNode>> {
       public int currentObject;
       public ICodeGraphWriter graphWriter;
       public BuildContext context;
@@ -136,7 +136,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class AnnotationNodeWriter : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Identifier, Folded<Expression, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+    sealed internal class AnnotationNodeWriter : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Identifier, Folded<Expression, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
       public ICodeGraphWriter graphWriter;
       public GraphDetailingOptions detailingOptions;
       internal AnnotationNodeWriter(ICodeGraphWriter graphWriter, GraphDetailingOptions detailingOptions) {
@@ -158,7 +158,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class AnnotationListMerger : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Folded<Annotation, ImmutableList<SyntaxNode>>, Folded<FSharpList<Annotation>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>> {
+    sealed internal class AnnotationListMerger : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Folded<Annotation, ImmutableList<SyntaxNode>>, Folded<FSharpList<Annotation>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>> {
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Folded<Annotation, ImmutableList<SyntaxNode>> aacc, Folded<FSharpList<Annotation>, ImmutableList<SyntaxNode>> asacc) {
         var annotationResults = aacc.Result;
         var annotationsResults = asacc.Result;
@@ -179,7 +179,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class PermissionListMerger : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Folded<Permission, ImmutableList<SyntaxNode>>, Folded<Permission, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+    sealed internal class PermissionListMerger : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Folded<Permission, ImmutableList<SyntaxNode>>, Folded<Permission, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
             /// <summary>
             /// Both permission sub-results are concatenated, first before second. The positions are
             /// not used.
@@ -211,7 +211,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class PermissionNodeWriter : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Property, PermissionInfo, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+    sealed internal class PermissionNodeWriter : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Property, PermissionInfo, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
       public int currentObject;
       public ICodeGraphWriter graphWriter;
       public BuildContext context;
@@ -251,7 +251,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class PropertyListMerger : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Folded<Property, ImmutableList<SyntaxNode>>, Folded<Property, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+    sealed internal class PropertyListMerger : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Folded<Property, ImmutableList<SyntaxNode>>, Folded<Property, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
             /// <summary>
             /// Property results are concatenated in order, first then second, and positions are
             /// ignored.
@@ -265,7 +265,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class EmptyPropertyResult : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Property, Identifier, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+    sealed internal class EmptyPropertyResult : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Property, Identifier, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Property property, Identifier id, ImmutableArray<Position> positions) {
         // This property shape never yields graph nodes, regardless of options.
         return ResultCollection.empty;
@@ -274,7 +274,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class PropertyValueNodeWriter : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Property, Identifier, string, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+    sealed internal class PropertyValueNodeWriter : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Property, Identifier, string, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
       public ICodeGraphWriter graphWriter;
       public GraphDetailingOptions detailingOptions;
       internal PropertyValueNodeWriter(ICodeGraphWriter graphWriter, GraphDetailingOptions detailingOptions) {
@@ -295,7 +295,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class PropertyTextNodeWriter : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Property, Identifier, string, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+    sealed internal class PropertyTextNodeWriter : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Property, Identifier, string, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
       public ICodeGraphWriter graphWriter;
       public GraphDetailingOptions detailingOptions;
       internal PropertyTextNodeWriter(ICodeGraphWriter graphWriter, GraphDetailingOptions detailingOptions) {
@@ -314,7 +314,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class PropertyStringListWriter : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Property, Identifier, FSharpList<string>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
+    sealed internal class PropertyStringListWriter : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Property, Identifier, FSharpList<string>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
       public ICodeGraphWriter graphWriter;
       public GraphDetailingOptions detailingOptions;
       internal PropertyStringListWriter(ICodeGraphWriter graphWriter, GraphDetailingOptions detailingOptions) {
@@ -335,7 +335,7 @@ namespace Vallavan.Graph {
     }
     
     [Serializable]
-    sealed internal class PropertyInvokeState : FSharpFunc<FSharpList<SyntaxTranslation.Step>, Property, Identifier, string, FSharpOption<LabelAttributes>, FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>>> {
+    sealed internal class PropertyInvokeState : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Property, Identifier, string, FSharpOption<LabelAttributes>, FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>>> {
       public ICodeGraphWriter graphWriter;
       public GraphDetailingOptions detailingOptions;
       internal PropertyInvokeState(ICodeGraphWriter graphWriter, GraphDetailingOptions detailingOptions) {
