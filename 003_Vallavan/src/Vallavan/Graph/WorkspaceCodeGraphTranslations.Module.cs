@@ -87,14 +87,16 @@ public static partial class WorkspaceCodeGraphTranslations
         foreach (var n in nodes) cct(flowExpressionIndex, id, n.Id);
     }
 
-    /// <summary>Calls back with the symbol an object reference names, when the workspace has it.</summary>
+    /// <summary>Calls back with the symbol an object reference names, when the workspace has it. A
+    /// query data item or an xmlport instance names a table.</summary>
     internal static void cde(int currentObject, BuildContext context, ObjectReference reference, FSharpFunc<int, Unit> onSymbol)
     {
+        var type = reference.Type is ObjectType.DataItem or ObjectType.Instance ? ObjectType.Table : reference.Type;
         var found = reference.Reference switch
         {
-            Reference.NameReference n when context.SymbolsByName.TryGetValue(reference.Type, out var names)
+            Reference.NameReference n when context.SymbolsByName.TryGetValue(type, out var names)
                 && names.TryGetValue(n.Item.Identifiers[^1].Name, out var s) => s,
-            Reference.IdReference i when context.SymbolsById.TryGetValue(new TypeId(reference.Type, i.Item), out var s) => s,
+            Reference.IdReference i when context.SymbolsById.TryGetValue(new TypeId(type, i.Item), out var s) => s,
             _ => (int?)null,
         };
         if (found is int symbol) onSymbol.Invoke(symbol);
