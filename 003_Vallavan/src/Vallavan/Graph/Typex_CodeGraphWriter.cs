@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Syntax;
@@ -59,11 +60,16 @@ namespace Vallavan.Graph
         public static int WriteIdentifier(ICodeGraphWriter w, Identifier id, FSharpValueOption<string> v, FSharpOption<LabelAttributes> a) => dcz(w, id, v, a);
         public static int WriteIdentifierEqualsString(ICodeGraphWriter w, IdentifierEqualsString x) => Named(w, NodeLabel.Label, x.Identifier, x.Value);
         public static int NewIdentifierEqualsStringNode(ICodeGraphWriter w, IdentifierEqualsString x) => WriteIdentifierEqualsString(w, x);
-        public static int dev(ICodeGraphWriter w, PermissionInfo p) => Node(w, NodeLabel.Permission, Text(p.Object), p.Permissions, p.ObjectType.ToString());
+        public static int dev(ICodeGraphWriter w, PermissionInfo p) => Node(w, NodeLabel.Permission, p.Object?.Value switch
+        {
+            Reference.NameReference n => string.Join(".", n.Item.Identifiers.Select(i => i.Name)),
+            Reference.IdReference i => i.Item.ToString(),
+            _ => "*",
+        }, p.Permissions, p.ObjectType.ToString());
         public static int der(ICodeGraphWriter w, FilterExpression f) => Node(w, NodeLabel.ConditionFilter);
         public static int dep(ICodeGraphWriter w, FSharpOption<FieldFilterExpressionExtra> x) => Node(w, NodeLabel.ConditionField, type: Text(x));
         public static int deq(ICodeGraphWriter w, Identifier id) => Named(w, NodeLabel.ConditionDataItemField, id);
-        public static int des(ICodeGraphWriter w, CalcMethod c, bool negated) => Node(w, NodeLabel.CalcFormula, value: negated ? "-" : null, type: c.Tag.ToString());
+        public static int des(ICodeGraphWriter w, CalcMethod c, bool negated) => Node(w, NodeLabel.CalcFormula, value: negated ? "-" : null, type: new[] { "Average", "Count", "Exist", "Lookup", "Max", "Min", "Sum" }[c.Tag]);
         public static int deu(ICodeGraphWriter w, SortDirection d) => Node(w, NodeLabel.SortOrder, type: d.ToString());
         public static int det(ICodeGraphWriter w, FSharpOption<SortDirection> d) => Node(w, NodeLabel.SortOrder, type: Text(d));
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-
 using Vallavan.Folder;
 using Vallavan.Semantics;
 using Vallavan.Syntax;

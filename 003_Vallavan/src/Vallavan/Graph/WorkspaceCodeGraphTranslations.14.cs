@@ -1,15 +1,11 @@
-
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Folder;
-
-
 using Vallavan.Syntax;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
-
 
 namespace Vallavan.Graph;
 

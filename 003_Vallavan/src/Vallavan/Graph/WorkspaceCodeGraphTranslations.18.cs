@@ -3,10 +3,7 @@ using System.Diagnostics;
 using Vallavan.Folder;
 using Vallavan.Syntax;
 using Vallavan.Workspace;
-
 using static SyntaxTranslation;
-
-
 
 namespace Vallavan.Graph {
     public static partial class WorkspaceCodeGraphTranslations {

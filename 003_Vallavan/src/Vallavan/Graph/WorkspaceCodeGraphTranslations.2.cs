@@ -7,12 +7,11 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using Vallavan.Workspace;
 using Vallavan;
 using Vallavan.Folder;
 using Vallavan.Graph;
 using Vallavan.Syntax;
-
+using Vallavan.Workspace;
 using AssignOperator = Vallavan.Syntax.AssignOperator;
 using Expression = Vallavan.Syntax.Expression;
 using Statement = Vallavan.Syntax.Statement;
@@ -28,7 +27,8 @@ public static partial class WorkspaceCodeGraphTranslations
     [Serializable]
     public class UnmappedResultException : Exception
     {
-        internal SyntaxNode syntaxNode; public UnmappedResultException(SyntaxNode n) { syntaxNode = n; } public UnmappedResultException() {}
+        internal SyntaxNode syntaxNode;
+        public UnmappedResultException(SyntaxNode syntaxNode) { this.syntaxNode = syntaxNode; }
         public override string ToString() => $"Folding result of SyntaxNode {{ Id = {syntaxNode.Id}; Kind = {Enum.GetName(typeof(SyntaxKind), syntaxNode.Kind)}}} was not mapped";
     }
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-
 using Vallavan.Syntax;
 using S = Vallavan.Syntax;
 
