@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
+using System.Linq;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Vallavan.Folder;
@@ -132,9 +133,13 @@ public static partial class WorkspaceCodeGraphTranslations
     internal static void cdg(int currentObject, BuildContext context, FSharpFunc<int, Unit> k) => ForEach(context.Interfaces, currentObject, k);
     internal static void registerObject(int o, BuildContext c, FSharpFunc<int, Unit> k) => cdg(o, c, k);
 
-    /// <summary>The Statement edges (with Flow) from a block or a branch to its statements.</summary>
-    internal static void WriteBlockBody(ICodeGraphWriter w, GraphDetailingOptions o, Folded<Statement, N> statements, int node) =>
-        ccy(w, o, node, statements.Result, SyntaxKind.Statement, EdgeLabel.Statement, FlowOptions.Write);
+    /// <summary>The Statement edges from a block, a branch or a body to its statements, and a Flow
+    /// edge to the first one (the statements flow on from one to the next).</summary>
+    internal static void WriteBlockBody(ICodeGraphWriter w, GraphDetailingOptions o, Folded<Statement, N> statements, int node)
+    {
+        ccz(w, node, statements.Result, SyntaxKind.Statement, EdgeLabel.Statement);
+        if (o.ExpressionEvaluationOrder) ccz(w, node, statements.Result.Take(1).ToImmutableList(), SyntaxKind.Statement, EdgeLabel.Flow);
+    }
 
     internal static void WriteOptionalStatement(ICodeGraphWriter w, GraphDetailingOptions o, Folded<Statement, N> statement, int node) => WriteBlockBody(w, o, statement, node);
 
@@ -147,11 +152,11 @@ public static partial class WorkspaceCodeGraphTranslations
     }
 
     /// <summary>The edges from a procedure or trigger to its body: Variable edges to its local
-    /// variables, Statement edges (with Flow) to its statements.</summary>
+    /// variables, and its statements as a block's.</summary>
     internal static void cdc(ICodeGraphWriter w, GraphDetailingOptions o, Folded<Body, N> body, int node)
     {
         ccz(w, node, body.Result.RemoveAll(n => n.Kind != SyntaxKind.Variable), SyntaxKind.Variable, EdgeLabel.Variable);
-        ccy(w, o, node, body.Result.RemoveAll(n => n.Kind == SyntaxKind.Variable), SyntaxKind.Statement, EdgeLabel.Statement, FlowOptions.Write);
+        WriteBlockBody(w, o, new(body.Source.Item2, body.Result.RemoveAll(n => n.Kind == SyntaxKind.Variable)), node);
     }
 
     /// <summary>The Value nodes of an option list property, one per named value.</summary>
