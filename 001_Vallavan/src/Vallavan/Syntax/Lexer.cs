@@ -28,8 +28,8 @@ namespace Vallavan.Syntax
         }
 
         /// <summary>The tokens of a stretch of text (a property value), with positions in the whole text; no property or preprocessor lexing.</summary>
-        internal static ImmutableArray<LexToken> TokenizeSpan(string text, Position at, int length) =>
-            new Scanner(text, at.StartIndex, at.StartIndex + length, at.Line, at.Column, null, properties: false).Run();
+        internal static ImmutableArray<LexToken> TokenizeSpan(string value, Position at) =>
+            new Scanner(value, 0, value.Length, at.Line, at.Column, null, properties: false) { shift = at.StartIndex }.Run();
 
         /// <summary>The position just past the text, where T_EOF stands.</summary>
         public static Position EndOf(string text)
@@ -75,6 +75,8 @@ namespace Vallavan.Syntax
             private readonly Stack<(bool Outer, bool Taken)> conditions = new();
             private bool active = true;
             private int pos, line, column;
+            // Where the text starts in the whole source (a property value is lexed on its own).
+            internal int shift;
             private bool lineStart = true;
 
             public Scanner(string text, int start, int end, int line, int column, HashSet<string> defined, bool properties)
@@ -90,7 +92,7 @@ namespace Vallavan.Syntax
 
             private char At(int offset) => pos + offset < end ? text[pos + offset] : '\0';
 
-            private Position Here => new(pos, pos, line, column);
+            private Position Here => new(pos + shift, pos + shift, line, column);
 
             private void Advance(int count = 1)
             {
@@ -102,7 +104,7 @@ namespace Vallavan.Syntax
             }
 
             private void Add(Parser.token token, Position start) =>
-                tokens.Add(new LexToken(token, start with { StopIndex = Math.Max(start.StartIndex, pos - 1) }));
+                tokens.Add(new LexToken(token, start with { StopIndex = Math.Max(start.StartIndex, pos + shift - 1) }));
 
             public ImmutableArray<LexToken> Run()
             {

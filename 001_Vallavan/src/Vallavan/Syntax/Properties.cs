@@ -8,7 +8,7 @@ namespace Vallavan.Syntax
 {
     /// <summary>
     /// Which converter lexes the value of which property. The token kind says how the value is
-    /// parsed (see AlParser.Properties); a name not listed is lexed as a plain literal. A property
+    /// parsed (see AlObjectParser.Properties); a name not listed is lexed as a plain literal. A property
     /// that names objects has the object kind here too.
     /// </summary>
     internal static class Properties
