@@ -1,0 +1,4 @@
+interface "Sample Notifier"
+{
+    procedure Notify(Message: Text);
+}

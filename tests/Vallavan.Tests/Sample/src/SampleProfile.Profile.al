@@ -1,0 +1,6 @@
+profile "Sample Profile"
+{
+    Caption = 'Sample Profile';
+    RoleCenter = "Base Role Center";
+    Customizations = "Sample Card Customization";
+}
