@@ -2,7 +2,10 @@ using System.Collections;
 using System.Collections.Immutable;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Vallavan.ALParser.Common;
+using Vallavan.FileSystem;
 using Vallavan.Syntax;
+using Vallavan.Workspace;
 using Xunit;
 
 namespace Vallavan.Tests;
@@ -35,37 +38,39 @@ public class AlParserCodeTests
     [Fact]
     public void ParsesCodeunitMembers()
     {
-        var c = Cursor("""
-            var
-                Customer: Record Customer temporary;
-                Count, Total: Integer;
-                Msg: Label 'Hello %1', Comment = '%1 = name', Locked = true;
-            [Scope('OnPrem')]
-            internal procedure Sum(var Values: List of [Decimal]; Limit: Code[20]) Result: Decimal
-            var
-                i: Integer;
-            begin
-            end;
-            [EventSubscriber(ObjectType::Codeunit, Codeunit::"Sales-Post", 'OnAfterPostSalesDoc', '', false, false)]
-            local procedure OnAfterPost()
-            begin
-            end;
-            """);
+        var codeunit = Assert.Single(AlObjectParser.Parse("""
+            codeunit 50100 "Sales Helper"
+            {
+                var
+                    Customer: Record Customer temporary;
+                    Count, Total: Integer;
+                    Msg: Label 'Hello %1', Comment = '%1 = name', Locked = true;
+
+                [Scope('OnPrem')]
+                internal procedure Sum(var Values: List of [Decimal]; Limit: Code[20]) Result: Decimal
+                var
+                    i: Integer;
+                begin
+                end;
+
+                [EventSubscriber(ObjectType::Codeunit, Codeunit::"Sales-Post", 'OnAfterPostSalesDoc', '', false, false)]
+                local procedure OnAfterPost()
+                begin
+                end;
+            }
+            """, null, null));
         Assert.Equal(
-            "[VariableDeclarations(None, Seq((Variable([], Customer, Object(ObjectReference(Table, NameReference(QualifiedName([Customer]))), True), Global), Global), "
+            "Codeunit(50100, Sales Helper, [], (Empty, ([VariableDeclarations(None, "
+            + "Seq((Variable([], Customer, Object(ObjectReference(Table, NameReference(QualifiedName([Customer]))), True), Global), Global), "
             + "(Seq((Variable([], Count, Simple(Integer, None), Global), Global), (Seq((Variable([], Total, Simple(Integer, None), Global), Global), "
-            + "(Variable([], Msg, Label(Hello %1, LabelAttributes(%1 = name, True, None)), Global), Global)), Global)), Global)))]",
-            Show(CodeParser.ParseVarSections(c)));
-        Assert.Equal(
-            "Procedure(Internal, [Annotation(Scope, StringLiteral(OnPrem))], Sum, "
+            + "(Variable([], Msg, Label(Hello %1, LabelAttributes(%1 = name, True, None)), Global), Global)), Global)), Global)))], "
+            + "Seq(Procedure(Internal, [Annotation(Scope, StringLiteral(OnPrem))], Sum, "
             + "Seq(Parameter(ByReference, Values, List(Simple(Decimal, None))), Parameter(ByValue, Limit, Simple(Code, 20))), "
-            + "ReturnType(Result, Simple(Decimal, None)), (VariableDeclarations(None, Variable([], i, Simple(Integer, None), Local)), Block(Empty)))",
-            Show(CodeParser.ParseProcedure(c)));
-        Assert.Equal(
-            "Procedure(Local, [Annotation(EventSubscriber, Sequence(Binary(ObjectType, Scope, Codeunit), Sequence(Binary(Codeunit, Scope, Sales-Post), "
-            + "Sequence(StringLiteral(OnAfterPostSalesDoc), Sequence(StringLiteral(), Sequence(False, False))))))], OnAfterPost, Empty, None, (None, Block(Empty)))",
-            Show(CodeParser.ParseProcedure(c)));
-        Assert.True(c.AtEnd);
+            + "ReturnType(Result, Simple(Decimal, None)), (VariableDeclarations(None, Variable([], i, Simple(Integer, None), Local)), Block(Empty))), "
+            + "Procedure(Local, [Annotation(EventSubscriber, Sequence(Binary(ObjectType, Scope, Codeunit), Sequence(Binary(Codeunit, Scope, Sales-Post), "
+            + "Sequence(StringLiteral(OnAfterPostSalesDoc), Sequence(StringLiteral(), Sequence(False, False))))))], OnAfterPost, Empty, None, (None, Block(Empty)))), "
+            + "Empty)))",
+            Show(codeunit));
     }
 
     [Fact]
@@ -110,6 +115,29 @@ public class AlParserCodeTests
             Expr("(a + b) div Rec.Field.Count()"));
         Assert.Equal("Binary(ArrayLookup(Values, Sequence(i, Integer(2))), Modulo, Binary(Page, Scope, Customer Card))", Expr("Values[i, 2] mod Page::\"Customer Card\""));
         Assert.Equal("Conditional(Binary(a, Greater, Literal(1.5)), StringLiteral(x), Invocation(Format, a))", Expr("a > 1.5 ? 'x' : Format(a)"));
+    }
+
+    private static CompilationUnitFile ParseFile(string text) =>
+        CompilationUnitParsers.defaultParser(PathComparison.Platform, Serilog.Core.Logger.None,
+            new SourceFileInfo(new FileStamp(new FilePath("Objects.al"), null, DateTimeOffset.Now, text.Length, DateTimeOffset.Now), Guid.Empty, text), null, null);
+
+    [Fact]
+    public void DefaultParserFindsEachObjectWithItsSpan()
+    {
+        var text = "codeunit 50100 First\n{\n}\n\ntable 50101 \"Second Table\"\n{\n    fields { }\n}\n";
+        var unit = ParseFile(text);
+        Assert.Equal(CompilationUnitType.Al, unit.Type);
+        Assert.Equal(["Codeunit First 0 (1,1) 23 (3,1)", "Table Second Table 26 (5,1) 70 (8,1)"], unit.Info.ResultValue.Objects.Select(o =>
+            $"{o.Object.Type} {Typex_Reference.TryName(o.Object.Reference).Item} {o.Start.StartIndex} ({o.Start.Line},{o.Start.Column}) {o.Stop.StopIndex} ({o.Stop.Line},{o.Stop.Column})"));
+    }
+
+    [Fact]
+    public void DefaultParserTurnsASyntaxErrorIntoAnAlParseException()
+    {
+        var unit = ParseFile("codeunit 50100 Broken\n{\n    procedure P()\n    begin\n        x := ;\n    end;\n}\n");
+        var error = Assert.Single(Assert.IsType<AlParseException>(unit.Info.ErrorValue).ParseErrors);
+        Assert.Equal("(5,14): expression expected", error.ShortMessage());
+        Assert.EndsWith("        x := ;\n             ^", error.LongMessage("Compilation unit error."));
     }
 
     [Fact]
