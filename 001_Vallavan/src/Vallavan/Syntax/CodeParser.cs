@@ -62,7 +62,7 @@ namespace Vallavan.Syntax
 
         /// <summary>An object named by number or by (qualified) name.</summary>
         public static Reference ParseReference(TokenCursor c) =>
-            c.Token is T.T_INT i ? Reference.NewIdReference(((T.T_INT)c.Next().Token).Item) : Reference.NewNameReference(ParseQualifiedName(c));
+            c.Token is T.T_INT ? Reference.NewIdReference(((T.T_INT)c.Next().Token).Item) : Reference.NewNameReference(ParseQualifiedName(c));
 
         private static int ParseInt(TokenCursor c) =>
             c.Token is T.T_INT ? ((T.T_INT)c.Next().Token).Item : throw c.Error("integer expected");
