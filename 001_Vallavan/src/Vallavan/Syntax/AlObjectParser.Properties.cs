@@ -46,13 +46,13 @@ namespace Vallavan.Syntax
                 T.T_PROPERTYTYPE_PAGEFIELDREFERENCE => new Property.PageFieldReferenceProperty(name, CodeParser.ParseExpression(v), at, ps),
                 T.T_PROPERTYTYPE_INT32LITERAL => new Property.IntegerProperty(name, Int(v), ps),
                 T.T_PROPERTYTYPE_ENUMLITERAL or T.T_PROPERTYTYPE_IMAGE or T.T_PROPERTYTYPE_LABELORENUMLITERAL =>
-                    new Property.EnumLiteralProperty(name, CodeParser.ParseIdentifier(v), ps),
+                    new Property.EnumLiteralProperty(name, Word(v), ps),
                 T.T_PROPERTYTYPE_STRINGLITERAL when v.Token is T.T_STRING => new Property.StringLiteralProperty(name, ((T.T_STRING)v.Next().Token).Item, ps),
                 T.T_PROPERTYTYPE_COMMASEPARATEDSTRINGS => new Property.StringListProperty(name, List(v, () => String(v)), ps),
                 T.T_PROPERTYTYPE_COMMASEPARATEDIDENTIFIERORLITERAL => new Property.StringListProperty(name, List(v, () => v.Token is T.T_STRING ? String(v) : CodeParser.ParseIdentifier(v).Name), ps),
                 T.T_PROPERTYTYPE_OPTIONVALUES => new Property.OptionValuesProperty(name, OptionValues(v), ps),
                 T.T_PROPERTYTYPE_COMMASEPARATEDFIELDS or T.T_PROPERTYTYPE_COMMASEPARATEDENUMLITERALS =>
-                    new Property.FieldListProperty(name, List(v, () => CodeParser.ParseIdentifier(v)), ps),
+                    new Property.FieldListProperty(name, List(v, () => Word(v)), ps),
                 T.T_PROPERTYTYPE_REFERENCE => new Property.ObjectReferenceProperty(name, new ObjectReference(Properties.ReferencedType(name.Name), CodeParser.ParseReference(v)), ps),
                 T.T_PROPERTYTYPE_COMMASEPARATEDREFERENCES => new Property.ObjectReferencesProperty(name,
                     List(v, () => new ObjectReference(Properties.ReferencedType(name.Name), CodeParser.ParseReference(v))), ps),
@@ -76,6 +76,14 @@ namespace Vallavan.Syntax
         /// <summary>A cursor over the tokens of a property token's raw value.</summary>
         private static TokenCursor ValueCursor(LexToken value) =>
             new(Lexer.TokenizeSpan(((T.Valued<string>)value.Token).Item, value.Position), value.Position with { StartIndex = value.Position.StopIndex + 1 });
+
+        /// <summary>A name in a property value, where any keyword is a name too (Access = Internal).</summary>
+        private static Identifier Word(TokenCursor c)
+        {
+            var keyword = Lexer.KeywordName(c.Token);
+            if (keyword == null) return CodeParser.ParseIdentifier(c);
+            return new Identifier(char.ToUpperInvariant(keyword[0]) + keyword.Substring(1), c.Next().Position);
+        }
 
         private static X Equal<X>(TokenCursor c, Func<X> value)
         {
@@ -134,7 +142,7 @@ namespace Vallavan.Syntax
                     default: throw new SyntaxErrorException("Comment, Locked or MaxLength expected", attribute.Position);
                 }
             }
-            return comment == null && locked == null && maxLength == null ? null : new LabelAttributes(comment, locked, maxLength);
+            return comment == null && locked == null && maxLength == null ? null : FSharpOption<LabelAttributes>.Some(new LabelAttributes(comment, locked, maxLength));
         }
 
         /// <summary>ENU='…', DEU='…'.</summary>
@@ -145,7 +153,7 @@ namespace Vallavan.Syntax
         private static FSharpList<FSharpOption<Identifier>> OptionValues(TokenCursor c)
         {
             var list = new List<FSharpOption<Identifier>>();
-            do list.Add(c.Is(T.T_COMMA) || c.Is(T.T_EOF) ? null : CodeParser.ParseIdentifier(c)); while (c.Accept(T.T_COMMA));
+            do list.Add(c.Is(T.T_COMMA) || c.Is(T.T_EOF) ? null : FSharpOption<Identifier>.Some(Word(c))); while (c.Accept(T.T_COMMA));
             return ListModule.OfSeq(list);
         }
 

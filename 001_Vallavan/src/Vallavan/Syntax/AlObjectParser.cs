@@ -630,7 +630,7 @@ namespace Vallavan.Syntax
                 if (AddPositioning(c.Token) is { } added)
                 {
                     c.Next();
-                    var anchor = c.Is(T.T_LPAR) ? ParenthesizedName(c) : null;
+                    var anchor = c.Is(T.T_LPAR) ? FSharpOption<Identifier>.Some(ParenthesizedName(c)) : null;
                     change = add(added, anchor, ListModule.OfSeq(Items(c, view)), keyword);
                 }
                 else if (MovePositioning(c.Token) is { } moved)
@@ -832,7 +832,7 @@ namespace Vallavan.Syntax
                 var (name, field) = Parenthesized(c, () =>
                 {
                     var n = CodeParser.ParseIdentifier(c);
-                    return (n, c.Accept(T.T_SEMICOLON) ? CodeParser.ParseIdentifier(c) : null);
+                    return (n, c.Accept(T.T_SEMICOLON) ? FSharpOption<Identifier>.Some(CodeParser.ParseIdentifier(c)) : null);
                 });
                 element = new AbstractQueryElement.Column(name, field, OptionalPropertyBlock(c));
             }

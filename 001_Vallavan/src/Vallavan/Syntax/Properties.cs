@@ -26,7 +26,7 @@ namespace Vallavan.Syntax
             (Vallavan.Syntax.LexerHelper.Converter_172_6.Instance, "InitValue"),
             (Vallavan.Syntax.LexerHelper.Converter_172_3.Instance, "ObsoleteReason ObsoleteTag HelpLink Source StyleSheet EntityName EntitySetName APIPublisher APIGroup APIVersion Url LayoutFile RDLCLayout WordLayout ExcelLayout ShortCutKey ExternalName ExternalSchema NodeName ContextSensitiveHelpPage Description"),
             (Vallavan.Syntax.LexerHelper.Converter_165.Instance, "Scripts StartupScript RecreateScript RefreshScript StyleSheets Images ContextSensitiveHelp"),
-            (Vallavan.Syntax.LexerHelper.Converter_169.Instance, "DataCaptionFields LookupPageFields DrillDownPageFields SumIndexFields CalcFields IncludedFields AutoCalcFields"),
+            (Vallavan.Syntax.LexerHelper.Converter_169.Instance, "DataCaptionFields LookupPageFields DrillDownPageFields SumIndexFields CalcFields IncludedFields AutoCalcFields RequestFilterFields"),
             (Vallavan.Syntax.LexerHelper.Converter_142_5.Instance, "SourceTable TableNo CardPageId CardPageID LookupPageId LookupPageID DrillDownPageId DrillDownPageID ChartPartID ProfileID RoleCenter DataItemTable"),
             (Vallavan.Syntax.LexerHelper.Converter_142_8.Instance, "RunObject"),
             (Vallavan.Syntax.LexerHelper.Converter_166.Instance, "TableFilter DataItemTableFilter"),
