@@ -21,7 +21,8 @@ namespace Vallavan.Syntax
         public static ImmutableArray<LexToken> Tokenize(string text, FSharpSet<PreprocessorSymbol> symbols, FSharpList<CompilerDirective> directives)
         {
             var defined = new HashSet<string>((symbols ?? SetModule.Empty<PreprocessorSymbol>()).Select(s => s.Name), StringComparer.OrdinalIgnoreCase);
-            var scanner = new Scanner(text, 0, text.Length, 1, 1, defined, properties: true);
+            var start = text.Length > 0 && text[0] == '\uFEFF' ? 1 : 0;
+            var scanner = new Scanner(text, start, text.Length, 1, 1, defined, properties: true);
             foreach (var directive in directives ?? FSharpList<CompilerDirective>.Empty)
                 if (directive.Text.TrimStart().StartsWith('#')) scanner.Directive(directive.Text.TrimStart().Substring(1), new Position(0, 0, 1, 1));
             return scanner.Run();

@@ -22,7 +22,7 @@ namespace Vallavan.Syntax
             (Vallavan.Syntax.LexerHelper.Converter_163.Instance, "StyleExpr Style"),
             (Vallavan.Syntax.LexerHelper.Converter_172_15.Instance, "MaxLength ColumnSpan RowSpan Width Height MinimumHeight MinimumWidth MaximumHeight MaximumWidth MaxIteration Ordinal"),
             (Vallavan.Syntax.LexerHelper.Converter_172_11.Instance, "Access ObsoleteState DataClassification PageType UsageCategory TableType Subtype TestPermissions QueryType DefaultLayout FieldClass ExtendedDatatype Direction Format Encoding TextEncoding FormatEvaluate Importance RunPageMode Type DefaultRenderingLayout Method TotalsMethod PreviewMode MinOccurs MaxOccurs Occurrence SourceType TransactionType DataItemLinkReference Scope DataAccessIntent ODataEDMType GridLayout EventSubscriberInstance"),
-            (Vallavan.Syntax.LexerHelper.Converter_154.Instance, "CharAllowed MinValue MaxValue AccessByPermission AutoFormatType AutoFormatExpression CaptionClass ExternalType"),
+            (Vallavan.Syntax.LexerHelper.Converter_154.Instance, "CharAllowed MinValue MaxValue AutoFormatType AutoFormatExpression CaptionClass ExternalType"),
             (Vallavan.Syntax.LexerHelper.Converter_172_6.Instance, "InitValue"),
             (Vallavan.Syntax.LexerHelper.Converter_172_3.Instance, "ObsoleteReason ObsoleteTag HelpLink Source StyleSheet EntityName EntitySetName APIPublisher APIGroup APIVersion Url LayoutFile RDLCLayout WordLayout ExcelLayout ShortCutKey ExternalName ExternalSchema NodeName ContextSensitiveHelpPage Description"),
             (Vallavan.Syntax.LexerHelper.Converter_165.Instance, "Scripts StartupScript RecreateScript RefreshScript StyleSheets Images ContextSensitiveHelp"),
@@ -33,7 +33,7 @@ namespace Vallavan.Syntax
             (Vallavan.Syntax.LexerHelper.Converter_172_2.Instance, "TableRelation"),
             (Vallavan.Syntax.LexerHelper.Converter_160_6.Instance, "SourceTableView RunPageView DataItemTableView"),
             (global::LexerHelper.InterfaceImplementationsPropertyToken.Instance, "Implementation DefaultImplementation UnknownValueImplementation"),
-            (global::LexerHelper.CommaSeparatedReferencesPropertyToken.Instance, "IncludedPermissionSets ExcludedPermissionSets TestPermissionSets"),
+            (global::LexerHelper.CommaSeparatedReferencesPropertyToken.Instance, "IncludedPermissionSets ExcludedPermissionSets TestPermissionSets ObjectEntitlements"),
             (global::LexerHelper.DataItemLinkPropertyToken.Instance, "DataItemLink SubPageLink RunPageLink"),
             (global::LexerHelper.IntegerExpressionPropertyToken.Instance, "IndentationLevel"),
             (global::LexerHelper.MemberReferencePropertyToken.Instance, "SubPageView"),
@@ -41,7 +41,7 @@ namespace Vallavan.Syntax
             (global::LexerHelper.CommaSeparatedIdentifierEqualsStringListPropertyToken.Instance, "PromotedActionCategoriesML"),
             (global::LexerHelper.OptionValuesToken.Instance, "OptionMembers"),
             (global::LexerHelper.OrderByToken.Instance, "OrderBy"),
-            (global::LexerHelper.PermissionToken.Instance, "Permissions"),
+            (global::LexerHelper.PermissionToken.Instance, "Permissions AccessByPermission"),
             (global::LexerHelper.CommaSeparatedIdentifierOrLiteralToken.Instance, "ValuesAllowed"),
             (global::LexerHelper.PageFieldReferenceToken.Instance, "FreezeColumn"),
             (AlParser.LexYacc.LexerHelper.FiltersToken.Instance, "Filters CalcFilters"),
@@ -70,7 +70,7 @@ namespace Vallavan.Syntax
         public static ObjectType ReferencedType(string name) => name.ToLowerInvariant() switch
         {
             "sourcetable" or "tableno" or "dataitemtable" => ObjectType.Table,
-            "includedpermissionsets" or "excludedpermissionsets" or "testpermissionsets" => ObjectType.PermissionSet,
+            "includedpermissionsets" or "excludedpermissionsets" or "testpermissionsets" or "objectentitlements" => ObjectType.PermissionSet,
             "profileid" => ObjectType.Profile,
             _ => ObjectType.Page,
         };
