@@ -49,7 +49,7 @@ namespace Vallavan.Syntax
                     new Property.EnumLiteralProperty(name, Word(v), ps),
                 T.T_PROPERTYTYPE_STRINGLITERAL when v.Token is T.T_STRING => new Property.StringLiteralProperty(name, ((T.T_STRING)v.Next().Token).Item, ps),
                 T.T_PROPERTYTYPE_COMMASEPARATEDSTRINGS => new Property.StringListProperty(name, List(v, () => String(v)), ps),
-                T.T_PROPERTYTYPE_COMMASEPARATEDIDENTIFIERORLITERAL => new Property.StringListProperty(name, List(v, () => v.Token is T.T_STRING ? String(v) : CodeParser.ParseIdentifier(v).Name), ps),
+                T.T_PROPERTYTYPE_COMMASEPARATEDIDENTIFIERORLITERAL => new Property.StringListProperty(name, List(v, () => v.Token is T.T_STRING ? String(v) : v.Token is T.T_INT ? Int(v).ToString() : Word(v).Name), ps),
                 T.T_PROPERTYTYPE_OPTIONVALUES => new Property.OptionValuesProperty(name, OptionValues(v), ps),
                 T.T_PROPERTYTYPE_COMMASEPARATEDFIELDS or T.T_PROPERTYTYPE_COMMASEPARATEDENUMLITERALS =>
                     new Property.FieldListProperty(name, List(v, () => Word(v)), ps),
@@ -194,8 +194,15 @@ namespace Vallavan.Syntax
         /// <summary>ascending(A, B) or descending(C).</summary>
         private static OrderByExpression OrderBy(TokenCursor c)
         {
-            var direction = c.Accept(T.T_DESCENDING) ? SortDirection.Descending : c.Expect(T.T_ASCENDING, "ascending or descending") != null ? SortDirection.Ascending : default;
+            var direction = Direction(c);
             return new OrderByExpression(direction, Parenthesized(c, () => List(c, () => CodeParser.ParseIdentifier(c))));
+        }
+
+        private static SortDirection Direction(TokenCursor c)
+        {
+            if (c.Accept(T.T_DESCENDING)) return SortDirection.Descending;
+            c.Expect(T.T_ASCENDING, "ascending or descending");
+            return SortDirection.Ascending;
         }
 
         private static X Parenthesized<X>(TokenCursor c, Func<X> inner)
@@ -225,7 +232,7 @@ namespace Vallavan.Syntax
             var sorting = c.Accept(T.T_SORTING) ? Parenthesized(c, () => List(c, () => CodeParser.ParseIdentifier(c))) : FSharpList<Identifier>.Empty;
             FSharpOption<SortDirection> order = null;
             if (c.Accept(T.T_ORDER))
-                order = Parenthesized(c, () => c.Accept(T.T_DESCENDING) ? SortDirection.Descending : c.Expect(T.T_ASCENDING, "ascending or descending") != null ? SortDirection.Ascending : default);
+                order = Parenthesized(c, () => Direction(c));
             return new ViewExpression(sorting, order, c.Is(T.T_WHERE) ? Where(c) : FSharpList<Condition>.Empty);
         }
 
