@@ -59,7 +59,7 @@ public class WorkspaceModelTests
     }
 
     static Module NewModule(Guid id, string version, params ModuleDependency[] dependencies) =>
-        new(id, "M" + version, "P", Version.Parse(version), SetModule.OfArray(dependencies), null, null, SetModule.Empty<Vallavan.Syntax.PreprocessorSymbol>());
+        new(id, "M" + version, "P", Version.Parse(version), SetModule.OfArray(dependencies), null, null, SetModule.Empty<Vallavan.Syntax.PreprocessorSymbol>(), false, false);
 
     [Fact]
     public void RequiredModuleStatusMatchesVersionsAgainstItsConstraints()

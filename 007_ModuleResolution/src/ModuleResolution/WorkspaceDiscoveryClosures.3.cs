@@ -39,7 +39,7 @@ namespace ModuleResolution {
       public override FSharpAsync<Unit> Invoke(Unit unitVar) {
         long len;
         try {
-          FSharpOption<long> fSharpOption = Typex_IFileProvider.__nfbd9b0094ca513c519107aaa(this.@this.Options.fileProvider, this.path);
+          FSharpOption<long> fSharpOption = Vallavan.FileSystem.Typex_IFileProvider.__nfbd9b0094ca513c519107aaa(this.@this.Options.fileProvider, this.path);
           if (fSharpOption != null) {
             len = fSharpOption.Value;
           } else {

@@ -35,7 +35,7 @@ namespace ModuleResolution
                 Exception error;
                 try
                 {
-                    length = Typex_IFileProvider.FileLength(@this.Options.FileProvider, path);
+                    length = Vallavan.FileSystem.Typex_IFileProvider.FileLength(@this.Options.FileProvider, path);
                     // A missing length becomes -1 and a thrown lookup becomes -2, so later
                     // comparisons can tell "provider had no length" from "provider failed" without
                     // either matching a real non-negative size.
@@ -54,7 +54,7 @@ namespace ModuleResolution
                 DateTimeOffset today;
                 try
                 {
-                    writeTime = Typex_IFileProvider.LastWriteTime(@this.Options.FileProvider, path);
+                    writeTime = Vallavan.FileSystem.Typex_IFileProvider.LastWriteTime(@this.Options.FileProvider, path);
                     today = new DateTimeOffset(DateTime.Today);
                     // A missing write time falls back to midnight of the local current day, the
                     // same value the catch below uses, so both cases look identical downstream.

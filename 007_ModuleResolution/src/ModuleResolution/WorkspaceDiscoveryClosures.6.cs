@@ -489,7 +489,7 @@ namespace ModuleResolution
                 global::Vallavan.FileSystem.FilePath localPath = agent.LocalPath;
                 // When the provider cannot resolve the agent's local directory, the resolved
                 // module carries no package path.
-                FSharpOption<FileName> packageFile = Typex_IFileProvider.TryResolve(agent.FileProvider, FileName.NewDirectory(agent.LocalPath));
+                FSharpOption<FileName> packageFile = Vallavan.FileSystem.Typex_IFileProvider.TryResolve(agent.FileProvider, FileName.NewDirectory(agent.LocalPath));
                 FSharpOption<global::Vallavan.FileSystem.FilePath> packagePath;
                 if (packageFile == null)
                 {

@@ -83,7 +83,8 @@ public sealed class ModuleDependency : IEquatable<ModuleDependency>, IComparable
 
 /// <summary>
 /// An AL app manifest: app.json of a project, NavxManifest.xml of a package. Platform and
-/// Application are the "platform" and "application" versions the module asks for.
+/// Application are the "platform" and "application" versions the module asks for;
+/// PropagateDependencies and ShowMyCode are the manifest flags of those names.
 /// </summary>
 [Serializable]
 public sealed record Module(
@@ -94,7 +95,9 @@ public sealed record Module(
     FSharpSet<ModuleDependency> Dependencies,
     FSharpOption<Version> Platform,
     FSharpOption<Version> Application,
-    FSharpSet<PreprocessorSymbol> PreprocessorSymbols) {
+    FSharpSet<PreprocessorSymbol> PreprocessorSymbols,
+    bool PropagateDependencies,
+    bool ShowMyCode) {
     public Guid Identity => Id;
     public Guid crq => Id;
     public string crr => Name;
@@ -242,7 +245,7 @@ public sealed record RequiredModuleStatus(ResolvableVersionConstraints VersionCo
     /// (exactly, when exact).
     /// </summary>
     public bool Matches(ModuleRef moduleRef, Module module, bool exact) {
-        bool named = moduleRef is ModuleRef.ModuleId m ? m.Item == module.Id : string.Equals(module.Name, "Application", StringComparison.OrdinalIgnoreCase);
+        bool named = Typex_Module.efb(module, moduleRef);
         var resolved = VersionConstraints.Resolve;
         return named && resolved.IsOk && resolved.ResultValue.IsSatisfiedBy(module.Version, exact);
     }
@@ -337,3 +340,30 @@ public static class PrismCommitVersions {
 /// <summary>A package extracted completely into the cache.</summary>
 [Serializable]
 public sealed record PackageCommit(PackageSignature Signature, PackageCommitVersion CommitVersion, DateTimeOffset LastModified);
+
+[CompilationMapping(SourceConstructFlags.Module)]
+public static class Typex_Module {
+    public static Version GetVersion(Module module) => module.Version;
+    public static bool IsSome(Module module) => module != null;
+
+    /// <summary>The platform (Microsoft System) version the module asks for.</summary>
+    public static FSharpOption<VersionConstraint> getMicrosoftSystemDependency(Module module) =>
+        module.Platform == null ? null : VersionConstraint.Minimum(module.Platform.Value);
+
+    public static FSharpOption<VersionConstraint> getApplicationDependency(Module module) =>
+        module.Application == null ? null : VersionConstraint.Minimum(module.Application.Value);
+
+    /// <summary>True for a dependency the module declares itself (not one propagated to it).</summary>
+    public static bool isModuleImport(ModuleDependency dependency) => dependency.Magic == null;
+
+    public static bool hasPropagatedDependencies(Module module) => module.PropagateDependencies;
+
+    /// <summary>True when the package ships its source (its .al files are read instead of its symbols).</summary>
+    public static bool eev(Module module) => module.ShowMyCode;
+    public static bool eey(Module module) => hasPropagatedDependencies(module);
+    /// <summary>True when module is the one moduleRef names.</summary>
+    public static bool efb(Module module, ModuleRef moduleRef) =>
+        moduleRef is ModuleRef.ModuleId m ? m.Item == module.Id : string.Equals(module.Name, "Application", StringComparison.OrdinalIgnoreCase);
+    public static FSharpOption<VersionConstraint> efr(ModuleDependency dependency) =>
+        dependency.Version == null ? null : VersionConstraint.Minimum(dependency.Version);
+}
