@@ -111,6 +111,15 @@ public static partial class BcServiceClient
         public HttpClient client;
         public Uri url;
 
+        [DebuggerNonUserCode]
+        internal RequestEndpoint(Context @this, BcServiceInfo.ServiceEndPoint endpoint, HttpClient client, Uri url)
+        {
+            this.@this = @this;
+            this.endpoint = endpoint;
+            this.client = client;
+            this.url = url;
+        }
+
         public override FSharpAsync<FSharpOption<EndpointFailure>> Invoke(Unit unitVar)
         {
             // The request is only described here; it runs when the returned async value is started
@@ -131,6 +140,14 @@ public static partial class BcServiceClient
         public Context @this;
         public BcServiceInfo.ServiceInfo serviceInfo;
         public HttpClient client;
+
+        [DebuggerNonUserCode]
+        internal RequestCompaniesEndpoint(Context @this, BcServiceInfo.ServiceInfo serviceInfo, HttpClient client)
+        {
+            this.@this = @this;
+            this.serviceInfo = serviceInfo;
+            this.client = client;
+        }
 
         public override FSharpAsync<FSharpOption<EndpointFailure>> Invoke(Unit unitVar)
         {
