@@ -21,15 +21,16 @@ namespace Vallavan.Syntax
         public static ImmutableArray<LexToken> Tokenize(string text, FSharpSet<PreprocessorSymbol> symbols, FSharpList<CompilerDirective> directives)
         {
             var defined = new HashSet<string>((symbols ?? SetModule.Empty<PreprocessorSymbol>()).Select(s => s.Name), StringComparer.OrdinalIgnoreCase);
-            var scanner = new Scanner(text, 0, text.Length, 1, 1, defined, properties: true);
+            var start = text.Length > 0 && text[0] == '\uFEFF' ? 1 : 0;
+            var scanner = new Scanner(text, start, text.Length, 1, 1, defined, properties: true);
             foreach (var directive in directives ?? FSharpList<CompilerDirective>.Empty)
                 if (directive.Text.TrimStart().StartsWith('#')) scanner.Directive(directive.Text.TrimStart().Substring(1), new Position(0, 0, 1, 1));
             return scanner.Run();
         }
 
         /// <summary>The tokens of a stretch of text (a property value), with positions in the whole text; no property or preprocessor lexing.</summary>
-        internal static ImmutableArray<LexToken> TokenizeSpan(string text, Position at, int length) =>
-            new Scanner(text, at.StartIndex, at.StartIndex + length, at.Line, at.Column, null, properties: false).Run();
+        internal static ImmutableArray<LexToken> TokenizeSpan(string value, Position at) =>
+            new Scanner(value, 0, value.Length, at.Line, at.Column, null, properties: false) { shift = at.StartIndex }.Run();
 
         /// <summary>The position just past the text, where T_EOF stands.</summary>
         public static Position EndOf(string text)
@@ -75,6 +76,8 @@ namespace Vallavan.Syntax
             private readonly Stack<(bool Outer, bool Taken)> conditions = new();
             private bool active = true;
             private int pos, line, column;
+            // Where the text starts in the whole source (a property value is lexed on its own).
+            internal int shift;
             private bool lineStart = true;
 
             public Scanner(string text, int start, int end, int line, int column, HashSet<string> defined, bool properties)
@@ -90,7 +93,7 @@ namespace Vallavan.Syntax
 
             private char At(int offset) => pos + offset < end ? text[pos + offset] : '\0';
 
-            private Position Here => new(pos, pos, line, column);
+            private Position Here => new(pos + shift, pos + shift, line, column);
 
             private void Advance(int count = 1)
             {
@@ -102,7 +105,7 @@ namespace Vallavan.Syntax
             }
 
             private void Add(Parser.token token, Position start) =>
-                tokens.Add(new LexToken(token, start with { StopIndex = Math.Max(start.StartIndex, pos - 1) }));
+                tokens.Add(new LexToken(token, start with { StopIndex = Math.Max(start.StartIndex, pos + shift - 1) }));
 
             public ImmutableArray<LexToken> Run()
             {
