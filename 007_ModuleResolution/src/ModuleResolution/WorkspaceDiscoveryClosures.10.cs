@@ -34,7 +34,7 @@ namespace ModuleResolution
         }
 
         [Serializable]
-        internal sealed class CompleteActivityBody : FSharpFunc<Activity, FSharpAsync<Unit>>
+        internal sealed partial class CompleteActivityBody : FSharpFunc<Activity, FSharpAsync<Unit>>
         {
             public WorkspaceDiscoveryAgent @this;
 
@@ -61,7 +61,7 @@ namespace ModuleResolution
         }
 
         [Serializable]
-        internal sealed class CompleteAgentAsync : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed partial class CompleteAgentAsync : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public WorkspaceDiscoveryAgent @this;
 
@@ -199,7 +199,7 @@ namespace ModuleResolution
         }
 
         [Serializable]
-        internal sealed class RequiredModuleComparer : OptimizedClosures.FSharpFunc<KeyValuePair<ModuleRef, RequiredModuleStatus>, KeyValuePair<ModuleRef, RequiredModuleStatus>, int>
+        internal sealed partial class RequiredModuleComparer : OptimizedClosures.FSharpFunc<KeyValuePair<ModuleRef, RequiredModuleStatus>, KeyValuePair<ModuleRef, RequiredModuleStatus>, int>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public WorkspaceDiscoveryAgent @this;
@@ -356,7 +356,7 @@ namespace ModuleResolution
         }
 
         [Serializable]
-        internal sealed class DependencySatisfiesPredicate : FSharpFunc<ModuleDependency, bool>
+        internal sealed partial class DependencySatisfiesPredicate : FSharpFunc<ModuleDependency, bool>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public WorkspaceDiscoveryAgent @this;
@@ -383,7 +383,7 @@ namespace ModuleResolution
         }
 
         [Serializable]
-        internal sealed class DependencyResolvedPredicate : FSharpFunc<ModuleDependency, bool>
+        internal sealed partial class DependencyResolvedPredicate : FSharpFunc<ModuleDependency, bool>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public WorkspaceDiscoveryAgent @this;

@@ -30,7 +30,7 @@ namespace ModuleResolution {
     /// failed are parsed, and entries already parsed are skipped.
     /// </summary>
     [Serializable]
-    internal sealed class DiscoverWorkspaceFile : FSharpFunc<Unit, FSharpAsync<Unit>> {
+    internal sealed partial class DiscoverWorkspaceFile : FSharpFunc<Unit, FSharpAsync<Unit>> {
       public FilePath path;
       public FSharpList<PackagePathSettingResolution> settingResolution;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -102,7 +102,7 @@ namespace ModuleResolution {
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.Closure)]
-    internal sealed class DiscoveryRequestHandler {
+    internal sealed partial class DiscoveryRequestHandler {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public WorkspaceDiscoveryAgent @this;
       internal void Invoke(Tuple<FilePath, FSharpList<PackagePathSettingResolution>> delegateArg0) {
@@ -114,7 +114,7 @@ namespace ModuleResolution {
     /// Passes each package processing status on to extractPackageManifestProgress.
     /// </summary>
     [Serializable]
-    internal sealed class PackageProgressForwarder : FSharpFunc<PackageProcessingStatus, FSharpAsync<Unit>> {
+    internal sealed partial class PackageProgressForwarder : FSharpFunc<PackageProcessingStatus, FSharpAsync<Unit>> {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public WorkspaceDiscoveryAgent @this;
       public override FSharpAsync<Unit> Invoke(PackageProcessingStatus _arg1) {
@@ -127,7 +127,7 @@ namespace ModuleResolution {
     /// success and on failure alike.
     /// </summary>
     [Serializable]
-    internal sealed class PackageManifestResultHandler : FSharpFunc<FSharpResult<Tuple<Module, string>, Exception>, FSharpAsync<Unit>> {
+    internal sealed partial class PackageManifestResultHandler : FSharpFunc<FSharpResult<Tuple<Module, string>, Exception>, FSharpAsync<Unit>> {
       public PackagePathSettingResolution settingResolution;
       public FilePath path;
       public long len;
@@ -176,7 +176,7 @@ namespace ModuleResolution {
     /// length, timestamp, signature and settings captured here.
     /// </summary>
     [Serializable]
-    internal sealed class PackageManifestBinding : FSharpFunc<AsyncActivation<Unit>, AsyncReturn> {
+    internal sealed partial class PackageManifestBinding : FSharpFunc<AsyncActivation<Unit>, AsyncReturn> {
       public PackagePathSettingResolution settingResolution;
       public FilePath path;
       public long len;

@@ -212,7 +212,7 @@ namespace ModuleResolution
         /// Because of the delay, nothing runs until the workflow is started.
         /// </summary>
         [Serializable]
-        internal sealed class ProcessPackageBody : FSharpFunc<Unit, global::Microsoft.FSharp.Control.FSharpAsync<Unit>>
+        internal sealed partial class ProcessPackageBody : FSharpFunc<Unit, global::Microsoft.FSharp.Control.FSharpAsync<Unit>>
         {
             public global::Vallavan.Workspace.PackagePathSettingResolution settingResolution;
             
@@ -237,7 +237,7 @@ namespace ModuleResolution
         }
         
         [Serializable]
-        internal sealed class PackageErrorHandler : FSharpFunc<Exception, FSharpOption<global::Microsoft.FSharp.Control.FSharpAsync<Unit>>>
+        internal sealed partial class PackageErrorHandler : FSharpFunc<Exception, FSharpOption<global::Microsoft.FSharp.Control.FSharpAsync<Unit>>>
         {
             public global::Vallavan.Workspace.PackagePathSettingResolution settingResolution;
             
@@ -276,7 +276,7 @@ namespace ModuleResolution
         }
         
         [Serializable]
-        internal sealed class ProcessPackageTryWith : FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<Unit>, global::Microsoft.FSharp.Control.AsyncReturn>
+        internal sealed partial class ProcessPackageTryWith : FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<Unit>, global::Microsoft.FSharp.Control.AsyncReturn>
         {
             public global::Vallavan.Workspace.PackagePathSettingResolution settingResolution;
             
@@ -304,7 +304,7 @@ namespace ModuleResolution
         /// processing is turned into a failed discovery.
         /// </summary>
         [Serializable]
-        internal sealed class ProcessPackageDelayed : FSharpFunc<Unit, global::Microsoft.FSharp.Control.FSharpAsync<Unit>>
+        internal sealed partial class ProcessPackageDelayed : FSharpFunc<Unit, global::Microsoft.FSharp.Control.FSharpAsync<Unit>>
         {
             public global::Vallavan.Workspace.PackagePathSettingResolution settingResolution;
             

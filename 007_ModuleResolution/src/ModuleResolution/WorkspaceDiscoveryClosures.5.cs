@@ -122,7 +122,7 @@ namespace ModuleResolution
         [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
         [CompilationMapping(SourceConstructFlags.Closure)]
         [SpecialName]
-        internal sealed class DiscoveryRequestHandler2
+        internal sealed partial class DiscoveryRequestHandler2
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public WorkspaceDiscoveryAgent @this;
@@ -324,7 +324,7 @@ namespace ModuleResolution
             }
         }
         [Serializable]
-        internal sealed class StartDiscoveryActivity : Microsoft.FSharp.Core.FSharpFunc<Activity, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
+        internal sealed partial class StartDiscoveryActivity : Microsoft.FSharp.Core.FSharpFunc<Activity, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
         {
             public WorkspaceDiscoveryAgent @this;
             public Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply;
@@ -370,7 +370,7 @@ namespace ModuleResolution
             }
         }
         [Serializable]
-        internal sealed class CriticalErrorHandler : Microsoft.FSharp.Core.FSharpFunc<Activity, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
+        internal sealed partial class CriticalErrorHandler : Microsoft.FSharp.Core.FSharpFunc<Activity, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
         {
             public WorkspaceDiscoveryAgent @this;
             public Exception ex;
@@ -429,7 +429,7 @@ namespace ModuleResolution
             }
         }
         [Serializable]
-        internal sealed class AwaitBlockCompletions : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
+        internal sealed partial class AwaitBlockCompletions : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
         {
             public WorkspaceDiscoveryAgent @this;
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar)

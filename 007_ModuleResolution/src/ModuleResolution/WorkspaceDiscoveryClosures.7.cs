@@ -41,7 +41,7 @@ namespace ModuleResolution {
             }
         }
         [Serializable]
-        internal sealed class ResolveFromPackageCacheWorkflow : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, FSharp.Control.IAsyncEnumerable<ResolvedModule>>
+        internal sealed partial class ResolveFromPackageCacheWorkflow : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, FSharp.Control.IAsyncEnumerable<ResolvedModule>>
         {
             public WorkspaceDiscoveryAgent @this;
             public ModuleRef requiredModuleRef;
@@ -54,7 +54,7 @@ namespace ModuleResolution {
             }
         }
         [Serializable]
-        internal sealed class PackageCacheGate : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, FSharp.Control.IAsyncEnumerable<ResolvedModule>>
+        internal sealed partial class PackageCacheGate : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, FSharp.Control.IAsyncEnumerable<ResolvedModule>>
         {
             public WorkspaceDiscoveryAgent @this;
             public FSharp.Control.IAsyncEnumerable<ResolvedModule> resolveFromPackageCache;
@@ -74,7 +74,7 @@ namespace ModuleResolution {
             }
         }
         [Serializable]
-        internal sealed class CombinedResolutionSequence : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, FSharp.Control.IAsyncEnumerable<ResolvedModule>>
+        internal sealed partial class CombinedResolutionSequence : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, FSharp.Control.IAsyncEnumerable<ResolvedModule>>
         {
             public WorkspaceDiscoveryAgent @this;
             public FSharp.Control.IAsyncEnumerable<ResolvedModule> resolveFromPackageDiscoveries;
@@ -154,7 +154,7 @@ namespace ModuleResolution {
             internal static readonly ResolvedModuleSelector Instance = new ResolvedModuleSelector();
         }
         [Serializable]
-        internal sealed class RequiredModuleStatusJoin : Microsoft.FSharp.Core.FSharpFunc<ResolvedModule, Microsoft.FSharp.Linq.QuerySource<Tuple<ResolvedModule, RequiredModuleStatus>, object>>
+        internal sealed partial class RequiredModuleStatusJoin : Microsoft.FSharp.Core.FSharpFunc<ResolvedModule, Microsoft.FSharp.Linq.QuerySource<Tuple<ResolvedModule, RequiredModuleStatus>, object>>
         {
             public WorkspaceDiscoveryAgent @this;
             public override Microsoft.FSharp.Linq.QuerySource<Tuple<ResolvedModule, RequiredModuleStatus>, object> Invoke(ResolvedModule resolution)
@@ -167,7 +167,7 @@ namespace ModuleResolution {
             }
         }
         [Serializable]
-        internal sealed class IsWorkspaceConstraintSource : Microsoft.FSharp.Core.FSharpFunc<TraceableVersionConstraint, bool>
+        internal sealed partial class IsWorkspaceConstraintSource : Microsoft.FSharp.Core.FSharpFunc<TraceableVersionConstraint, bool>
         {
             public WorkspaceDiscoveryAgent @this;
             public override bool Invoke(TraceableVersionConstraint tvc)
@@ -188,7 +188,7 @@ namespace ModuleResolution {
             }
         }
         [Serializable]
-        internal sealed class ShouldResolveAtPriority : Microsoft.FSharp.Core.FSharpFunc<Tuple<ResolvedModule, RequiredModuleStatus>, bool>
+        internal sealed partial class ShouldResolveAtPriority : Microsoft.FSharp.Core.FSharpFunc<Tuple<ResolvedModule, RequiredModuleStatus>, bool>
         {
             public WorkspaceDiscoveryAgent @this;
             public override bool Invoke(Tuple<ResolvedModule, RequiredModuleStatus> tupledArg)
@@ -281,7 +281,7 @@ namespace ModuleResolution {
             }
         }
         [Serializable]
-        internal sealed class PickBestResolution : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Collections.FSharpList<ResolvedModule>, Microsoft.FSharp.Control.FSharpAsync<FSharpOption<ResolvedModule>>>
+        internal sealed partial class PickBestResolution : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Collections.FSharpList<ResolvedModule>, Microsoft.FSharp.Control.FSharpAsync<FSharpOption<ResolvedModule>>>
         {
             public WorkspaceDiscoveryAgent @this;
             public override Microsoft.FSharp.Control.FSharpAsync<FSharpOption<ResolvedModule>> Invoke(Microsoft.FSharp.Collections.FSharpList<ResolvedModule> resolutions)
@@ -302,7 +302,7 @@ namespace ModuleResolution {
             }
         }
         [Serializable]
-        internal sealed class BindBestResolution : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<FSharpOption<ResolvedModule>>, Microsoft.FSharp.Control.AsyncReturn>
+        internal sealed partial class BindBestResolution : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<FSharpOption<ResolvedModule>>, Microsoft.FSharp.Control.AsyncReturn>
         {
             public WorkspaceDiscoveryAgent @this;
             public Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Collections.FSharpList<ResolvedModule>> computation;
@@ -313,7 +313,7 @@ namespace ModuleResolution {
             }
         }
         [Serializable]
-        internal sealed class ResolvePackageWithTrace : Microsoft.FSharp.Core.FSharpFunc<System.Diagnostics.Activity, Microsoft.FSharp.Control.FSharpAsync<FSharpOption<ResolvedModule>>>
+        internal sealed partial class ResolvePackageWithTrace : Microsoft.FSharp.Core.FSharpFunc<System.Diagnostics.Activity, Microsoft.FSharp.Control.FSharpAsync<FSharpOption<ResolvedModule>>>
         {
             public WorkspaceDiscoveryAgent @this;
             public FSharp.Control.IAsyncEnumerable<ResolvedModule> resolveFromPackageDiscoveries;
@@ -327,7 +327,7 @@ namespace ModuleResolution {
             }
         }
         [Serializable]
-        internal sealed class ResolvePackageWorkflow : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<FSharpOption<ResolvedModule>>>
+        internal sealed partial class ResolvePackageWorkflow : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<FSharpOption<ResolvedModule>>>
         {
             public WorkspaceDiscoveryAgent @this;
             public FSharp.Control.IAsyncEnumerable<ResolvedModule> resolveFromPackageDiscoveries;
@@ -354,7 +354,7 @@ namespace ModuleResolution {
             }
         }
         [Serializable]
-        internal sealed class ResolveOrFallback : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<FSharpOption<ResolvedModule>>>
+        internal sealed partial class ResolveOrFallback : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<FSharpOption<ResolvedModule>>>
         {
             public WorkspaceDiscoveryAgent @this;
             public ModuleRef requiredModuleRef;

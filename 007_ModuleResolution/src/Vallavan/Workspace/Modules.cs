@@ -104,6 +104,8 @@ public sealed record Module(
     public string crs => Publisher;
     public Version crv => Version;
     public FSharpSet<PreprocessorSymbol> csr => PreprocessorSymbols;
+    public bool Equals(object obj, IEqualityComparer comp) => Equals(obj);
+    public int GetHashCode(IEqualityComparer comp) => GetHashCode();
     public override string ToString() => $"{Publisher} {Name} {Version} ({Id})";
 }
 
@@ -120,6 +122,7 @@ public sealed record VersionConstraint(Version Version, bool IsExact) {
         IsExact || exact ? version == Version : version >= Version;
 
     public bool Equals(object obj, IEqualityComparer comp) => Equals(obj);
+    public int GetHashCode(IEqualityComparer comp) => GetHashCode();
     public override string ToString() => (IsExact ? "= " : ">= ") + Version;
 }
 
@@ -178,6 +181,9 @@ public abstract record TraceableVersionConstraint {
         Application a => a.item4,
         _ => null,
     };
+
+    public bool Equals(object obj, IEqualityComparer comp) => Equals(obj);
+    public int GetHashCode(IEqualityComparer comp) => GetHashCode();
 }
 
 /// <summary>
@@ -305,6 +311,8 @@ public sealed record ResolvedModule(
     public FilePath Path => DefinitionPath;
     public FSharpOption<PackageCommit> PackageResolution => Commit;
     public string VersionRange => Version.ToString();
+    public bool Equals(object obj, IEqualityComparer comp) => Equals(obj);
+    public int GetHashCode(IEqualityComparer comp) => GetHashCode();
 
     public FileScopeRef DefinitionFileScopeRef =>
         ModuleSource.Equals(ModuleSource.PackageCacheModule) ? FileScopeRef.PackageCache

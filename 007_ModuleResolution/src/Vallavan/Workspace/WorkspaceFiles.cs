@@ -216,6 +216,10 @@ public abstract record WorkspaceDiscovery {
         _ => null,
     };
 
+    /// <summary>What select makes of a workspace module's path, length, timestamp and module; None for anything else.</summary>
+    public FSharpOption<T> TryGetWorkspaceModuleDetail<T>(FSharpFunc<Tuple<FilePath, long, DateTimeOffset, Module>, FSharpOption<T>> select) =>
+        this is WorkspaceModule { item5.IsOk: true } w ? select.Invoke(Tuple.Create(w.item1, w.item2, w.item3, w.item5.ResultValue)) : null;
+
     public bool Equals(object obj, System.Collections.IEqualityComparer comp) => Equals(obj);
     public int GetHashCode(System.Collections.IEqualityComparer comp) => GetHashCode();
 }
