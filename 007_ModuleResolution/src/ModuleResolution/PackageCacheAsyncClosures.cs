@@ -37,7 +37,7 @@ namespace ModuleResolution {
     }
     
     [global::System.Serializable]
-    internal sealed class ApplyProgressStatus : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
+    internal sealed partial class ApplyProgressStatus : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public global::Vallavan.Workspace.PackageCacheModuleAgent @this;
       public global::Vallavan.Workspace.PackageCacheProcessingStatus status;
@@ -168,7 +168,7 @@ namespace ModuleResolution {
     /// computation is started, so building it has no side effects.
     /// </summary>
     [global::System.Serializable]
-    internal sealed class PackageProcessingDelay : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.PackageProcessingStatus, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
+    internal sealed partial class PackageProcessingDelay : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.PackageProcessingStatus, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public global::Vallavan.Workspace.PackageCacheModuleAgent @this;
       public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Vallavan.Workspace.PackageProcessingStatus status) {
@@ -226,7 +226,7 @@ namespace ModuleResolution {
     /// not started here.
     /// </summary>
     [global::System.Serializable]
-    internal sealed class ForwardCacheProgress : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.PackageCacheProcessingStatus, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
+    internal sealed partial class ForwardCacheProgress : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.PackageCacheProcessingStatus, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public global::Vallavan.Workspace.PackageCacheModuleAgent @this;
       public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Vallavan.Workspace.PackageCacheProcessingStatus status) {
@@ -238,7 +238,7 @@ namespace ModuleResolution {
     /// Same forwarding as the class above, kept as its own function object for a different caller.
     /// </summary>
     [global::System.Serializable]
-    internal sealed class ForwardPackageProgress : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.PackageCacheProcessingStatus, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
+    internal sealed partial class ForwardPackageProgress : global::Microsoft.FSharp.Core.FSharpFunc<global::Vallavan.Workspace.PackageCacheProcessingStatus, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public global::Vallavan.Workspace.PackageCacheModuleAgent @this;
       public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Vallavan.Workspace.PackageCacheProcessingStatus status) {
@@ -397,7 +397,7 @@ namespace ModuleResolution {
     /// gets the same agent, accessor, channel and code flag.
     /// </summary>
     [global::System.Serializable]
-    internal sealed class BindCommitResult : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn> {
+    internal sealed partial class BindCommitResult : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn> {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public global::Vallavan.Workspace.PackageCacheModuleAgent @this;
       public global::Vallavan.FileSystem.IFileAccessor packageAccessor;

@@ -21,7 +21,7 @@ namespace ModuleResolution
         }
 
         [global::System.Serializable()]
-        internal sealed class CommitErrorRecovery
+        internal sealed partial class CommitErrorRecovery
           : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>
         {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -456,7 +456,7 @@ namespace ModuleResolution
         }
 
         [global::System.Serializable()]
-        internal sealed class HandleMessageAsync
+        internal sealed partial class HandleMessageAsync
           : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>
         {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
