@@ -324,7 +324,7 @@ namespace ModuleResolution
         }
 
         [Serializable]
-        internal sealed class ApplicationConstraintStatus : FSharpFunc<RequiredModuleStatus, RequiredModuleStatus>
+        internal sealed partial class ApplicationConstraintStatus : FSharpFunc<RequiredModuleStatus, RequiredModuleStatus>
         {
             public VersionConstraint versionConstraint;
             public Module application;

@@ -648,11 +648,5 @@ namespace ModuleResolution
 
             internal static readonly ReturnUnitContinuation ReturnUnitContinuationInstance = new ReturnUnitContinuation();
         }
-
-        [Serializable]
-        internal sealed partial class AsyncBindStep : FSharpFunc<AsyncActivation<MU>, AsyncReturn>
-        {
-            public FSharpAsync<MU> computation;
-        }
     }
 }

@@ -206,7 +206,7 @@ namespace ModuleResolution {
     }
 
     [Serializable]
-    internal sealed class PackageStreamStep : FSharpFunc<Unit, FSharpAsync<Unit>> {
+    internal sealed partial class PackageStreamStep : FSharpFunc<Unit, FSharpAsync<Unit>> {
       public Stream packageStream;
       [DebuggerNonUserCode]
       internal PackageStreamStep(Stream packageStream) {

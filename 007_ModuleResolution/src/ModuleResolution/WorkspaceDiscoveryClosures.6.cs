@@ -82,7 +82,7 @@ namespace ModuleResolution
                 Typex_ILogger.LogError(@this.Options.Logger, ex, "{agent:l} completion with exception.", new object[1] { @this.agentDescriptor });
                 @this.updateState(global::Vallavan.Workspace.WorkspaceDiscoveryAgentState.Stopped);
                 @this.completion.SetException(ex);
-                System.Threading.CancellationTokenSource cts = @this.cancelCts.Value;
+                _ = @this.cancelCts.Value;
                 // Returning Some marks the exception as handled, so it is not rethrown from the
                 // agent's async.
                 return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());

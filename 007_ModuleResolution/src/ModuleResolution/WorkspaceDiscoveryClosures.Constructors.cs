@@ -1,3 +1,15 @@
+using System;
+using System.Diagnostics;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Vallavan.Basis;
+using Vallavan.Basis.Agent;
+using Vallavan.FileSystem;
+using Vallavan.Workspace;
+using MU = Microsoft.FSharp.Core.Unit;
+using D = System.Diagnostics;
+
 namespace ModuleResolution
 {
     // Constructors of the closures whose constructors were lost: their fields, in declaration order.

@@ -19,7 +19,7 @@ public interface IEventAgent<T> {
 /// Delivers raised events to its subscribers from one loop. A handler that throws is logged and
 /// keeps its subscription.
 /// </summary>
-public sealed class EventAgent<T> : IEventAgent<T> {
+public sealed class EventAgent<T> : IEventAgent<T>, IAsyncDisposable {
     readonly Channel<(T Event, bool IsEvent, TaskCompletionSource Delivered)> channel = Channel.CreateUnbounded<(T, bool, TaskCompletionSource)>(new UnboundedChannelOptions { SingleReader = true });
     ImmutableList<FSharpFunc<T, Unit>> subscribers = ImmutableList<FSharpFunc<T, Unit>>.Empty;
 
@@ -45,7 +45,8 @@ public sealed class EventAgent<T> : IEventAgent<T> {
 
     Task Enqueue(T e) {
         var delivered = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
-        channel.Writer.TryWrite((e, true, delivered));
+        if (!channel.Writer.TryWrite((e, true, delivered)))
+            delivered.TrySetResult();
         return delivered.Task;
     }
 
@@ -72,6 +73,12 @@ public sealed class EventAgent<T> : IEventAgent<T> {
         channel.Writer.TryWrite((default, false, marker));
         await marker.Task;
     }));
+
+    /// <summary>Ends the deliveries: events raised afterwards reach no one.</summary>
+    public ValueTask DisposeAsync() {
+        channel.Writer.TryComplete();
+        return ValueTask.CompletedTask;
+    }
 
     sealed class Subscription(Action dispose) : IDisposable {
         int disposed;

@@ -683,11 +683,14 @@ global::Vallavan.Basis.Agent.IAgentProtocol<WorkspaceDiscoveryAgentMessage>
   }
 
   /// <summary>
-  /// The static constructor resets the closure init counter before any instance is created.
+  /// The static constructor resets the closure init counter before any instance is created;
+  /// touching the closures sets up the trace, and instanceCount then reaches 3, which the guards
+  /// in the closures wait for.
   /// </summary>
   static WorkspaceDiscoveryAgent()
   {
     global::ModuleResolution.WorkspaceDiscoveryClosures.InitStep = 0;
     _ = global::ModuleResolution.WorkspaceDiscoveryClosures.InitStep;
+    instanceCount = 3;
   }
 }

@@ -150,6 +150,15 @@ public class WorkspaceDiscoveryAgentMessage : IEquatable<WorkspaceDiscoveryAgent
         }
     }
 
+    public static class Tags
+    {
+        public const int Start = 0;
+        public const int Complete = 1;
+        public const int CriticalDataflowError = 2;
+        public const int OnDiscovery = 3;
+        public const int ProcessDependencies = 4;
+    }
+
     /// <summary>
     /// Case 0: a command that starts scanning. It carries the reply channel the agent answers when
     /// the command is handled.
