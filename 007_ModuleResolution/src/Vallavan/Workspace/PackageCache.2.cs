@@ -225,7 +225,7 @@ public static partial class PackageCache
             FSharpAsync<Unit> copy = FSharpAsync.AwaitTask(instream.CopyToAsync(outstream, ct));
             FSharpAsync<Unit> write = AsyncPrimitives.MakeAsync(new BindDisposeStream(fs, targetDirectory, showMyCode, progress, logger, symbolFileWritten, isSymbolReference, outstream, copy));
             FSharpAsync<Unit> release = ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(
-                FSharpAsync.AwaitTask(outstream.DisposeAsync().AsTask()), new InputStreamHolder(instream));
+                Asyncs.FromTask(_ => outstream.DisposeAsync().AsTask()), new InputStreamHolder(instream));
             return tryFinallyAsync(write, release);
         }));
     }
