@@ -155,7 +155,7 @@ public abstract record TraceableVersionConstraint {
     public sealed record ApplicationMagic(VersionConstraint item1) : TraceableVersionConstraint;
 
     public static FSharpOption<TraceableVersionConstraint> FromApplication(FilePath path, Module module, ModuleSource source) =>
-        module.Application == null ? null : new Application(path, module, VersionConstraint.Minimum(module.Application.Value), source);
+        module.Application == null ? null : FSharpOption<TraceableVersionConstraint>.Some(new Application(path, module, VersionConstraint.Minimum(module.Application.Value), source));
     public static TraceableVersionConstraint FromIntrinsic(FilePath path, Module module) => new Intrinsic(path, module);
     public static TraceableVersionConstraint FromDependency(FilePath path, Module module, ModuleDependency dependency, ModuleSource source) =>
         new Dependency(path, module, dependency, VersionConstraint.Minimum(dependency.Version), source);
@@ -177,8 +177,8 @@ public abstract record TraceableVersionConstraint {
     };
 
     public FSharpOption<ModuleSource> Origin => this switch {
-        Dependency d => d.item5,
-        Application a => a.item4,
+        Dependency d => FSharpOption<ModuleSource>.Some(d.item5),
+        Application a => FSharpOption<ModuleSource>.Some(a.item4),
         _ => null,
     };
 
@@ -223,7 +223,7 @@ public sealed class ResolvableVersionConstraints : IEquatable<ResolvableVersionC
 
     /// <summary>The minimum constraint with the highest version, if any.</summary>
     public FSharpOption<TraceableVersionConstraint> TopMinimumVersion =>
-        items.Where(c => !c.Constraint.IsExact).OrderByDescending(c => c.Constraint.Version).FirstOrDefault() is { } top ? top : null;
+        items.Where(c => !c.Constraint.IsExact).OrderByDescending(c => c.Constraint.Version).FirstOrDefault() is { } top ? FSharpOption<TraceableVersionConstraint>.Some(top) : null;
 
     public bool HasModuleSource(ModuleSource source) => items.Any(c => c.Origin != null && c.Origin.Value.Equals(source));
 
@@ -356,10 +356,10 @@ public static class Typex_Module {
 
     /// <summary>The platform (Microsoft System) version the module asks for.</summary>
     public static FSharpOption<VersionConstraint> getMicrosoftSystemDependency(Module module) =>
-        module.Platform == null ? null : VersionConstraint.Minimum(module.Platform.Value);
+        module.Platform == null ? null : FSharpOption<VersionConstraint>.Some(VersionConstraint.Minimum(module.Platform.Value));
 
     public static FSharpOption<VersionConstraint> getApplicationDependency(Module module) =>
-        module.Application == null ? null : VersionConstraint.Minimum(module.Application.Value);
+        module.Application == null ? null : FSharpOption<VersionConstraint>.Some(VersionConstraint.Minimum(module.Application.Value));
 
     /// <summary>True for a dependency the module declares itself (not one propagated to it).</summary>
     public static bool isModuleImport(ModuleDependency dependency) => dependency.Magic == null;
@@ -373,5 +373,5 @@ public static class Typex_Module {
     public static bool efb(Module module, ModuleRef moduleRef) =>
         moduleRef is ModuleRef.ModuleId m ? m.Item == module.Id : string.Equals(module.Name, "Application", StringComparison.OrdinalIgnoreCase);
     public static FSharpOption<VersionConstraint> efr(ModuleDependency dependency) =>
-        dependency.Version == null ? null : VersionConstraint.Minimum(dependency.Version);
+        dependency.Version == null ? null : FSharpOption<VersionConstraint>.Some(VersionConstraint.Minimum(dependency.Version));
 }

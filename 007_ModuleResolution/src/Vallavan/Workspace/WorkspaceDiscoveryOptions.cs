@@ -160,7 +160,7 @@ public static class ModuleParser {
         JsonElement app = document.RootElement;
         JsonElement? get(JsonElement e, string name) => e.EnumerateObject().Where(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase)).Select(p => (JsonElement?)p.Value).FirstOrDefault();
         string text(JsonElement e, string name) => get(e, name) is { ValueKind: JsonValueKind.String } v ? v.GetString() : null;
-        FSharpOption<Version> version(JsonElement e, string name) => text(e, name) is { Length: > 0 } v ? Version.Parse(v) : null;
+        FSharpOption<Version> version(JsonElement e, string name) => text(e, name) is { Length: > 0 } v ? FSharpOption<Version>.Some(Version.Parse(v)) : null;
         bool flag(JsonElement? e, string name) => e is { ValueKind: JsonValueKind.Object } o && get(o, name) is { ValueKind: JsonValueKind.True };
         IEnumerable<JsonElement> array(string name) => get(app, name) is { ValueKind: JsonValueKind.Array } a ? a.EnumerateArray() : [];
         var dependencies = array("dependencies").Select(d => new ModuleDependency(

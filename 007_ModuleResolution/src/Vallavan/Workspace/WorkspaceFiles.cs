@@ -205,14 +205,14 @@ public abstract record WorkspaceDiscovery {
     }
 
     public FSharpOption<FilePath> Path => this switch {
-        WorkspaceModule w => w.item1,
-        PackageModule p => p.item1,
+        WorkspaceModule w => FSharpOption<FilePath>.Some(w.item1),
+        PackageModule p => FSharpOption<FilePath>.Some(p.item1),
         _ => null,
     };
 
     public FSharpOption<Module> TryGetModule => this switch {
-        WorkspaceModule { item5.IsOk: true } w => w.item5.ResultValue,
-        PackageModule { item7.IsOk: true } p => p.item7.ResultValue,
+        WorkspaceModule { item5.IsOk: true } w => FSharpOption<Module>.Some(w.item5.ResultValue),
+        PackageModule { item7.IsOk: true } p => FSharpOption<Module>.Some(p.item7.ResultValue),
         _ => null,
     };
 
@@ -291,7 +291,7 @@ public abstract record WorkspaceSourceRef {
         AppJson j => FileName.NewFile(j.Item),
         AppPackage a => FileName.NewFile(a.Item),
         _ => null,
-    };
+    } is { } name ? FSharpOption<FileName>.Some(name) : null;
 
     /// <summary>
     /// Tells what path names: a folder (with or without app.json), an app.json or an .app file.
