@@ -39,7 +39,8 @@ public class WorkspaceDiscoveryTests
     public void DiscoveryFindsTheSampleModuleAndPackagesAndResolvesItsDependency(string baseVersion, bool resolvable)
     {
         string root = SampleWorkspace(baseVersion);
-        var cache = PackageCacheAgent.New(new PhysicalFileProvider(new FilePath(Path.Join(root, "..", Path.GetFileName(root) + "-cache"))), log, null, null);
+        string cacheFolder = Directory.CreateTempSubdirectory("vallavan-discovery-cache-").FullName;
+        var cache = PackageCacheAgent.New(new PhysicalFileProvider(new FilePath(cacheFolder)), log, null, null);
         FSharpAsync.RunSynchronously(cache.StartAsync(), null, null);
         var options = new WorkspaceDiscoveryOptions(new WorkspaceSourceRef.AlProject(new FilePath(root)), new PhysicalFileProvider(new FilePath(root)), cache,
             PackageResolutionDepth.Transitive, true, WorkspacePriority.Any, log, log, PrismReactors.Noop);
@@ -58,11 +59,16 @@ public class WorkspaceDiscoveryTests
             Assert.Equal((Path.Join(".alpackages", AppPackageBuilder.BaseModule.FileName), new Version(2, 0, 0, 0)), (resolution.Path.Name, resolution.Version));
             Assert.True(resolution.DefinitionFileScopeRef.IsPackage);
             Assert.True(discovery.Modules[ModuleRef.NewModuleId(system.Id)].Resolution.IsSome);
+            Assert.True(discovery.IsDiscoveryUsed(resolution.Path));
+            Assert.Contains(discovery.CausalChain, step => step.Value.Event is WorkspaceResolutionEvent.Dependency d && d.Item.RequiredModuleRef.Equals(baseModule));
             Assert.Empty(discovery.ModuleErrors);
         }
         else
         {
             Assert.Equal([baseModule], discovery.ModuleErrors.Select(e => e.ModuleRef));
         }
+        cache.DisposeAsync().AsTask().Wait();
+        Directory.Delete(root, true);
+        Directory.Delete(cacheFolder, true);
     }
 }
