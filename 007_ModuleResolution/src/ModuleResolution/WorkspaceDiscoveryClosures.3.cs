@@ -114,7 +114,7 @@ namespace ModuleResolution {
     /// Passes each package processing status on to extractPackageManifestProgress.
     /// </summary>
     [Serializable]
-    internal sealed partial class PackageProgressForwarder : FSharpFunc<PackageProcessingStatus, FSharpAsync<Unit>> {
+    internal sealed class PackageProgressForwarder : FSharpFunc<PackageProcessingStatus, FSharpAsync<Unit>> {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public WorkspaceDiscoveryAgent @this;
       public override FSharpAsync<Unit> Invoke(PackageProcessingStatus _arg1) {

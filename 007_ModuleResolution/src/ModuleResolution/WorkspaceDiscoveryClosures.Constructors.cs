@@ -91,14 +91,6 @@ namespace ModuleResolution
             }
         }
 
-        internal sealed partial class PackageProgressForwarder
-        {
-            internal PackageProgressForwarder(WorkspaceDiscoveryAgent @this)
-            {
-                this.@this = @this;
-            }
-        }
-
         internal sealed partial class PackageManifestResultHandler
         {
             internal PackageManifestResultHandler(PackagePathSettingResolution settingResolution, FilePath path, long len, DateTimeOffset timestamp, WorkspaceDiscoveryAgent @this, FSharpOption<PackageSignature> signature)
