@@ -9,9 +9,6 @@ using System.Runtime.InteropServices;
 using System.Threading.Channels;
 using System.Threading.Tasks;
 using System.Threading.Tasks.Dataflow;
-using AlParser.Common.Visitor;
-using AlParser.Syntax.Nodes;
-using AlParser.Syntax.Tokens;
 using Vallavan.Basis;
 using Vallavan.Basis.Agent;
 using Vallavan.FileSystem;
@@ -122,7 +119,7 @@ namespace ModuleResolution
         [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
         [CompilationMapping(SourceConstructFlags.Closure)]
         [SpecialName]
-        internal sealed class DiscoveryRequestHandler2
+        internal sealed partial class DiscoveryRequestHandler2
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public WorkspaceDiscoveryAgent @this;
@@ -324,7 +321,7 @@ namespace ModuleResolution
             }
         }
         [Serializable]
-        internal sealed class StartDiscoveryActivity : Microsoft.FSharp.Core.FSharpFunc<Activity, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
+        internal sealed partial class StartDiscoveryActivity : Microsoft.FSharp.Core.FSharpFunc<Activity, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
         {
             public WorkspaceDiscoveryAgent @this;
             public Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply;
@@ -370,7 +367,7 @@ namespace ModuleResolution
             }
         }
         [Serializable]
-        internal sealed class CriticalErrorHandler : Microsoft.FSharp.Core.FSharpFunc<Activity, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
+        internal sealed partial class CriticalErrorHandler : Microsoft.FSharp.Core.FSharpFunc<Activity, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
         {
             public WorkspaceDiscoveryAgent @this;
             public Exception ex;
@@ -429,7 +426,7 @@ namespace ModuleResolution
             }
         }
         [Serializable]
-        internal sealed class AwaitBlockCompletions : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
+        internal sealed partial class AwaitBlockCompletions : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>
         {
             public WorkspaceDiscoveryAgent @this;
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar)
