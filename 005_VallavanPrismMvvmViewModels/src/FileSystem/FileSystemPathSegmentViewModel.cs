@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using Vallavan.Basis;
 using Vallavan.FileSystem;
-using StringUtility;
 
 namespace Vallavan.Prism.Mvvm.ViewModels.FileSystem;
 

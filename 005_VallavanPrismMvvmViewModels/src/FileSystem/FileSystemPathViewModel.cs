@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Vallavan.Basis;
 using Vallavan.FileSystem;
-using StringUtility;
 
 namespace Vallavan.Prism.Mvvm.ViewModels.FileSystem;
 

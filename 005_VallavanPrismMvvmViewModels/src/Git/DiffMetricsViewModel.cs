@@ -1,5 +1,4 @@
 using System.Globalization;
-using StringUtility;
 
 namespace Vallavan.Prism.Mvvm.ViewModels.Git;
 

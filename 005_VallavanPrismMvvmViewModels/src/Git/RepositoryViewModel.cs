@@ -1,5 +1,4 @@
 using System;
-using StringUtility;
 
 namespace Vallavan.Prism.Mvvm.ViewModels.Git;
 

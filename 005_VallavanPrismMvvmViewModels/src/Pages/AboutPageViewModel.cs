@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.VisualBasic;
 using Vallavan.FileSystem;
-using Vallavan.FileSystem.Metadata;
 using Vallavan.Prism.Mvvm.ViewModels.Windows;
 using Vallavan.Services;
 

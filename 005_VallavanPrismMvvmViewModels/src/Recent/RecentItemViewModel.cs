@@ -8,7 +8,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
-using Vallavan.Basis.FSharp;
 using Vallavan.FileSystem;
 using Vallavan.Prism.Mvvm.Messaging;
 using Vallavan.Prism.Mvvm.Messaging.Messages;

@@ -1,9 +1,4 @@
-using Microsoft.Msagl.Core.Geometry.Curves;
-using Vallavan.Check;
-using Vallavan.Prism.Mvvm.ViewModels.Bc;
 using Vallavan.Prism.Mvvm.ViewModels.FileSystem;
-using Vallavan.Prism.Mvvm.ViewModels.Workspace.Db;
-using Vallavan.Prism.Mvvm.Views.Bc;
 using Vallavan.Syntax;
 using System.Collections.Immutable;
 using System.Windows;

@@ -1,6 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Vallavan.Prism.Mvvm.ViewModels.Xaml;
+using Vallavan.Prism.Site.FeatureTelemetry;
 using Vallavan.Services.FeatureTelemetry;
 using System.Collections.Immutable;
 using System.Collections.ObjectModel;

@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.FSharp.Core;
 using Vallavan.Basis;
-using StringUtility;
 
 namespace Vallavan.Prism.Mvvm.ViewModels.Al.Translation;
 

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Immutable;
 using System.Globalization;
 using System.Linq;
-using System.Reactive.Linq;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Vallavan.Basis;
-using Vallavan.Configuration;
-using StringUtility;
 
 namespace Vallavan.Prism.Mvvm.ViewModels.Al.Translation;
 

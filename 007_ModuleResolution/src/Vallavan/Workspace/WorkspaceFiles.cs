@@ -160,6 +160,9 @@ public abstract record PackagePathSettingResolution {
     public sealed record PrismSpecial(string item1, PathRecursionDepth item2) : PackagePathSettingResolution;
 }
 
+/// <summary>The cases of PackagePathSettingResolution.</summary>
+public enum PackagePathSettingResolutionKind { PrismSpecial }
+
 /// <summary>The text of a package's manifest.</summary>
 [Serializable]
 public abstract record NavxManifestSource {
@@ -263,6 +266,11 @@ public abstract record WorkspaceSourceRef {
     public sealed record Folder(FilePath Item) : WorkspaceSourceRef {
         public override int Tag => 1;
         public override WorkspaceSourceType Type => WorkspaceSourceType.WORKSPACE;
+    }
+
+    public sealed record Service(Vallavan.Prism.BcService.BcServiceInfo.ServiceInfo serviceInfo) : WorkspaceSourceRef {
+        public override int Tag => 2;
+        public override WorkspaceSourceType Type => WorkspaceSourceType.SERVICE;
     }
 
     public sealed record AppJson(FilePath Item) : WorkspaceSourceRef {
