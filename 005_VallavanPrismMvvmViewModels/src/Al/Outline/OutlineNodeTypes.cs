@@ -223,14 +223,10 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>
 			PageFileUploadAction;
 
     public static readonly OutlineNodeTypes ReportDataSetChangeSet =
-        PageActionArea |
-        PageActionGroup |
-        PageAction |
-        PageActionRef |
-        PageCustomAction |
-        PageSystemAction |
-        PageFileUploadAction |
-        PageActionSeparator;
+        ReportDataItemChange |
+        ReportModifyDataItem |
+        ReportAddColumns |
+        ReportAddDataItems;
 
     public static readonly OutlineNodeTypes DataItemSet =
         ReportDataItem | QueryDataItem | XmlPortNode;
@@ -769,7 +765,7 @@ public readonly struct OutlineNodeTypes : IEquatable<OutlineNodeTypes>
           : IsXmlPortTableElement ? $"Table Element{sps}"
           : IsXmlPortFieldAttribute ? $"Field Attribute{sps}"
           : IsXmlPortTextAttribute ? $"Text Attribute{sps}"
-          : IsXmlPortFieldElement ? $"FieldElement{sps}"
+          : IsXmlPortFieldElement ? $"Field Element{sps}"
           : IsXmlPortTextElement ? $"Text Element{sps}"
 
           : IsVariable ? $"Variable{sps}"

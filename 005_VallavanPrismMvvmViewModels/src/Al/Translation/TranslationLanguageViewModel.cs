@@ -55,8 +55,9 @@ public sealed partial class TranslationLanguageViewModel : SelectableTranslation
 
     private string? GetFlag()
     {
-        // Region comes from the culture LCID, so a neutral culture may have no region and so no
-        // flag.
+        // Region comes from the culture LCID; a neutral culture has no region and so no flag.
+        if (culture.Value.IsNeutralCulture)
+            return null;
         var ri = new RegionInfo(culture.Value.LCID);
         // 127397 is the distance from 'A' (65) to Regional Indicator A (U+1F1E6); "FR" gives two
         // indicators shown as one flag.
