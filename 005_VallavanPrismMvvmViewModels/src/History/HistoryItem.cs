@@ -1,11 +1,11 @@
-using Vallavan.Workspace;
-
 namespace Vallavan.Prism.Mvvm.ViewModels.History;
 
 /// <summary>
-/// One entry of the recent history: the workspace source and when it was opened.
+/// One entry of the recent history.
 /// </summary>
-public sealed record HistoryItem(WorkspaceSourceRef SourceRef, DateTime Time);
+public sealed class HistoryItem
+{
+}
 
 /// <summary>
 /// How the recent history changed.
