@@ -70,7 +70,7 @@ internal static partial class PackageCacheAgentClosures
          // The clock covers both scanning and reading the list and is stopped in the continuation,
          // so the elapsed time logged includes the whole load.
          System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-         FSharpAsync< FSharpList< TranslationFileMetadata > > computation = AsyncSeq.toListAsync< TranslationFileMetadata >( WorkspaceTranslationScanner.loadTranslationFilesFromModuleAgentAsync( LanguagePrimitives.IntrinsicFunctions.CheckThis< WorkspacePackageCacheModuleAgent >(this.@this.self.contents), WorkspaceTranslationScanner.LoadKind.Metadata, Vallavan.Syntax.Xliff.AcceptedLanguages.All, Vallavan.Syntax.Xliff.AcceptedLanguages.All, null, this.@this.options.dat ) );
+         FSharpAsync< FSharpList< TranslationFileMetadata > > computation = global::FSharp.Control.AsyncSeq.toListAsync< TranslationFileMetadata >( WorkspaceTranslationScanner.loadTranslationFilesFromModuleAgentAsync( LanguagePrimitives.IntrinsicFunctions.CheckThis< WorkspacePackageCacheModuleAgent >(this.@this.self.contents), WorkspaceTranslationScanner.LoadKind.Metadata, Vallavan.Syntax.Xliff.AcceptedLanguages.All, Vallavan.Syntax.Xliff.AcceptedLanguages.All, null, this.@this.options.dat ) );
          return AsyncPrimitives.MakeAsync< Microsoft.FSharp.Core.Unit >( new LoadTranslationsBinding(this.@this, clock, computation) );
       }
       

@@ -22,47 +22,56 @@ public sealed class WorkspacePackageCacheModuleAgent
   , IWorkspaceFileScope
   , IAgentProtocol<WorkspacePackageCacheModuleAgentMessage>
 {
-  static Trace<WorkspacePackageCacheModuleAgent>
+  internal static Trace<WorkspacePackageCacheModuleAgent>
     trace;
 
-  readonly
+  internal static int SharedCounter;
+
+  // The closures' own static constructor never runs (only their nested classes are used), so the
+  // trace and the counter their guards check are set here.
+  static WorkspacePackageCacheModuleAgent() {
+    trace = new Trace<WorkspacePackageCacheModuleAgent>(PrismActivitySources.activitySource);
+    SharedCounter = 2;
+  }
+
+  internal readonly
   WorkspacePackageCacheModuleAgentOptions
     options;
 
-  readonly
+  internal readonly
   Guid
     moduleId;
 
-  readonly ResolvedModule
+  internal readonly ResolvedModule
     resolution;
 
-  readonly SafeTaskCompletionSource<Unit>
+  internal readonly SafeTaskCompletionSource<Unit>
     completion;
 
-  readonly CancellationTokenSource
+  internal readonly CancellationTokenSource
     cts;
 
-  readonly SafeTaskCompletionSource<uint>
+  internal readonly SafeTaskCompletionSource<uint>
     fileTally;
 
-  private STask translationsTask;
+  internal STask translationsTask;
 
-  readonly string
+  internal readonly string
     agentDescriptor;
 
-  private readonly FSharpRef<WorkspacePackageCacheModuleAgent>
+  internal readonly FSharpRef<WorkspacePackageCacheModuleAgent>
     self;
 
-  WorkspacePackageCacheModuleAgentState
+  internal WorkspacePackageCacheModuleAgentState
     state = WorkspacePackageCacheModuleAgentState.Initial;
 
-  ProgressIndex
-    progress;
+  internal ProgressIndex
+    progress = new ProgressIndex(0, FSharpValueOption<uint>.ValueNone);
 
-  FSharpList<WorkspaceFile>
+  internal FSharpList<WorkspaceFile>
     files = FSharpList<WorkspaceFile>.Empty;
 
-  ImmutableArray<TranslationFileMetadata>
+  internal ImmutableArray<TranslationFileMetadata>
     translations = ImmutableArray<TranslationFileMetadata>.Empty;
 
   public static IWorkspaceModuleAgent
@@ -76,7 +85,8 @@ public sealed class WorkspacePackageCacheModuleAgent
   ) {
     this.options = options;
     moduleId     = options.Id;
-    resolution   = options.moduleStatus.Module;
+    resolution   = options.moduleStatus.Module.Value;
+    self         = new FSharpRef<WorkspacePackageCacheModuleAgent>(this);
 
     completion = new();
 
@@ -160,7 +170,7 @@ public sealed class WorkspacePackageCacheModuleAgent
     IProcessAgent<Unit>.Descriptor
       => agentDescriptor;
 
-  private readonly
+  internal readonly
   EventAgent<WorkspaceFile>
     fileUpdated = new();
 
