@@ -33,16 +33,22 @@ public class PackageCacheTests
         Assert.Contains("<App ", result.ResultValue.Item2);
     }
 
+    /// <summary>A cache in root/cache holding the Base Module, committed.</summary>
+    static (PackageCacheAgent Cache, IPackageCacheModuleAgent Added, string App) CacheWithBaseModule(string root)
+    {
+        string app = AppPackageBuilder.Write(Path.Join(root, "in"), AppPackageBuilder.BaseModule);
+        var cache = PackageCacheAgent.New(new PhysicalFileProvider(new FilePath(Path.Join(root, "cache"))), log, null, null);
+        Run(cache.StartAsync());
+        IPackageCacheModuleAgent added = Run(cache.GetOrAddAsync(Accessor(app), null, null));
+        Assert.True(added.Completion.Wait(30000));
+        return (cache, added, app);
+    }
+
     [Fact]
     public void CacheExtractsPackageAndANewCacheFindsItByScanning()
     {
         string root = Directory.CreateTempSubdirectory("vallavan-cache-").FullName;
-        string app = AppPackageBuilder.Write(Path.Join(root, "in"), AppPackageBuilder.BaseModule);
-        var cache = PackageCacheAgent.New(new PhysicalFileProvider(new FilePath(Path.Join(root, "cache"))), log, null, null);
-        Run(cache.StartAsync());
-
-        IPackageCacheModuleAgent added = Run(cache.GetOrAddAsync(Accessor(app), null, null));
-        PackageCommit commit = added.Completion.Wait(30000) ? added.Completion.Result : throw new TimeoutException();
+        var (cache, added, app) = CacheWithBaseModule(root);
         string folder = Path.Join(root, "cache", added.LocalPath.Name);
         Assert.StartsWith("packages", added.LocalPath.Name);
         Assert.True(File.Exists(Path.Join(folder, "NavxManifest.xml")));
@@ -55,10 +61,33 @@ public class PackageCacheTests
         Run(rescanned.StartAsync());
         IPackageCacheModuleAgent found = Assert.Single(rescanned.TryFindPackages(ModuleRef.NewModuleId(AppPackageBuilder.BaseModule.Id)));
         Assert.Equal(new Version(2, 0, 0, 0), found.Module.Version);
-        Assert.Equal(commit.Signature, found.Commit.Value.Signature);
+        Assert.Equal(added.Completion.Result.Signature, found.Commit.Value.Signature);
         Assert.Empty(rescanned.TryFindPackages(ModuleRef.NewModuleId(dependent.Id)));
         Assert.Same(found, rescanned.TryGetPackage(added.LocalPath).Value);
         rescanned.DisposeAsync().AsTask().Wait();
+    }
+
+    sealed class EchoParser : ICompilationUnitParserAgent
+    {
+        public void Parse(CompilationUnitParseRequest request) => request.Callback.Invoke(new CompilationUnitFile(
+            new FileStamp(request.Path, null, DateTimeOffset.Now, 0, DateTimeOffset.Now), request.Id, CompilationUnitType.SymbolReference,
+            FSharpResult<CompilationUnitInfo, Exception>.NewOk(new CompilationUnitInfo([]))));
+    }
+
+    [Fact]
+    public void WorkspacePackageCacheModuleAgentParsesTheCachedSymbolFiles()
+    {
+        var (cache, added, _) = CacheWithBaseModule(Directory.CreateTempSubdirectory("vallavan-cache-").FullName);
+        var resolved = new ResolvedModule(added.Module.Version, 0, added.LocalPath, null, added.Module, null, added.Commit, ModuleSource.PackageCacheModule, null, ModuleRef.NewModuleId(added.Module.Id));
+        var status = new RequiredModuleStatus(ResolvableVersionConstraints.Unconstrained, FSharpValueOption<ResolvedModule>.NewValueSome(resolved));
+        IWorkspaceModuleAgent agent = WorkspacePackageCacheModuleAgent.New(new WorkspacePackageCacheModuleAgentOptions(cache, added, status, new EchoParser(), false, log, Vallavan.Basis.PrismReactors.Noop));
+
+        Run(agent.StartAsync());
+
+        Assert.True(agent.Completion.Wait(30000));
+        Assert.Equal(7u, agent.FileTally.Result);
+        Assert.Equal(7, agent.Files.Length);
+        Assert.Equal(6, agent.Files.Count(f => f is WorkspaceFile.CompilationUnitFile));
     }
 
     [Fact]
