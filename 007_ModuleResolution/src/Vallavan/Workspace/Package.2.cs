@@ -158,7 +158,7 @@ namespace Vallavan.Workspace
 				{
 					void finish(FSharpChoice<T, Exception, OperationCanceledException> outcome) =>
 						FSharpAsync.StartWithContinuations(compensation,
-							new ChoiceResultHandler<T, Exception, OperationCanceledException>(outcome, k.Item1, k.Item2, k.Item3).Adapt(),
+							new ChoiceResultHandler<T, Exception, OperationCanceledException>(outcome, k.Item1, k.Item2, k.Item3),
 							k.Item2, FuncConvert.FromAction<OperationCanceledException>(c => k.Item2.Invoke(c)), null);
 					FSharpAsync.StartWithContinuations(body,
 						FuncConvert.FromAction<T>(v => finish(FSharpChoice<T, Exception, OperationCanceledException>.NewChoice1Of3(v))),
@@ -275,7 +275,6 @@ namespace Vallavan.Workspace
 				return null;
 			}
 
-			internal FSharpFunc<Unit, Unit> Adapt() => this;
 		}
 	}
 

@@ -117,10 +117,17 @@ public sealed class PackageCacheModuleAgent : ChannelAgent<PackageCacheModuleAge
                 await FSharpAsync.StartAsTask(updateWorkStateAsync(PackageCacheModuleAgentState.NewFailed(PackageCacheModuleAgentFailure.NewPackageReadError(opened.ErrorValue))), null, ct);
                 return;
             }
-            using PackageArchive archive = opened.ResultValue;
-            module ??= Package.parseNavxManifest(await Package.readManifestTextAsync(archive, ct));
-            var save = new PackageCacheAsyncClosures.PackageSaveContext(this, package.Package, this, package.Signature, archive, module.ShowMyCode, FileName.NewDirectory(package.Path));
-            await FSharpAsync.StartAsTask(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(save), null, ct);
+            PackageArchive archive = opened.ResultValue;
+            try
+            {
+                module ??= Package.parseNavxManifest(await Package.readManifestTextAsync(archive, ct));
+                var save = new PackageCacheAsyncClosures.PackageSaveContext(this, package.Package, this, package.Signature, archive, module.ShowMyCode, FileName.NewDirectory(package.Path));
+                await FSharpAsync.StartAsTask(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(save), null, ct);
+            }
+            finally
+            {
+                await new PackageHelpers.ArchiveCloseAsync(archive).Invoke(null);
+            }
         });
 
     FSharpAsync<Unit> IAgentProtocol<PackageCacheModuleAgentMessage>.OnMessageAsync(PackageCacheModuleAgentMessage msg)
