@@ -25,7 +25,10 @@ public static class AppPackageBuilder
     [
         new("Tables", 50100, "Base Item", "No.", "Description"), new("Pages", 50100, "Base Item Card"), new("Pages", 50101, "Base Role Center"),
         new("EnumTypes", 50100, "Base Kind", "None", "Standard"), new("Reports", 50100, "Base Item List"), new("PermissionSets", 50100, "Base Permissions"),
-    ]);
+    ], Platform: "24.0.0.0");
+
+    /// <summary>Microsoft's System app (the platform), at the sample's platform version.</summary>
+    public static App SystemApp { get; } = new(Vallavan.Syntax.KnownModules.Microsoft.System.Id, "System", "Microsoft", "24.0.0.0", [], [new("Codeunits", 2000000004, "Company-Initialize")]);
 
     public static byte[] Build(App app, bool readyToRun = false)
     {
