@@ -54,9 +54,7 @@ public sealed class PackageCacheModuleAgent : ChannelAgent<PackageCacheModuleAge
     public ProgressIndex Progress => symbolPartitionProgress.IsValueSome ? packageExtractionProgress + symbolPartitionProgress.Value : packageExtractionProgress;
 
     public FSharpAsync<Unit> StartAsync() =>
-        ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(
-            PostAndAsyncReply(FuncConvert.FromFunc<Reply<Unit>, PackageCacheModuleAgentMessage>(PackageCacheModuleAgentMessage.NewStart), AgentCancellation.AmbientPostToken),
-            FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ => ExtraTopLevelOperators.DefaultAsyncBuilder.Zero()));
+        PostAndAsyncReply(FuncConvert.FromFunc<Reply<Unit>, PackageCacheModuleAgentMessage>(PackageCacheModuleAgentMessage.NewStart), AgentCancellation.AmbientPostToken);
 
     /// <summary>Waits for the package to be committed (or to fail).</summary>
     public FSharpAsync<Unit> CompleteAsync() => Asyncs.FromTask(async _ => { await completion.Task; });
