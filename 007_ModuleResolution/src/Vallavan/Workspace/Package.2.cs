@@ -95,11 +95,11 @@ namespace Vallavan.Workspace
 			return zip;
 		}
 
-		/// <summary>The module described by the package's NavxManifest.xml, and that XML text.</summary>
-		public static FSharpAsync<FSharpResult<Tuple<Module, string>, Exception>> readManifestAsync(Stream stream) =>
+		/// <summary>The module described by the package's NavxManifest.xml, and that XML text; progress (if given) follows the opening.</summary>
+		public static FSharpAsync<FSharpResult<Tuple<Module, string>, Exception>> readManifestAsync(Stream stream, FSharpFunc<PackageProcessingStatus, FSharpAsync<Unit>> progress = null) =>
 			Asyncs.FromTask(async ct =>
 			{
-				var opened = await FSharpAsync.StartAsTask(openPackageAsync(stream, Asyncs.NoProgress<PackageProcessingStatus>()), null, ct);
+				var opened = await FSharpAsync.StartAsTask(openPackageAsync(stream, progress ?? Asyncs.NoProgress<PackageProcessingStatus>()), null, ct);
 				if (opened.IsError)
 				{
 					return FSharpResult<Tuple<Module, string>, Exception>.NewError(opened.ErrorValue);
