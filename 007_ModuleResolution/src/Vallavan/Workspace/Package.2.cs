@@ -95,11 +95,11 @@ namespace Vallavan.Workspace
 			return zip;
 		}
 
-		/// <summary>The module described by the package's NavxManifest.xml, and that XML text.</summary>
-		public static FSharpAsync<FSharpResult<Tuple<Module, string>, Exception>> readManifestAsync(Stream stream) =>
+		/// <summary>The module described by the package's NavxManifest.xml, and that XML text; progress (if given) follows the opening.</summary>
+		public static FSharpAsync<FSharpResult<Tuple<Module, string>, Exception>> readManifestAsync(Stream stream, FSharpFunc<PackageProcessingStatus, FSharpAsync<Unit>> progress = null) =>
 			Asyncs.FromTask(async ct =>
 			{
-				var opened = await FSharpAsync.StartAsTask(openPackageAsync(stream, Asyncs.NoProgress<PackageProcessingStatus>()), null, ct);
+				var opened = await FSharpAsync.StartAsTask(openPackageAsync(stream, progress ?? Asyncs.NoProgress<PackageProcessingStatus>()), null, ct);
 				if (opened.IsError)
 				{
 					return FSharpResult<Tuple<Module, string>, Exception>.NewError(opened.ErrorValue);
@@ -158,7 +158,7 @@ namespace Vallavan.Workspace
 				{
 					void finish(FSharpChoice<T, Exception, OperationCanceledException> outcome) =>
 						FSharpAsync.StartWithContinuations(compensation,
-							new ChoiceResultHandler<T, Exception, OperationCanceledException>(outcome, k.Item1, k.Item2, k.Item3).Adapt(),
+							new ChoiceResultHandler<T, Exception, OperationCanceledException>(outcome, k.Item1, k.Item2, k.Item3),
 							k.Item2, FuncConvert.FromAction<OperationCanceledException>(c => k.Item2.Invoke(c)), null);
 					FSharpAsync.StartWithContinuations(body,
 						FuncConvert.FromAction<T>(v => finish(FSharpChoice<T, Exception, OperationCanceledException>.NewChoice1Of3(v))),
@@ -275,7 +275,6 @@ namespace Vallavan.Workspace
 				return null;
 			}
 
-			internal FSharpFunc<Unit, Unit> Adapt() => this;
 		}
 	}
 
