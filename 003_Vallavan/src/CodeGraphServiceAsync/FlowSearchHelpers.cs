@@ -5,7 +5,7 @@ using Vallavan.Graph.Server;
 
 namespace CodeGraphServiceAsync;
 
-internal static class FlowSearchHelpers
+internal static partial class FlowSearchHelpers
 {
     /// <summary>
     /// Orders steps by node index, then next node index, then depth, then completion, with

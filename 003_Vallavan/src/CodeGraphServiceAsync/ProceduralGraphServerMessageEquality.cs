@@ -14,6 +14,7 @@ namespace CodeGraphServiceAsync
 	using System.Collections;
 	using System.Threading;
 	using System.Threading.Channels;
+	using Agent = Vallavan.Basis.Agent;
 	using FSharpUnit = Microsoft.FSharp.Core.Unit;
 	using HashCompare = Microsoft.FSharp.Core.LanguagePrimitives.HashCompare;
 
@@ -175,6 +176,8 @@ namespace CodeGraphServiceAsync
 				@this.status.Set(CodeGraphStatus.Activating, null, null);
 				var activatingProgress = new Progress<ProgressInfo>(new ActivatingProgressForwarder(progress).Invoke);
 				var model = builder.ToModel();
+				@this.proceduralModel = FSharpOption<ProceduralModel>.Some(model);
+				@this.detail = FSharpOption<CodeGraphDetail>.Some(CodeGraphDetail.Procedural);
 				@this.status.Set(CodeGraphStatus.Active, null, null);
 				reply.Ok(null);
 				return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -211,7 +214,7 @@ namespace CodeGraphServiceAsync
 				// The two uint arguments bound translator parallelism from 2 up to 2 * cores - 1.
 				// For example, on 8 cores the upper bound is 15.
 				var graphTranslator = new WorkspaceCodeGraphTranslator(new WorkspaceCodeGraphTranslatorOptions(detailingOptions,
-				@this.options.SymbolIndex,
+				@this.options.Symbols,
 				AcceptAllObjectReferences.Instance,
 				codeGraphWriterPool,
 				2U,

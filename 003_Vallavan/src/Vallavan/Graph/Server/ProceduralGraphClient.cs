@@ -162,6 +162,10 @@ namespace Vallavan.Graph.Server
         
         internal ProceduralModel model;
         
+        public BreadthFirstSearch(ProceduralModel model) {
+            this.model = model;
+        }
+        
         /// <summary>
         /// Lazy: the enumerator only walks the model as the sequence is consumed, and each
         /// enumeration starts again from start.
@@ -196,7 +200,7 @@ namespace Vallavan.Graph.Server
         
         internal ProceduralModel model;
         
-        internal static Trace<SparqlHttpClient> trace;
+        internal static Trace<ProceduralGraphClient> trace;
         
         internal static int InitializationState;
         
