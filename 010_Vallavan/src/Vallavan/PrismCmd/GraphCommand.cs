@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Channels;
+using System.Threading.Tasks;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Serilog;
+using Vallavan.Basis;
+using Vallavan.Graph;
+using Vallavan.Graph.Procedural2;
+using Vallavan.Index;
+using Vallavan.License;
+
+namespace Vallavan.PrismCmd
+{
+    /// <summary>
+    /// The graph command: indexes the workspace, builds the procedural code graph, prints the flows
+    /// from the origin and stops the graph service.
+    /// </summary>
+    public static class GraphCommand
+    {
+        public static async Task<int> FlowsAsync(string workspace, string origin, string direction, int? limit, int? depth, CancellationToken cancellationToken)
+        {
+            var logger = Log.Logger;
+            await using var index = await Report.IndexWorkspaceAsync(workspace, false, logger, cancellationToken);
+            var service = ProceduralGraphServer.New(new ProceduralGraphServerOptions(null, index.Symbols, logger), null);
+            service.StatusChanged += (sender, e) => Console.WriteLine($"status {e.Status}");
+            try
+            {
+                try
+                {
+                    await Run(service.StartAsync(CodeGraphDetail.Procedural, new Progress<CodeGraphStartProgressInfo>()), cancellationToken);
+                }
+                catch (Exception e) when (e is not OperationCanceledException)
+                {
+                    Console.Error.WriteLine($"The code graph could not be built: {e.Message}");
+                    return (int)PrismCmdExit.GraphTranslationError;
+                }
+                var model = ((ProceduralGraphServer)service).proceduralModel.Value;
+                int? originNode = FindOrigin(model, origin);
+                if (originNode == null)
+                {
+                    Console.Error.WriteLine($"The origin \"{origin}\" is not in the code graph.");
+                    return (int)PrismCmdExit.GenericError;
+                }
+                var flowDirection = direction == "in" ? FlowDirection.In : FlowDirection.Out;
+                Console.WriteLine($"flows {direction} from {Describe(model, originNode.Value)}");
+                using var readerStop = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+                var reader = await Run(service.FindGraphAsync(originNode.Value, flowDirection,
+                    limit == null ? null : FSharpOption<int>.Some(limit.Value), FSharpOption<CancellationToken>.Some(readerStop.Token)), cancellationToken);
+                int count = 0;
+                await foreach (var step in reader.ReadAllAsync(cancellationToken))
+                {
+                    if (step is GraphSearchStep.Traversal t)
+                    {
+                        // The steps come by depth, so the first one past the depth ends the output.
+                        if (depth != null && t.Depth > depth.Value)
+                        {
+                            readerStop.Cancel();
+                            break;
+                        }
+                        Console.WriteLine($"{t.Depth}\t{Describe(model, t.Source)} -> {Describe(model, t.Target)}");
+                        count++;
+                    }
+                }
+                Console.WriteLine($"{count} traversal(s)");
+                return (int)PrismCmdExit.Ok;
+            }
+            finally
+            {
+                if (service.Status == CodeGraphStatus.Active)
+                {
+                    await Run(service.StopAsync(new Progress<ProgressInfo>()), CancellationToken.None);
+                }
+                await ((IAsyncDisposable)service).DisposeAsync();
+            }
+        }
+
+        static Task<T> Run<T>(FSharpAsync<T> computation, CancellationToken cancellationToken) =>
+            FSharpAsync.StartAsTask(computation, null, FSharpOption<CancellationToken>.Some(cancellationToken));
+
+        static readonly NodeLabel[] methodLabels = { NodeLabel.Procedure, NodeLabel.Trigger, NodeLabel.Event };
+
+        /// <summary>
+        /// The node of a procedure (or trigger) named origin, or Object.Procedure for one of an
+        /// object's own; the first by id when several match. Names match without regard to case.
+        /// </summary>
+        internal static int? FindOrigin(ProceduralModel model, string origin)
+        {
+            bool Named(int id, string name) => string.Equals(model.nodes[id].Name, name, StringComparison.OrdinalIgnoreCase);
+            IEnumerable<int> methods = Enumerable.Range(0, model.nodes.Length).Where(id => methodLabels.Contains(model.nodes[id].label));
+            int dot = origin.LastIndexOf('.');
+            if (dot > 0)
+            {
+                string objectName = origin.Substring(0, dot).Trim('"');
+                string methodName = origin.Substring(dot + 1).Trim('"');
+                var owners = Enumerable.Range(0, model.nodes.Length).Where(id => model.nodes[id].label == NodeLabel.Object && Named(id, objectName)).ToHashSet();
+                methods = methods.Where(id => Named(id, methodName) && model.nodes[id].predecessors.Any(owners.Contains));
+            }
+            else
+            {
+                methods = methods.Where(id => Named(id, origin.Trim('"')));
+            }
+            foreach (int id in methods)
+            {
+                return id;
+            }
+            return null;
+        }
+
+        /// <summary>A node as the output shows it: its label and name, or its label and id when it
+        /// has no name.</summary>
+        internal static string Describe(ProceduralModel model, int id)
+        {
+            var node = model.nodes[id];
+            return node.Name is { } name ? $"{node.label} \"{name}\"" : $"{node.label} #{id}";
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using Vallavan.Basis;
+using Vallavan.Graph;
+using Vallavan.Graph.Procedural2;
+using Vallavan.Graph.Server;
+using Vallavan.License;
+using Xunit;
+
+namespace Vallavan.Tests;
+
+public class ProceduralGraphTests
+{
+    /// <summary>a → b, a → c, b → d, c → d, written as the translation writes.</summary>
+    private static ProceduralModel Diamond()
+    {
+        var builder = new ProceduralModelBuilder(new NodeIdGenerator(null));
+        ICodeGraphWriter writer = new ProceduralGraphWriter(builder.nodeIds, builder);
+        int Node(string name)
+        {
+            writer.StartWriteNode(NodeLabel.Procedure);
+            writer.WriteProperty(NodePropertyName.Name, name);
+            return writer.StopWriteNode();
+        }
+        int a = Node("a"), b = Node("b"), c = Node("c"), d = Node("d");
+        foreach (var (from, to) in new[] { (a, b), (a, c), (b, d), (c, d) })
+        {
+            writer.StartWriteEdge(from, EdgeLabel.Reference, to);
+            writer.StopWriteEdge();
+        }
+        return builder.ToModel();
+    }
+
+    private static List<string> Flows(ProceduralModel model, string origin, FlowDirection direction, FSharpOption<int> limit)
+    {
+        using var client = new ProceduralGraphClient(model, null);
+        int Id(string name) => Enumerable.Range(0, model.nodes.Length).Single(i => model.nodes[i].Name == name);
+        var steps = AsyncSeq.toBlock(client.FindProceduralGraphAsync(Id(origin), direction, limit));
+        return FSharpAsync.RunSynchronously(steps, null, null)
+            .Select(s => (GraphSearchStep.Traversal)s)
+            .Select(t => $"{model.nodes[t.Source].Name}-{model.nodes[t.Target].Name}@{t.Depth}").ToList();
+    }
+
+    [Fact]
+    public void FlowsGoBreadthFirstAndBackwardStepsKeepTheGraphsDirection()
+    {
+        var model = Diamond();
+        Assert.Equal(new[] { "a-b@1", "a-c@1", "b-d@2" }, Flows(model, "a", FlowDirection.Forward, null));
+        Assert.Equal(new[] { "b-d@1", "c-d@1", "a-b@2" }, Flows(model, "d", FlowDirection.Backward, null));
+    }
+
+    [Fact]
+    public void TheLimitStopsOnlyAfterANodesLastEdge()
+    {
+        Assert.Equal(new[] { "a-b@1", "a-c@1" }, Flows(Diamond(), "a", FlowDirection.Forward, FSharpOption<int>.Some(1)));
+    }
+}
