@@ -1,7 +1,12 @@
+using System.Collections.Immutable;
+using Microsoft.Extensions.ObjectPool;
 using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
 using Vallavan.Folder;
 using Vallavan.Graph;
+using Vallavan.Index;
 using Vallavan.Syntax;
+using Vallavan.Workspace;
 using Xunit;
 using Steps = Microsoft.FSharp.Collections.FSharpList<SyntaxTranslation.Step>;
 
@@ -23,7 +28,7 @@ public class CodeGraphTranslationTests
         public void StopWriteEdge() { Edges.Add(edge.Value); edge = null; }
 
         public int Node(NodeLabel label, string name = null) =>
-            Nodes.FindIndex(n => n.Label == label && (name == null || n.Properties[NodePropertyName.Name] == name));
+            Nodes.FindIndex(n => n.Label == label && (name == null || n.Properties.GetValueOrDefault(NodePropertyName.Name) == name));
 
         public List<(EdgeLabel Label, int To)> From(int node) => Edges.Where(e => e.From == node).Select(e => (e.Label, e.To)).ToList();
     }
@@ -73,5 +78,53 @@ public class CodeGraphTranslationTests
         Assert.Equal(NodeLabel.Type, w.Nodes[w.From(total).Single(e => e.Label == EdgeLabel.Reference).To].Label);
         Assert.Equal([(EdgeLabel.Left, w.Node(NodeLabel.Identifier, "Total")), (EdgeLabel.Right, w.Node(NodeLabel.Identifier, "Amount")), (EdgeLabel.NextStatement, call)], w.From(assign));
         Assert.Equal(NodeLabel.Identifier, w.Nodes[w.From(call).Single(e => e.Label == EdgeLabel.ActualParameter).To].Label);
+    }
+
+    /// <summary>Hands out the one recording writer (the translation runs on one thread).</summary>
+    private sealed class OneWriterPolicy(ICodeGraphWriter writer) : PooledObjectPolicy<ICodeGraphWriter>
+    {
+        public override ICodeGraphWriter Create() => writer;
+        public override bool Return(ICodeGraphWriter obj) => true;
+    }
+
+    private static WorkspaceCodeGraphIndex TranslateWorkspace(ICodeGraphWriter writer, IEnumerable<AlObject> objects, out WorkspaceSymbolIndex index)
+    {
+        index = new WorkspaceSymbolIndex(objects);
+        var options = new WorkspaceCodeGraphTranslatorOptions(new GraphDetailingOptions(false, true, false), index,
+            FuncConvert.FromFunc<QualifiedObjectReference, bool>(_ => true), new DefaultObjectPool<ICodeGraphWriter>(new OneWriterPolicy(writer)),
+            1, 1, null, WorkspaceCodeGraphTranslatorOptions.DefaultExceptionHandler, Serilog.Core.Logger.None, CancellationToken.None);
+        return new WorkspaceCodeGraphTranslator(options).startDataflowLazy.Value.GetAwaiter().GetResult();
+    }
+
+    private static IEnumerable<AlObject> SampleObjects([System.Runtime.CompilerServices.CallerFilePath] string here = "") =>
+        Directory.GetFiles(Path.Combine(Path.GetDirectoryName(here), "Sample", "src"), "*.al").OrderBy(f => f)
+            .SelectMany(f => AlObjectParser.Parse(File.ReadAllText(f), SetModule.Empty<PreprocessorSymbol>(), FSharpList<CompilerDirective>.Empty));
+
+    [Fact]
+    public void WorkspaceTranslatorWritesEveryObjectWithItsPartsAndReferencesAsEdgesToTheirTargets()
+    {
+        var w = new RecordingWriter();
+        var graph = TranslateWorkspace(w, SampleObjects(), out var index);
+        int Object(string name) => graph.ObjectNodes[index.Objects.Single(n => n.Name == name).Symbol];
+        Assert.All(index.Objects, n => Assert.NotEmpty(w.From(graph.ObjectNodes[n.Symbol])));
+        Assert.Equal(20, graph.ObjectNodes.Count);
+        int page = Object("Sample Customer Card"), table = Object("Sample Customer");
+        var sourceTable = w.From(page).Single(e => e.Label == EdgeLabel.Property && w.Nodes[e.To].Properties[NodePropertyName.Name] == "SourceTable").To;
+        Assert.Contains((EdgeLabel.Object, table), w.From(sourceTable));
+        Assert.Contains((EdgeLabel.Reference, w.Node(NodeLabel.Procedure, "WriteLog")), w.From(w.Node(NodeLabel.Invocation, "WriteLog")));
+        Assert.Contains((EdgeLabel.Reference, w.Node(NodeLabel.Procedure, "ResetCounters")), w.From(w.Node(NodeLabel.Invocation, "ResetCounters")));
+        Assert.Contains((EdgeLabel.Customizes, page), w.From(Object("Sample Card Customization")));
+        Assert.Contains((EdgeLabel.Table, table), w.From(w.Node(NodeLabel.Field, "Customer No.")));
+    }
+
+    [Fact]
+    public void WorkspaceTranslationFailsWithTheUnmappedResultOfAnObject()
+    {
+        // A codeunit holds no event declarations: its writer has no edge for an Event node.
+        var none = ImmutableArray<Position>.Empty;
+        var codeunit = new AlObject.Codeunit(50190, "Broken", FSharpList<ObjectReference>.Empty, Tuple.Create<Property, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>>(
+            new Property.Empty(), Tuple.Create(FSharpList<VariableDeclarations>.Empty, (ProcedureDeclaration)new ProcedureDeclaration.Empty(),
+                (EventDeclaration)new EventDeclaration.Event(FSharpList<Annotation>.Empty, new Identifier("OnBroken", new Position(0, 0, 0, 0)), new ParameterDeclaration.Empty(), none), none)), none);
+        Assert.Throws<WorkspaceCodeGraphTranslations.UnmappedResultException>(() => TranslateWorkspace(new RecordingWriter(), [codeunit], out _));
     }
 }
