@@ -54,9 +54,7 @@ public sealed class PackageCacheModuleAgent : ChannelAgent<PackageCacheModuleAge
     public ProgressIndex Progress => symbolPartitionProgress.IsValueSome ? packageExtractionProgress + symbolPartitionProgress.Value : packageExtractionProgress;
 
     public FSharpAsync<Unit> StartAsync() =>
-        ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(
-            PostAndAsyncReply(FuncConvert.FromFunc<Reply<Unit>, PackageCacheModuleAgentMessage>(PackageCacheModuleAgentMessage.NewStart), AgentCancellation.AmbientPostToken),
-            FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(_ => ExtraTopLevelOperators.DefaultAsyncBuilder.Zero()));
+        PostAndAsyncReply(FuncConvert.FromFunc<Reply<Unit>, PackageCacheModuleAgentMessage>(PackageCacheModuleAgentMessage.NewStart), AgentCancellation.AmbientPostToken);
 
     /// <summary>Waits for the package to be committed (or to fail).</summary>
     public FSharpAsync<Unit> CompleteAsync() => Asyncs.FromTask(async _ => { await completion.Task; });
@@ -117,10 +115,17 @@ public sealed class PackageCacheModuleAgent : ChannelAgent<PackageCacheModuleAge
                 await FSharpAsync.StartAsTask(updateWorkStateAsync(PackageCacheModuleAgentState.NewFailed(PackageCacheModuleAgentFailure.NewPackageReadError(opened.ErrorValue))), null, ct);
                 return;
             }
-            using PackageArchive archive = opened.ResultValue;
-            module ??= Package.parseNavxManifest(await Package.readManifestTextAsync(archive, ct));
-            var save = new PackageCacheAsyncClosures.PackageSaveContext(this, package.Package, this, package.Signature, archive, module.ShowMyCode, FileName.NewDirectory(package.Path));
-            await FSharpAsync.StartAsTask(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(save), null, ct);
+            PackageArchive archive = opened.ResultValue;
+            try
+            {
+                module ??= Package.parseNavxManifest(await Package.readManifestTextAsync(archive, ct));
+                var save = new PackageCacheAsyncClosures.PackageSaveContext(this, package.Package, this, package.Signature, archive, module.ShowMyCode, FileName.NewDirectory(package.Path));
+                await FSharpAsync.StartAsTask(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(save), null, ct);
+            }
+            finally
+            {
+                await new PackageHelpers.ArchiveCloseAsync(archive).Invoke(null);
+            }
         });
 
     FSharpAsync<Unit> IAgentProtocol<PackageCacheModuleAgentMessage>.OnMessageAsync(PackageCacheModuleAgentMessage msg)
