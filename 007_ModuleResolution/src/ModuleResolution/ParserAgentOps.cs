@@ -7,6 +7,8 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Threading.Tasks.Dataflow;
 
+using Agent = Vallavan.Basis.Agent;
+
 namespace ModuleResolution
 {
     internal static partial class ParserAgentOps

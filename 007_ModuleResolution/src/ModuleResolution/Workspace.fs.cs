@@ -14,7 +14,7 @@ using Vallavan.Workspace;
 
 namespace ModuleResolution
 {
-internal static class PackageAgentContinuations
+internal static partial class PackageAgentContinuations
 {
   static PackageAgentContinuations()
   {
@@ -32,7 +32,7 @@ internal static class PackageAgentContinuations
   /// agent and stops the clock that timed the scan.
   /// </summary>
   [Serializable]
-  internal sealed class TranslationsLoadedContinuation : FSharpFunc<FSharpList<TranslationFileMetadata>, FSharpAsync<Unit>>
+  internal sealed partial class TranslationsLoadedContinuation : FSharpFunc<FSharpList<TranslationFileMetadata>, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -63,7 +63,7 @@ internal static class PackageAgentContinuations
   /// TranslationsLoadedContinuation.
   /// </summary>
   [Serializable]
-  internal sealed class LoadTranslationsBindState : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+  internal sealed partial class LoadTranslationsBindState : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -87,7 +87,7 @@ internal static class PackageAgentContinuations
   /// separate from compilation-unit parsing.
   /// </summary>
   [Serializable]
-  internal sealed class LoadTranslationsAsyncStart : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class LoadTranslationsAsyncStart : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -99,7 +99,7 @@ internal static class PackageAgentContinuations
       Stopwatch clock = Stopwatch.StartNew();
       // Reads metadata only, for all accepted languages on both language filters. The agent is
       // read through its self reference, which must already be set when this runs.
-      FSharpAsync<FSharpList<TranslationFileMetadata>> computation = AsyncSeq.toListAsync<TranslationFileMetadata>(WorkspaceTranslationScanner.loadTranslationFilesFromModuleAgentAsync(LanguagePrimitives.IntrinsicFunctions.CheckThis<WorkspacePackageModuleAgent>(@this.self.contents), WorkspaceTranslationScanner.LoadKind.Metadata, Vallavan.Syntax.Xliff.AcceptedLanguages.All, Vallavan.Syntax.Xliff.AcceptedLanguages.All, null, options.logger));
+      FSharpAsync<FSharpList<TranslationFileMetadata>> computation = FSharp.Control.AsyncSeq.toListAsync<TranslationFileMetadata>(WorkspaceTranslationScanner.loadTranslationFilesFromModuleAgentAsync(LanguagePrimitives.IntrinsicFunctions.CheckThis<WorkspacePackageModuleAgent>(@this.self.contents), WorkspaceTranslationScanner.LoadKind.Metadata, Vallavan.Syntax.Xliff.AcceptedLanguages.All, Vallavan.Syntax.Xliff.AcceptedLanguages.All, null, options.logger));
       return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
         new LoadTranslationsBindState(@this, options, clock, computation)
       );
@@ -112,7 +112,7 @@ internal static class PackageAgentContinuations
   /// task has finished.
   /// </summary>
   [Serializable]
-  internal sealed class ZeroCompilationUnitLogger : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class ZeroCompilationUnitLogger : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -171,7 +171,7 @@ internal static class PackageAgentContinuations
   /// Waits for the translation task on the zero-file path, then runs ZeroCompilationUnitLogger.
   /// </summary>
   [Serializable]
-  internal sealed class ZeroCompilationUnitBind : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+  internal sealed partial class ZeroCompilationUnitBind : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -224,7 +224,7 @@ internal static class PackageAgentContinuations
   /// the parse. The result arrives later through CompilationUnitParseCallback.
   /// </summary>
   [Serializable]
-  internal sealed class ParseCompilationUnitFunc : FSharpFunc<FilePath, FSharpAsync<Unit>>
+  internal sealed partial class ParseCompilationUnitFunc : FSharpFunc<FilePath, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -244,7 +244,7 @@ internal static class PackageAgentContinuations
   /// left to the final parse result.
   /// </summary>
   [Serializable]
-  internal sealed class TranslationsStartedLog : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class TranslationsStartedLog : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -307,7 +307,7 @@ internal static class PackageAgentContinuations
   /// and then either finishes at once or posts every compilation unit for parsing.
   /// </summary>
   [Serializable]
-  internal sealed class ScanModuleFilesContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class ScanModuleFilesContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -421,7 +421,7 @@ internal static class PackageAgentContinuations
   /// Checks for the package manifest, then continues to the file scan.
   /// </summary>
   [Serializable]
-  internal sealed class CheckManifestContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class CheckManifestContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -457,7 +457,7 @@ internal static class PackageAgentContinuations
   /// Waits for the package agent's own completion before the manifest check.
   /// </summary>
   [Serializable]
-  internal sealed class PackageCacheBindContinuation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+  internal sealed partial class PackageCacheBindContinuation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -479,7 +479,7 @@ internal static class PackageAgentContinuations
   /// commit, discarding the commit value.
   /// </summary>
   [Serializable]
-  internal sealed class PackageAgentResultContinuation : FSharpFunc<IPackageCacheModuleAgent, FSharpAsync<Unit>>
+  internal sealed partial class PackageAgentResultContinuation : FSharpFunc<IPackageCacheModuleAgent, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -495,7 +495,7 @@ internal static class PackageAgentContinuations
   }
 
   [Serializable]
-  internal sealed class AwaitPackageAgentBind : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+  internal sealed partial class AwaitPackageAgentBind : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -515,7 +515,7 @@ internal static class PackageAgentContinuations
   /// cache.
   /// </summary>
   [Serializable]
-  internal sealed class GetOrAddPackageContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class GetOrAddPackageContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -540,7 +540,7 @@ internal static class PackageAgentContinuations
   /// Failure path of Start. It puts the agent into the error state and faults every waiter.
   /// </summary>
   [Serializable]
-  internal sealed class StartErrorLogContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class StartErrorLogContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -561,7 +561,7 @@ internal static class PackageAgentContinuations
   }
 
   [Serializable]
-  internal sealed class StartErrorBind : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+  internal sealed partial class StartErrorBind : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -583,7 +583,7 @@ internal static class PackageAgentContinuations
   /// pending file-update events before the error is recorded and logged.
   /// </summary>
   [Serializable]
-  internal sealed class StartErrorHandler : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
+  internal sealed partial class StartErrorHandler : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -601,7 +601,7 @@ internal static class PackageAgentContinuations
   }
 
   [Serializable]
-  internal sealed class StartErrorTryWith : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+  internal sealed partial class StartErrorTryWith : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -619,7 +619,7 @@ internal static class PackageAgentContinuations
   }
 
   [Serializable]
-  internal sealed class HandleStartSpanContinuation : FSharpFunc<Activity, FSharpAsync<Unit>>
+  internal sealed partial class HandleStartSpanContinuation : FSharpFunc<Activity, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -641,7 +641,7 @@ internal static class PackageAgentContinuations
   /// logging.
   /// </summary>
   [Serializable]
-  internal sealed class StoppedLogContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class StoppedLogContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -709,7 +709,7 @@ internal static class PackageAgentContinuations
   }
 
   [Serializable]
-  internal sealed class HandleStopSpanContinuation : FSharpFunc<Activity, FSharpAsync<Unit>>
+  internal sealed partial class HandleStopSpanContinuation : FSharpFunc<Activity, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -727,7 +727,7 @@ internal static class PackageAgentContinuations
   }
 
   [Serializable]
-  internal sealed class CompletedContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class CompletedContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -740,7 +740,7 @@ internal static class PackageAgentContinuations
   }
 
   [Serializable]
-  internal sealed class AwaitTranslationsBind : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+  internal sealed partial class AwaitTranslationsBind : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -756,7 +756,7 @@ internal static class PackageAgentContinuations
   }
 
   [Serializable]
-  internal sealed class AwaitTranslationsContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class AwaitTranslationsContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -770,7 +770,7 @@ internal static class PackageAgentContinuations
   }
 
   [Serializable]
-  internal sealed class FlushBind : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+  internal sealed partial class FlushBind : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -790,7 +790,7 @@ internal static class PackageAgentContinuations
   /// file, completes the agent.
   /// </summary>
   [Serializable]
-  internal sealed class CompilationUnitResultContinuation : FSharpFunc<Activity, FSharpAsync<Unit>>
+  internal sealed partial class CompilationUnitResultContinuation : FSharpFunc<Activity, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -827,7 +827,7 @@ internal static class PackageAgentContinuations
   /// when the handling finishes.
   /// </summary>
   [Serializable]
-  internal sealed class HandleMessageContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class HandleMessageContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -1031,7 +1031,7 @@ internal static class PackageAgentContinuations
   /// state do nothing.
   /// </summary>
   [Serializable]
-  internal sealed class StartCheckContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class StartCheckContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -1055,7 +1055,7 @@ internal static class PackageAgentContinuations
   }
 
   [Serializable]
-  internal sealed class StartCheckBind : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+  internal sealed partial class StartCheckBind : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -1074,7 +1074,7 @@ internal static class PackageAgentContinuations
   /// Reports the Started operation to the reactor before the state check and the Start message.
   /// </summary>
   [Serializable]
-  internal sealed class StartOperationContinuation : FSharpFunc<Activity, FSharpAsync<Unit>>
+  internal sealed partial class StartOperationContinuation : FSharpFunc<Activity, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -1088,7 +1088,7 @@ internal static class PackageAgentContinuations
   }
 
   [Serializable]
-  internal sealed class StartAsyncContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class StartAsyncContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -1239,7 +1239,7 @@ internal static class PackageAgentContinuations
   /// Posts Complete to the agent and waits for its reply, discarding the value.
   /// </summary>
   [Serializable]
-  internal sealed class PostCompleteContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class PostCompleteContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -1353,7 +1353,7 @@ internal static class PackageAgentContinuations
   /// Reports the Stopped operation to the reactor.
   /// </summary>
   [Serializable]
-  internal sealed class StoppedOperationContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class StoppedOperationContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -1411,7 +1411,7 @@ internal static class PackageAgentContinuations
   /// tag is neither 2 nor 3. The Stopped report is always sent.
   /// </summary>
   [Serializable]
-  internal sealed class CompleteAsyncStateContinuation : FSharpFunc<Activity, FSharpAsync<Unit>>
+  internal sealed partial class CompleteAsyncStateContinuation : FSharpFunc<Activity, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 
@@ -1482,7 +1482,7 @@ internal static class PackageAgentContinuations
   /// Entry for CompleteAsync. It opens an Info span around the whole shutdown sequence.
   /// </summary>
   [Serializable]
-  internal sealed class CompleteAsyncContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
+  internal sealed partial class CompleteAsyncContinuation : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public WorkspacePackageModuleAgent @this;
 

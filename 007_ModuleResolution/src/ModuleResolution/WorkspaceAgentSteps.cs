@@ -35,7 +35,7 @@ namespace ModuleResolution
 			public global::Vallavan.Workspace.IWorkspaceModuleAgent agent;
 			public override FSharpAsync<Unit> Invoke(Unit _)
 			{
-				this.@this.workspaceOptions.logger.Debug<string, string>("{agent:l} stopped module agent {moduleAgent}.", this.@this.agentDescriptor, ((global::Vallavan.Workspace.IProcessAgent<Unit>)agent).Descriptor);
+				this.@this.workspaceOptions.logSink.Debug<string, string>("{agent:l} stopped module agent {moduleAgent}.", this.@this.agentDescriptor, ((global::Vallavan.Workspace.IProcessAgent<Unit>)agent).Descriptor);
 				return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
 			}
 		}
@@ -74,7 +74,7 @@ namespace ModuleResolution
 			{
 				// A failure to stop one agent is logged and treated as success, so that Parallel
 				// does not cancel the stops of the other agents.
-				global::Vallavan.Basis.Typex_ILogger.LogException(this.@this.workspaceOptions.logger, ex, "{agent:l} could not stop module agent {moduleAgent}.", new object[]
+				global::Vallavan.Basis.Typex_ILogger.LogException(this.@this.workspaceOptions.logSink, ex, "{agent:l} could not stop module agent {moduleAgent}.", new object[]
 				{
 					this.@this.agentDescriptor,
 					((global::Vallavan.Workspace.IProcessAgent<Unit>)agent).Descriptor
@@ -165,7 +165,7 @@ namespace ModuleResolution
 			public global::Vallavan.Workspace.WorkspaceAgent @this;
 			public override FSharpAsync<Unit> Invoke(Activity span)
 			{
-				this.@this.workspaceOptions.logger.Information<string>("{agent:l} stopping module agents.", this.@this.agentDescriptor);
+				this.@this.workspaceOptions.logSink.Information<string>("{agent:l} stopping module agents.", this.@this.agentDescriptor);
 				// The agents are copied to a list first, so the parallel stops iterate over a
 				// fixed set.
 				FSharpList<global::Vallavan.Workspace.IWorkspaceModuleAgent> a = SeqModule.ToList<global::Vallavan.Workspace.IWorkspaceModuleAgent>(this.@this.moduleAgents.Values);
@@ -202,7 +202,7 @@ namespace ModuleResolution
 			public override FSharpAsync<Unit> Invoke(Unit _)
 			{
 				global::Vallavan.FileSystem.FilePath path = ((global::Vallavan.Workspace.IWorkspaceFileScope)agent).Path;
-				this.@this.workspaceOptions.logger.Debug<string, string>("{agent:l} observed successful completion of module agent {moduleAgent}.", this.@this.agentDescriptor, path.Name);
+				this.@this.workspaceOptions.logSink.Debug<string, string>("{agent:l} observed successful completion of module agent {moduleAgent}.", this.@this.agentDescriptor, path.Name);
 				return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
 			}
 		}
@@ -277,7 +277,7 @@ namespace ModuleResolution
 					// Any other fault is logged and swallowed. The sequence then still waits and
 					// posts ModuleCompletion, so a failed module does not stall overall progress.
 					global::Vallavan.FileSystem.FilePath path = ((global::Vallavan.Workspace.IWorkspaceFileScope)agent).Path;
-					global::Vallavan.Basis.Typex_ILogger.LogException(this.@this.workspaceOptions.logger, ex, "{agent:l} observed exceptional completion of module agent {moduleAgent}.", new object[]
+					global::Vallavan.Basis.Typex_ILogger.LogException(this.@this.workspaceOptions.logSink, ex, "{agent:l} observed exceptional completion of module agent {moduleAgent}.", new object[]
 					{
 						this.@this.agentDescriptor,
 						path.Name
@@ -763,7 +763,7 @@ namespace ModuleResolution
 			public FSharpOption<global::Vallavan.Workspace.IPackageCacheModuleAgent> cacheModuleAgent;
 			public override FSharpAsync<Unit> Invoke(Unit unitVar)
 			{
-				global::Vallavan.Workspace.WorkspacePackageCacheModuleAgentOptions options = new global::Vallavan.Workspace.WorkspacePackageCacheModuleAgentOptions(this.@this.workspaceOptions.packageCache, this.cacheModuleAgent.Value, this.requiredModuleStatus, this.@this.parser, this.@this.workspaceOptions.keepFileContents, this.@this.workspaceOptions.logger, global::Vallavan.Basis.PrismReactors.Noop);
+				global::Vallavan.Workspace.WorkspacePackageCacheModuleAgentOptions options = new global::Vallavan.Workspace.WorkspacePackageCacheModuleAgentOptions(this.@this.workspaceOptions.packageCacheAgent, this.cacheModuleAgent.Value, this.requiredModuleStatus, this.@this.parser, this.@this.workspaceOptions.keepInMemory, this.@this.workspaceOptions.logSink, global::Vallavan.Basis.PrismReactors.Noop);
 				global::Vallavan.Workspace.IWorkspaceModuleAgent cacheAgent = new global::Vallavan.Workspace.WorkspacePackageCacheModuleAgent(options);
 				// A later module with the same scope path replaces the earlier entry in
 				// `moduleAgents`. Both entries are still kept in `modules` and, by Id, in
@@ -839,9 +839,9 @@ namespace ModuleResolution
 					// Each module's files are exposed only through a provider restricted to that
 					// module's scope path. That provider is also added to the workspace's
 					// aggregate provider.
-					global::Vallavan.FileSystem.IFileProvider scopedProvider = new global::Vallavan.FileSystem.PathRestrictedFileProvider(this.@this.workspaceOptions.packageCache.FileProvider, scopePath);
+					global::Vallavan.FileSystem.IFileProvider scopedProvider = new global::Vallavan.FileSystem.PathRestrictedFileProvider(this.@this.workspaceOptions.packageCacheAgent.FileProvider, scopePath);
 					this.@this.fileProvider.AddProvider(scopedProvider);
-					global::Vallavan.Workspace.WorkspacePackageModuleAgentOptions options = new global::Vallavan.Workspace.WorkspacePackageModuleAgentOptions(this.@this.workspaceOptions.packageCache, scopePath, requiredModuleStatus, this.@this.workspaceOptions.fileProvider, this.@this.parser, this.@this.workspaceOptions.keepFileContents, this.@this.workspaceOptions.logger, global::Vallavan.Basis.PrismReactors.Noop);
+					global::Vallavan.Workspace.WorkspacePackageModuleAgentOptions options = new global::Vallavan.Workspace.WorkspacePackageModuleAgentOptions(this.@this.workspaceOptions.packageCacheAgent, scopePath, requiredModuleStatus, this.@this.workspaceOptions.fileProviderSource, this.@this.parser, this.@this.workspaceOptions.keepInMemory, this.@this.workspaceOptions.logSink, global::Vallavan.Basis.PrismReactors.Noop);
 					global::Vallavan.Workspace.IWorkspaceModuleAgent packageAgent = new global::Vallavan.Workspace.WorkspacePackageModuleAgent(options);
 					this.@this.moduleAgents[scopePath] = packageAgent;
 					this.@this.modules = FSharpList<global::Vallavan.Workspace.IWorkspaceModuleAgent>.Cons(packageAgent, this.@this.modules);
@@ -859,9 +859,9 @@ namespace ModuleResolution
 						"packages",
 						packageName
 					});
-					global::Vallavan.FileSystem.IFileProvider scopedProvider = new global::Vallavan.FileSystem.PathRestrictedFileProvider(this.@this.workspaceOptions.packageCache.FileProvider, scopePath);
+					global::Vallavan.FileSystem.IFileProvider scopedProvider = new global::Vallavan.FileSystem.PathRestrictedFileProvider(this.@this.workspaceOptions.packageCacheAgent.FileProvider, scopePath);
 					this.@this.fileProvider.AddProvider(scopedProvider);
-					FSharpOption<global::Vallavan.Workspace.IPackageCacheModuleAgent> cacheModuleAgent = this.@this.workspaceOptions.packageCache.TryGetPackage(global::Vallavan.FileSystem.FilePath.New(new string[]
+					FSharpOption<global::Vallavan.Workspace.IPackageCacheModuleAgent> cacheModuleAgent = this.@this.workspaceOptions.packageCacheAgent.TryGetPackage(global::Vallavan.FileSystem.FilePath.New(new string[]
 					{
 						packageName
 					}));
@@ -882,9 +882,9 @@ namespace ModuleResolution
 					return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Unit>(new WorkspaceAgentSteps.SequenceSteps(firstAsync, part));
 				}
 				global::Vallavan.FileSystem.FilePath sourcePath = resolved.DefinitionPath.Parent;
-				global::Vallavan.FileSystem.IFileProvider sourceProvider = new global::Vallavan.FileSystem.PathRestrictedFileProvider(this.@this.workspaceOptions.fileProvider, sourcePath);
+				global::Vallavan.FileSystem.IFileProvider sourceProvider = new global::Vallavan.FileSystem.PathRestrictedFileProvider(this.@this.workspaceOptions.fileProviderSource, sourcePath);
 				this.@this.fileProvider.AddProvider(sourceProvider);
-				global::Vallavan.Workspace.WorkspaceSourceModuleAgentOptions sourceOptions = new global::Vallavan.Workspace.WorkspaceSourceModuleAgentOptions(requiredModuleStatus, sourceProvider, sourcePath, this.@this.parser, this.@this.workspaceOptions.keepFileContents, this.@this.workspaceOptions.logger, global::Vallavan.Basis.PrismReactors.Noop);
+				global::Vallavan.Workspace.WorkspaceSourceModuleAgentOptions sourceOptions = new global::Vallavan.Workspace.WorkspaceSourceModuleAgentOptions(requiredModuleStatus, sourceProvider, sourcePath, this.@this.parser, this.@this.workspaceOptions.keepInMemory, this.@this.workspaceOptions.logSink, global::Vallavan.Basis.PrismReactors.Noop);
 				global::Vallavan.Workspace.IWorkspaceModuleAgent sourceAgent = new global::Vallavan.Workspace.WorkspaceSourceModuleAgent(sourceOptions);
 				this.@this.moduleAgents[sourcePath] = sourceAgent;
 				this.@this.moduleMap = this.@this.moduleMap.SetItem(sourceAgent.Id, sourceAgent);
@@ -906,11 +906,11 @@ namespace ModuleResolution
 				// once here but appear twice in `modules`.
 				this.@this.progress = new global::Vallavan.Basis.ProgressIndex(this.@this.progress.Index, FSharpValueOption<uint>.NewValueSome((uint)this.@this.moduleAgents.Count));
 				this.@this.state = global::Vallavan.Workspace.WorkspaceAgentState.Started;
-				this.@this.workspaceOptions.logger.Debug<string>("{agent:l} started.", this.@this.agentDescriptor);
+				this.@this.workspaceOptions.logSink.Debug<string>("{agent:l} started.", this.@this.agentDescriptor);
 				// `scanningCompletion` resolves only after every module agent has been registered
 				// and started.
 				this.@this.scanningCompletion.SetResult(null);
-				global::Vallavan.FileSystem.Typex_IFileProvider.LogSummary(this.@this.fileProvider, this.@this.workspaceOptions.logger, Serilog.Events.LogEventLevel.Verbose, FSharpOption<string>.Some(this.@this.agentDescriptor));
+				global::Vallavan.FileSystem.Typex_IFileProvider.LogSummary(this.@this.fileProvider, this.@this.workspaceOptions.logSink, Serilog.Events.LogEventLevel.Verbose, FSharpOption<string>.Some(this.@this.agentDescriptor));
 				return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
 			}
 		}
@@ -959,7 +959,7 @@ namespace ModuleResolution
 				// `scanningCompletion` in MarkWorkspaceStarted.
 				this.reply.Ok(null);
 				// The application module is excluded; only the other required modules get agents.
-				FSharpMap<global::Vallavan.Workspace.ModuleRef, global::Vallavan.Workspace.RequiredModuleStatus> requiredModules = this.@this.workspaceOptions.moduleResolution.Modules.Remove(global::Vallavan.Workspace.ModuleRef.Application);
+				FSharpMap<global::Vallavan.Workspace.ModuleRef, global::Vallavan.Workspace.RequiredModuleStatus> requiredModules = this.@this.workspaceOptions.discoveryAgent.Modules.Remove(global::Vallavan.Workspace.ModuleRef.Application);
 				// Modules are resolved one after another in map order, and each agent is
 				// subscribed and started before the next one.
 				FSharpAsync<Unit> resolveModules = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.For<KeyValuePair<global::Vallavan.Workspace.ModuleRef, global::Vallavan.Workspace.RequiredModuleStatus>>(requiredModules, new WorkspaceAgentSteps.ResolveRequiredModule(this.@this));
@@ -979,7 +979,7 @@ namespace ModuleResolution
 				// The agent is marked Stopped before the waiters are released, so later Complete
 				// calls skip the Complete message.
 				this.@this.state = global::Vallavan.Workspace.WorkspaceAgentState.Stopped;
-				global::Vallavan.Basis.Typex_ILogger.LogException(this.@this.workspaceOptions.logger, ex, "{agent:l} start error.", new object[]
+				global::Vallavan.Basis.Typex_ILogger.LogException(this.@this.workspaceOptions.logSink, ex, "{agent:l} start error.", new object[]
 				{
 					this.@this.agentDescriptor
 				});
@@ -1079,7 +1079,7 @@ namespace ModuleResolution
 			public global::Vallavan.Basis.Agent.Reply<Unit> reply;
 			public override FSharpAsync<Unit> Invoke(Unit _)
 			{
-				this.@this.workspaceOptions.logger.Debug<string>("{agent:l} stopped.", this.@this.agentDescriptor);
+				this.@this.workspaceOptions.logSink.Debug<string>("{agent:l} stopped.", this.@this.agentDescriptor);
 				this.@this.state = global::Vallavan.Workspace.WorkspaceAgentState.Stopped;
 				// The caller's Complete reply is released only after the state has become Stopped.
 				this.reply.Ok(null);
@@ -1187,7 +1187,7 @@ namespace ModuleResolution
 				// succeeded or failed. For example, with a total of 4, the fourth message
 				// completes the workspace.
 				this.@this.progress = this.@this.progress.Increment;
-				this.@this.workspaceOptions.logger.Verbose("{agent:l} completion is at {percent} ({i}/{n}).", new object[]
+				this.@this.workspaceOptions.logSink.Verbose("{agent:l} completion is at {percent} ({i}/{n}).", new object[]
 				{
 					this.@this.agentDescriptor,
 					this.@this.progress.PercentageString,
@@ -1242,7 +1242,7 @@ namespace ModuleResolution
 			public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
 			{
 				global::Vallavan.Basis.Typex_OTel.RecordException(this.handleModuleCompletedSpan, ex);
-				global::Vallavan.Basis.Typex_ILogger.LogException(this.@this.workspaceOptions.logger, ex, "{agent:l} stopping due to {agent2:l} faulty completion.", new object[]
+				global::Vallavan.Basis.Typex_ILogger.LogException(this.@this.workspaceOptions.logSink, ex, "{agent:l} stopping due to {agent2:l} faulty completion.", new object[]
 				{
 					this.@this.agentDescriptor,
 					((global::Vallavan.Workspace.IProcessAgent<Unit>)completedModuleAgent).Descriptor,
@@ -1388,7 +1388,7 @@ namespace ModuleResolution
 				// When contents are not kept, the stored copy has its contents stripped.
 				// Subscribers still receive the full file, because the trigger below uses the
 				// original.
-				global::Vallavan.Workspace.WorkspaceFile storedFile = this.@this.workspaceOptions.keepFileContents
+				global::Vallavan.Workspace.WorkspaceFile storedFile = this.@this.workspaceOptions.keepInMemory
 					? this.workspaceFile
 					: global::Vallavan.Workspace.Typex_WorkspaceFile.WithoutContents(this.workspaceFile);
 				this.@this.files = FSharpList<global::Vallavan.Workspace.WorkspaceFile>.Cons(storedFile, this.@this.files);
@@ -1413,10 +1413,10 @@ namespace ModuleResolution
 					global::Vallavan.Workspace.ModuleFile moduleFile = ((global::Vallavan.Workspace.WorkspaceFile.ModuleFile)storedFile).Item;
 					FSharpResult<global::Vallavan.Workspace.Module, Exception> definition = moduleFile.Definition;
 					// Only module files whose definition parsed successfully are indexed by module
-					// name.
+					// id; a later file of the same module replaces the entry.
 					if (definition.IsOk)
 					{
-						this.@this.moduleDefinitionMap = this.@this.moduleDefinitionMap.Add(definition.ResultValue.Name, moduleFile);
+						this.@this.moduleDefinitionMap = this.@this.moduleDefinitionMap.SetItem(definition.ResultValue.Id, moduleFile);
 					}
 					firstAsync = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
 				}
@@ -1439,7 +1439,7 @@ namespace ModuleResolution
 				if (!this.@this.state.CanProcess(this.msg))
 				{
 					this.msg.ReplyDroppedMessage();
-					this.msg.Descriptor.LogTo(this.@this.workspaceOptions.logger, this.@this.agentDescriptor, false);
+					this.msg.Descriptor.LogTo(this.@this.workspaceOptions.logSink, this.@this.agentDescriptor, false);
 					return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
 				}
 				switch (this.msg.Tag)
@@ -1631,7 +1631,7 @@ namespace ModuleResolution
 			{
 				// The started event is published before the Start message is sent, so listeners
 				// see it before any scanning happens.
-				FSharpAsync<Unit> value = this.@this.workspaceOptions.publishEvent.Invoke(global::Vallavan.Basis.Operation<global::Vallavan.Basis.PrismEvent>.NewStarted(global::Vallavan.Basis.PrismEvent.WorkspaceAgent));
+				FSharpAsync<Unit> value = this.@this.workspaceOptions.reactorHandler.Invoke(global::Vallavan.Basis.Operation<global::Vallavan.Basis.PrismEvent>.NewStarted(global::Vallavan.Basis.PrismEvent.WorkspaceAgent));
 				return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Unit>(new WorkspaceAgentSteps.StartIfInitialBind(this.@this, value));
 			}
 		}
@@ -1752,7 +1752,7 @@ namespace ModuleResolution
 			{
 				// The stopped event is published after completion, even when the agent was already
 				// stopped.
-				FSharpAsync<Unit> value = this.@this.workspaceOptions.publishEvent.Invoke(global::Vallavan.Basis.Operation<global::Vallavan.Basis.PrismEvent>.NewStopped(global::Vallavan.Basis.PrismEvent.WorkspaceAgent));
+				FSharpAsync<Unit> value = this.@this.workspaceOptions.reactorHandler.Invoke(global::Vallavan.Basis.Operation<global::Vallavan.Basis.PrismEvent>.NewStopped(global::Vallavan.Basis.PrismEvent.WorkspaceAgent));
 				return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Unit>(new WorkspaceAgentSteps.BindReturnSuccessWait(value));
 			}
 		}

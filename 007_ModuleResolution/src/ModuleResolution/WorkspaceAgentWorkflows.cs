@@ -39,7 +39,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class MetadataLoadedHandler : FSharpFunc<FSharpList<TranslationFileMetadata>, FSharpAsync<Unit>>
+    internal sealed partial class MetadataLoadedHandler : FSharpFunc<FSharpList<TranslationFileMetadata>, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         public Stopwatch clock;
@@ -60,7 +60,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class LoadMetadataActivation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed partial class LoadMetadataActivation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         public Stopwatch clock;
@@ -71,7 +71,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class LoadTranslationsWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class LoadTranslationsWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
 
@@ -80,13 +80,13 @@ internal static partial class WorkspaceAgentWorkflows
             var stopwatch = Stopwatch.StartNew();
             // Loads metadata only, for all accepted languages, with no culture filter; the whole
             // sequence is collected into a list before the handler runs.
-            FSharpAsync<FSharpList<TranslationFileMetadata>> computation = FSharp.Control.AsyncSeq.toListAsync<TranslationFileMetadata>(WorkspaceTranslationScanner.loadTranslationFilesFromModuleAgentAsync(LanguagePrimitives.IntrinsicFunctions.CheckThis<Vallavan.Workspace.WorkspaceSourceModuleAgent>(this.@this.self.contents), WorkspaceTranslationScanner.LoadKind.Metadata, Vallavan.Syntax.Xliff.AcceptedLanguages.All, Vallavan.Syntax.Xliff.AcceptedLanguages.All, (FSharpOption<CultureInfo>) null, this.@this.Options.czy));
+            FSharpAsync<FSharpList<TranslationFileMetadata>> computation = FSharp.Control.AsyncSeq.toListAsync<TranslationFileMetadata>(WorkspaceTranslationScanner.loadTranslationFilesFromModuleAgentAsync(LanguagePrimitives.IntrinsicFunctions.CheckThis<Vallavan.Workspace.WorkspaceSourceModuleAgent>(this.@this.self.contents), WorkspaceTranslationScanner.LoadKind.Metadata, Vallavan.Syntax.Xliff.AcceptedLanguages.All, Vallavan.Syntax.Xliff.AcceptedLanguages.All, null, this.@this.Options.czy));
             return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new LoadMetadataActivation(this.@this, stopwatch, computation));
         }
     }
 
     [Serializable]
-    internal sealed class ReportEmptySearchWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class ReportEmptySearchWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         public FilePath searchPath;
@@ -109,7 +109,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class ReportEmptySearchActivation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed partial class ReportEmptySearchActivation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         public FilePath searchPath;
@@ -140,7 +140,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class ParseCompilationUnitWorkflow : FSharpFunc<FilePath, FSharpAsync<Unit>>
+    internal sealed partial class ParseCompilationUnitWorkflow : FSharpFunc<FilePath, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
 
@@ -159,7 +159,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class LogStartedWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class LogStartedWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
 
@@ -202,7 +202,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class ScanCompilationUnitsWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class ScanCompilationUnitsWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         public FilePath path;
@@ -285,7 +285,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class ValidateModuleWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class ValidateModuleWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         public Reply<Unit> reply;
@@ -315,7 +315,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class StartErrorHandler : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class StartErrorHandler : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         public Exception ex;
@@ -337,7 +337,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class StartErrorActivation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed partial class StartErrorActivation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         public Exception ex;
@@ -348,7 +348,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class StartFailureRecovery : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
+    internal sealed partial class StartFailureRecovery : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         public Activity handleStartSpan;
@@ -368,7 +368,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class StartTryWithActivation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed partial class StartTryWithActivation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         public Activity handleStartSpan;
@@ -382,7 +382,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class StartMessageWorkflow : FSharpFunc<Activity, FSharpAsync<Unit>>
+    internal sealed partial class StartMessageWorkflow : FSharpFunc<Activity, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         public Reply<Unit> reply;
@@ -395,7 +395,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class StoppedLogWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class StoppedLogWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         public Reply<Unit> reply;
@@ -454,7 +454,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class StopMessageWorkflow : FSharpFunc<Activity, FSharpAsync<Unit>>
+    internal sealed partial class StopMessageWorkflow : FSharpFunc<Activity, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         public Reply<Unit> reply;
@@ -467,7 +467,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class CompletionWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class CompletionWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
 
@@ -482,7 +482,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class AwaitTranslationsActivation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed partial class AwaitTranslationsActivation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -492,7 +492,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class AwaitTranslationsWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class AwaitTranslationsWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
 
@@ -504,7 +504,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class CompletionBindActivation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed partial class CompletionBindActivation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -514,7 +514,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class ParseResultWorkflow : FSharpFunc<Activity, FSharpAsync<Unit>>
+    internal sealed partial class ParseResultWorkflow : FSharpFunc<Activity, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         public CompilationUnitFile file;
@@ -543,7 +543,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class HandleMessageWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class HandleMessageWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         public WorkspaceSourceModuleAgentMessage msg;
@@ -714,7 +714,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class StartPostWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class StartPostWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
 
@@ -734,7 +734,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class StartedEventActivation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
+    internal sealed partial class StartedEventActivation : FSharpFunc<AsyncActivation<Unit>, AsyncReturn>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -744,7 +744,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class StartedEventWorkflow : FSharpFunc<Activity, FSharpAsync<Unit>>
+    internal sealed partial class StartedEventWorkflow : FSharpFunc<Activity, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
 
@@ -759,7 +759,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class StartAsyncWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class StartAsyncWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
 
@@ -870,7 +870,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class StoppedEventWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class StoppedEventWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
 
@@ -913,7 +913,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class CompleteMessageWorkflow : FSharpFunc<Activity, FSharpAsync<Unit>>
+    internal sealed partial class CompleteMessageWorkflow : FSharpFunc<Activity, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
 
@@ -945,7 +945,7 @@ internal static partial class WorkspaceAgentWorkflows
     }
 
     [Serializable]
-    internal sealed class CompleteAsyncWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
+    internal sealed partial class CompleteAsyncWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public Vallavan.Workspace.WorkspaceSourceModuleAgent @this;
 

@@ -80,7 +80,7 @@ public sealed class WorkspacePackageCacheModuleAgent
     return new WorkspacePackageCacheModuleAgent(options);
   }
 
-  WorkspacePackageCacheModuleAgent(
+  internal WorkspacePackageCacheModuleAgent(
     WorkspacePackageCacheModuleAgentOptions options
   ) {
     this.options = options;

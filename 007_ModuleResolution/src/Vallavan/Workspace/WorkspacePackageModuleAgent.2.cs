@@ -31,6 +31,16 @@ namespace Vallavan.Workspace
     internal static Trace<WorkspacePackageModuleAgent> trace;
     #endregion
 
+    internal static int InstanceCount;
+
+    // The continuations' own static constructor never runs (only their nested classes are used),
+    // so the trace and the count their guards check are set here.
+    static WorkspacePackageModuleAgent()
+    {
+      trace = new Trace<WorkspacePackageModuleAgent>(PrismActivitySources.activitySource);
+      InstanceCount = 3;
+    }
+
     internal ResolvedModule resolution;
     internal Guid moduleId;
     internal string agentDescriptor;
@@ -59,17 +69,27 @@ namespace Vallavan.Workspace
       return new WorkspacePackageModuleAgent(options);
     }
 
-    /// <summary>
-    /// Each message is handled inside a child source-root scope that is disposed once processing
-    /// finishes, even when processing throws.
-    /// </summary>
+    internal WorkspacePackageModuleAgent(WorkspacePackageModuleAgentOptions options)
+    {
+      Options = options;
+      self = new FSharpRef<WorkspacePackageModuleAgent>(this);
+      resolution = options.moduleStatus.Module.Value;
+      moduleId = resolution.Module.Id;
+      agentDescriptor = $"WorkspacePackageModuleAgent [{options.packageCacheScopePath.Name}]";
+      cts = new CancellationTokenSource();
+      completion = new SafeTaskCompletionSource<Unit>();
+      state = WorkspacePackageModuleAgentState.Initial;
+      files = FSharpList<WorkspaceFile>.Empty;
+      translations = ImmutableArray<TranslationFileMetadata>.Empty;
+      fileTally = new SafeTaskCompletionSource<uint>();
+      progress = new ProgressIndex(0, FSharpValueOption<uint>.ValueNone);
+      fileUpdated = new EventAgent<WorkspaceFile>();
+    }
+
     FSharpAsync<Unit> IAgentProtocol<WorkspacePackageModuleAgentMessage>
       .OnMessageAsync(WorkspacePackageModuleAgentMessage msg)
     {
-      var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
-      return builder.Delay(FuncConvert.FromFunc((Unit _) =>
-        builder.Using<IDisposable, Unit>(createChildSourceRootScope(),
-          FuncConvert.FromFunc((IDisposable scope) => processMessageAsync(msg)))));
+      return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new ModuleResolution.PackageAgentContinuations.HandleMessageContinuation(this, msg));
     }
 
     /// <summary>
@@ -78,16 +98,13 @@ namespace Vallavan.Workspace
     FSharpAsync<ErrorDirective> IAgentProtocol<WorkspacePackageModuleAgentMessage>
       .OnErrorAsync(WorkspacePackageModuleAgentMessage msg, Exception ex)
     {
-      var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
-      return builder.Delay(FuncConvert.FromFunc((Unit _) =>
-        builder.Return(ErrorDirective.Fail)));
+      return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(ModuleResolution.PackageAgentContinuations.FailDirectiveContinuation.FailDirectiveInstance);
     }
 
     FSharpAsync<Unit> IAgentProtocol<WorkspacePackageModuleAgentMessage>
       .OnShutdownAsync()
     {
-      var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
-      return builder.Delay(FuncConvert.FromFunc((Unit _) => builder.Zero()));
+      return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(ModuleResolution.PackageAgentContinuations.NoOpContinuation.NoOpInstance);
     }
 
     async ValueTask IAgentProtocol<WorkspacePackageModuleAgentMessage>
@@ -116,34 +133,17 @@ namespace Vallavan.Workspace
     ProgressIndex IProcessAgent<Unit>.Progress => progress;
 
     /// <summary>
-    /// Starts the work and then waits on completion, so the returned async finishes only after
-    /// CompleteAsync has set the result.
+    /// Posts Start (the package is fetched from the cache and its files sent to the parser) without
+    /// waiting for the module to complete, so the workspace starts its modules side by side.
     /// </summary>
     FSharpAsync<Unit> IProcessAgent<Unit>.StartAsync()
     {
-      var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
-      return builder.Delay(FuncConvert.FromFunc((Unit _) =>
-      {
-        onStartAsync();
-        return FSharpAsync.AwaitTask(completion.Task);
-      }));
+      return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new ModuleResolution.PackageAgentContinuations.StartAsyncContinuation(this));
     }
 
     FSharpAsync<Unit> IProcessAgent<Unit>.CompleteAsync()
     {
-      var builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
-      return builder.Delay(FuncConvert.FromFunc((Unit _) =>
-      {
-        // The result is set only once the file tally is known; TrySetResult leaves an earlier
-        // result unchanged instead of throwing.
-        onComplete();
-        return builder.Bind(FSharpAsync.AwaitTask(fileTally.Task),
-          FuncConvert.FromFunc((uint tally) =>
-          {
-            completion.TrySetResult(null);
-            return builder.Zero();
-          }));
-      }));
+      return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new ModuleResolution.PackageAgentContinuations.CompleteAsyncContinuation(this));
     }
 
     Guid IWorkspaceModuleAgent.Id => moduleId;
