@@ -12,12 +12,12 @@ public class WorkspaceDiscoveryTests
 {
     static readonly Serilog.ILogger log = Serilog.Core.Logger.None;
 
-    static readonly AppPackageBuilder.App system = new(Vallavan.Syntax.KnownModules.Microsoft.System.Id, "System", "Microsoft", "24.0.0.0", [], [new("Tables", 2000000000, "Date")]);
+    internal static readonly AppPackageBuilder.App system = new(Vallavan.Syntax.KnownModules.Microsoft.System.Id, "System", "Microsoft", "24.0.0.0", [], [new("Tables", 2000000000, "Date")]);
 
     static string SampleFolder([CallerFilePath] string file = "") => Path.Join(Path.GetDirectoryName(file), "Sample");
 
     /// <summary>A copy of the sample workspace whose dependency asks for baseVersion, with the Base Module 2.0.0.0 and the System app in .alpackages.</summary>
-    static string SampleWorkspace(string baseVersion)
+    internal static string SampleWorkspace(string baseVersion)
     {
         string root = Directory.CreateTempSubdirectory("vallavan-discovery-").FullName;
         foreach (string file in Directory.GetFiles(SampleFolder(), "*", SearchOption.AllDirectories))

@@ -830,7 +830,7 @@ namespace ModuleResolution
 					global::Vallavan.FileSystem.FilePath packagePath = global::Vallavan.FileSystem.FilePath.New(new string[]
 					{
 						"packages",
-						resolved.DefinitionPath.LastName.ToString()
+						System.IO.Path.GetFileNameWithoutExtension(resolved.DefinitionPath.LastName)
 					});
 					FSharpOption<global::Vallavan.Workspace.PackageSignature> signature = resolved.Signature;
 					// When the package has a signature, the signature is appended to the last path

@@ -29,6 +29,12 @@ public sealed class CompilationUnitParserAgentMessage : IAgentMessage {
 public sealed class CompilationUnitParserAgent : ChannelAgent<CompilationUnitParserAgentMessage>, ICompilationUnitParserAgent, IAgentProtocol<CompilationUnitParserAgentMessage> {
     internal static Trace<CompilationUnitParserAgent> trace;
 
+    // ParserAgentOps sets the trace too, but only once one of its own members runs; the message
+    // handler reads it before that.
+    static CompilationUnitParserAgent() {
+        trace = new Trace<CompilationUnitParserAgent>(PrismActivitySources.activitySource);
+    }
+
     internal readonly CancellationTokenSource cts = new();
     internal readonly ILogger logger;
     internal readonly string agentDescriptor = "CompilationUnitParserAgent";

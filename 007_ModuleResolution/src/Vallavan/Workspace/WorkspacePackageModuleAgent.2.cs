@@ -56,8 +56,8 @@ namespace Vallavan.Workspace
     internal ImmutableArray<TranslationFileMetadata> translations;
     internal Task translationsTask;
     /// <summary>
-    /// Carries the final file count; CompleteAsync waits on it before signalling completion, so
-    /// completion never comes ahead of the tally.
+    /// Carries the file count, set once the package's files are found and before any parse result
+    /// comes back.
     /// </summary>
     internal SafeTaskCompletionSource<uint> fileTally;
     internal ProgressIndex progress;
