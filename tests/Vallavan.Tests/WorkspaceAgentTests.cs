@@ -54,4 +54,20 @@ public class WorkspaceAgentTests
         Directory.Delete(root, true);
         Directory.Delete(cacheFolder, true);
     }
+
+    [Fact]
+    public void ParserAgentGivesAnErrorEntryForAFileItCannotRead()
+    {
+        string root = Directory.CreateTempSubdirectory("vallavan-parser-").FullName;
+        var parser = new CompilationUnitParserAgent(FuncConvert.FromFunc<Tuple<SourceFileInfo, Microsoft.FSharp.Collections.FSharpSet<Vallavan.Syntax.PreprocessorSymbol>, Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.CompilerDirective>>, CompilationUnitFile>(
+            _ => throw new InvalidOperationException("not called")), log);
+        var result = new TaskCompletionSource<CompilationUnitFile>();
+        parser.Parse(new CompilationUnitParseRequest(new PhysicalFileProvider(new FilePath(root)), FilePath.New("missing.al"), Guid.Empty, null,
+            FuncConvert.FromAction<CompilationUnitFile>(f => result.SetResult(f))));
+
+        Assert.True(result.Task.Wait(30000));
+        Assert.Equal((CompilationUnitType.Al, -1L), (result.Task.Result.Type, result.Task.Result.Stamp.Length));
+        Assert.IsType<FileNotFoundException>(result.Task.Result.Info.ErrorValue);
+        Directory.Delete(root, true);
+    }
 }

@@ -21,8 +21,10 @@ internal static partial class ParserAgentOps
             SourceFileInfo info = await FSharpAsync.StartAsTask(Vallavan.Workspace.Typex_IFileProvider.elt(request.FileProvider, request.Path, request.Id, FSharpOption<bool>.Some(true)), null, agent.cts.Token);
             return new CompilationUnitParseMessage<FSharpResult<SourceFileInfo, Exception>>(FSharpResult<SourceFileInfo, Exception>.NewOk(info), request);
         }
-        catch (Exception ex)
+        catch (Exception caught)
         {
+            // AwaitTask raises a failed read wrapped in an AggregateException.
+            Exception ex = caught is AggregateException { InnerExceptions.Count: 1 } wrapped ? wrapped.InnerException : caught;
             agent.logger.Warning(ex, "{agent:l} could not read {path}.", agent.agentDescriptor, request.Path);
             return new CompilationUnitParseMessage<FSharpResult<SourceFileInfo, Exception>>(FSharpResult<SourceFileInfo, Exception>.NewError(ex), request);
         }
