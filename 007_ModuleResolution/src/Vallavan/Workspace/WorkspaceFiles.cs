@@ -160,6 +160,9 @@ public abstract record PackagePathSettingResolution {
     public sealed record PrismSpecial(string item1, PathRecursionDepth item2) : PackagePathSettingResolution;
 }
 
+/// <summary>The cases of PackagePathSettingResolution.</summary>
+public enum PackagePathSettingResolutionKind { PrismSpecial }
+
 /// <summary>The text of a package's manifest.</summary>
 [Serializable]
 public abstract record NavxManifestSource {
@@ -205,16 +208,20 @@ public abstract record WorkspaceDiscovery {
     }
 
     public FSharpOption<FilePath> Path => this switch {
-        WorkspaceModule w => w.item1,
-        PackageModule p => p.item1,
+        WorkspaceModule w => FSharpOption<FilePath>.Some(w.item1),
+        PackageModule p => FSharpOption<FilePath>.Some(p.item1),
         _ => null,
     };
 
     public FSharpOption<Module> TryGetModule => this switch {
-        WorkspaceModule { item5.IsOk: true } w => w.item5.ResultValue,
-        PackageModule { item7.IsOk: true } p => p.item7.ResultValue,
+        WorkspaceModule { item5.IsOk: true } w => FSharpOption<Module>.Some(w.item5.ResultValue),
+        PackageModule { item7.IsOk: true } p => FSharpOption<Module>.Some(p.item7.ResultValue),
         _ => null,
     };
+
+    /// <summary>What select makes of a workspace module's path, length, timestamp and module; None for anything else.</summary>
+    public FSharpOption<T> TryGetWorkspaceModuleDetail<T>(FSharpFunc<Tuple<FilePath, long, DateTimeOffset, Module>, FSharpOption<T>> select) =>
+        this is WorkspaceModule { item5.IsOk: true } w ? select.Invoke(Tuple.Create(w.item1, w.item2, w.item3, w.item5.ResultValue)) : null;
 
     public bool Equals(object obj, System.Collections.IEqualityComparer comp) => Equals(obj);
     public int GetHashCode(System.Collections.IEqualityComparer comp) => GetHashCode();
@@ -265,6 +272,11 @@ public abstract record WorkspaceSourceRef {
         public override WorkspaceSourceType Type => WorkspaceSourceType.WORKSPACE;
     }
 
+    public sealed record Service(Vallavan.Prism.BcService.BcServiceInfo.ServiceInfo serviceInfo) : WorkspaceSourceRef {
+        public override int Tag => 2;
+        public override WorkspaceSourceType Type => WorkspaceSourceType.SERVICE;
+    }
+
     public sealed record AppJson(FilePath Item) : WorkspaceSourceRef {
         public override int Tag => 3;
         public override WorkspaceSourceType Type => WorkspaceSourceType.APP_JSON;
@@ -287,7 +299,7 @@ public abstract record WorkspaceSourceRef {
         AppJson j => FileName.NewFile(j.Item),
         AppPackage a => FileName.NewFile(a.Item),
         _ => null,
-    };
+    } is { } name ? FSharpOption<FileName>.Some(name) : null;
 
     /// <summary>
     /// Tells what path names: a folder (with or without app.json), an app.json or an .app file.
