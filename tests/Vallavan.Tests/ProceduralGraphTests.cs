@@ -4,6 +4,8 @@ using Vallavan.Basis;
 using Vallavan.Graph;
 using Vallavan.Graph.Procedural2;
 using Vallavan.Graph.Server;
+using Vallavan.Index;
+using Vallavan.Syntax;
 using Vallavan.License;
 using Xunit;
 
@@ -53,5 +55,32 @@ public class ProceduralGraphTests
     public void TheLimitStopsOnlyAfterANodesLastEdge()
     {
         Assert.Equal(new[] { "a-b@1", "a-c@1" }, Flows(Diamond(), "a", FlowDirection.Forward, FSharpOption<int>.Some(1)));
+    }
+
+    private static string SampleSource([System.Runtime.CompilerServices.CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "Sample", "src");
+
+    private static T Run<T>(FSharpAsync<T> computation) => FSharpAsync.RunSynchronously(computation, null, null);
+
+    [Fact]
+    public void TheServiceBuildsTheSampleGraphAndFindsTheFlowsOfAProcedureUntilStopped()
+    {
+        var objects = Directory.GetFiles(SampleSource(), "*.al")
+            .SelectMany(f => AlObjectParser.Parse(File.ReadAllText(f), Microsoft.FSharp.Collections.SetModule.Empty<PreprocessorSymbol>(), Microsoft.FSharp.Collections.FSharpList<CompilerDirective>.Empty));
+        var service = ProceduralGraphServer.New(new ProceduralGraphServerOptions(null, new WorkspaceSymbolIndex(objects), Serilog.Core.Logger.None), null);
+        var statuses = new List<CodeGraphStatus>();
+        service.StatusChanged += (_, e) => statuses.Add(e.Status);
+        Run(service.StartAsync(CodeGraphDetail.Procedural, new Progress<CodeGraphStartProgressInfo>()));
+        Assert.True(service.NodeCount > 0 && service.EdgeCount > 0);
+        var model = ((ProceduralGraphServer)service).proceduralModel.Value;
+        int Method(string name) => Enumerable.Range(0, model.nodes.Length).Single(i => model.nodes[i].label == NodeLabel.Procedure && model.nodes[i].Name == name);
+        List<string> Reached(string origin, FlowDirection direction) =>
+            Run(Typex_Channel.ToBlock(Run(service.FindGraphAsync(Method(origin), direction, null, null))))
+                .Cast<GraphSearchStep.Traversal>().Select(t => direction == FlowDirection.Out ? t.Target : t.Source)
+                .Where(n => model.nodes[n].label == NodeLabel.Procedure).Select(n => model.nodes[n].Name).ToList();
+        Assert.Contains("WriteLog", Reached("PostCustomer", FlowDirection.Out));
+        Assert.Contains("PostCustomer", Reached("WriteLog", FlowDirection.In));
+        Run(service.StopAsync(new Progress<ProgressInfo>()));
+        Assert.Equal(new[] { CodeGraphStatus.Provisioning, CodeGraphStatus.Activating, CodeGraphStatus.Active, CodeGraphStatus.Deactivating, CodeGraphStatus.Inactive }, statuses);
+        Assert.Throws<CodeGraphServiceStatusAssertionException>(() => Run(service.FindGraphAsync(Method("WriteLog"), FlowDirection.Out, null, null)));
     }
 }
