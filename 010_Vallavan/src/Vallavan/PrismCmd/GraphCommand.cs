@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Channels;
@@ -8,10 +9,12 @@ using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Serilog;
 using Vallavan.Basis;
+using Vallavan.FileSystem;
 using Vallavan.Graph;
 using Vallavan.Graph.Procedural2;
 using Vallavan.Index;
 using Vallavan.License;
+using Vallavan.Workspace;
 
 namespace Vallavan.PrismCmd
 {
@@ -24,7 +27,23 @@ namespace Vallavan.PrismCmd
         public static async Task<int> FlowsAsync(string workspace, string origin, string direction, int? limit, int? depth, CancellationToken cancellationToken)
         {
             var logger = Log.Logger;
-            await using var index = await Report.IndexWorkspaceAsync(workspace, false, logger, cancellationToken);
+            var sourceRef = WorkspaceSourceRef.FromFilePath(new FilePath(Path.GetFullPath(workspace)));
+            if (sourceRef.IsError)
+            {
+                Log.Error("{path} is {what} workspace.", workspace, sourceRef.ErrorValue == null ? "no" : $"an unsupported ({sourceRef.ErrorValue.Value})");
+                return (int)(sourceRef.ErrorValue == null ? PrismCmdExit.UnrecognizedWorkspaceType : PrismCmdExit.UnsupportedWorkspaceType);
+            }
+            TempWorkspaceSymbolIndex index;
+            try
+            {
+                index = await Run(Report.LoadTempWorkspaceSymbolIndexAsync(sourceRef.ResultValue, logger, false), cancellationToken);
+            }
+            catch (Exception ex) when (ex is not OperationCanceledException)
+            {
+                Log.Error(ex, "Indexing {path} failed.", workspace);
+                return (int)PrismCmdExit.GenericError;
+            }
+            await using var _ = index;
             var service = ProceduralGraphServer.New(new ProceduralGraphServerOptions(null, index.Symbols, logger), null);
             service.StatusChanged += (sender, e) => Console.WriteLine($"status {e.Status}");
             try
