@@ -79,19 +79,20 @@ public static partial class WorkspaceCodeGraphTranslations
         _ => null,
     };
 
-    /// <summary>The node of the procedure an object declares under a name, if any.</summary>
-    private static int? ProcedureNode(WorkspaceSymbolIndex symbolIndex, IReadOnlyDictionary<int, ObjectTranslation> translations, int symbol, Identifier name)
+    /// <summary>The nodes of the procedures an object declares, by name (the first of a name).</summary>
+    internal static Dictionary<string, int> ProcedureNodes(AlObject alo, ObjectTranslation translation)
     {
-        if (!translations.TryGetValue(symbol, out var target)) return null;
-        var procedure = Nodes(symbolIndex.GetObject(symbol)).OfType<ProcedureDeclaration.Procedure>()
-            .FirstOrDefault(p => string.Equals(p.Item3.Name, name.Name, StringComparison.OrdinalIgnoreCase));
-        return procedure != null && target.Declarations.TryGetValue(procedure.Item3.Position.StartIndex, out var node) ? node : null;
+        var procedures = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+        foreach (var p in Nodes(alo).OfType<ProcedureDeclaration.Procedure>())
+            if (translation.Declarations.TryGetValue(p.Item3.Position.StartIndex, out var node)) procedures.TryAdd(p.Item3.Name, node);
+        return procedures;
     }
 
     /// <summary>
     /// The second pass over one object: a Table edge from each field with a table relation to the
     /// related table; a Reference edge from each call to the called procedure, in the object itself
-    /// or, through a variable of an object type, in another object; and the named access edges of
+    /// or, through a variable of an object type, in another object (the procedures by object and name
+    /// are the context's ObjectIdentifiers); and the named access edges of
     /// the page field controls.
     /// </summary>
     internal static void writeReferenceEdges(ICodeGraphWriter w, GraphDetailingOptions o, BuildContext context, WorkspaceSymbolIndex symbolIndex, IReadOnlyDictionary<int, ObjectTranslation> translations, int currentObject)
@@ -124,7 +125,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 else if (scope.TryGetValue(receiver.Name, out var declared) && TypeObject(declared) is { } reference)
                     cde(currentObject, context, reference, FuncConvert.FromAction<int>(targets.Add));
                 foreach (var t in targets)
-                    if (ProcedureNode(symbolIndex, translations, t, name) is int procedure)
+                    if (context.ObjectIdentifiers.TryGetValue(t, out var procedures) && procedures.TryGetValue(name.Name, out var procedure))
                     {
                         w.StartWriteEdge(call, EdgeLabel.Reference, procedure);
                         w.StopWriteEdge();

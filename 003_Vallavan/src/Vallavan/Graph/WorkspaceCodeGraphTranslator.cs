@@ -102,7 +102,7 @@ public sealed class WorkspaceCodeGraphTranslator
         {
             SymbolsByName = nodes.GroupBy(n => n.Type).ToFrozenDictionary(g => g.Key,
                 g => (IReadOnlyDictionary<string, int>)g.DistinctBy(n => n.Name, StringComparer.OrdinalIgnoreCase).ToFrozenDictionary(n => n.Name, n => n.Symbol, StringComparer.OrdinalIgnoreCase)),
-            SymbolsById = nodes.Where(n => n.Number != null).DistinctBy(n => new TypeId(n.Type, n.Number.Value)).ToFrozenDictionary(n => new TypeId(n.Type, n.Number.Value), n => n.Symbol),
+            SymbolsById = new WorkspaceCodeGraphTranslations.ObjectDescriptorSequence(nodes, null, 0, null).DistinctBy(d => d.TypeId).ToFrozenDictionary(d => d.TypeId, d => d.Symbol),
         };
         ImmutableArray<int> Interfaces(int symbol, FSharpList<ObjectReference> references)
         {
@@ -149,6 +149,9 @@ public sealed class WorkspaceCodeGraphTranslator
             return ValueTask.CompletedTask;
         });
         var done = translations.ToFrozenDictionary();
+        // The procedures of each object by name, for the calls of the second pass.
+        var procedures = done.ToDictionary(t => t.Key, t => WorkspaceCodeGraphTranslations.ProcedureNodes(index.GetObject(t.Key), t.Value));
+        foreach (var p in procedures) context.ObjectIdentifiers[WorkspaceCodeGraphTranslations.PairKeySelector.Invoke(p)] = WorkspaceCodeGraphTranslations.PairToFrozenDictionary.Invoke(p);
         await Parallel.ForEachAsync(done.Keys, parallel, (symbol, _) =>
         {
             Guarded(() => WithWriter(w => WorkspaceCodeGraphTranslations.writeReferenceEdges(w, o, context, index, done, symbol)));
