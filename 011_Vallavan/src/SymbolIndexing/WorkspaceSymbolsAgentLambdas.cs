@@ -11,6 +11,7 @@ using Vallavan.Basis;
 using Vallavan.ALParser.Common;
 using Vallavan.Index;
 using Vallavan.Workspace;
+using Agent = Vallavan.Basis.Agent;
 using StateMachineData = IcedTasks.TaskBase.TaskBaseStateMachineData<Microsoft.FSharp.Core.Unit, System.Runtime.CompilerServices.AsyncValueTaskMethodBuilder>;
 
 namespace SymbolIndexing;
@@ -594,7 +595,7 @@ internal static partial class WorkspaceSymbolsAgentLambdas {
     public override FSharpAsync<Unit> Invoke(Activity _arg10) {
       // The Started operation is logged first; StartIfInitial runs only after that log call
       // completes.
-      FSharpAsync<Unit> bind = this.@this.options.Log.Invoke(Operation<PrismEvent>.NewStarted(PrismEvent.SymbolIndexBuilderAgent));
+      FSharpAsync<Unit> bind = this.@this.options.Reactor.Invoke(Operation<PrismEvent>.NewStarted(PrismEvent.SymbolIndexBuilderAgent));
       return AsyncPrimitives.MakeAsync<Unit>(new StartBinder(this.@this, bind));
     }
   }

@@ -14,6 +14,9 @@ public sealed class FilePath : IEquatable<FilePath>, IComparable<FilePath>, ICom
 
     public string Name { get; }
 
+    /// <summary>The path as a file URI when it is absolute, else its text.</summary>
+    public string FileUri => Uri.TryCreate(Name, UriKind.Absolute, out Uri uri) ? uri.AbsoluteUri : Name;
+
     public static FilePath Empty { get; } = new FilePath("");
 
     public static FilePath New(params string[] parts) =>

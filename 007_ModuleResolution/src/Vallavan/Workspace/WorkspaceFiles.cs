@@ -82,6 +82,8 @@ public static class Typex_WorkspaceFile {
         _ => throw new System.Diagnostics.UnreachableException(),
     };
 
+    public static FileStamp Document(WorkspaceFile file) => FileRef(file);
+
     /// <summary>The file with its text dropped from the stamp.</summary>
     public static WorkspaceFile WithoutContents(WorkspaceFile file) => file switch {
         WorkspaceFile.ModuleFile m => WorkspaceFile.NewModuleFile(m.Item with { Stamp = m.Item.Stamp with { Contents = null } }),

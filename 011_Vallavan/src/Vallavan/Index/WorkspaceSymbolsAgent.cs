@@ -1,5 +1,5 @@
 using System.Diagnostics;
-using AlParser.Common;
+using Vallavan.ALParser.Common;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
@@ -16,23 +16,23 @@ namespace Vallavan.Index;
 [Resource(ResourceOptions.AutoStartForWorkspace)]
 public sealed partial class WorkspaceSymbolsAgent : ChannelAgent<WorkspaceSymbolsAgentMessage>, IWorkspaceSymbolsAgent, IProcessAgent<ResetRef<WorkspaceSymbolIndex>>, IAgentProtocol<WorkspaceSymbolsAgentMessage>
 {
-    WorkspaceSymbolsAgentOptions options;
+    internal WorkspaceSymbolsAgentOptions options;
 
-    static Trace<WorkspaceSymbolsAgent> trace;
+    internal static Trace<WorkspaceSymbolsAgent> trace;
 
-    static int lastId;
-    string agentDescriptor;
-    Cleanup.ResourceTracker<WorkspaceSymbolsAgent> usage;
+    internal static int lastId;
+    internal string agentDescriptor;
+    internal Vallavan.Basis.Cleanup.ResourceTracker<WorkspaceSymbolsAgent> usage;
 
-    SafeTaskCompletionSource<ResetRef<WorkspaceSymbolIndex>> completion;
+    internal SafeTaskCompletionSource<ResetRef<WorkspaceSymbolIndex>> completion;
 
-    WorkspaceSymbolsAgentState state;
-    ProgressIndex progress;
-    FSharpValueOption<uint> fileTally;
+    internal WorkspaceSymbolsAgentState state;
+    internal ProgressIndex progress;
+    internal FSharpValueOption<uint> fileTally;
 
-    int objectCount;
+    internal int objectCount;
 
-    ResetRef<WorkspaceSymbolIndexBuilder> indexBuilderRef;
+    internal ResetRef<WorkspaceSymbolIndexBuilder> indexBuilderRef;
 
     public static IWorkspaceSymbolsAgent New(WorkspaceSymbolsAgentOptions options)
     {
@@ -41,6 +41,7 @@ public sealed partial class WorkspaceSymbolsAgent : ChannelAgent<WorkspaceSymbol
 
     int IWorkspaceSymbolsAgent.ObjectCount => objectCount;
 
+#if VERSION_A // version A's stage over its own state cases; version B's is in WorkspaceSymbolsAgent.B.cs
     WorkspaceSymbolsAgentStage IWorkspaceSymbolsAgent.Stage
     {
         get
@@ -64,6 +65,8 @@ public sealed partial class WorkspaceSymbolsAgent : ChannelAgent<WorkspaceSymbol
         }
     }
 
+#endif
+
     void IWorkspaceSymbolsAgent.HandleFileTotal(uint total)
     {
         this.Post(WorkspaceSymbolsAgentMessage.NewHandleFileTotal(total), FSharpOption<CancellationToken>.None);
@@ -79,6 +82,7 @@ public sealed partial class WorkspaceSymbolsAgent : ChannelAgent<WorkspaceSymbol
         this.Post(WorkspaceSymbolsAgentMessage.HandleFileUpdatesCompleted, FSharpOption<CancellationToken>.None);
     }
 
+#if VERSION_A // version A's message handling and start; version B (SymbolIndexing/WorkspaceSymbolsAgentLambdas.cs) is built
     #region IAgentProtocol
 
     FSharpAsync<Unit> IAgentProtocol<WorkspaceSymbolsAgentMessage>.OnMessageAsync(WorkspaceSymbolsAgentMessage msg)
@@ -220,6 +224,8 @@ public sealed partial class WorkspaceSymbolsAgent : ChannelAgent<WorkspaceSymbol
 
     #endregion
 
+#endif
+
     #region IProcessAgent
 
     string IProcessAgent<ResetRef<WorkspaceSymbolIndex>>.Descriptor => agentDescriptor;
@@ -228,6 +234,7 @@ public sealed partial class WorkspaceSymbolsAgent : ChannelAgent<WorkspaceSymbol
 
     ProgressIndex IProcessAgent<ResetRef<WorkspaceSymbolIndex>>.Progress => this.progress;
     
+#if VERSION_A // version A's start never returns; version B's is in WorkspaceSymbolsAgent.B.cs
     /// <summary>
     /// This waits on a task source that nothing ever completes, so awaiting StartAsync does not
     /// return.
@@ -247,5 +254,6 @@ public sealed partial class WorkspaceSymbolsAgent : ChannelAgent<WorkspaceSymbol
             ExtraTopLevelOperators.DefaultAsyncBuilder.Zero()));
     }
 
+#endif
     #endregion
 }
