@@ -148,12 +148,16 @@ namespace Vallavan.Index
         public WorkspaceStartupAgent(WorkspaceStartupAgentOptions options)
         {
             this.options = options;
-            agentDescriptor = null;
+            agentDescriptor = $"WorkspaceStartupAgent[{Interlocked.Increment(ref lastAgentId)}]";
             state = WorkspaceStartupAgentState.Initial;
             completion = new SafeTaskCompletionSource<ResetRef<WorkspaceSymbolIndex>>();
-            workspaceDiscoveryAgent = ResetRef<IWorkspaceDiscoveryAgent>.Empty();
-            workspaceAgent = ResetRef<IWorkspaceAgent>.Empty();
-            workspaceSymbolsAgent = ResetRef<IWorkspaceSymbolsAgent>.Empty();
+            workspaceDiscoveryAgent = ResetRef<IWorkspaceDiscoveryAgent>.From(WorkspaceDiscoveryAgent.New(new WorkspaceDiscoveryOptions(
+                FSharpOption<WorkspaceSourceRef>.Some(options.sourceRef), options.fileProvider, options.packageCache, options.packageResolutionDepth,
+                options.isResolvingModulesUsingPackageCache, WorkspacePriority.Any, options.logger, options.logger, options.reactor)));
+            workspaceAgent = ResetRef<IWorkspaceAgent>.From(WorkspaceAgent.New(new WorkspaceAgentOptions(options.fileProvider, options.parser,
+                options.packageCache, workspaceDiscoveryAgent.Value, options.keepObjectsInMemory, options.loading, options.logger, options.reactor)));
+            workspaceSymbolsAgent = ResetRef<IWorkspaceSymbolsAgent>.From(WorkspaceSymbolsAgent.New(new WorkspaceSymbolsAgentOptions(
+                workspaceAgent.Value, options.onObject, options.logger, options.reactor)));
             cleanup = CleanupQueue<string>.Create();
         }
 
@@ -192,6 +196,7 @@ namespace Vallavan.Index
             }
         }
 
+#if VERSION_A // version A's message handling (every message resets); version B's (SymbolIndexing/StartupAgentFactory.cs) is built
         /// <summary>
         /// Every message is treated as a reset. A pending completion is cancelled, all three
         /// sub-agent references are cleared without being disposed, and the state goes back to
@@ -227,6 +232,8 @@ namespace Vallavan.Index
                 FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(
                     _ => ExtraTopLevelOperators.DefaultAsyncBuilder.Zero()));
 
+#endif
+
         /// <summary>
         /// Only the workspace agent and the discovery agent are disposed here, in that order.
         /// </summary>
@@ -252,7 +259,7 @@ namespace Vallavan.Index
             {
                 switch (state.Tag)
                 {
-                    case WorkspaceStartupAgentState.Tags.Indexing:
+                    case WorkspaceStartupAgentState.Tags.StartedIndexing:
                         return workspaceSymbolsAgent.Value.Progress;
                     default:
                         return new ProgressIndex(0u, FSharpValueOption<uint>.ValueNone);
@@ -260,6 +267,7 @@ namespace Vallavan.Index
             }
         }
 
+#if VERSION_A // version A's start and complete; version B's (SymbolIndexing/StartupAgentFactory.cs) are built
         /// <summary>
         /// Moves the agent into Discovery with whatever the discovery reference holds.
         /// </summary>
@@ -334,6 +342,8 @@ namespace Vallavan.Index
                 }
             });
 
+#endif
+
         /// <summary>
         /// Initial is also reported for any state that is not listed.
         /// </summary>
@@ -343,11 +353,11 @@ namespace Vallavan.Index
             {
                 switch (state.Tag)
                 {
-                    case WorkspaceStartupAgentState.Tags.Discovery:
+                    case WorkspaceStartupAgentState.Tags.StartedDiscovery:
                         return WorkspaceStartupStage.Discovery;
-                    case WorkspaceStartupAgentState.Tags.Indexing:
+                    case WorkspaceStartupAgentState.Tags.StartedIndexing:
                         return WorkspaceStartupStage.Indexing;
-                    case WorkspaceStartupAgentState.Tags.Completed:
+                    case WorkspaceStartupAgentState.Tags.Stopped:
                         return WorkspaceStartupStage.Completed;
                     default:
                         return WorkspaceStartupStage.Initial;
