@@ -333,6 +333,7 @@ namespace Vallavan.PrismCmd
     }
 
 
+#if CODE_GRAPH_SERVICE // the graph service supervisor's event adapters: in once ICodeGraphServiceSupervisor (003 AdaptiveGraphService.cs) is built
     [Serializable]
     internal sealed class ServiceChangedSubscriber : FSharpFunc<FSharpHandler<CodeGraphServiceSupervisorEvent>, Unit>
     {
@@ -390,5 +391,6 @@ namespace Vallavan.PrismCmd
         FSharpFunc<object, CodeGraphServiceSupervisorEvent>.InvokeFast<Unit>(callback, delegateArg0, delegateArg1);
       }
     }
+#endif
   }
 }

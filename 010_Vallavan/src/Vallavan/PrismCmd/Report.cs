@@ -15,7 +15,7 @@ public static partial class Report {
       // Reads symbols.Value only when the delayed computation runs, so the index sees the
       // workspace state at build time rather than at the moment the factory was created.
       var index = new TempWorkspaceSymbolIndex(symbols.Value, packageCacheHelper);
-      return AsyncPrimitives.MakeAsync<TempWorkspaceSymbolIndex>(new TempIndexSuccess(index));
+      return AsyncPrimitives.MakeAsync<TempWorkspaceSymbolIndex>(new SuccessResult(index));
     }
   }
 
