@@ -97,7 +97,7 @@ public sealed class WorkspaceCodeGraphTranslator
     /// and implemented interfaces.</summary>
     private static BuildContext BuildLookups(WorkspaceSymbolIndex index)
     {
-        var nodes = index.Objects.ToList();
+        var nodes = index.ObjectNodes.ToList();
         var context = new BuildContext
         {
             SymbolsByName = nodes.GroupBy(n => n.Type).ToFrozenDictionary(g => g.Key,
@@ -123,7 +123,7 @@ public sealed class WorkspaceCodeGraphTranslator
         var index = options.SymbolIndex;
         var o = options.DetailingOptions;
         var context = BuildLookups(index);
-        var objects = index.Objects.Where(n => options.ObjectFilter.Invoke(new QualifiedObjectReference(FilePath.Empty,
+        var objects = index.ObjectNodes.Where(n => options.ObjectFilter.Invoke(new QualifiedObjectReference(FilePath.Empty,
             new ObjectReference(n.Type, n.Number == null ? index.GetObject(n.Symbol).NameReference : Reference.NewIdReference(n.Number.Value))))).ToList();
         options.Logger.Debug("Translating {Count} objects into the code graph", objects.Count);
 
