@@ -57,7 +57,7 @@ public class ProceduralGraphTests
         Assert.Equal(new[] { "a-b@1", "a-c@1" }, Flows(Diamond(), "a", FlowDirection.Forward, FSharpOption<int>.Some(1)));
     }
 
-    private static string SampleSource([System.Runtime.CompilerServices.CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "Sample", "src");
+    internal static string SampleSource([System.Runtime.CompilerServices.CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "Sample", "src");
 
     private static T Run<T>(FSharpAsync<T> computation) => FSharpAsync.RunSynchronously(computation, null, null);
 
@@ -82,5 +82,54 @@ public class ProceduralGraphTests
         Run(service.StopAsync(new Progress<ProgressInfo>()));
         Assert.Equal(new[] { CodeGraphStatus.Provisioning, CodeGraphStatus.Activating, CodeGraphStatus.Active, CodeGraphStatus.Deactivating, CodeGraphStatus.Inactive }, statuses);
         Assert.Throws<CodeGraphServiceStatusAssertionException>(() => Run(service.FindGraphAsync(Method("WriteLog"), FlowDirection.Out, null, null)));
+    }
+}
+
+[CollectionDefinition("Program output", DisableParallelization = true)]
+public class ProgramOutputCollection { }
+
+/// <summary>The graph command from the program's start, on a copy of the sample workspace with its packages.</summary>
+[Collection("Program output")]
+public class GraphCommandTests
+{
+    private static async Task<(int Exit, string Output)> Prism(params string[] args)
+    {
+        string root = Directory.CreateTempSubdirectory("vallavan-graph-").FullName;
+        string sample = Path.GetDirectoryName(ProceduralGraphTests.SampleSource());
+        foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Join(root, Path.GetRelativePath(sample, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        AppPackageBuilder.Write(Path.Join(root, ".alpackages"), AppPackageBuilder.BaseModule);
+        AppPackageBuilder.Write(Path.Join(root, ".alpackages"), AppPackageBuilder.SystemApp);
+        var output = new StringWriter();
+        TextWriter stdout = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            return (await Vallavan.PrismCmd.Program.Main(["graph", "flows", root, .. args]), output.ToString());
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+            Directory.Delete(root, true);
+        }
+    }
+
+    [Fact]
+    public async Task GraphFlowsPrintsTheTraversalsIntoAProcedureAndFailsOnAnUnknownOrigin()
+    {
+        var (exit, output) = await Prism("--origin", "SampleHelper.WriteLog", "--direction", "in", "--depth", "4");
+        Assert.Equal(0, exit);
+        Assert.Contains("status Active", output);
+        Assert.Contains("1\tInvocation \"WriteLog\" -> Procedure \"WriteLog\"", output);
+        Assert.Contains("4\tProcedure \"PostCustomer\" -> Variable \"SampleHelper\"", output);
+        Assert.DoesNotContain("\n5\t", output);
+        Assert.Contains("status Inactive", output);
+
+        (exit, output) = await Prism("--origin", "NoSuchProcedure");
+        Assert.NotEqual(0, exit);
     }
 }
