@@ -14,7 +14,7 @@ namespace Vallavan.Syntax.Xliff
     }
 
     /// <summary>One segment of a translation id: the kind of a node and its name.</summary>
-    public sealed record TranslationNodeSourceId(TranslationNodeKind Kind, string Name)
+    public sealed partial record TranslationNodeSourceId(TranslationNodeKind Kind, string Name)
     {
         /// <summary>The word the XLIFF files of AL use for a kind.</summary>
         private static string KindText(TranslationNodeKind kind) => kind switch
@@ -39,6 +39,8 @@ namespace Vallavan.Syntax.Xliff
         public void Append(TranslationNodeSourceId segment) => segments.Add(segment);
 
         public override string ToString() => string.Join(" - ", segments);
+
+        public TranslationId ToTranslationId() => new TranslationId(System.Collections.Immutable.ImmutableArray.CreateRange(segments));
     }
 
     public static class TranslationObjectType

@@ -1,8 +1,11 @@
+using System.Collections.Immutable;
 using System.Xml;
+using System.Xml.Linq;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Serilog;
 using Vallavan.FileSystem;
+using Vallavan.Syntax.Xliff;
 
 namespace Vallavan.Workspace;
 
@@ -41,5 +44,30 @@ public static class WorkspaceTranslationScanner {
             logger.Warning(ex, "Could not read translation file {path}.", path.Name);
         }
         return null;
+    }
+
+    /// <summary>
+    /// The trans-units of a translation file, each under the translation id its Xliff Generator
+    /// note gives; a unit without such a note is left out, and a file that cannot be read gives none.
+    /// </summary>
+    public static async Task<ImmutableArray<ContextualizedXliffTranslationUnit>> readTranslationUnitsAsync(IFileProvider provider, FilePath path, ILogger logger, CancellationToken ct) {
+        var units = ImmutableArray.CreateBuilder<ContextualizedXliffTranslationUnit>();
+        try {
+            await using Stream s = provider.OpenRead(path);
+            XDocument document = await XDocument.LoadAsync(s, LoadOptions.None, ct);
+            foreach (XElement unit in document.Descendants().Where(e => e.Name.LocalName == "trans-unit")) {
+                string note = unit.Elements().FirstOrDefault(e => e.Name.LocalName == "note" && (string)e.Attribute("from") == "Xliff Generator")?.Value;
+                var id = note == null ? null : TranslationId.TryParse(note);
+                if (id == null) {
+                    logger.Debug("Trans-unit {id} of {path} has no translation id.", (string)unit.Attribute("id"), path.Name);
+                    continue;
+                }
+                units.Add(new ContextualizedXliffTranslationUnit(id.Value, unit.Elements().FirstOrDefault(e => e.Name.LocalName == "source")?.Value,
+                    unit.Elements().FirstOrDefault(e => e.Name.LocalName == "target")?.Value));
+            }
+        } catch (Exception ex) when (ex is not OperationCanceledException) {
+            logger.Warning(ex, "Could not read translation file {path}.", path.Name);
+        }
+        return units.ToImmutable();
     }
 }

@@ -206,7 +206,7 @@ namespace Vallavan.Index
                 .Where(o => o.Extends != null && byReference.ContainsKey(WorkspaceSymbolIndex.Key(o.Extends.Value)))
                 .GroupBy(o => byReference[WorkspaceSymbolIndex.Key(o.Extends.Value)])
                 .ToImmutableDictionary(g => g.Key, g => g.Select(o => o.Symbol).ToImmutableArray());
-            return new WorkspaceSymbolIndex(logger, objects.ToImmutableArray(), byReference.ToImmutable(), extensions, fileCount, compilationUnitErrorCount);
+            return new WorkspaceSymbolIndex(logger, objects.ToImmutableArray(), byReference.ToImmutable(), extensions, fileCount, compilationUnitErrorCount) { TranslationFiles = Xliff.LanguageTranslation.workspaceTranslationFiles(workspace) };
         }
     }
 

@@ -18,7 +18,7 @@ using Microsoft.FSharp.Collections;
 namespace Vallavan.Index.Xliff;
 
 [Resource(ResourceOptions.ShutdownOnTierChange)]
-public sealed class WorkspaceLanguageTranslationIndexAgent : ChannelAgent<WorkspaceLanguageTranslationIndexAgentMessage>, IAgentProtocol<WorkspaceLanguageTranslationIndexAgentMessage>
+public sealed partial class WorkspaceLanguageTranslationIndexAgent : ChannelAgent<WorkspaceLanguageTranslationIndexAgentMessage>, IAgentProtocol<WorkspaceLanguageTranslationIndexAgentMessage>
 {
 	// Agent
 
