@@ -63,7 +63,8 @@ namespace Vallavan.Syntax
         public sealed record Dictionary(TypeDefinition Item1, TypeDefinition Item2, Ps Item3) : TypeDefinition;
         public sealed record List(TypeDefinition Item1, Ps Item2) : TypeDefinition;
 
-        public bool IsText => this is Text;
+        /// <summary>Text or a label: a variable of either type carries translatable text.</summary>
+        public bool IsText => this is Text or Label;
     }
 
     /// <summary>One value of an option type; none for a blank value.</summary>

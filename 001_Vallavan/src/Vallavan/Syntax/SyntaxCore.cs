@@ -15,7 +15,11 @@ namespace Vallavan.Syntax
     public sealed record Identifier(string Name, Position Position);
 
     /// <summary>A dotted name, e.g. a namespace-qualified object name or Table.Field.</summary>
-    public sealed record QualifiedName(ImmutableArray<Identifier> Identifiers);
+    public sealed record QualifiedName(ImmutableArray<Identifier> Identifiers)
+    {
+        public bool Equals(QualifiedName other) => other is not null && Identifiers.SequenceEqual(other.Identifiers);
+        public override int GetHashCode() => Identifiers.Aggregate(0, HashCode.Combine);
+    }
 
     /// <summary>How an object is named where it is used: by (qualified) name or by number.</summary>
     public abstract record Reference

@@ -178,7 +178,7 @@ namespace Vallavan.Index
             }
         }
 
-        static FSharpOption<ObjectReference> TryExtends(AlObject o) => o switch
+        static FSharpOption<ObjectReference> TryExtends(AlObject o) => (o switch
         {
             AlObject.TableExtension x => x.Item3,
             AlObject.PageExtension x => x.Item3,
@@ -188,7 +188,7 @@ namespace Vallavan.Index
             AlObject.ProfileExtension x => x.Item2,
             AlObject.PermissionSetExtension x => x.Item3,
             _ => null,
-        };
+        }) is { Reference: not null } target ? FSharpOption<ObjectReference>.Some(target) : null;
 
         /// <summary>The index of what was added: the objects by reference, then each extension under the object it extends.</summary>
         public WorkspaceSymbolIndex ToImmutable(IProgress<WorkspaceSymbolIndexResolutionPhase> progress)

@@ -2,13 +2,13 @@ codeunit 50100 "Sample Management"
 {
     var
         PostedCount: Integer;
-        NothingToPostErr: Label 'Nothing to post for %1.', Comment = '%1 = customer number';
 
     procedure PostCustomer(var SampleCustomer: Record "Sample Customer")
     var
         SampleOrder: Record "Sample Order";
         SampleHelper: Codeunit SampleHelper;
         Total: Decimal;
+        NothingToPostErr: Label 'Nothing to post for %1.', Comment = '%1 = customer number';
     begin
         SampleOrder.SetRange("Customer No.", SampleCustomer."No.");
         if not SampleOrder.FindSet() then
