@@ -41,7 +41,7 @@ namespace Vallavan.Index
 
         public ImmutableArray<ObjectSymbol> Objects => objects;
 
-        /// <summary>The compilation units indexed, parsed or not.</summary>
+        /// <summary>The .al compilation units indexed, parsed or not.</summary>
         public int FileCount { get; }
 
         /// <summary>The compilation units that did not parse.</summary>
@@ -116,22 +116,22 @@ namespace Vallavan.Index
 
         /// <summary>
         /// Adds the objects of a compilation unit. A unit that did not parse is counted and its
-        /// error returned as the task's exception; module files add nothing.
+        /// error thrown (before any task, so that it is not wrapped); module files and units other than .al add nothing.
         /// </summary>
         public Task AddAsync(WorkspaceFile file)
         {
             if (file is not WorkspaceFile.CompilationUnitFile { Item: var unit })
                 return Task.CompletedTask;
+            if (unit.Info.IsError && unit.Type != CompilationUnitType.Al)
+            {
+                logger.Debug("{path} is not indexed: {reason}", unit.ScopePath.Name, unit.Info.ErrorValue.Message);
+                return Task.CompletedTask;
+            }
             fileCount++;
             if (unit.Info.IsError)
             {
-                if (unit.Type != CompilationUnitType.Al)
-                {
-                    logger.Debug("{path} is not indexed: {reason}", unit.ScopePath.Name, unit.Info.ErrorValue.Message);
-                    return Task.CompletedTask;
-                }
                 compilationUnitErrorCount++;
-                return Task.FromException(unit.Info.ErrorValue);
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Throw(unit.Info.ErrorValue);
             }
             string text = unit.Stamp.Contents as string ?? ReadText(unit);
             var declared = text == null ? null : ParseObjects(text);
@@ -178,7 +178,7 @@ namespace Vallavan.Index
             }
         }
 
-        static FSharpOption<ObjectReference> TryExtends(AlObject o) => o switch
+        static FSharpOption<ObjectReference> TryExtends(AlObject o) => (o switch
         {
             AlObject.TableExtension x => x.Item3,
             AlObject.PageExtension x => x.Item3,
@@ -188,7 +188,7 @@ namespace Vallavan.Index
             AlObject.ProfileExtension x => x.Item2,
             AlObject.PermissionSetExtension x => x.Item3,
             _ => null,
-        };
+        }) is { Reference: not null } target ? FSharpOption<ObjectReference>.Some(target) : null;
 
         /// <summary>The index of what was added: the objects by reference, then each extension under the object it extends.</summary>
         public WorkspaceSymbolIndex ToImmutable(IProgress<WorkspaceSymbolIndexResolutionPhase> progress)
