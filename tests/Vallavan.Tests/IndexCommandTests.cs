@@ -62,8 +62,12 @@ public class IndexCommandTests
     {
         string root = SampleWorkspace();
         File.WriteAllText(Path.Join(root, "src", "Broken.Codeunit.al"), "codeunit 50150 Broken { procedure P() begin end");
+        string[] cachesBefore = TempPackageCaches();
 
         Assert.Equal((int)PrismCmdExit.CompilationUnitParseError, await Program.Main(["index", root, "--strict"]));
+        // A failed load keeps its temporary package cache (only its write access is released).
+        foreach (string cache in TempPackageCaches().Except(cachesBefore))
+            Directory.Delete(cache, true);
         Directory.Delete(root, true);
     }
 
