@@ -4,9 +4,24 @@ using Xunit;
 
 namespace Vallavan.Tests;
 
-/// <summary>The index command, from the program's start, on copies of the sample workspace.</summary>
-public class IndexCommandTests
+/// <summary>
+/// The index command, from the program's start, on copies of the sample workspace. The temporary
+/// package caches go below a data folder of the test's own (XDG_DATA_HOME, which only the index
+/// command reads).
+/// </summary>
+public class IndexCommandTests : IDisposable
 {
+    readonly string dataHome = Directory.CreateTempSubdirectory("vallavan-data-").FullName;
+    readonly string savedDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+
+    public IndexCommandTests() => Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", savedDataHome);
+        Directory.Delete(dataHome, true);
+    }
+
     static string SampleFolder([CallerFilePath] string file = "") => Path.Join(Path.GetDirectoryName(file), "Sample");
 
     /// <summary>A copy of the sample workspace with its dependency and the System app in .alpackages.</summary>
@@ -24,16 +39,11 @@ public class IndexCommandTests
         return root;
     }
 
-    static string[] TempPackageCaches() =>
-        Directory.Exists(Path.Join(Vallavan.Basis.PrismEnv.LocalApplicationDataPath, "PackageCache"))
-            ? Directory.GetDirectories(Path.Join(Vallavan.Basis.PrismEnv.LocalApplicationDataPath, "PackageCache"), "prism-*")
-            : [];
 
     [Fact]
     public async Task IndexPrintsTheStatisticsAndRemovesItsPackageCache()
     {
         string root = SampleWorkspace();
-        string[] cachesBefore = TempPackageCaches();
         var output = new StringWriter();
         TextWriter stdout = Console.Out;
         Console.SetOut(output);
@@ -53,7 +63,7 @@ public class IndexCommandTests
         Assert.Matches(@"Codeunit\s+3\b", statistics);
         Assert.Matches(@"Files\s+20\b", statistics);
         Assert.Matches(@"Errors\s+0\b", statistics);
-        Assert.Equal(cachesBefore, TempPackageCaches());
+        Assert.Empty(Directory.GetDirectories(Path.Join(dataHome, "PackageCache")));
         Directory.Delete(root, true);
     }
 
@@ -62,12 +72,8 @@ public class IndexCommandTests
     {
         string root = SampleWorkspace();
         File.WriteAllText(Path.Join(root, "src", "Broken.Codeunit.al"), "codeunit 50150 Broken { procedure P() begin end");
-        string[] cachesBefore = TempPackageCaches();
 
         Assert.Equal((int)PrismCmdExit.CompilationUnitParseError, await Program.Main(["index", root, "--strict"]));
-        // A failed load keeps its temporary package cache (only its write access is released).
-        foreach (string cache in TempPackageCaches().Except(cachesBefore))
-            Directory.Delete(cache, true);
         Directory.Delete(root, true);
     }
 

@@ -39,8 +39,6 @@ namespace Vallavan.Index
             CompilationUnitErrorCount = compilationUnitErrorCount;
         }
 
-        public ImmutableArray<ObjectSymbol> Objects => objects;
-
         /// <summary>The .al compilation units indexed, parsed or not.</summary>
         public int FileCount { get; }
 
