@@ -13,28 +13,27 @@ using Vallavan.Workspace;
 namespace Vallavan.Index
 {
     /// <summary>An object of the index: its symbol, reference, module, compilation unit, number,
-    /// the object it extends and the namespace it is declared in.</summary>
+    /// name and the namespace it is declared in.</summary>
     public sealed record ObjectSymbol(int Symbol, ObjectReference Reference, Guid ModuleId, FilePath Path, FSharpOption<int> Number,
-        string Name, FSharpOption<ObjectReference> Extends, FSharpOption<QualifiedName> Namespace);
+        string Name, FSharpOption<QualifiedName> Namespace);
 
     /// <summary>
-    /// The symbols of a workspace: its objects by reference and by symbol, the extensions of each
-    /// object, the namespace each is declared in, and how many compilation units did not parse.
+    /// The symbols of a workspace: its objects (their syntax, see WorkspaceSymbolIndex.Objects.cs)
+    /// by symbol and by reference, the namespace each is declared in, and how many compilation
+    /// units did not parse.
     /// </summary>
     public sealed partial class WorkspaceSymbolIndex : IPrismPathSymbols
     {
         readonly ILogger logger;
-        readonly ImmutableArray<ObjectSymbol> objects;
+        readonly ImmutableArray<ObjectSymbol> symbols;
         readonly ImmutableDictionary<ObjectReference, int> symbolByReference;
-        readonly ImmutableDictionary<int, ImmutableArray<int>> extensions;
 
-        internal WorkspaceSymbolIndex(ILogger logger, ImmutableArray<ObjectSymbol> objects, ImmutableDictionary<ObjectReference, int> symbolByReference,
-            ImmutableDictionary<int, ImmutableArray<int>> extensions, int fileCount, int compilationUnitErrorCount)
+        internal WorkspaceSymbolIndex(ILogger logger, IEnumerable<AlObject> objects, ImmutableArray<ObjectSymbol> symbols,
+            ImmutableDictionary<ObjectReference, int> symbolByReference, int fileCount, int compilationUnitErrorCount) : this(objects)
         {
             this.logger = logger;
-            this.objects = objects;
+            this.symbols = symbols;
             this.symbolByReference = symbolByReference;
-            this.extensions = extensions;
             FileCount = fileCount;
             CompilationUnitErrorCount = compilationUnitErrorCount;
         }
@@ -46,15 +45,11 @@ namespace Vallavan.Index
         public int CompilationUnitErrorCount { get; }
 
         public FSharpOption<ObjectSymbol> TryGetObject(int symbol) =>
-            symbol >= 0 && symbol < objects.Length ? FSharpOption<ObjectSymbol>.Some(objects[symbol]) : null;
+            symbol >= 0 && symbol < symbols.Length ? FSharpOption<ObjectSymbol>.Some(symbols[symbol]) : null;
 
         /// <summary>The object a reference names: by name, or by number for an id reference.</summary>
         public FSharpOption<ObjectSymbol> TryFindObject(ObjectReference reference) =>
-            symbolByReference.TryGetValue(Key(reference), out int symbol) ? FSharpOption<ObjectSymbol>.Some(objects[symbol]) : null;
-
-        /// <summary>The objects extending an object (table, page, report, enum, profile or permission set extensions).</summary>
-        public IEnumerable<int> FindObjectExtensions(int objectSymbol) =>
-            extensions.TryGetValue(objectSymbol, out var found) ? found : ImmutableArray<int>.Empty;
+            symbolByReference.TryGetValue(Key(reference), out int symbol) ? FSharpOption<ObjectSymbol>.Some(symbols[symbol]) : null;
 
         public FSharpOption<QualifiedName> TryNamespace(int objectSymbol) => TryGetObject(objectSymbol)?.Value.Namespace;
 
@@ -64,9 +59,9 @@ namespace Vallavan.Index
             get
             {
                 var text = new StringBuilder();
-                foreach (var kind in objects.GroupBy(o => o.Reference.Type).OrderBy(g => g.Key))
+                foreach (var kind in symbols.GroupBy(o => o.Reference.Type).OrderBy(g => g.Key))
                     text.AppendLine($"{kind.Key,-24}{kind.Count(),8}");
-                text.AppendLine($"{"Objects",-24}{objects.Length,8}");
+                text.AppendLine($"{"Objects",-24}{symbols.Length,8}");
                 text.AppendLine($"{"Files",-24}{FileCount,8}");
                 text.Append($"{"Errors",-24}{CompilationUnitErrorCount,8}");
                 return text.ToString();
@@ -89,8 +84,7 @@ namespace Vallavan.Index
         WorkspaceSymbolIndexResolutionPhase(int tag) { Tag = tag; }
         public int Tag { get; }
         public static WorkspaceSymbolIndexResolutionPhase Objects { get; } = new(0);
-        public static WorkspaceSymbolIndexResolutionPhase Extensions { get; } = new(1);
-        public override string ToString() => Tag == 0 ? "Objects" : "Extensions";
+        public override string ToString() => "Objects";
     }
 
     /// <summary>Collects the objects of the compilation units of a workspace, one file at a time.</summary>
@@ -100,7 +94,8 @@ namespace Vallavan.Index
 
         readonly IWorkspaceAgent workspace;
         readonly ILogger logger;
-        readonly List<ObjectSymbol> objects = new();
+        readonly List<ObjectSymbol> symbols = new();
+        readonly List<AlObject> objects = new();
         int fileCount;
         int compilationUnitErrorCount;
 
@@ -110,11 +105,12 @@ namespace Vallavan.Index
             this.logger = logger;
         }
 
-        public int ObjectCount => objects.Count;
+        public int ObjectCount => symbols.Count;
 
         /// <summary>
-        /// Adds the objects of a compilation unit. A unit that did not parse is counted and its
-        /// error thrown (before any task, so that it is not wrapped); module files and units other than .al add nothing.
+        /// Adds the objects of a compilation unit, with their syntax read again from the unit's text.
+        /// A unit that did not parse is counted and its error thrown (before any task, so that it
+        /// is not wrapped); module files and units other than .al add nothing.
         /// </summary>
         public Task AddAsync(WorkspaceFile file)
         {
@@ -137,12 +133,16 @@ namespace Vallavan.Index
                 ? FSharpOption<QualifiedName>.Some(new QualifiedName([.. m.Groups[1].Value.Split('.').Select(p => new Identifier(p.Trim('"'), new Position(0, 0, 0, 0)))]))
                 : null;
             var infos = unit.Info.ResultValue.Objects;
+            if (declared == null || declared.Count != infos.Length)
+            {
+                logger.Warning("The objects of {path} could not be read again for the symbol index.", unit.ScopePath.Name);
+                return Task.CompletedTask;
+            }
             for (int i = 0; i < infos.Length; i++)
             {
-                AlObject source = declared != null && declared.Count == infos.Length ? declared[i] : null;
-                string name = Typex_Reference.TryName(infos[i].Object.Reference) is { IsValueSome: true } n ? n.Item : source?.Name;
-                objects.Add(new ObjectSymbol(objects.Count, infos[i].Object, unit.ModuleId, unit.ScopePath, source?.Id, name,
-                    source == null ? null : TryExtends(source), ns));
+                string name = Typex_Reference.TryName(infos[i].Object.Reference) is { IsValueSome: true } n ? n.Item : declared[i].Name;
+                symbols.Add(new ObjectSymbol(symbols.Count, infos[i].Object, unit.ModuleId, unit.ScopePath, declared[i].Id, name, ns));
+                objects.Add(declared[i]);
             }
             return Task.CompletedTask;
         }
@@ -176,35 +176,18 @@ namespace Vallavan.Index
             }
         }
 
-        static FSharpOption<ObjectReference> TryExtends(AlObject o) => (o switch
-        {
-            AlObject.TableExtension x => x.Item3,
-            AlObject.PageExtension x => x.Item3,
-            AlObject.PageCustomization x => x.Item2,
-            AlObject.ReportExtension x => x.Item3,
-            AlObject.EnumExtension x => x.Item3,
-            AlObject.ProfileExtension x => x.Item2,
-            AlObject.PermissionSetExtension x => x.Item3,
-            _ => null,
-        }) is { Reference: not null } target ? FSharpOption<ObjectReference>.Some(target) : null;
-
-        /// <summary>The index of what was added: the objects by reference, then each extension under the object it extends.</summary>
+        /// <summary>The index of what was added, its objects by reference (name and number).</summary>
         public WorkspaceSymbolIndex ToImmutable(IProgress<WorkspaceSymbolIndexResolutionPhase> progress)
         {
             progress.Report(WorkspaceSymbolIndexResolutionPhase.Objects);
             var byReference = ImmutableDictionary.CreateBuilder<ObjectReference, int>();
-            foreach (var o in objects)
+            foreach (var o in symbols)
             {
                 byReference.TryAdd(WorkspaceSymbolIndex.Key(o.Reference), o.Symbol);
                 if (o.Number != null)
                     byReference.TryAdd(new ObjectReference(o.Reference.Type, Reference.NewIdReference(o.Number.Value)), o.Symbol);
             }
-            progress.Report(WorkspaceSymbolIndexResolutionPhase.Extensions);
-            var extensions = objects
-                .Where(o => o.Extends != null && byReference.ContainsKey(WorkspaceSymbolIndex.Key(o.Extends.Value)))
-                .GroupBy(o => byReference[WorkspaceSymbolIndex.Key(o.Extends.Value)])
-                .ToImmutableDictionary(g => g.Key, g => g.Select(o => o.Symbol).ToImmutableArray());
-            return new WorkspaceSymbolIndex(logger, objects.ToImmutableArray(), byReference.ToImmutable(), extensions, fileCount, compilationUnitErrorCount);
+            return new WorkspaceSymbolIndex(logger, objects, symbols.ToImmutableArray(), byReference.ToImmutable(), fileCount, compilationUnitErrorCount);
         }
     }
 
