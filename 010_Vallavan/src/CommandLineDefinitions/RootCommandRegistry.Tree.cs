@@ -21,6 +21,7 @@ namespace CommandLineDefinitions
             TertiaryCommand.SetAction((parseResult, cancellationToken) =>
                 IndexCommand.RunAsync(parseResult.GetValue(PrimaryArgument), parseResult.GetValue(PrimaryFlagOption), cancellationToken));
             RootCommand.Subcommands.Add(TertiaryCommand);
+            RootCommand.Subcommands.Add(SubCommandRegistry.PrimaryRootCommand);
         }
     }
 }
