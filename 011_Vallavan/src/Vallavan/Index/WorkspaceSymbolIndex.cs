@@ -120,7 +120,8 @@ namespace Vallavan.Index
 
         /// <summary>
         /// Adds the objects of a compilation unit. A unit that did not parse is counted and its
-        /// error thrown (before any task, so that it is not wrapped); module files and units other than .al add nothing.
+        /// error thrown (before any task, so that it is not wrapped); module files and units other
+        /// than .al add nothing.
         /// </summary>
         public Task AddAsync(WorkspaceFile file)
         {
@@ -186,7 +187,7 @@ namespace Vallavan.Index
             }
         }
 
-        static FSharpOption<ObjectReference> TryExtends(AlObject o) => (o switch
+        static FSharpOption<ObjectReference> TryExtends(AlObject o) => o switch
         {
             AlObject.TableExtension x => x.Item3,
             AlObject.PageExtension x => x.Item3,
@@ -195,8 +196,8 @@ namespace Vallavan.Index
             AlObject.EnumExtension x => x.Item3,
             AlObject.ProfileExtension x => x.Item2,
             AlObject.PermissionSetExtension x => x.Item3,
-            _ => null,
-        }) is { Reference: not null } target ? FSharpOption<ObjectReference>.Some(target) : null;
+            _ => (FSharpOption<ObjectReference>)null,
+        };
 
         /// <summary>The index of what was added: the objects by reference, then each extension under the object it extends.</summary>
         public WorkspaceSymbolIndex ToImmutable(IProgress<WorkspaceSymbolIndexResolutionPhase> progress)
