@@ -9,6 +9,7 @@ namespace Vallavan.Tests;
 /// package caches go below a data folder of the test's own (XDG_DATA_HOME, which only the index
 /// command reads).
 /// </summary>
+[Collection("Program output")]
 public class IndexCommandTests : IDisposable
 {
     readonly string dataHome = Directory.CreateTempSubdirectory("vallavan-data-").FullName;
@@ -74,6 +75,7 @@ public class IndexCommandTests : IDisposable
         File.WriteAllText(Path.Join(root, "src", "Broken.Codeunit.al"), "codeunit 50150 Broken { procedure P() begin end");
 
         Assert.Equal((int)PrismCmdExit.CompilationUnitParseError, await Program.Main(["index", root, "--strict"]));
+        Assert.Empty(Directory.GetDirectories(Path.Join(dataHome, "PackageCache")));
         Directory.Delete(root, true);
     }
 

@@ -15,15 +15,24 @@ public sealed class AccessControl {
     public override string ToString() => "Write";
 }
 
-/// <summary>The accesses granted on a package cache; released, it grants nothing any more.</summary>
+/// <summary>
+/// The accesses granted on a package cache; released, it grants nothing any more, and its token
+/// tells those registered on it.
+/// </summary>
 public sealed class AccessControlTokenSource {
     ImmutableHashSet<AccessControl> granted = ImmutableHashSet<AccessControl>.Empty;
+    readonly CancellationTokenSource released = new();
+
+    public CancellationToken Token => released.Token;
 
     public void Grant(FSharpList<AccessControl> access) => ImmutableInterlocked.Update(ref granted, g => g.Union(access));
 
     public bool IsGranted(AccessControl access) => granted.Contains(access);
 
-    internal void Release() => granted = ImmutableHashSet<AccessControl>.Empty;
+    internal void Release() {
+        granted = ImmutableHashSet<AccessControl>.Empty;
+        released.Cancel();
+    }
 }
 
 public static class Typex_AccessControlTokenSource {
@@ -48,11 +57,13 @@ public sealed class TempPackageCacheHelper : IAsyncDisposable {
         Directory = directory;
         System.IO.Directory.CreateDirectory(directory.Name);
         Agent = PackageCacheAgent.New(new PhysicalFileProvider(directory), logger, FSharpOption<AccessControlTokenSource>.Some(AccessControl), null);
+        // Released on dispose, and by the loaders when they fail: either way the folder goes.
+        AccessControl.Token.Register(DeleteFolder);
     }
 
     /// <summary>
     /// A cache in directory (by default a new folder under the system's temporary folder); the
-    /// folder is deleted on dispose unless keep.
+    /// folder is deleted on dispose, or when its access is released, unless keep.
     /// </summary>
     public static TempPackageCacheHelper FromTempDirectory(ILogger logger, FSharpOption<FilePath> directory, FSharpOption<bool> keep) =>
         new TempPackageCacheHelper(logger, directory?.Value ?? FilePath.New(Path.GetTempPath(), "PackageCache", TempPackageCache.NewTempDirectoryName())) {
@@ -67,6 +78,10 @@ public sealed class TempPackageCacheHelper : IAsyncDisposable {
     public async ValueTask DisposeAsync() {
         Typex_AccessControlTokenSource.__ne630c1ff37a81c089a522eac(AccessControl);
         await ((PackageCacheAgent)Agent).DisposeAsync();
+        DeleteFolder();
+    }
+
+    void DeleteFolder() {
         if (!Keep && System.IO.Directory.Exists(Directory.Name)) {
             logger.Debug("Deleting the temporary package cache {path}.", Directory.Name);
             System.IO.Directory.Delete(Directory.Name, true);
