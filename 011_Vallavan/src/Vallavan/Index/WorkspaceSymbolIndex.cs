@@ -15,7 +15,11 @@ namespace Vallavan.Index
     /// <summary>An object of the index: its symbol, reference, module, compilation unit, number,
     /// the object it extends and the namespace it is declared in.</summary>
     public sealed record ObjectSymbol(int Symbol, ObjectReference Reference, Guid ModuleId, FilePath Path, FSharpOption<int> Number,
-        string Name, FSharpOption<ObjectReference> Extends, FSharpOption<QualifiedName> Namespace);
+        string Name, FSharpOption<ObjectReference> Extends, FSharpOption<QualifiedName> Namespace)
+    {
+        /// <summary>The object's syntax (what the code graph translates).</summary>
+        public AlObject Syntax { get; init; }
+    }
 
     /// <summary>
     /// The symbols of a workspace: its objects by reference and by symbol, the extensions of each
@@ -38,8 +42,6 @@ namespace Vallavan.Index
             FileCount = fileCount;
             CompilationUnitErrorCount = compilationUnitErrorCount;
         }
-
-        public ImmutableArray<ObjectSymbol> Objects => objects;
 
         /// <summary>The .al compilation units indexed, parsed or not.</summary>
         public int FileCount { get; }
@@ -114,6 +116,10 @@ namespace Vallavan.Index
 
         public int ObjectCount => objects.Count;
 
+        /// <summary>Adds an object from its syntax alone (no module or compilation unit).</summary>
+        internal void Add(AlObject source) => objects.Add(new ObjectSymbol(objects.Count, new ObjectReference(Extensions.AlObjectType(source), source.NameReference),
+            Guid.Empty, FilePath.Empty, source.Id, source.Name, TryExtends(source), null) { Syntax = source });
+
         /// <summary>
         /// Adds the objects of a compilation unit. A unit that did not parse is counted and its
         /// error thrown (before any task, so that it is not wrapped); module files and units other than .al add nothing.
@@ -144,7 +150,7 @@ namespace Vallavan.Index
                 AlObject source = declared != null && declared.Count == infos.Length ? declared[i] : null;
                 string name = Typex_Reference.TryName(infos[i].Object.Reference) is { IsValueSome: true } n ? n.Item : source?.Name;
                 objects.Add(new ObjectSymbol(objects.Count, infos[i].Object, unit.ModuleId, unit.ScopePath, source?.Id, name,
-                    source == null ? null : TryExtends(source), ns));
+                    source == null ? null : TryExtends(source), ns) { Syntax = source });
             }
             return Task.CompletedTask;
         }
@@ -194,7 +200,7 @@ namespace Vallavan.Index
         public WorkspaceSymbolIndex ToImmutable(IProgress<WorkspaceSymbolIndexResolutionPhase> progress)
         {
             progress.Report(WorkspaceSymbolIndexResolutionPhase.Objects);
-            var byReference = ImmutableDictionary.CreateBuilder<ObjectReference, int>();
+            var byReference = ImmutableDictionary.CreateBuilder<ObjectReference, int>(ObjectReferenceKeyComparer.Instance);
             foreach (var o in objects)
             {
                 byReference.TryAdd(WorkspaceSymbolIndex.Key(o.Reference), o.Symbol);
@@ -208,6 +214,19 @@ namespace Vallavan.Index
                 .ToImmutableDictionary(g => g.Key, g => g.Select(o => o.Symbol).ToImmutableArray());
             return new WorkspaceSymbolIndex(logger, objects.ToImmutableArray(), byReference.ToImmutable(), extensions, fileCount, compilationUnitErrorCount);
         }
+    }
+
+    /// <summary>Keys (see WorkspaceSymbolIndex.Key) by kind and by the names of their identifiers or their number
+    /// (a QualifiedName's identifier array compares by reference).</summary>
+    sealed class ObjectReferenceKeyComparer : IEqualityComparer<ObjectReference>
+    {
+        public static readonly ObjectReferenceKeyComparer Instance = new();
+
+        static string Text(Reference r) => r is Reference.NameReference n ? string.Join(".", n.Item.Identifiers.Select(i => i.Name)) : "#" + ((Reference.IdReference)r).Item;
+
+        public bool Equals(ObjectReference x, ObjectReference y) => x.Type == y.Type && Text(x.Reference) == Text(y.Reference);
+
+        public int GetHashCode(ObjectReference r) => HashCode.Combine(r.Type, Text(r.Reference));
     }
 
     /// <summary>Whether an object is named with its namespace (Qualified) or without (Unqualified).</summary>
