@@ -69,7 +69,7 @@ public static partial class WorkspaceCodeGraphTranslations
             foreach (var n in Nodes(c, false)) yield return n;
     }
 
-    private static IEnumerable<object> Nodes(object node) => Nodes(node, true);
+    internal static IEnumerable<object> Nodes(object node) => Nodes(node, true);
 
     /// <summary>The object a declared name's type names, if it names one.</summary>
     private static ObjectReference TypeObject(SemanticAnalysis.DeclarationReference d) => d switch
