@@ -5,12 +5,13 @@ using Xunit;
 namespace Vallavan.Tests;
 
 /// <summary>The index command, from the program's start, on copies of the sample workspace.</summary>
+[Collection("Program")]
 public class IndexCommandTests
 {
     static string SampleFolder([CallerFilePath] string file = "") => Path.Join(Path.GetDirectoryName(file), "Sample");
 
     /// <summary>A copy of the sample workspace with its dependency and the System app in .alpackages.</summary>
-    static string SampleWorkspace()
+    internal static string SampleWorkspace()
     {
         string root = Directory.CreateTempSubdirectory("vallavan-index-").FullName;
         foreach (string file in Directory.GetFiles(SampleFolder(), "*", SearchOption.AllDirectories))
