@@ -2,6 +2,7 @@ using Microsoft.Extensions.ObjectPool;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Serilog;
+using Spectre.Console;
 using Vallavan.FileSystem;
 using Vallavan.Graph;
 using Vallavan.Index;
@@ -105,6 +106,9 @@ namespace Vallavan.PrismCmd
                 Log.Error("{path} is {what} workspace.", workspace, sourceRef.ErrorValue == null ? "no" : $"an unsupported ({sourceRef.ErrorValue.Value})");
                 return (int)(sourceRef.ErrorValue == null ? PrismCmdExit.UnrecognizedWorkspaceType : PrismCmdExit.UnsupportedWorkspaceType);
             }
+            // A report on standard output keeps it to itself: the progress display goes to standard error.
+            if (output == null)
+                AnsiConsole.Console = AnsiConsole.Create(new AnsiConsoleSettings { Out = new AnsiConsoleOutput(Console.Error) });
             try
             {
                 await using TempWorkspaceSymbolIndex index = await FSharpAsync.StartAsTask(
