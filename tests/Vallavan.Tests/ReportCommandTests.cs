@@ -5,7 +5,7 @@ using Xunit;
 namespace Vallavan.Tests;
 
 /// <summary>The report commands, from the program's start, on a copy of the sample workspace.</summary>
-[Collection("Program")]
+[Collection("Program output")]
 public class ReportCommandTests
 {
     /// <summary>Runs `report {command} {sample} {arguments} --output … --system-name Test`; checks the exit code and the header.</summary>

@@ -259,7 +259,7 @@ namespace Vallavan.PrismCmd
             int space = text.IndexOf(' ');
             ObjectType? type = space > 0 && Enum.TryParse(text.Substring(0, space), true, out ObjectType t) ? t : null;
             string name = (type == null ? text : text.Substring(space + 1)).Trim().Trim('"');
-            foreach (var o in Symbols.Objects)
+            foreach (var o in Symbols.ObjectNodes)
                 if ((type == null || o.Type == type) && (string.Equals(o.Name, name, StringComparison.OrdinalIgnoreCase) || (type != null && o.Number?.Value.ToString() == name)))
                     return o.Symbol;
             return null;

@@ -9,16 +9,16 @@ using Vallavan.Syntax;
 namespace Vallavan.Index
 {
     // The part of the symbol index that the code graph translator reads: the objects of the
-    // workspace (symbol = position in the index) and the syntax of each.
+    // workspace (symbol = position in the index) as it names them, and their syntax.
     public sealed partial class WorkspaceSymbolIndex
     {
-        /// <summary>The index of objects given by their syntax alone.</summary>
-        public WorkspaceSymbolIndex(IEnumerable<AlObject> objects) : this(Index(objects)) { }
+        /// <summary>An index of objects known by their syntax alone, in the order given (symbol = position).</summary>
+        public WorkspaceSymbolIndex(IEnumerable<AlObject> objects) : this(Of(objects)) { }
 
-        private WorkspaceSymbolIndex(WorkspaceSymbolIndex built)
-            : this(built.logger, built.objects, built.symbolByReference, built.extensions, built.FileCount, built.CompilationUnitErrorCount) { }
+        private WorkspaceSymbolIndex(WorkspaceSymbolIndex index)
+            : this(index.logger, index.objects, index.symbolByReference, index.extensions, index.FileCount, index.CompilationUnitErrorCount) { }
 
-        private static WorkspaceSymbolIndex Index(IEnumerable<AlObject> objects)
+        private static WorkspaceSymbolIndex Of(IEnumerable<AlObject> objects)
         {
             var builder = new WorkspaceSymbolIndexBuilder(null, Serilog.Core.Logger.None);
             foreach (var o in objects)
@@ -26,8 +26,8 @@ namespace Vallavan.Index
             return builder.ToImmutable(new Progress<WorkspaceSymbolIndexResolutionPhase>());
         }
 
-        /// <summary>Every object of the workspace, by symbol.</summary>
-        public IEnumerable<ObjectSymbolIndexNode> Objects =>
+        /// <summary>Every object of the workspace, by symbol, as the code graph names it.</summary>
+        public IEnumerable<ObjectSymbolIndexNode> ObjectNodes =>
             objects.Select(o => new ObjectSymbolIndexNode(o.Symbol, o.Reference.Type, o.Number, o.Name));
 
         /// <summary>The syntax of an object.</summary>

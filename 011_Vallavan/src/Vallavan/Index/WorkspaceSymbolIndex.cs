@@ -17,7 +17,7 @@ namespace Vallavan.Index
     public sealed record ObjectSymbol(int Symbol, ObjectReference Reference, Guid ModuleId, FilePath Path, FSharpOption<int> Number,
         string Name, FSharpOption<ObjectReference> Extends, FSharpOption<QualifiedName> Namespace)
     {
-        /// <summary>The object's syntax (what the code graph translates).</summary>
+        /// <summary>The object's syntax (what the code graph translates); null when its text could not be read again.</summary>
         public AlObject Syntax { get; init; }
     }
 
@@ -43,7 +43,9 @@ namespace Vallavan.Index
             CompilationUnitErrorCount = compilationUnitErrorCount;
         }
 
-        /// <summary>The .al compilation units indexed, parsed or not.</summary>
+        public ImmutableArray<ObjectSymbol> Objects => objects;
+
+        /// <summary>The compilation units indexed, parsed or not.</summary>
         public int FileCount { get; }
 
         /// <summary>The compilation units that did not parse.</summary>
@@ -116,28 +118,24 @@ namespace Vallavan.Index
 
         public int ObjectCount => objects.Count;
 
-        /// <summary>Adds an object from its syntax alone (no module or compilation unit).</summary>
-        internal void Add(AlObject source) => objects.Add(new ObjectSymbol(objects.Count, new ObjectReference(Extensions.AlObjectType(source), source.NameReference),
-            Guid.Empty, FilePath.Empty, source.Id, source.Name, TryExtends(source), null) { Syntax = source });
-
         /// <summary>
         /// Adds the objects of a compilation unit. A unit that did not parse is counted and its
-        /// error thrown (before any task, so that it is not wrapped); module files and units other than .al add nothing.
+        /// error returned as the task's exception; module files add nothing.
         /// </summary>
         public Task AddAsync(WorkspaceFile file)
         {
             if (file is not WorkspaceFile.CompilationUnitFile { Item: var unit })
                 return Task.CompletedTask;
-            if (unit.Info.IsError && unit.Type != CompilationUnitType.Al)
-            {
-                logger.Debug("{path} is not indexed: {reason}", unit.ScopePath.Name, unit.Info.ErrorValue.Message);
-                return Task.CompletedTask;
-            }
             fileCount++;
             if (unit.Info.IsError)
             {
+                if (unit.Type != CompilationUnitType.Al)
+                {
+                    logger.Debug("{path} is not indexed: {reason}", unit.ScopePath.Name, unit.Info.ErrorValue.Message);
+                    return Task.CompletedTask;
+                }
                 compilationUnitErrorCount++;
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Throw(unit.Info.ErrorValue);
+                return Task.FromException(unit.Info.ErrorValue);
             }
             string text = unit.Stamp.Contents as string ?? ReadText(unit);
             var declared = text == null ? null : ParseObjects(text);
@@ -154,6 +152,10 @@ namespace Vallavan.Index
             }
             return Task.CompletedTask;
         }
+
+        /// <summary>Adds an object known by its syntax alone (no module or compilation unit).</summary>
+        internal void Add(AlObject o) =>
+            objects.Add(new ObjectSymbol(objects.Count, new ObjectReference(Extensions.AlObjectType(o), o.NameReference), Guid.Empty, FilePath.Empty, o.Id, o.Name, TryExtends(o), null) { Syntax = o });
 
         /// <summary>The text of a compilation unit, read through the file provider of its module.</summary>
         string ReadText(global::Vallavan.Workspace.CompilationUnitFile unit)
@@ -184,7 +186,7 @@ namespace Vallavan.Index
             }
         }
 
-        static FSharpOption<ObjectReference> TryExtends(AlObject o) => (o switch
+        static FSharpOption<ObjectReference> TryExtends(AlObject o) => o switch
         {
             AlObject.TableExtension x => x.Item3,
             AlObject.PageExtension x => x.Item3,
@@ -193,14 +195,14 @@ namespace Vallavan.Index
             AlObject.EnumExtension x => x.Item3,
             AlObject.ProfileExtension x => x.Item2,
             AlObject.PermissionSetExtension x => x.Item3,
-            _ => null,
-        }) is { Reference: not null } target ? FSharpOption<ObjectReference>.Some(target) : null;
+            _ => (FSharpOption<ObjectReference>)null,
+        };
 
         /// <summary>The index of what was added: the objects by reference, then each extension under the object it extends.</summary>
         public WorkspaceSymbolIndex ToImmutable(IProgress<WorkspaceSymbolIndexResolutionPhase> progress)
         {
             progress.Report(WorkspaceSymbolIndexResolutionPhase.Objects);
-            var byReference = ImmutableDictionary.CreateBuilder<ObjectReference, int>(ObjectReferenceKeyComparer.Instance);
+            var byReference = ImmutableDictionary.CreateBuilder<ObjectReference, int>();
             foreach (var o in objects)
             {
                 byReference.TryAdd(WorkspaceSymbolIndex.Key(o.Reference), o.Symbol);
@@ -214,19 +216,6 @@ namespace Vallavan.Index
                 .ToImmutableDictionary(g => g.Key, g => g.Select(o => o.Symbol).ToImmutableArray());
             return new WorkspaceSymbolIndex(logger, objects.ToImmutableArray(), byReference.ToImmutable(), extensions, fileCount, compilationUnitErrorCount);
         }
-    }
-
-    /// <summary>Keys (see WorkspaceSymbolIndex.Key) by kind and by the names of their identifiers or their number
-    /// (a QualifiedName's identifier array compares by reference).</summary>
-    sealed class ObjectReferenceKeyComparer : IEqualityComparer<ObjectReference>
-    {
-        public static readonly ObjectReferenceKeyComparer Instance = new();
-
-        static string Text(Reference r) => r is Reference.NameReference n ? string.Join(".", n.Item.Identifiers.Select(i => i.Name)) : "#" + ((Reference.IdReference)r).Item;
-
-        public bool Equals(ObjectReference x, ObjectReference y) => x.Type == y.Type && Text(x.Reference) == Text(y.Reference);
-
-        public int GetHashCode(ObjectReference r) => HashCode.Combine(r.Type, Text(r.Reference));
     }
 
     /// <summary>Whether an object is named with its namespace (Qualified) or without (Unqualified).</summary>
