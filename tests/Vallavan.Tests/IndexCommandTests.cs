@@ -75,6 +75,7 @@ public class IndexCommandTests : IDisposable
         File.WriteAllText(Path.Join(root, "src", "Broken.Codeunit.al"), "codeunit 50150 Broken { procedure P() begin end");
 
         Assert.Equal((int)PrismCmdExit.CompilationUnitParseError, await Program.Main(["index", root, "--strict"]));
+        Assert.Empty(Directory.GetDirectories(Path.Join(dataHome, "PackageCache")));
         Directory.Delete(root, true);
     }
 
