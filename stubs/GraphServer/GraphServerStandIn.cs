@@ -56,7 +56,7 @@ public static class Program
         Console.WriteLine("Indexing");
         Directory.CreateDirectory(databaseDir);
         new NTriplesWriter().Save(graph, Path.Combine(databaseDir, DatabaseFile));
-        Console.WriteLine($"Loaded {graph.Triples.Count} triples");
+        Console.WriteLine($"Wrote {graph.Triples.Count} triples");
     }
 
     static void Serve(string databaseDir, string dataset, int port)
@@ -326,7 +326,7 @@ sealed class Store
     }
 
     /// <summary>Per node, the shortest path that reaches it from an object node (the object that
-    /// holds it); a node no object reaches has itself for its path.</summary>
+    /// holds it), innermost first; a node no object reaches has itself for its path.</summary>
     public List<object> NodePaths(int[] nodes) => nodes.Distinct().Select(node => {
         var previous = new Dictionary<int, int> { [node] = node };
         var queue = new Queue<int>();
@@ -352,6 +352,7 @@ sealed class Store
                 path.Add(n);
                 if (n == node) break;
             }
+            path.Reverse();
         }
         return (object)new { Node = node, Path = path };
     }).ToList();

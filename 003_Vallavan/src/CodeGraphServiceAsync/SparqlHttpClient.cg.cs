@@ -272,7 +272,7 @@ namespace CodeGraphServiceAsync {
                                                                                   cancellationToken);
         // Adapts the BCL async enumerable to an AsyncSeq so it can be combined with the bind and
         // using steps around it.
-        return FSharp.Control.AsyncSeq.ofAsyncEnum<TResult>(asyncEnumerable);
+        return Vallavan.Basis.AsyncSeq.ofAsyncEnum<TResult>(asyncEnumerable);
       }
     }
 
@@ -337,6 +337,8 @@ namespace CodeGraphServiceAsync {
       public Vallavan.Graph.Server.SparqlHttpClient @this;
       public String query;
       public FSharpOption<JsonSerializerOptions> serializerOptions;
+      [DebuggerNonUserCode]
+      internal ExecuteAndDeserialize(Vallavan.Graph.Server.SparqlHttpClient @this, String query, FSharpOption<JsonSerializerOptions> serializerOptions) { this.@this = @this; this.query = query; this.serializerOptions = serializerOptions; }
       public override FSharp.Control.IAsyncEnumerable<TResult> Invoke(Microsoft.FSharp.Core.Unit unitVar) {
         // The query is sent only when the sequence is enumerated. Each enumeration sends it again
         // and opens a fresh stream.
@@ -352,7 +354,7 @@ namespace CodeGraphServiceAsync {
       public override FSharp.Control.IAsyncEnumerable<T> Invoke(System.Collections.Generic.IAsyncEnumerable<T> source) { 
         // Shared adapter from a BCL async enumerable to AsyncSeq. It holds no state, so one
         // instance per element type is enough.
-        return FSharp.Control.AsyncSeq.ofAsyncEnum<T>(source); }
+        return Vallavan.Basis.AsyncSeq.ofAsyncEnum<T>(source); }
 
       internal static readonly AsyncEnumerableToSeq<T> Instance = (AsyncEnumerableToSeq<T>) new AsyncEnumerableToSeq<T>();
     }

@@ -99,4 +99,31 @@ public static class AsyncSeq
       return cancelable;
     }
   }
+
+  /// Reads a .NET async enumerable as an AsyncSeq (FSharp.Control.AsyncSeq 2.0.22 has no
+  /// ofAsyncEnum): each MoveNext awaits the source's next item under the workflow's token.
+  public static FSharp.Control.IAsyncEnumerable<T> ofAsyncEnum<T>(System.Collections.Generic.IAsyncEnumerable<T> source) =>
+    new AsyncEnumerableSeq<T>(source);
+
+  sealed class AsyncEnumerableSeq<T>(System.Collections.Generic.IAsyncEnumerable<T> source) : FSharp.Control.IAsyncEnumerable<T>
+  {
+    public FSharp.Control.IAsyncEnumerator<T> GetEnumerator() => new Enumerator(source);
+
+    sealed class Enumerator(System.Collections.Generic.IAsyncEnumerable<T> source) : FSharp.Control.IAsyncEnumerator<T>
+    {
+      System.Collections.Generic.IAsyncEnumerator<T> inner;
+
+      public FSharpAsync<FSharpOption<T>> MoveNext() =>
+        ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(FSharpAsync.CancellationToken, FuncConvert.FromFunc<CancellationToken, FSharpAsync<FSharpOption<T>>>(token =>
+          FSharpAsync.AwaitTask(Next(token))));
+
+      async System.Threading.Tasks.Task<FSharpOption<T>> Next(CancellationToken token)
+      {
+        inner ??= source.GetAsyncEnumerator(token);
+        return await inner.MoveNextAsync() ? FSharpOption<T>.Some(inner.Current) : null;
+      }
+
+      public void Dispose() => inner?.DisposeAsync().AsTask().GetAwaiter().GetResult();
+    }
+  }
 }
