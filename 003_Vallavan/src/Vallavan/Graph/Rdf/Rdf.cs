@@ -1,4 +1,5 @@
 using System;
+using Microsoft.FSharp.Core;
 
 // The RDF vocabulary of the code graph: the Turtle files the graph server loads say each node
 // (node:<id>) is of its label's class (label:<NodeLabel>), give its properties (property:<Name>)
@@ -38,5 +39,55 @@ namespace Vallavan.Graph.Rdf
         public static readonly SemanticLiterals<EdgeLabel> edgeLabels = new SemanticLiterals<EdgeLabel>();
         public static readonly SemanticLiterals<NodeLabel> nodeLabels = new SemanticLiterals<NodeLabel>();
         public static readonly SemanticLiterals<NodePropertyName> propertyNames = new SemanticLiterals<NodePropertyName>();
+    }
+
+    /// <summary>Reads the vocabulary's URIs back: which namespace a URI is in and its local name,
+    /// a node's id, a node label.</summary>
+    public static class RdfUriActivePatterns
+    {
+        public const string rdf = "http://www.w3.org/1999/02/22-rdf-syntax-ns#";
+
+        /// <summary>An edge label, a node label, a property name, an RDF term, a node id (each
+        /// as its local name), or none of these.</summary>
+        public static FSharpChoice<string, string, string, string, string, Unit> ClassifyUri(string uri)
+        {
+            if (uri.StartsWith(RdfNamespaces.node.uri, StringComparison.Ordinal))
+            {
+                return FSharpChoice<string, string, string, string, string, Unit>.NewChoice5Of6(uri.Substring(RdfNamespaces.node.uri.Length));
+            }
+            if (uri.StartsWith(RdfNamespaces.label.uri, StringComparison.Ordinal))
+            {
+                return FSharpChoice<string, string, string, string, string, Unit>.NewChoice2Of6(uri.Substring(RdfNamespaces.label.uri.Length));
+            }
+            if (uri.StartsWith(RdfNamespaces.property.uri, StringComparison.Ordinal))
+            {
+                return FSharpChoice<string, string, string, string, string, Unit>.NewChoice3Of6(uri.Substring(RdfNamespaces.property.uri.Length));
+            }
+            if (uri.StartsWith(RdfNamespaces.al.uri, StringComparison.Ordinal))
+            {
+                return FSharpChoice<string, string, string, string, string, Unit>.NewChoice1Of6(uri.Substring(RdfNamespaces.al.uri.Length));
+            }
+            if (uri.StartsWith(rdf, StringComparison.Ordinal))
+            {
+                return FSharpChoice<string, string, string, string, string, Unit>.NewChoice4Of6(uri.Substring(rdf.Length));
+            }
+            return FSharpChoice<string, string, string, string, string, Unit>.NewChoice6Of6(null);
+        }
+
+        /// <summary>The id of a node's URI.</summary>
+        public static FSharpValueOption<int> Uri2NaturalResId(string uri) =>
+            ClassifyUri(uri) is FSharpChoice<string, string, string, string, string, Unit>.Choice5Of6 node && int.TryParse(node.Item, out int id)
+                ? FSharpValueOption<int>.NewValueSome(id)
+                : FSharpValueOption<int>.ValueNone;
+
+        public static FSharpValueOption<int> dip(string uri) => Uri2NaturalResId(uri);
+
+        /// <summary>The node label of a label's URI.</summary>
+        public static FSharpValueOption<NodeLabel> Uri2Label(string uri) =>
+            ClassifyUri(uri) is FSharpChoice<string, string, string, string, string, Unit>.Choice2Of6 label && Enum.TryParse(label.Item, out NodeLabel value)
+                ? FSharpValueOption<NodeLabel>.NewValueSome(value)
+                : FSharpValueOption<NodeLabel>.ValueNone;
+
+        public static FSharpValueOption<NodeLabel> dio(string uri) => Uri2Label(uri);
     }
 }

@@ -71,7 +71,7 @@ namespace Vallavan.Graph.Rdf
             ObjectPool<ICodeGraphWriter> pool = new DefaultObjectPool<ICodeGraphWriter>(new TurtleWriterPoolPolicy(files, options.counter), (int)options.maxParallel);
             var translator = new WorkspaceCodeGraphTranslator(new WorkspaceCodeGraphTranslatorOptions(options.detailingOptions,
                 options.symbols,
-                CodeGraphServiceAsync.ProceduralGraphServerMessageEquality.AcceptAllObjectReferences.Instance,
+                FuncConvert.FromFunc<Vallavan.Workspace.QualifiedObjectReference, bool>(_ => true),
                 pool,
                 options.minParallel,
                 options.maxParallel,
