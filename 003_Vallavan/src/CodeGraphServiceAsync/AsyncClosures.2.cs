@@ -15,6 +15,7 @@ internal static partial class AsyncClosures {
   internal sealed partial class CommitAnalysisDisposeGuard : FSharpFunc<AsyncActivation<Unit>, AsyncReturn> {
     public GraphServerService @this;
     public FSharpAsync<Unit> computation;
+    internal CommitAnalysisDisposeGuard(GraphServerService @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
       return AsyncPrimitives.TryWith<Unit>(ctxt, computation, new GraphDisposeErrorHandler(@this));
@@ -51,6 +52,7 @@ internal static partial class AsyncClosures {
 
   internal sealed partial class LogCommitAnalysisDisposeError : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>> {
     public GraphServerService @this;
+    internal LogCommitAnalysisDisposeError(GraphServerService @this) { this.@this = @this; }
 
     public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex) {
       // The error is logged and swallowed, so disposal goes on as if the step had succeeded.
@@ -62,6 +64,7 @@ internal static partial class AsyncClosures {
   internal sealed partial class CommitAnalysisDisposeTry : FSharpFunc<AsyncActivation<Unit>, AsyncReturn> {
     public GraphServerService @this;
     public FSharpAsync<Unit> computation;
+    internal CommitAnalysisDisposeTry(GraphServerService @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
       return AsyncPrimitives.TryWith<Unit>(ctxt, computation, new LogCommitAnalysisDisposeError(@this));
@@ -70,6 +73,7 @@ internal static partial class AsyncClosures {
 
   internal sealed partial class ClearCommitAnalysis : FSharpFunc<Unit, FSharpAsync<Unit>> {
     public GraphServerService @this;
+    internal ClearCommitAnalysis(GraphServerService @this) { this.@this = @this; }
 
     public override FSharpAsync<Unit> Invoke(Unit unitVar) {
       // Setting commitAnalysis to null drops the service's reference, so later code sees no active
@@ -174,6 +178,7 @@ internal static partial class AsyncClosures {
 
   internal sealed partial class DeleteDataDirectoryAsync : FSharpFunc<FSharpAsync<Unit>, FSharpAsync<Unit>> {
     public GraphServerService @this;
+    internal DeleteDataDirectoryAsync(GraphServerService @this) { this.@this = @this; }
 
     public override FSharpAsync<Unit> Invoke(FSharpAsync<Unit> firstJob) {
       string dataPath = GraphServerEnv.resolveServiceDataPath(@this.serviceId);
@@ -188,6 +193,7 @@ internal static partial class AsyncClosures {
   internal sealed partial class StartDataDirectoryCleanup : FSharpFunc<AsyncActivation<Unit>, AsyncReturn> {
     public GraphServerService @this;
     public FSharpAsync<FSharpAsync<Unit>> computation;
+    internal StartDataDirectoryCleanup(GraphServerService @this, FSharpAsync<FSharpAsync<Unit>> computation) { this.@this = @this; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
       return AsyncPrimitives.Bind<Unit, FSharpAsync<Unit>>(ctxt, computation, new DeleteDataDirectoryAsync(@this));
@@ -196,6 +202,7 @@ internal static partial class AsyncClosures {
 
   internal sealed partial class DeleteTriplesDirectory : FSharpFunc<Unit, FSharpAsync<Unit>> {
     public GraphServerService @this;
+    internal DeleteTriplesDirectory(GraphServerService @this) { this.@this = @this; }
 
     public override FSharpAsync<Unit> Invoke(Unit unitVar) {
       // This is the triples subdirectory under the same service data path that
@@ -209,6 +216,7 @@ internal static partial class AsyncClosures {
 
   internal sealed partial class LogTempGraphFilesError : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>> {
     public GraphServerService @this;
+    internal LogTempGraphFilesError(GraphServerService @this) { this.@this = @this; }
 
     public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex) {
       // Returning Some marks the exception as handled, so the counter reset that follows still
@@ -221,6 +229,7 @@ internal static partial class AsyncClosures {
   internal sealed partial class DeleteTempGraphFilesGuard : FSharpFunc<AsyncActivation<Unit>, AsyncReturn> {
     public GraphServerService @this;
     public FSharpAsync<Unit> computation;
+    internal DeleteTempGraphFilesGuard(GraphServerService @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
       // This only covers failures while the deletion children are started. Failures inside the
@@ -233,6 +242,7 @@ internal static partial class AsyncClosures {
     public GraphServerService @this;
     public long timestamp;
     public ObservableProgressInfo progress;
+    internal ResetCodeGraphStats(GraphServerService @this, long timestamp, ObservableProgressInfo progress) { this.@this = @this; this.timestamp = timestamp; this.progress = progress; }
 
     public override FSharpAsync<Unit> Invoke(Unit unitVar) {
       //
@@ -289,6 +299,7 @@ internal static partial class AsyncClosures {
     public GraphServerService @this;
     public long timestamp;
     public ObservableProgressInfo progress;
+    internal CleanupTempGraphFiles(GraphServerService @this, long timestamp, ObservableProgressInfo progress) { this.@this = @this; this.timestamp = timestamp; this.progress = progress; }
 
     public override FSharpAsync<Unit> Invoke(Unit unitVar) {
       progress.Step("Removing temp graph database files");

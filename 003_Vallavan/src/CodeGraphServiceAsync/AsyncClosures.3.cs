@@ -48,6 +48,7 @@ namespace CodeGraphServiceAsync {
             public long timestamp;
 
             public ObservableProgressInfo progress;
+            internal CancelCommitAnalysisStep(global::Vallavan.Graph.Server.GraphServerService @this, long timestamp, ObservableProgressInfo progress) { this.@this = @this; this.timestamp = timestamp; this.progress = progress; }
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) {
                 // The graph client field is cleared after its dispose step, before any commit
@@ -71,19 +72,19 @@ namespace CodeGraphServiceAsync {
                     global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation3;
                     // Cancellation is delayed so it happens when this part of the chain runs, not
                     // while the chain is being built.
-                    global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation4 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new CancelTokenSourceStep(cancellationTokenSource));
-                    computation3 = global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new CancelTokenSourceBind(@this, computation4));
+                    global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation4 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new UsingCancellationSource(cancellationTokenSource));
+                    computation3 = global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new CommitAnalysisDisposeTry(@this, computation4));
                     // The stored analysis is cleared only after its token source has been
                     // canceled, so it is never dropped while still able to run uncanceled.
-                    computation4 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new ClearCommitAnalysisStep(@this));
-                    global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> part = new ReturnClearCommitAnalysis(computation4);
-                    computation2 = global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new BindCancelCommitAnalysis(computation3, part));
+                    computation4 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new ClearCommitAnalysis(@this));
+                    global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> part = new ReturnComputation2(computation4);
+                    computation2 = global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new BindSequence(computation3, part));
                 }
                 computation = computation2;
                 // The finishing step gets the start timestamp and the same progress object, so it
                 // reports the last of the five steps and the elapsed time.
-                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation5 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new FinishDeactivateStep(@this, timestamp, progress));
-                global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> part2 = new ReturnFinishDeactivate(computation5);
+                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation5 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new CleanupTempGraphFiles(@this, timestamp, progress));
+                global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> part2 = new ReturnAfter(computation5);
                 // The finish step is bound after both branches, so it runs whether or not commit
                 // analysis existed.
                 return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new BindFirstAsync(computation, part2));
@@ -139,6 +140,7 @@ namespace CodeGraphServiceAsync {
             public long timestamp;
 
             public ObservableProgressInfo progress;
+            internal RemoveCustomClientStep(global::Vallavan.Graph.Server.GraphServerService @this, long timestamp, ObservableProgressInfo progress) { this.@this = @this; this.timestamp = timestamp; this.progress = progress; }
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) {
                 // The SPARQL client field is cleared only after its dispose step has run in the
@@ -147,8 +149,8 @@ namespace CodeGraphServiceAsync {
                 progress.Step("Removing custom graph client");
                 global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation;
                 // The graph client is disposed before commit analysis is canceled.
-                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation2 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new DisposeGraphClientStep(@this));
-                computation = global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new DisposeGraphClientBind(@this, computation2));
+                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation2 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new GraphClientDispose(@this));
+                computation = global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new CommitAnalysisDisposeGuard(@this, computation2));
                 computation2 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new CancelCommitAnalysisStep(@this, timestamp, progress));
                 global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> part2 = new ReturnComputation(computation2);
                 return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new BindSecondAsync(computation, part2));
@@ -199,6 +201,7 @@ namespace CodeGraphServiceAsync {
             public long timestamp;
 
             public ObservableProgressInfo progress;
+            internal RemoveSparqlClientStep(global::Vallavan.Graph.Server.GraphServerService @this, long timestamp, ObservableProgressInfo progress) { this.@this = @this; this.timestamp = timestamp; this.progress = progress; }
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) {
                 // The process token is cleared only after the process stop has completed, since
@@ -208,8 +211,8 @@ namespace CodeGraphServiceAsync {
                 global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation;
                 // The dispose step is delayed, so the client is disposed after the progress step
                 // above has been reported.
-                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation2 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new DisposeSparqlClientStep(@this));
-                computation = global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new DisposeSparqlClientBind(@this, computation2));
+                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation2 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new SparqlClientDispose(@this));
+                computation = global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new SparqlDisposeGuard(@this, computation2));
                 // Removing the custom client is chained after the SPARQL client is disposed,
                 // keeping one client removed at a time in a fixed order.
                 computation2 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new RemoveCustomClientStep(@this, timestamp, progress));
@@ -265,6 +268,7 @@ namespace CodeGraphServiceAsync {
             public global::Vallavan.Graph.Server.GraphServerService @this;
 
             public global::System.IProgress<ProgressInfo> progress;
+            internal StopGraphServerBody(global::Vallavan.Graph.Server.GraphServerService @this, global::System.IProgress<ProgressInfo> progress) { this.@this = @this; this.progress = progress; }
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::System.Diagnostics.Activity activity) {
                 // The timestamp is taken once at the start and handed down the chain so the final
@@ -285,8 +289,8 @@ namespace CodeGraphServiceAsync {
                 @this.configuration = null;
                 observableProgressInfo.Title = "Stopping graph server process";
                 global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation;
-                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation2 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new StopServerProcessStep(@this));
-                computation = global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new StopServerProcessBind(@this, computation2));
+                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation2 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new ServerProcessCancel(@this));
+                computation = global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new CancelTokenGuard(@this, computation2));
                 // Each step is wrapped in Delay so its field clearing and progress message run
                 // only after the previous bind completes, not when the chain is built.
                 computation2 = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new RemoveSparqlClientStep(@this, timestamp, observableProgressInfo));
@@ -302,6 +306,7 @@ namespace CodeGraphServiceAsync {
             public global::Vallavan.Graph.Server.GraphServerService @this;
 
             public global::System.IProgress<ProgressInfo> progress;
+            internal DeactivateAndResetAsync(global::Vallavan.Graph.Server.GraphServerService @this, global::System.IProgress<ProgressInfo> progress) { this.@this = @this; this.progress = progress; }
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) {
                 // CreationCount below 2 means the service's static state is not yet initialised,
@@ -343,6 +348,7 @@ namespace CodeGraphServiceAsync {
         [Serializable]
         internal sealed class SetInactiveStatus : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> {
             public global::Vallavan.Graph.Server.GraphServerService @this;
+            internal SetInactiveStatus(global::Vallavan.Graph.Server.GraphServerService @this) { this.@this = @this; }
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) {
                 // Status becomes inactive with no extra detail or error attached.
@@ -360,6 +366,7 @@ namespace CodeGraphServiceAsync {
 
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation;
+            internal BindSetInactiveStatus(global::Vallavan.Graph.Server.GraphServerService @this, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> computation) { this.@this = @this; this.computation = computation; }
 
             public override global::Microsoft.FSharp.Control.AsyncReturn Invoke(global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit> ctxt) {
                 return global::Microsoft.FSharp.Control.AsyncPrimitives.Bind<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Core.Unit>(ctxt, computation, new SetInactiveStatus(@this));
@@ -375,6 +382,7 @@ namespace CodeGraphServiceAsync {
             public global::Vallavan.Graph.Server.GraphServerService @this;
 
             public global::System.IProgress<CodeGraphStartProgressInfo> progress;
+            internal DeactivateWithProgress(global::Vallavan.Graph.Server.GraphServerService @this, global::System.IProgress<CodeGraphStartProgressInfo> progress) { this.@this = @this; this.progress = progress; }
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar) {
                 // System.Progress posts reports to the synchronization context captured here, so

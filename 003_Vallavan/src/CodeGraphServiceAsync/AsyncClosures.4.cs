@@ -40,6 +40,7 @@ internal static partial class AsyncClosures
     public Vallavan.Graph.Server.GraphServerService @this;
     public Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply;
     public System.IProgress<Vallavan.Graph.CodeGraphStartProgressInfo> progress;
+    internal StartFailureHandler(Vallavan.Graph.Server.GraphServerService @this, Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, System.IProgress<Vallavan.Graph.CodeGraphStartProgressInfo> progress) { this.@this = @this; this.reply = reply; this.progress = progress; }
     
     public override FSharpOption<Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>> Invoke(System.Exception x)
     {
@@ -83,6 +84,7 @@ internal static partial class AsyncClosures
     
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     public Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> computation;
+    internal TryWithStartStep(Vallavan.Graph.Server.GraphServerService @this, Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, System.IProgress<Vallavan.Graph.CodeGraphStartProgressInfo> progress, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> computation) { this.@this = @this; this.reply = reply; this.progress = progress; this.computation = computation; }
     
     /// <summary>
     /// Runs the start computation and routes any exception from it to StartFailureHandler.
@@ -96,6 +98,7 @@ internal static partial class AsyncClosures
   {
     public Vallavan.Graph.Server.GraphServerService @this;
     public Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply;
+    internal MarkInactiveAndReply(Vallavan.Graph.Server.GraphServerService @this, Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply) { this.@this = @this; this.reply = reply; }
     
     public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit _arg25)
     {
@@ -117,6 +120,7 @@ internal static partial class AsyncClosures
     
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     public Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> computation;
+    internal AfterDeactivateStep(Vallavan.Graph.Server.GraphServerService @this, Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> computation) { this.@this = @this; this.reply = reply; this.computation = computation; }
     
     public override Microsoft.FSharp.Control.AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt) =>
       Microsoft.FSharp.Control.AsyncPrimitives.Bind<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit>(ctxt, computation, new MarkInactiveAndReply(@this, reply));
@@ -128,6 +132,7 @@ internal static partial class AsyncClosures
     public Vallavan.Graph.Server.GraphServerService @this;
     public Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply;
     public System.IProgress<Vallavan.Basis.ProgressInfo> progress;
+    internal DeactivateAsyncFunc(Vallavan.Graph.Server.GraphServerService @this, Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, System.IProgress<Vallavan.Basis.ProgressInfo> progress) { this.@this = @this; this.reply = reply; this.progress = progress; }
     
     public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar)
     {
@@ -154,6 +159,7 @@ internal static partial class AsyncClosures
   {
     public Vallavan.Graph.Server.GraphServerService @this;
     public Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply;
+    internal FailureStatusHandler(Vallavan.Graph.Server.GraphServerService @this, Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply) { this.@this = @this; this.reply = reply; }
     
     public override FSharpOption<Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>> Invoke(System.Exception x)
     {
@@ -197,6 +203,7 @@ internal static partial class AsyncClosures
     
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     public Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> computation;
+    internal TryWithFailureStep(Vallavan.Graph.Server.GraphServerService @this, Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> computation) { this.@this = @this; this.reply = reply; this.computation = computation; }
     
     /// <summary>
     /// Runs the computation and routes any exception to FailureStatusHandler, which fails the reply
@@ -331,6 +338,7 @@ internal static partial class AsyncClosures
     public FSharpOption<int> limit;
     public Vallavan.License.FlowDirection direction;
     public Vallavan.Graph.CodeGraphDetail detail;
+    internal StartFlowStream(Vallavan.Graph.Server.GraphServerService @this, Vallavan.Basis.Agent.Reply<System.Threading.Channels.ChannelReader<int>> reply, FSharpOption<System.Threading.CancellationToken> readerStopToken, int originNodeId, FSharpOption<int> limit, Vallavan.License.FlowDirection direction, Vallavan.Graph.CodeGraphDetail detail) { this.@this = @this; this.reply = reply; this.readerStopToken = readerStopToken; this.originNodeId = originNodeId; this.limit = limit; this.direction = direction; this.detail = detail; }
     
     public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar)
     {
@@ -511,6 +519,7 @@ internal static partial class AsyncClosures
     public Vallavan.Basis.Agent.Reply<System.Threading.Channels.ChannelReader<Vallavan.Graph.GraphNodePath>> reply;
     public FSharpOption<System.Threading.CancellationToken> readerStopToken;
     public Vallavan.Graph.DataStream<int> nodeStream;
+    internal StreamNodePaths(Vallavan.Graph.Server.GraphServerService @this, Vallavan.Basis.Agent.Reply<System.Threading.Channels.ChannelReader<Vallavan.Graph.GraphNodePath>> reply, FSharpOption<System.Threading.CancellationToken> readerStopToken, Vallavan.Graph.DataStream<int> nodeStream) { this.@this = @this; this.reply = reply; this.readerStopToken = readerStopToken; this.nodeStream = nodeStream; }
     
     public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar)
     {

@@ -96,6 +96,7 @@ namespace CodeGraphServiceAsync
     internal sealed class AwaitCommitAnalysisContinuation : FSharpFunc<ImmediateInsights, Microsoft.FSharp.Control.FSharpAsync<ImmediateInsights>>
     {
       public Vallavan.Graph.Server.GraphServerService @this;
+      internal AwaitCommitAnalysisContinuation(Vallavan.Graph.Server.GraphServerService @this) { this.@this = @this; }
       public override Microsoft.FSharp.Control.FSharpAsync<ImmediateInsights> Invoke(ImmediateInsights regularInsights)
       {
         // Awaits the shared commit analysis task; since it is one task, all callers observe the
@@ -111,6 +112,7 @@ namespace CodeGraphServiceAsync
       public Vallavan.Graph.Server.GraphServerService @this;
       [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
       public Microsoft.FSharp.Control.FSharpAsync<ImmediateInsights> computation;
+      internal ImmediateInsightsBind(Vallavan.Graph.Server.GraphServerService @this, Microsoft.FSharp.Control.FSharpAsync<ImmediateInsights> computation) { this.@this = @this; this.computation = computation; }
       /// <summary>
       /// Regular insights are fetched first and commit analysis is awaited only afterwards, so a
       /// failure in the regular query skips the commit wait entirely.
@@ -123,6 +125,7 @@ namespace CodeGraphServiceAsync
     {
       public Vallavan.Graph.Server.GraphServerService @this;
       public Microsoft.FSharp.Core.FSharpOption<int> objectNodeId;
+      internal FindImmediateInsightsStart(Vallavan.Graph.Server.GraphServerService @this, Microsoft.FSharp.Core.FSharpOption<int> objectNodeId) { this.@this = @this; this.objectNodeId = objectNodeId; }
       public override Microsoft.FSharp.Control.FSharpAsync<ImmediateInsights> Invoke(Microsoft.FSharp.Core.Unit unitVar)
       {
         Microsoft.FSharp.Control.FSharpAsync<ImmediateInsights> regularInsightsAsync = @this.graphClient.Value.FindImmediateInsightsAsync(objectNodeId);
@@ -228,6 +231,7 @@ namespace CodeGraphServiceAsync
       public Microsoft.FSharp.Core.FSharpOption<System.Threading.CancellationToken> readerStopToken;
       public int fromNode;
       public Vallavan.Graph.CodeGraphDetail detail;
+      internal ShortestPathChannelStream(Vallavan.Graph.Server.GraphServerService @this, int toNode, Agent.Reply<System.Threading.Channels.ChannelReader<int>> reply, Microsoft.FSharp.Core.FSharpOption<System.Threading.CancellationToken> readerStopToken, int fromNode, Vallavan.Graph.CodeGraphDetail detail) { this.@this = @this; this.toNode = toNode; this.reply = reply; this.readerStopToken = readerStopToken; this.fromNode = fromNode; this.detail = detail; }
       public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar)
       {
         Vallavan.Graph.CodeGraphStatusRelay status = @this.status;

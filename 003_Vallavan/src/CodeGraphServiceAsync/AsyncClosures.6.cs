@@ -22,6 +22,7 @@ static partial class AsyncClosures
 
 
     [global::System.Serializable] internal sealed class ProceduralCommittingPump : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, FSharpAsync<global::Microsoft.FSharp.Core.Unit>> { public global::Vallavan.Graph.Server.GraphServerService @this; public global::Vallavan.Basis.Agent.Reply<global::System.Threading.Channels.ChannelReader<int>> reply; public FSharpOption<global::System.Threading.CancellationToken> readerStopToken; public int originNode;
+ internal ProceduralCommittingPump(global::Vallavan.Graph.Server.GraphServerService @this) { this.@this = @this; }
     public override FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
     {
     var status = @this.status;
@@ -162,6 +163,7 @@ static partial class AsyncClosures
 
 
     [global::System.Serializable] internal sealed class RimdingPump : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, FSharpAsync<global::Microsoft.FSharp.Core.Unit>> { public global::Vallavan.Graph.Server.GraphServerService @this; public int table; public global::Vallavan.Basis.Agent.Reply<global::System.Threading.Channels.ChannelReader<global::Vallavan.Graph.RimdingAnalysisResult>> reply; public FSharpOption<global::System.Threading.CancellationToken> readerStopToken; public int originNode;
+ internal RimdingPump(global::Vallavan.Graph.Server.GraphServerService @this) { this.@this = @this; }
     public override FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
     {
     var status = @this.status;
@@ -271,6 +273,7 @@ static partial class AsyncClosures
 
 
     [global::System.Serializable] internal sealed class OnPremUsageQuery : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::FSharp.Control.IAsyncEnumerable<global::Vallavan.Graph.OnPremProcedureUsage>> { public global::Vallavan.Graph.Server.GraphServerService @this;
+ internal OnPremUsageQuery(global::Vallavan.Graph.Server.GraphServerService @this) { this.@this = @this; }
     public override global::FSharp.Control.IAsyncEnumerable<global::Vallavan.Graph.OnPremProcedureUsage> Invoke(global::Microsoft.FSharp.Core.Unit _unitVar)
     {
     // This query takes no parameters and returns every on-prem usage. The HTTP request is bound
@@ -310,5 +313,6 @@ static partial class AsyncClosures
 
 
     [global::System.Serializable] internal sealed partial class OnPremUsageReplyState : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, FSharpAsync<global::Microsoft.FSharp.Core.Unit>> { public global::Vallavan.Graph.Server.GraphServerService @this; public global::Vallavan.Basis.Agent.Reply<global::System.Threading.Channels.ChannelReader<global::Vallavan.Graph.OnPremProcedureUsage>> reply; public FSharpOption<global::System.Threading.CancellationToken> readerStopToken;
+ internal OnPremUsageReplyState(global::Vallavan.Graph.Server.GraphServerService @this) { this.@this = @this; }
     }
 }

@@ -163,6 +163,7 @@ namespace CodeGraphServiceAsync
             public string query;
 
             public FSharpSet<Vallavan.Graph.Sparql.SparqlResultsFormat> accept;
+            internal ExecuteSparqlQuery(Vallavan.Graph.Server.GraphServerService @this, Vallavan.Basis.Agent.Reply<Vallavan.Graph.Sparql.SparqlResultsStream> reply, string query, FSharpSet<Vallavan.Graph.Sparql.SparqlResultsFormat> accept) { this.@this = @this; this.reply = reply; this.query = query; this.accept = accept; }
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar) {
                 Vallavan.Graph.CodeGraphStatusRelay codeGraphStatusRelay = @this.status;
@@ -229,6 +230,7 @@ namespace CodeGraphServiceAsync
             public Vallavan.Graph.Server.GraphServerService @this;
 
             public Vallavan.Graph.Server.GraphServerServiceMessage msg;
+            internal OnMessageFlow(Vallavan.Graph.Server.GraphServerService @this, Vallavan.Graph.Server.GraphServerServiceMessage msg) { this.@this = @this; this.msg = msg; }
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar) {
                 // Tags follow the order of the union cases. The default branch casts to
@@ -238,7 +240,7 @@ namespace CodeGraphServiceAsync
                 case 0:
                 {
                     Vallavan.Graph.Server.GraphServerServiceMessage.Start Start = (Vallavan.Graph.Server.GraphServerServiceMessage.Start)msg;
-                    Vallavan.Basis.Agent.Reply<Unit> reply = Start._reply; System.IProgress<Vallavan.Graph.CodeGraphStartProgressInfo> progress = Start._progress; Vallavan.Graph.CodeGraphDetail detail = Start._detail;
+                    Vallavan.Basis.Agent.Reply<Unit> reply = Start.reply; System.IProgress<Vallavan.Graph.CodeGraphStartProgressInfo> progress = Start.progress; Vallavan.Graph.CodeGraphDetail detail = Start.detail;
                     // Each body is delayed so it runs inside the try-with wrapper built on the
                     // next line. Exceptions from its first steps, such as status assertions, then
                     // reach that wrapper instead of escaping this method.
@@ -248,70 +250,70 @@ namespace CodeGraphServiceAsync
                 case 1:
                 {
                     Vallavan.Graph.Server.GraphServerServiceMessage.Stop Stop = (Vallavan.Graph.Server.GraphServerServiceMessage.Stop)msg;
-                    Vallavan.Basis.Agent.Reply<Unit> reply = Stop._reply; System.IProgress<Vallavan.Basis.ProgressInfo> progress = Stop._progress;
+                    Vallavan.Basis.Agent.Reply<Unit> reply = Stop.reply; System.IProgress<Vallavan.Basis.ProgressInfo> progress = Stop.progress;
                     FSharpAsync<Unit> fSharpAsync = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new AsyncClosures.DeactivateAsyncFunc(@this, reply, progress));
                     return AsyncPrimitives.MakeAsync<Unit>(new AsyncClosures.TryWithFailureStep(@this, reply, fSharpAsync));
                 }
                 case 2:
                 {
                     Vallavan.Graph.Server.GraphServerServiceMessage.SparqlQuery SparqlQuery = (Vallavan.Graph.Server.GraphServerServiceMessage.SparqlQuery)msg;
-                    Vallavan.Basis.Agent.Reply<Vallavan.Graph.Sparql.SparqlResultsStream> reply = SparqlQuery._reply; string query = SparqlQuery._query; FSharpSet<Vallavan.Graph.Sparql.SparqlResultsFormat> accept = SparqlQuery._accept;
+                    Vallavan.Basis.Agent.Reply<Vallavan.Graph.Sparql.SparqlResultsStream> reply = SparqlQuery.reply; string query = SparqlQuery.query; FSharpSet<Vallavan.Graph.Sparql.SparqlResultsFormat> accept = SparqlQuery.accept;
                     FSharpAsync<Unit> fSharpAsync = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new AsyncClosures.ExecuteSparqlQuery(@this, reply, query, accept));
                     return AsyncPrimitives.MakeAsync<Unit>(new AsyncClosures.CatchSparqlReplyFailure(reply, fSharpAsync));
                 }
                 case 3:
                 {
                     Vallavan.Graph.Server.GraphServerServiceMessage.FindNodes FindNodes = (Vallavan.Graph.Server.GraphServerServiceMessage.FindNodes)msg;
-                    Vallavan.Basis.Agent.Reply<ChannelReader<int>> reply = FindNodes._reply; FSharpOption<System.Threading.CancellationToken> readerStopToken = FindNodes._readerStopToken; int originNode = FindNodes._originNode; FSharpOption<int> limit = FindNodes._limit; Vallavan.License.FlowDirection direction = FindNodes._direction; Vallavan.Graph.CodeGraphDetail detail = FindNodes._detail;
+                    Vallavan.Basis.Agent.Reply<ChannelReader<int>> reply = FindNodes.reply; FSharpOption<System.Threading.CancellationToken> readerStopToken = FindNodes.readerStopToken; int originNode = FindNodes.originNode; FSharpOption<int> limit = FindNodes.limit; Vallavan.License.FlowDirection direction = FindNodes.direction; Vallavan.Graph.CodeGraphDetail detail = FindNodes.detail;
                     FSharpAsync<Unit> fSharpAsync = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new AsyncClosures.StartFlowStream(@this, reply, readerStopToken, originNode, limit, direction, detail));
                     return AsyncPrimitives.MakeAsync<Unit>(new AsyncClosures.TryWithReplyFail(reply, fSharpAsync));
                 }
                 case 4:
                 {
                     Vallavan.Graph.Server.GraphServerServiceMessage.ContextualizeNodes ContextualizeNodes = (Vallavan.Graph.Server.GraphServerServiceMessage.ContextualizeNodes)msg;
-                    Vallavan.Basis.Agent.Reply<ChannelReader<Vallavan.Graph.GraphNodePath>> reply = ContextualizeNodes._reply; FSharpOption<System.Threading.CancellationToken> readerStopToken = ContextualizeNodes._readerStopToken; Vallavan.Graph.DataStream<int> nodeStream = ContextualizeNodes._nodeStream;
+                    Vallavan.Basis.Agent.Reply<ChannelReader<Vallavan.Graph.GraphNodePath>> reply = ContextualizeNodes.reply; FSharpOption<System.Threading.CancellationToken> readerStopToken = ContextualizeNodes.readerStopToken; Vallavan.Graph.DataStream<int> nodeStream = ContextualizeNodes.nodeStream;
                     FSharpAsync<Unit> fSharpAsync = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new AsyncClosures.StreamNodePaths(@this, reply, readerStopToken, nodeStream));
                     return AsyncPrimitives.MakeAsync<Unit>(new AsyncClosures.TryWithFailReply(reply, fSharpAsync));
                 }
                 case 5:
                 {
                     Vallavan.Graph.Server.GraphServerServiceMessage.FindGraphAsync FindGraphAsync = (Vallavan.Graph.Server.GraphServerServiceMessage.FindGraphAsync)msg;
-                    Vallavan.Basis.Agent.Reply<ChannelReader<Vallavan.Graph.GraphSearchStep>> reply = FindGraphAsync._reply; FSharpOption<System.Threading.CancellationToken> readerStopToken = FindGraphAsync._readerStopToken; int originNode = FindGraphAsync._originNode; FSharpOption<int> limit = FindGraphAsync._limit; Vallavan.License.FlowDirection direction = FindGraphAsync._direction;
+                    Vallavan.Basis.Agent.Reply<ChannelReader<Vallavan.Graph.GraphSearchStep>> reply = FindGraphAsync.reply; FSharpOption<System.Threading.CancellationToken> readerStopToken = FindGraphAsync.readerStopToken; int originNode = FindGraphAsync.originNode; FSharpOption<int> limit = FindGraphAsync.limit; Vallavan.License.FlowDirection direction = FindGraphAsync.direction;
                     FSharpAsync<Unit> fSharpAsync = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new AsyncClosures.StartGraphSearch(@this, reply, readerStopToken, originNode, limit, direction));
                     return AsyncPrimitives.MakeAsync<Unit>(new AsyncClosures.TryWithSearchReply(reply, fSharpAsync));
                 }
                 case 6:
                 {
                     Vallavan.Graph.Server.GraphServerServiceMessage.FindImmediateInsightsAsync FindImmediateInsightsAsync = (Vallavan.Graph.Server.GraphServerServiceMessage.FindImmediateInsightsAsync)msg;
-                    Vallavan.Basis.Agent.Reply<Vallavan.Graph.ImmediateInsights> reply = FindImmediateInsightsAsync._reply; FSharpOption<int> baseObjectSymbol = FindImmediateInsightsAsync._baseObjectSymbol;
+                    Vallavan.Basis.Agent.Reply<Vallavan.Graph.ImmediateInsights> reply = FindImmediateInsightsAsync.reply; FSharpOption<int> baseObjectSymbol = FindImmediateInsightsAsync.baseObjectSymbol;
                     FSharpAsync<Unit> fSharpAsync = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new AsyncClosures.FindImmediateInsightsBody(@this, reply, baseObjectSymbol));
                     return AsyncPrimitives.MakeAsync<Unit>(new AsyncClosures.TryWithFailReply2(reply, fSharpAsync));
                 }
                 case 7:
                 {
                     Vallavan.Graph.Server.GraphServerServiceMessage.FindShortestPathAsync FindShortestPathAsync = (Vallavan.Graph.Server.GraphServerServiceMessage.FindShortestPathAsync)msg;
-                    int toNode = FindShortestPathAsync._toNode; Vallavan.Basis.Agent.Reply<ChannelReader<Vallavan.Graph.GraphSearchStep>> reply = FindShortestPathAsync._reply; FSharpOption<System.Threading.CancellationToken> readerStopToken = FindShortestPathAsync._readerStopToken; int fromNode = FindShortestPathAsync._fromNode; Vallavan.Graph.CodeGraphDetail detail = FindShortestPathAsync._detail;
+                    int toNode = FindShortestPathAsync.toNode; Vallavan.Basis.Agent.Reply<ChannelReader<int>> reply = FindShortestPathAsync.reply; FSharpOption<System.Threading.CancellationToken> readerStopToken = FindShortestPathAsync.readerStopToken; int fromNode = FindShortestPathAsync.fromNode; Vallavan.Graph.CodeGraphDetail detail = FindShortestPathAsync.detail;
                     FSharpAsync<Unit> fSharpAsync = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new AsyncClosures.ShortestPathChannelStream(@this, toNode, reply, readerStopToken, fromNode, detail));
                     return AsyncPrimitives.MakeAsync<Unit>(new AsyncClosures.TryWithFailChannelReply(reply, fSharpAsync));
                 }
                 case 8:
                 {
                     Vallavan.Graph.Server.GraphServerServiceMessage.FindCommitsAsync FindCommitsAsync = (Vallavan.Graph.Server.GraphServerServiceMessage.FindCommitsAsync)msg;
-                    Vallavan.Basis.Agent.Reply<ChannelReader<Vallavan.Graph.CommitInfo>> reply = FindCommitsAsync._reply; FSharpOption<System.Threading.CancellationToken> readerStopToken = FindCommitsAsync._readerStopToken; int originNode = FindCommitsAsync._originNode;
+                    Vallavan.Basis.Agent.Reply<ChannelReader<int>> reply = FindCommitsAsync.reply; FSharpOption<System.Threading.CancellationToken> readerStopToken = FindCommitsAsync.readerStopToken; int originNode = FindCommitsAsync.originNode;
                     FSharpAsync<Unit> fSharpAsync = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new AsyncClosures.ProceduralCommittingPump(@this, reply, readerStopToken, originNode));
                     return AsyncPrimitives.MakeAsync<Unit>(new AsyncClosures.ProceduralCommittingGuard(reply, fSharpAsync));
                 }
                 case 9:
                 {
                     Vallavan.Graph.Server.GraphServerServiceMessage.FindRimdAsync FindRimdAsync = (Vallavan.Graph.Server.GraphServerServiceMessage.FindRimdAsync)msg;
-                    int table = FindRimdAsync._table; Vallavan.Basis.Agent.Reply<ChannelReader<Vallavan.Graph.RimdingAnalysisResult>> reply = FindRimdAsync._reply; FSharpOption<System.Threading.CancellationToken> readerStopToken = FindRimdAsync._readerStopToken; int originNode = FindRimdAsync._originNode;
+                    int table = FindRimdAsync.table; Vallavan.Basis.Agent.Reply<ChannelReader<Vallavan.Graph.RimdingAnalysisResult>> reply = FindRimdAsync.reply; FSharpOption<System.Threading.CancellationToken> readerStopToken = FindRimdAsync.readerStopToken; int originNode = FindRimdAsync.originNode;
                     FSharpAsync<Unit> fSharpAsync = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new AsyncClosures.RimdingPump(@this, table, reply, readerStopToken, originNode));
                     return AsyncPrimitives.MakeAsync<Unit>(new AsyncClosures.RimdingGuard(reply, fSharpAsync));
                 }
                 default:
                 {
                     Vallavan.Graph.Server.GraphServerServiceMessage.FindOnPremProcedureUsages FindOnPremProcedureUsages = (Vallavan.Graph.Server.GraphServerServiceMessage.FindOnPremProcedureUsages)msg;
-                    Vallavan.Basis.Agent.Reply<ChannelReader<Vallavan.Graph.OnPremProcedureUsage>> reply = FindOnPremProcedureUsages._reply; FSharpOption<System.Threading.CancellationToken> readerStopToken = FindOnPremProcedureUsages._readerStopToken;
+                    Vallavan.Basis.Agent.Reply<ChannelReader<Vallavan.Graph.OnPremProcedureUsage>> reply = FindOnPremProcedureUsages.reply; FSharpOption<System.Threading.CancellationToken> readerStopToken = FindOnPremProcedureUsages.readerStopToken;
                     FSharpAsync<Unit> fSharpAsync = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new AsyncClosures.OnPremUsageReplyState(@this, reply, readerStopToken));
                     return AsyncPrimitives.MakeAsync<Unit>(new AsyncClosures.CatchReplyFailure(reply, fSharpAsync));
                 }
@@ -348,6 +350,7 @@ namespace CodeGraphServiceAsync
             public Vallavan.Graph.Server.GraphServerService @this;
 
             public Exception ex;
+            internal OnErrorFlow(Vallavan.Graph.Server.GraphServerService @this, Exception ex) { this.@this = @this; this.ex = ex; }
 
             public override FSharpAsync<Vallavan.Basis.Agent.ErrorDirective> Invoke(Unit unitVar) {
                 // The Failed status and its exception are recorded before the Fail directive is

@@ -65,6 +65,7 @@ static partial class AsyncClosures
     internal sealed partial class DeactivateAsyncThunk : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public GraphServerService @this;
+        internal DeactivateAsyncThunk(GraphServerService @this) { this.@this = @this; }
 
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
@@ -126,6 +127,7 @@ static partial class AsyncClosures
     internal sealed partial class SetStatusExit : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public GraphServerService @this;
+        internal SetStatusExit(GraphServerService @this) { this.@this = @this; }
 
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
@@ -192,6 +194,7 @@ static partial class AsyncClosures
     internal sealed class OnShutdownFlow : FSharpFunc<Unit, FSharpAsync<Unit>>
     {
         public GraphServerService @this;
+        internal OnShutdownFlow(GraphServerService @this) { this.@this = @this; }
 
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {

@@ -104,6 +104,7 @@ namespace CodeGraphServiceAsync
             public int originNode;
             public FSharpOption<int> limit;
             public FlowDirection direction;
+            internal StartGraphSearch(GraphServerService @this, Reply<ChannelReader<GraphSearchStep>> reply, FSharpOption<CancellationToken> readerStopToken, int originNode, FSharpOption<int> limit, FlowDirection direction) { this.@this = @this; this.reply = reply; this.readerStopToken = readerStopToken; this.originNode = originNode; this.limit = limit; this.direction = direction; }
 
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {

@@ -29,62 +29,62 @@ static partial class AsyncClosures
         GraphServerServiceMessage.Start thatStart = (GraphServerServiceMessage.Start) that;
         // Progress and reply are compared with F# generic equality, so two messages holding
         // different reply or progress objects are unequal even when all the other fields match.
-        return thisStart._detail.Equals(thatStart._detail) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<IProgress<CodeGraphStartProgressInfo>>(thisStart._progress, thatStart._progress) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<Unit>>(thisStart._reply, thatStart._reply);
+        return thisStart.detail.Equals(thatStart.detail) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<IProgress<CodeGraphStartProgressInfo>>(thisStart.progress, thatStart.progress) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<Unit>>(thisStart.reply, thatStart.reply);
 
       case 1:
         GraphServerServiceMessage.Stop thisStop = (GraphServerServiceMessage.Stop) @this;
         GraphServerServiceMessage.Stop thatStop = (GraphServerServiceMessage.Stop) that;
-        return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<IProgress<ProgressInfo>>(thisStop._progress, thatStop._progress) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<Unit>>(thisStop._reply, thatStop._reply);
+        return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<IProgress<ProgressInfo>>(thisStop.progress, thatStop.progress) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<Unit>>(thisStop.reply, thatStop.reply);
 
       case 2:
         GraphServerServiceMessage.SparqlQuery thisQuery = (GraphServerServiceMessage.SparqlQuery) @this;
         GraphServerServiceMessage.SparqlQuery thatQuery = (GraphServerServiceMessage.SparqlQuery) that;
-        return thisQuery._query == thatQuery._query && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpSet<Sparql.SparqlResultsFormat>>(thisQuery._accept, thatQuery._accept) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<Sparql.SparqlResultsStream>>(thisQuery._reply, thatQuery._reply);
+        return thisQuery.query == thatQuery.query && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpSet<Sparql.SparqlResultsFormat>>(thisQuery.accept, thatQuery.accept) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<Sparql.SparqlResultsStream>>(thisQuery.reply, thatQuery.reply);
 
       case 3:
         GraphServerServiceMessage.FindNodes thisFindNodes = (GraphServerServiceMessage.FindNodes) @this;
         GraphServerServiceMessage.FindNodes thatFindNodes = (GraphServerServiceMessage.FindNodes) that;
         // All six fields must match, including the optional limit and the optional reader stop
         // token. None equals only None.
-        return thisFindNodes._originNode == thatFindNodes._originNode && thisFindNodes._direction == thatFindNodes._direction && thisFindNodes._detail.Equals(thatFindNodes._detail) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<int>>(thisFindNodes._limit, thatFindNodes._limit) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<int>>>(thisFindNodes._reply, thatFindNodes._reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisFindNodes._readerStopToken, thatFindNodes._readerStopToken);
+        return thisFindNodes.originNode == thatFindNodes.originNode && thisFindNodes.direction == thatFindNodes.direction && thisFindNodes.detail.Equals(thatFindNodes.detail) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<int>>(thisFindNodes.limit, thatFindNodes.limit) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<int>>>(thisFindNodes.reply, thatFindNodes.reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisFindNodes.readerStopToken, thatFindNodes.readerStopToken);
 
       case 4:
         GraphServerServiceMessage.ContextualizeNodes thisContextualize = (GraphServerServiceMessage.ContextualizeNodes) @this;
         GraphServerServiceMessage.ContextualizeNodes thatContextualize = (GraphServerServiceMessage.ContextualizeNodes) that;
         // DataStream is compared through its own Equals, not F# generic equality.
-        Graph.DataStream<int> nodeStream = thisContextualize._nodeStream;
-        return nodeStream.Equals(thatContextualize._nodeStream) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<GraphNodePath>>>(thisContextualize._reply, thatContextualize._reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisContextualize._readerStopToken, thatContextualize._readerStopToken);
+        Graph.DataStream<int> nodeStream = thisContextualize.nodeStream;
+        return nodeStream.Equals(thatContextualize.nodeStream) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<GraphNodePath>>>(thisContextualize.reply, thatContextualize.reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisContextualize.readerStopToken, thatContextualize.readerStopToken);
 
       case 5:
         GraphServerServiceMessage.FindGraphAsync thisFindGraph = (GraphServerServiceMessage.FindGraphAsync) @this;
         GraphServerServiceMessage.FindGraphAsync thatFindGraph = (GraphServerServiceMessage.FindGraphAsync) that;
-        return thisFindGraph._originNode == thatFindGraph._originNode && thisFindGraph._direction == thatFindGraph._direction && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<int>>(thisFindGraph._limit, thatFindGraph._limit) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<GraphSearchStep>>>(thisFindGraph._reply, thatFindGraph._reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisFindGraph._readerStopToken, thatFindGraph._readerStopToken);
+        return thisFindGraph.originNode == thatFindGraph.originNode && thisFindGraph.direction == thatFindGraph.direction && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<int>>(thisFindGraph.limit, thatFindGraph.limit) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<GraphSearchStep>>>(thisFindGraph.reply, thatFindGraph.reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisFindGraph.readerStopToken, thatFindGraph.readerStopToken);
 
       case 6:
         GraphServerServiceMessage.FindImmediateInsightsAsync thisInsights = (GraphServerServiceMessage.FindImmediateInsightsAsync) @this;
         GraphServerServiceMessage.FindImmediateInsightsAsync thatInsights = (GraphServerServiceMessage.FindImmediateInsightsAsync) that;
-        return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<int>>(thisInsights._baseObjectSymbol, thatInsights._baseObjectSymbol) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ImmediateInsights>>(thisInsights._reply, thatInsights._reply);
+        return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<int>>(thisInsights.baseObjectSymbol, thatInsights.baseObjectSymbol) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ImmediateInsights>>(thisInsights.reply, thatInsights.reply);
 
       case 7:
         GraphServerServiceMessage.FindShortestPathAsync thisShortestPath = (GraphServerServiceMessage.FindShortestPathAsync) @this;
         GraphServerServiceMessage.FindShortestPathAsync thatShortestPath = (GraphServerServiceMessage.FindShortestPathAsync) that;
-        return thisShortestPath._fromNode == thatShortestPath._fromNode && thisShortestPath._toNode == thatShortestPath._toNode && thisShortestPath._detail.Equals(thatShortestPath._detail) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<int>>>(thisShortestPath._reply, thatShortestPath._reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisShortestPath._readerStopToken, thatShortestPath._readerStopToken);
+        return thisShortestPath.fromNode == thatShortestPath.fromNode && thisShortestPath.toNode == thatShortestPath.toNode && thisShortestPath.detail.Equals(thatShortestPath.detail) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<int>>>(thisShortestPath.reply, thatShortestPath.reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisShortestPath.readerStopToken, thatShortestPath.readerStopToken);
 
       case 8:
         GraphServerServiceMessage.FindCommitsAsync thisCommits = (GraphServerServiceMessage.FindCommitsAsync) @this;
         GraphServerServiceMessage.FindCommitsAsync thatCommits = (GraphServerServiceMessage.FindCommitsAsync) that;
-        return thisCommits._originNode == thatCommits._originNode && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<int>>>(thisCommits._reply, thatCommits._reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisCommits._readerStopToken, thatCommits._readerStopToken);
+        return thisCommits.originNode == thatCommits.originNode && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<int>>>(thisCommits.reply, thatCommits.reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisCommits.readerStopToken, thatCommits.readerStopToken);
 
       case 9:
         GraphServerServiceMessage.FindRimdAsync thisRimd = (GraphServerServiceMessage.FindRimdAsync) @this;
         GraphServerServiceMessage.FindRimdAsync thatRimd = (GraphServerServiceMessage.FindRimdAsync) that;
-        return thisRimd._originNode == thatRimd._originNode && thisRimd._table == thatRimd._table && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<RimdingAnalysisResult>>>(thisRimd._reply, thatRimd._reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisRimd._readerStopToken, thatRimd._readerStopToken);
+        return thisRimd.originNode == thatRimd.originNode && thisRimd.table == thatRimd.table && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<RimdingAnalysisResult>>>(thisRimd.reply, thatRimd.reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisRimd.readerStopToken, thatRimd.readerStopToken);
 
       case 10:
         GraphServerServiceMessage.FindOnPremProcedureUsages thisUsages = (GraphServerServiceMessage.FindOnPremProcedureUsages) @this;
         GraphServerServiceMessage.FindOnPremProcedureUsages thatUsages = (GraphServerServiceMessage.FindOnPremProcedureUsages) that;
         // This case carries only a reply and a stop token, so those two decide equality.
-        return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<OnPremProcedureUsage>>>(thisUsages._reply, thatUsages._reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisUsages._readerStopToken, thatUsages._readerStopToken);
+        return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Reply<ChannelReader<OnPremProcedureUsage>>>(thisUsages.reply, thatUsages.reply) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CancellationToken>>(thisUsages.readerStopToken, thatUsages.readerStopToken);
     }
   }
 
@@ -117,11 +117,27 @@ static partial class AsyncClosures
     return FSharpOption<int>.Some(int.Parse(idText.AsSpan(), NumberStyles.Integer, null));
   }
 
+  internal static FSharpOption<int> Uri2Int(Sparql.RdfValue value) => UriToIntOption(value);
+
+  internal static FSharpAsync<Unit> buz(GraphServerService _this, IProgress<CodeGraphStartProgressInfo> progress, FSharpOption<Exception> error) => StartWithProgressAsync(_this, progress, error);
+
+  /// <summary>
+  /// Reads the graph server's JSON rows: property names case-insensitive, numbers also from
+  /// strings.
+  /// </summary>
+  internal static readonly System.Text.Json.JsonSerializerOptions but = new System.Text.Json.JsonSerializerOptions(System.Text.Json.JsonSerializerDefaults.Web);
+
+  /// <summary>
+  /// The ports tried first for a graph server (the usual graph server port and the nine after it).
+  /// </summary>
+  internal static readonly IEnumerable<int> buu = Enumerable.Range(3030, 10).ToArray();
+
   [Serializable]
   internal sealed partial class ProcessKilledHandler : FSharpFunc<ProcessShutdownKind, FSharpAsync<Unit>>
   {
     public GraphServerService @this;
     public System.Diagnostics.Activity span;
+    internal ProcessKilledHandler(GraphServerService @this, System.Diagnostics.Activity span) { this.@this = @this; this.span = span; }
 
     /// <summary>
     /// Only shutdown kind tag 1 records a span event and logs a warning. Every other kind completes
@@ -144,6 +160,7 @@ static partial class AsyncClosures
     public System.Diagnostics.Activity span;
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public FSharpAsync<ProcessShutdownKind> computation;
+    internal ShutdownBinder(GraphServerService @this, System.Diagnostics.Activity span, FSharpAsync<ProcessShutdownKind> computation) { this.@this = @this; this.span = span; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
@@ -157,6 +174,7 @@ static partial class AsyncClosures
     public GraphServerService @this;
     public ProcessToken processToken;
     public System.Diagnostics.Activity span;
+    internal ShutdownWithTimeout(GraphServerService @this, ProcessToken processToken, System.Diagnostics.Activity span) { this.@this = @this; this.processToken = processToken; this.span = span; }
 
     public override FSharpAsync<Unit> Invoke(Unit unitVar)
     {
@@ -222,6 +240,7 @@ static partial class AsyncClosures
   {
     public GraphServerService @this;
     public ProcessToken processToken;
+    internal ProcessTokenShutdownScope(GraphServerService @this, ProcessToken processToken) { this.@this = @this; this.processToken = processToken; }
 
     /// <summary>
     /// ShutdownWithTimeout sits inside Delay, so ShutdownAsync is not called until the guarded
@@ -239,6 +258,7 @@ static partial class AsyncClosures
   internal sealed partial class ServerProcessCancel : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public GraphServerService @this;
+    internal ServerProcessCancel(GraphServerService @this) { this.@this = @this; }
 
     public override FSharpAsync<Unit> Invoke(Unit unitVar)
     {
@@ -262,6 +282,7 @@ static partial class AsyncClosures
   internal sealed partial class CancelTokenErrorHandler : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
   {
     public GraphServerService @this;
+    internal CancelTokenErrorHandler(GraphServerService @this) { this.@this = @this; }
 
     /// <summary>
     /// Any exception from cancelling or disposing the process token is logged and then handled, so
@@ -280,6 +301,7 @@ static partial class AsyncClosures
     public GraphServerService @this;
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public FSharpAsync<Unit> computation;
+    internal CancelTokenGuard(GraphServerService @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
@@ -291,6 +313,7 @@ static partial class AsyncClosures
   internal sealed partial class SparqlClientDispose : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public GraphServerService @this;
+    internal SparqlClientDispose(GraphServerService @this) { this.@this = @this; }
 
     /// <summary>
     /// If no SPARQL client is held, disposal is skipped. Exceptions from Dispose are left to
@@ -311,6 +334,7 @@ static partial class AsyncClosures
   internal sealed partial class SparqlDisposeErrorHandler : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
   {
     public GraphServerService @this;
+    internal SparqlDisposeErrorHandler(GraphServerService @this) { this.@this = @this; }
 
     /// <summary>
     /// A failed disposal of the SPARQL client is logged and handled, not rethrown.
@@ -328,6 +352,7 @@ static partial class AsyncClosures
     public GraphServerService @this;
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public FSharpAsync<Unit> computation;
+    internal SparqlDisposeGuard(GraphServerService @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
@@ -339,6 +364,7 @@ static partial class AsyncClosures
   internal sealed partial class GraphClientDispose : FSharpFunc<Unit, FSharpAsync<Unit>>
   {
     public GraphServerService @this;
+    internal GraphClientDispose(GraphServerService @this) { this.@this = @this; }
 
     /// <summary>
     /// If no graph client is held, disposal is skipped. Exceptions from Dispose go to
@@ -359,6 +385,7 @@ static partial class AsyncClosures
   internal sealed partial class GraphDisposeErrorHandler : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
   {
     public GraphServerService @this;
+    internal GraphDisposeErrorHandler(GraphServerService @this) { this.@this = @this; }
 
     /// <summary>
     /// A failed disposal of the graph client is logged and handled, not rethrown.

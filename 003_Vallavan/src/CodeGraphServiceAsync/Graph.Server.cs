@@ -5,6 +5,7 @@ internal static partial class AsyncClosures {
       public global::Vallavan.Graph.Server.GraphServerService @this;
       public System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress;
       public Microsoft.FSharp.Core.FSharpOption<System.Exception> error;
+      internal FailureStatusAsync(global::Vallavan.Graph.Server.GraphServerService @this, System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress, Microsoft.FSharp.Core.FSharpOption<System.Exception> error) { this.@this = @this; this.progress = progress; this.error = error; }
       /// <summary>
       /// This sets Failed first and then deactivates with progress reporting, in that order. When
       /// error holds a value, that exception is attached to the Failed status; otherwise the status
@@ -31,6 +32,7 @@ internal static partial class AsyncClosures {
     [System.Serializable]
     internal sealed class ExceptionRecorder : Microsoft.FSharp.Core.FSharpFunc<System.Exception, Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>>> {
       public global::Vallavan.Graph.Server.GraphServerService @this;
+      internal ExceptionRecorder(global::Vallavan.Graph.Server.GraphServerService @this) { this.@this = @this; }
       public override Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>> Invoke(System.Exception x) {
         // An exception thrown while setting Failed or deactivating is added to the status and
         // swallowed. Returning Some with an empty async marks it as handled, so the shutdown path
@@ -46,6 +48,7 @@ internal static partial class AsyncClosures {
       public global::Vallavan.Graph.Server.GraphServerService @this;
       [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
       public Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> computation;
+      internal TryWithAsync(global::Vallavan.Graph.Server.GraphServerService @this, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> computation) { this.@this = @this; this.computation = computation; }
       public override Microsoft.FSharp.Control.AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt) {
         return Microsoft.FSharp.Control.AsyncPrimitives.TryWith<Microsoft.FSharp.Core.Unit>(ctxt, computation, new AsyncClosures.ExceptionRecorder(@this));
       }
@@ -57,6 +60,7 @@ internal static partial class AsyncClosures {
       public global::Vallavan.Graph.Server.GraphServerService @this;
       public System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress;
       public Microsoft.FSharp.Core.FSharpOption<System.Exception> error;
+      internal DelayedFailureAsync(global::Vallavan.Graph.Server.GraphServerService @this, System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress, Microsoft.FSharp.Core.FSharpOption<System.Exception> error) { this.@this = @this; this.progress = progress; this.error = error; }
       /// <summary>
       /// This wraps the failure-and-deactivate sequence in a try/with that records any exception
       /// instead of propagating it.
@@ -72,6 +76,7 @@ internal static partial class AsyncClosures {
     internal sealed class SynchronousProvisionRunner : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit> {
       public global::Vallavan.Graph.Server.GraphServerService @this;
       public System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress;
+      internal SynchronousProvisionRunner(global::Vallavan.Graph.Server.GraphServerService @this, System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress) { this.@this = @this; this.progress = progress; }
       public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unit) {
         // Passing null means no exception is recorded, so the service is marked Failed without an
         // error.
@@ -140,6 +145,7 @@ internal static partial class AsyncClosures {
       public global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply;
       public System.Threading.CancellationToken cancellationToken;
       public global::Vallavan.Graph.Server.GraphServerServiceActivationData newActivationData;
+      internal ProcessTokenContinuation(global::Vallavan.Graph.Server.GraphServerService @this, global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, System.Threading.CancellationToken cancellationToken, global::Vallavan.Graph.Server.GraphServerServiceActivationData newActivationData) { this.@this = @this; this.reply = reply; this.cancellationToken = cancellationToken; this.newActivationData = newActivationData; }
       public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(global::Vallavan.Basis.ProcessToken newProcessToken) {
         // The process token is stored before the clients are built. If a later line throws, the
         // shutdown path can still find the launched server.
@@ -188,6 +194,7 @@ internal static partial class AsyncClosures {
       public global::Vallavan.Graph.Server.GraphServerServiceActivationData newActivationData;
       [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
       public Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Basis.ProcessToken> computation;
+      internal BindProcessTokenAsync(global::Vallavan.Graph.Server.GraphServerService @this, global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, System.Threading.CancellationToken cancellationToken, global::Vallavan.Graph.Server.GraphServerServiceActivationData newActivationData, Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Basis.ProcessToken> computation) { this.@this = @this; this.reply = reply; this.cancellationToken = cancellationToken; this.newActivationData = newActivationData; this.computation = computation; }
       public override Microsoft.FSharp.Control.AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt) {
         return Microsoft.FSharp.Control.AsyncPrimitives.Bind<Microsoft.FSharp.Core.Unit, global::Vallavan.Basis.ProcessToken>(ctxt, computation, new AsyncClosures.ProcessTokenContinuation(@this, reply, cancellationToken, newActivationData));
       }
@@ -201,6 +208,7 @@ internal static partial class AsyncClosures {
       public System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress;
       public System.Threading.CancellationToken cancellationToken;
       public global::Vallavan.Graph.Server.GraphServerServiceActivationData newActivationData;
+      internal ApplyConfigurationContinuation(global::Vallavan.Graph.Server.GraphServerService @this, global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress, System.Threading.CancellationToken cancellationToken, global::Vallavan.Graph.Server.GraphServerServiceActivationData newActivationData) { this.@this = @this; this.reply = reply; this.progress = progress; this.cancellationToken = cancellationToken; this.newActivationData = newActivationData; }
       public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(global::Vallavan.Graph.Server.GraphServerConfiguration newConfiguration) {
         @this.configuration = Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Graph.Server.GraphServerConfiguration>.Some(newConfiguration);
         // Activating is set only after the configuration is stored, so a failure from here onward
@@ -224,6 +232,7 @@ internal static partial class AsyncClosures {
       public global::Vallavan.Graph.Server.GraphServerServiceActivationData newActivationData;
       [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
       public Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Graph.Server.GraphServerConfiguration> computation;
+      internal BindConfigurationAsync(global::Vallavan.Graph.Server.GraphServerService @this, global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress, System.Threading.CancellationToken cancellationToken, global::Vallavan.Graph.Server.GraphServerServiceActivationData newActivationData, Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Graph.Server.GraphServerConfiguration> computation) { this.@this = @this; this.reply = reply; this.progress = progress; this.cancellationToken = cancellationToken; this.newActivationData = newActivationData; this.computation = computation; }
       public override Microsoft.FSharp.Control.AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt) {
         return Microsoft.FSharp.Control.AsyncPrimitives.Bind<Microsoft.FSharp.Core.Unit, global::Vallavan.Graph.Server.GraphServerConfiguration>(ctxt, computation, new AsyncClosures.ApplyConfigurationContinuation(@this, reply, progress, cancellationToken, newActivationData));
       }
@@ -237,6 +246,7 @@ internal static partial class AsyncClosures {
       public System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress;
       public System.Threading.CancellationToken cancellationToken;
       public System.Progress<global::Vallavan.Basis.ProgressInfo> configProgress;
+      internal ApplyActivationDataContinuation(global::Vallavan.Graph.Server.GraphServerService @this, global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress, System.Threading.CancellationToken cancellationToken, System.Progress<global::Vallavan.Basis.ProgressInfo> configProgress) { this.@this = @this; this.reply = reply; this.progress = progress; this.cancellationToken = cancellationToken; this.configProgress = configProgress; }
       public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(global::Vallavan.Graph.Server.GraphServerServiceActivationData newActivationData) {
         // The activation data is stored before configuration is created, so shutdown after a later
         // failure can see what was prepared.
@@ -256,6 +266,7 @@ internal static partial class AsyncClosures {
       public System.Progress<global::Vallavan.Basis.ProgressInfo> configProgress;
       [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
       public Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Graph.Server.GraphServerServiceActivationData> computation;
+      internal BindActivationDataAsync(global::Vallavan.Graph.Server.GraphServerService @this, global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress, System.Threading.CancellationToken cancellationToken, System.Progress<global::Vallavan.Basis.ProgressInfo> configProgress, Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Graph.Server.GraphServerServiceActivationData> computation) { this.@this = @this; this.reply = reply; this.progress = progress; this.cancellationToken = cancellationToken; this.configProgress = configProgress; this.computation = computation; }
       public override Microsoft.FSharp.Control.AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt) {
         return Microsoft.FSharp.Control.AsyncPrimitives.Bind<Microsoft.FSharp.Core.Unit, global::Vallavan.Graph.Server.GraphServerServiceActivationData>(ctxt, computation, new AsyncClosures.ApplyActivationDataContinuation(@this, reply, progress, cancellationToken, configProgress));
       }
@@ -268,6 +279,7 @@ internal static partial class AsyncClosures {
       public global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply;
       public System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress;
       public global::Vallavan.Graph.CodeGraphDetail detail;
+      internal ProvisionContinuation(global::Vallavan.Graph.Server.GraphServerService @this, global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress, global::Vallavan.Graph.CodeGraphDetail detail) { this.@this = @this; this.reply = reply; this.progress = progress; this.detail = detail; }
       public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(System.Threading.CancellationToken cancellationToken) {
         // Provisioning is the first state after Inactive. Activation data and configuration are
         // both built while the status reads Provisioning.
@@ -290,6 +302,7 @@ internal static partial class AsyncClosures {
       public global::Vallavan.Graph.CodeGraphDetail detail;
       [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
       public Microsoft.FSharp.Control.FSharpAsync<System.Threading.CancellationToken> computation;
+      internal BindCancellationTokenAsync(global::Vallavan.Graph.Server.GraphServerService @this, global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress, global::Vallavan.Graph.CodeGraphDetail detail, Microsoft.FSharp.Control.FSharpAsync<System.Threading.CancellationToken> computation) { this.@this = @this; this.reply = reply; this.progress = progress; this.detail = detail; this.computation = computation; }
       public override Microsoft.FSharp.Control.AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt) {
         return Microsoft.FSharp.Control.AsyncPrimitives.Bind<Microsoft.FSharp.Core.Unit, System.Threading.CancellationToken>(ctxt, computation, new AsyncClosures.ProvisionContinuation(@this, reply, progress, detail));
       }
@@ -302,6 +315,7 @@ internal static partial class AsyncClosures {
       public global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply;
       public System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress;
       public global::Vallavan.Graph.CodeGraphDetail detail;
+      internal DisposeScopeContinuation(global::Vallavan.Graph.Server.GraphServerService @this, global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress, global::Vallavan.Graph.CodeGraphDetail detail) { this.@this = @this; this.reply = reply; this.progress = progress; this.detail = detail; }
       public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(System.IDisposable scope) {
         // The workflow's own cancellation token is captured here. It later becomes the parent of
         // the commit analysis token source.
@@ -317,6 +331,7 @@ internal static partial class AsyncClosures {
       public global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply;
       public System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress;
       public global::Vallavan.Graph.CodeGraphDetail detail;
+      internal UsingScopeAsync(global::Vallavan.Graph.Server.GraphServerService @this, global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress, global::Vallavan.Graph.CodeGraphDetail detail) { this.@this = @this; this.reply = reply; this.progress = progress; this.detail = detail; }
       public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(System.IDisposable scope) {
         // Using ties the cancel registration's lifetime to the rest of the start sequence. It is
         // disposed on success, on failure and on cancellation.
@@ -333,6 +348,7 @@ internal static partial class AsyncClosures {
       public global::Vallavan.Graph.CodeGraphDetail detail;
       [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
       public Microsoft.FSharp.Control.FSharpAsync<System.IDisposable> computation;
+      internal BindDisposableAsync(global::Vallavan.Graph.Server.GraphServerService @this, global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress, global::Vallavan.Graph.CodeGraphDetail detail, Microsoft.FSharp.Control.FSharpAsync<System.IDisposable> computation) { this.@this = @this; this.reply = reply; this.progress = progress; this.detail = detail; this.computation = computation; }
       public override Microsoft.FSharp.Control.AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit> ctxt) {
         return Microsoft.FSharp.Control.AsyncPrimitives.Bind<Microsoft.FSharp.Core.Unit, System.IDisposable>(ctxt, computation, new AsyncClosures.UsingScopeAsync(@this, reply, progress, detail));
       }
@@ -345,6 +361,7 @@ internal static partial class AsyncClosures {
       public global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply;
       public System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress;
       public global::Vallavan.Graph.CodeGraphDetail detail;
+      internal ProvisionStartAsync(global::Vallavan.Graph.Server.GraphServerService @this, global::Vallavan.Basis.Agent.Reply<Microsoft.FSharp.Core.Unit> reply, System.IProgress<global::Vallavan.Graph.CodeGraphStartProgressInfo> progress, global::Vallavan.Graph.CodeGraphDetail detail) { this.@this = @this; this.reply = reply; this.progress = progress; this.detail = detail; }
       public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unit) {
         global::Vallavan.Graph.CodeGraphStatusRelay statusRelay = @this.status;
         global::Vallavan.Graph.CodeGraphStatus expected = global::Vallavan.Graph.CodeGraphStatus.Inactive;

@@ -182,6 +182,7 @@ public sealed class ProgressInfo {
     }
 
     public string Text { get; }
+    public string Title => Text;
     public ProgressIndex Progress { get; }
 }
 

@@ -102,6 +102,12 @@ public sealed class ObservableProgressInfo {
 
     public void SetTotal(uint total) => ProgressIndex = progressIndex.WithTotal(total);
 
+    /// <summary>The next step: the title, with the index one further.</summary>
+    public void Step(string title) {
+        this.title = title;
+        ProgressIndex = progressIndex.Increment;
+    }
+
     void Report() {
         Debug.Assert(!AssertIncomplete || !progressIndex.HasCompleted, "Progress completed while asserted incomplete.");
         Progress?.Report(new ProgressInfo(title, progressIndex));

@@ -341,7 +341,7 @@ namespace Vallavan.Graph.TDB2
             uint fileCount = (uint)Directory.GetFiles(options.triplesDirectoryPath, "*.ttl").Length;
             var files = new ProgressIndex(0u, FSharpValueOption<uint>.NewValueSome(fileCount));
             Report(TDB2LoaderStatus.NewStartFiles((int)fileCount), files);
-            ProcessStartInfo info = GraphServerEnv.startInfo(options.javaExe, options.settings, options.graphServerPath, new[] { "load", options.triplesDirectoryPath, options.appDataPath });
+            ProcessStartInfo info = Server.GraphServerEnv.startInfo(options.javaExe, options.settings, options.graphServerPath, new[] { "load", options.triplesDirectoryPath, options.appDataPath });
             var errors = new List<string>();
             await foreach (ProcessDataLine line in ProcessCapture.StartToChannel(info, cancellationToken, options.logger).ReadAllAsync(cancellationToken))
             {

@@ -205,7 +205,7 @@ namespace Vallavan.Graph.Server
 				// async sequence invokes it one item at a time.
 				var builder = ImmutableArray.CreateBuilder<CommitAnalysisResult>(100);
 				var computation =
-					AsyncSeq.iter(
+					global::FSharp.Control.AsyncSeq.iter(
 						FSharpFunc<JsonShapes.Commit, Unit>.FromConverter(commit => {
 							foreach (var subjectCommitDetail in commit.bindings) {
 								var commitObjectSymbol = WorkspaceCodeGraphIndex.tryGetObjectSymbol(graphIndex, subjectCommitDetail.commit, out _, out _);

@@ -31,3 +31,17 @@ namespace Vallavan.Basis.Agent;
     void IReply.Fail(Exception error) => this.completion.SetException(error);
     void IReply.Cancel() => this.completion.SetCanceled();
 }
+
+public static class ReplyModule {
+    /// <summary>Runs the computation and completes the reply with its result, or fails it with its error.</summary>
+    public static FSharpAsync<Unit> completeAsync<T>(Reply<T> reply, FSharpAsync<T> computation) {
+        FSharpAsyncBuilder builder = ExtraTopLevelOperators.DefaultAsyncBuilder;
+        return builder.TryWith(builder.Bind(computation, FuncConvert.FromFunc<T, FSharpAsync<Unit>>(result => {
+            reply.Ok(result);
+            return builder.Zero();
+        })), FuncConvert.FromFunc<Exception, FSharpAsync<Unit>>(error => {
+            reply.Fail(error);
+            return builder.Zero();
+        }));
+    }
+}
