@@ -1,6 +1,7 @@
 namespace CodeGraphServiceAsync
 {
   using Microsoft.FSharp.Core;
+  using Agent = Vallavan.Basis.Agent;
   using Vallavan.Basis;
   using Vallavan.Graph;
   using Vallavan.Graph.Rdf;

@@ -22,7 +22,7 @@ static partial class AsyncClosures
 
 
     [global::System.Serializable] internal sealed class ProceduralCommittingPump : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, FSharpAsync<global::Microsoft.FSharp.Core.Unit>> { public global::Vallavan.Graph.Server.GraphServerService @this; public global::Vallavan.Basis.Agent.Reply<global::System.Threading.Channels.ChannelReader<int>> reply; public FSharpOption<global::System.Threading.CancellationToken> readerStopToken; public int originNode;
- internal ProceduralCommittingPump(global::Vallavan.Graph.Server.GraphServerService @this) { this.@this = @this; }
+ internal ProceduralCommittingPump(global::Vallavan.Graph.Server.GraphServerService @this, global::Vallavan.Basis.Agent.Reply<global::System.Threading.Channels.ChannelReader<int>> reply, FSharpOption<global::System.Threading.CancellationToken> readerStopToken, int originNode) { this.@this = @this; this.reply = reply; this.readerStopToken = readerStopToken; this.originNode = originNode; }
     public override FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
     {
     var status = @this.status;
@@ -163,7 +163,7 @@ static partial class AsyncClosures
 
 
     [global::System.Serializable] internal sealed class RimdingPump : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, FSharpAsync<global::Microsoft.FSharp.Core.Unit>> { public global::Vallavan.Graph.Server.GraphServerService @this; public int table; public global::Vallavan.Basis.Agent.Reply<global::System.Threading.Channels.ChannelReader<global::Vallavan.Graph.RimdingAnalysisResult>> reply; public FSharpOption<global::System.Threading.CancellationToken> readerStopToken; public int originNode;
- internal RimdingPump(global::Vallavan.Graph.Server.GraphServerService @this) { this.@this = @this; }
+ internal RimdingPump(global::Vallavan.Graph.Server.GraphServerService @this, int table, global::Vallavan.Basis.Agent.Reply<global::System.Threading.Channels.ChannelReader<global::Vallavan.Graph.RimdingAnalysisResult>> reply, FSharpOption<global::System.Threading.CancellationToken> readerStopToken, int originNode) { this.@this = @this; this.table = table; this.reply = reply; this.readerStopToken = readerStopToken; this.originNode = originNode; }
     public override FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
     {
     var status = @this.status;
@@ -313,6 +313,6 @@ static partial class AsyncClosures
 
 
     [global::System.Serializable] internal sealed partial class OnPremUsageReplyState : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, FSharpAsync<global::Microsoft.FSharp.Core.Unit>> { public global::Vallavan.Graph.Server.GraphServerService @this; public global::Vallavan.Basis.Agent.Reply<global::System.Threading.Channels.ChannelReader<global::Vallavan.Graph.OnPremProcedureUsage>> reply; public FSharpOption<global::System.Threading.CancellationToken> readerStopToken;
- internal OnPremUsageReplyState(global::Vallavan.Graph.Server.GraphServerService @this) { this.@this = @this; }
+ internal OnPremUsageReplyState(global::Vallavan.Graph.Server.GraphServerService @this, global::Vallavan.Basis.Agent.Reply<global::System.Threading.Channels.ChannelReader<global::Vallavan.Graph.OnPremProcedureUsage>> reply, FSharpOption<global::System.Threading.CancellationToken> readerStopToken) { this.@this = @this; this.reply = reply; this.readerStopToken = readerStopToken; }
     }
 }

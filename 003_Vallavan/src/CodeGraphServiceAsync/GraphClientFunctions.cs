@@ -14,14 +14,15 @@ using FSharp.Control;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
+using Server = Vallavan.Graph.Server;
 
 namespace CodeGraphServiceAsync;
 
 static partial class GraphClientFunctions
 {
-    internal sealed partial class NodePathsRequest : FSharpFunc<ImmutableArray<int>, IAsyncEnumerable<GraphNodePath>>
+    internal sealed partial class NodePathsRequest : FSharpFunc<ImmutableArray<int>, FSharp.Control.IAsyncEnumerable<GraphNodePath>>
     {
-        public override IAsyncEnumerable<GraphNodePath> Invoke(ImmutableArray<int> nodeIds)
+        public override FSharp.Control.IAsyncEnumerable<GraphNodePath> Invoke(ImmutableArray<int> nodeIds)
         {
             // Duplicates are dropped here, so the count tagged on the span can be lower than the
             // number of ids sent in the request body. The set is also handed to the response
@@ -33,10 +34,10 @@ static partial class GraphClientFunctions
             // A non-block stream is written to the request body as it is read, so no byte array is
             // built and no verbose body log is written for it.
             if (nodeIds_1.Tag != 1)
-                httpContent = new Server.DataStreamToUtf8JsonContent<int>(nodeIds_1._reader, WriteIntToJson.Instance);
+                httpContent = new Server.DataStreamToUtf8JsonContent<int>(((DataStream<int>.Stream)nodeIds_1)._reader, WriteIntToJson.Instance);
             else
             {
-                ImmutableArray<int> nodeIds_2 = nodeIds_1._block;
+                ImmutableArray<int> nodeIds_2 = ((DataStream<int>.Block)nodeIds_1)._block;
                 // The whole block is serialized once so that the same bytes serve both the verbose
                 // log and the request body.
                 byte[] bytes = JsonSerializer.SerializeToUtf8Bytes(nodeIds_2);
@@ -54,7 +55,7 @@ static partial class GraphClientFunctions
     }
 
     [Serializable]
-    internal sealed class NodeIdsToBlocks : FSharpFunc<CancellationToken, IAsyncEnumerable<GraphNodePath>>
+    internal sealed class NodeIdsToBlocks : FSharpFunc<CancellationToken, FSharp.Control.IAsyncEnumerable<GraphNodePath>>
     {
         public Server.GraphHttpClient client;
         public DataStream<int> nodeIds;
@@ -72,11 +73,11 @@ static partial class GraphClientFunctions
         /// The node stream is gathered into a single block before the request, so a streamed input
         /// is fully read first and one request carries every id.
         /// </summary>
-        public override IAsyncEnumerable<GraphNodePath> Invoke(CancellationToken cancellationToken) => AsyncSeqExtensions.asyncSeq.Bind((DataStream.toBlockAsync(nodeIds)), new NodePathsRequest(client, span, cancellationToken));
+        public override FSharp.Control.IAsyncEnumerable<GraphNodePath> Invoke(CancellationToken cancellationToken) => AsyncSeqExtensions.asyncSeq.Bind((DataStream.toBlockAsync(nodeIds)), new NodePathsRequest(client, span, cancellationToken));
     }
 
     [Serializable]
-    internal sealed class NodePathsDelayed : FSharpFunc<Unit, IAsyncEnumerable<GraphNodePath>>
+    internal sealed class NodePathsDelayed : FSharpFunc<Unit, FSharp.Control.IAsyncEnumerable<GraphNodePath>>
     {
         public Server.GraphHttpClient client;
         public DataStream<int> nodeIds;
@@ -94,11 +95,11 @@ static partial class GraphClientFunctions
         /// The ambient cancellation token of the enumeration is captured here and passed down to
         /// the request and the response reader.
         /// </summary>
-        public override IAsyncEnumerable<GraphNodePath> Invoke(Unit unitVar) => AsyncSeqExtensions.asyncSeq.Bind(FSharpAsync.CancellationToken, new NodeIdsToBlocks(client, nodeIds, span));
+        public override FSharp.Control.IAsyncEnumerable<GraphNodePath> Invoke(Unit unitVar) => AsyncSeqExtensions.asyncSeq.Bind(FSharpAsync.CancellationToken, new NodeIdsToBlocks(client, nodeIds, span));
     }
 
     [Serializable]
-    internal sealed class NodePathsSpanBody : FSharpFunc<System.Diagnostics.Activity, IAsyncEnumerable<GraphNodePath>>
+    internal sealed class NodePathsSpanBody : FSharpFunc<System.Diagnostics.Activity, FSharp.Control.IAsyncEnumerable<GraphNodePath>>
     {
         public Server.GraphHttpClient client;
         public DataStream<int> nodeIds;
@@ -110,22 +111,22 @@ static partial class GraphClientFunctions
             this.nodeIds = nodeIds;
         }
 
-        public override IAsyncEnumerable<GraphNodePath> Invoke(System.Diagnostics.Activity span)
+        public override FSharp.Control.IAsyncEnumerable<GraphNodePath> Invoke(System.Diagnostics.Activity span)
         {
             client.addServerInfoTags(span);
-            AsyncSeq.AsyncSeqBuilder asyncSeq = AsyncSeqExtensions.asyncSeq;
-            IAsyncEnumerable<GraphNodePath> asyncSeq1;
+            FSharp.Control.AsyncSeq.AsyncSeqBuilder asyncSeq = AsyncSeqExtensions.asyncSeq;
+            FSharp.Control.IAsyncEnumerable<GraphNodePath> asyncSeq1;
             // The ids count is tagged only for block input. The count of a stream is not known
             // until it has been read.
             if (nodeIds.Tag != 1)
-                asyncSeq1 = AsyncSeq.empty<GraphNodePath>();
+                asyncSeq1 = FSharp.Control.AsyncSeq.empty<GraphNodePath>();
             else
             {
-                ImmutableArray<int> nodeIds_1 = nodeIds._block;
+                ImmutableArray<int> nodeIds_1 = ((DataStream<int>.Block)nodeIds)._block;
                 Typex_OTel.SetTag(span, "node_ids.count", nodeIds_1.Length);
                 // Both branches give an empty sequence. It only serves as the first part of the
                 // Combine, so the delayed request follows the tagging step.
-                asyncSeq1 = AsyncSeq.empty<GraphNodePath>();
+                asyncSeq1 = FSharp.Control.AsyncSeq.empty<GraphNodePath>();
             }
             // Delay keeps the request from starting until enumeration reaches it, after the span
             // tags are set.
@@ -134,7 +135,7 @@ static partial class GraphClientFunctions
     }
 
     [Serializable]
-    internal sealed class NodePathsOperation : FSharpFunc<Unit, IAsyncEnumerable<GraphNodePath>>
+    internal sealed class NodePathsOperation : FSharpFunc<Unit, FSharp.Control.IAsyncEnumerable<GraphNodePath>>
     {
         public Server.GraphHttpClient client;
         public DataStream<int> nodeIds;
@@ -150,7 +151,7 @@ static partial class GraphClientFunctions
         /// Using ties the span to the life of the sequence, so the span closes when enumeration
         /// ends or is disposed, not when Invoke returns.
         /// </summary>
-        public override IAsyncEnumerable<GraphNodePath> Invoke(Unit unitVar) => AsyncSeqExtensions.asyncSeq.Using(Server.GraphHttpClient.trace.Info("GetNodePathsAsync"), new NodePathsSpanBody(client, nodeIds));
+        public override FSharp.Control.IAsyncEnumerable<GraphNodePath> Invoke(Unit unitVar) => AsyncSeqExtensions.asyncSeq.Using(Server.GraphHttpClient.trace.Info("GetNodePathsAsync"), new NodePathsSpanBody(client, nodeIds));
     }
 
     [Serializable]
@@ -169,7 +170,7 @@ static partial class GraphClientFunctions
     }
 
     [Serializable]
-    internal sealed class JsonElementToInt : FSharpFunc<JsonElement, IAsyncEnumerable<int>>
+    internal sealed class JsonElementToInt : FSharpFunc<JsonElement, FSharp.Control.IAsyncEnumerable<int>>
     {
         [DebuggerNonUserCode]
         internal JsonElementToInt() { }
@@ -178,13 +179,13 @@ static partial class GraphClientFunctions
         /// GetInt32 throws on any element that is not a 32-bit integer, and that ends the whole
         /// path sequence. No element is skipped.
         /// </summary>
-        public override IAsyncEnumerable<int> Invoke(JsonElement elem) => AsyncSeq.singleton(elem.GetInt32());
+        public override FSharp.Control.IAsyncEnumerable<int> Invoke(JsonElement elem) => FSharp.Control.AsyncSeq.singleton(elem.GetInt32());
 
         internal static readonly JsonElementToInt Instance = new();
     }
 
     [Serializable]
-    internal sealed class ResponseStreamToInts : FSharpFunc<Stream, IAsyncEnumerable<int>>
+    internal sealed class ResponseStreamToInts : FSharpFunc<Stream, FSharp.Control.IAsyncEnumerable<int>>
     {
         public CancellationToken cancellationToken;
 
@@ -195,11 +196,11 @@ static partial class GraphClientFunctions
         /// Elements are read one at a time from the top-level JSON array, so ids are yielded as
         /// they arrive and the body is never buffered whole.
         /// </summary>
-        public override IAsyncEnumerable<int> Invoke(Stream responseStream) => AsyncSeq.collect(JsonElementToInt.Instance, AsyncSeq.ofAsyncEnum(JsonSerializer.DeserializeAsyncEnumerable<JsonElement>(responseStream, Server.GraphHttpClient.jsonSerializerOptions, cancellationToken)));
+        public override FSharp.Control.IAsyncEnumerable<int> Invoke(Stream responseStream) => FSharp.Control.AsyncSeq.collect(JsonElementToInt.Instance, Vallavan.Basis.AsyncSeq.ofAsyncEnum(JsonSerializer.DeserializeAsyncEnumerable<JsonElement>(responseStream, Server.GraphHttpClient.jsonSerializerOptions, cancellationToken)));
     }
 
     [Serializable]
-    internal sealed class ShortestPathRequest : FSharpFunc<CancellationToken, IAsyncEnumerable<int>>
+    internal sealed class ShortestPathRequest : FSharpFunc<CancellationToken, FSharp.Control.IAsyncEnumerable<int>>
     {
         public Server.GraphHttpClient client;
         public int sourceId;
@@ -219,11 +220,11 @@ static partial class GraphClientFunctions
         /// Each edge label of the chosen detail adds one predicateUri query parameter, so the
         /// server sees only those edge kinds.
         /// </summary>
-        public override IAsyncEnumerable<int> Invoke(CancellationToken cancellationToken) => AsyncSeqExtensions.asyncSeq.Bind(client.httpGetAsync((UrisModule.op_AmpAmpEquals((UrisModule.op_AmpEquals(UrisModule.op_AmpEquals(new Uri(client.serverInfo.BaseUri, Path.Combine(client.serverInfo.BasePath, "shortestPath")), "startNodeId", sourceId), "endNodeId", targetId)), "predicateUri", (ListModule.Map(EdgeLabelToUri.Instance, Typex_CodeGraphDetail.edgeLabels(detail)))))), new ResponseStreamToInts(cancellationToken));
+        public override FSharp.Control.IAsyncEnumerable<int> Invoke(CancellationToken cancellationToken) => AsyncSeqExtensions.asyncSeq.Bind(client.httpGetAsync((UrisModule.op_AmpAmpEquals((UrisModule.op_AmpEquals(UrisModule.op_AmpEquals(new Uri(client.serverInfo.BaseUri, Path.Combine(client.serverInfo.BasePath, "shortestPath")), "startNodeId", sourceId), "endNodeId", targetId)), "predicateUri", (ListModule.Map(EdgeLabelToUri.Instance, Typex_CodeGraphDetail.edgeLabels(detail)))))), new ResponseStreamToInts(cancellationToken));
     }
 
     [Serializable]
-    internal sealed class ShortestPathSpanBody : FSharpFunc<System.Diagnostics.Activity, IAsyncEnumerable<int>>
+    internal sealed class ShortestPathSpanBody : FSharpFunc<System.Diagnostics.Activity, FSharp.Control.IAsyncEnumerable<int>>
     {
         public Server.GraphHttpClient client;
         public int sourceId;
@@ -239,7 +240,7 @@ static partial class GraphClientFunctions
             this.detail = detail;
         }
 
-        public override IAsyncEnumerable<int> Invoke(System.Diagnostics.Activity span)
+        public override FSharp.Control.IAsyncEnumerable<int> Invoke(System.Diagnostics.Activity span)
         {
             client.addServerInfoTags(span);
             Typex_OTel.SetTag(span, "source.id", sourceId);
@@ -251,7 +252,7 @@ static partial class GraphClientFunctions
     }
 
     [Serializable]
-    internal sealed class ShortestPathOperation : FSharpFunc<Unit, IAsyncEnumerable<int>>
+    internal sealed class ShortestPathOperation : FSharpFunc<Unit, FSharp.Control.IAsyncEnumerable<int>>
     {
         public Server.GraphHttpClient client;
         public int sourceId;
@@ -270,7 +271,7 @@ static partial class GraphClientFunctions
         /// <summary>
         /// The span stays open for the whole enumeration of the path ids.
         /// </summary>
-        public override IAsyncEnumerable<int> Invoke(Unit unitVar) => AsyncSeqExtensions.asyncSeq.Using(Server.GraphHttpClient.trace.Info("GetShortestPathAsync"), new ShortestPathSpanBody(client, sourceId, targetId, detail));
+        public override FSharp.Control.IAsyncEnumerable<int> Invoke(Unit unitVar) => AsyncSeqExtensions.asyncSeq.Using(Server.GraphHttpClient.trace.Info("GetShortestPathAsync"), new ShortestPathSpanBody(client, sourceId, targetId, detail));
     }
 
     [Serializable]
@@ -285,14 +286,14 @@ static partial class GraphClientFunctions
     }
 
     [Serializable]
-    internal sealed class JsonToSearchStep : FSharpFunc<JsonElement, IAsyncEnumerable<GraphSearchStep>>
+    internal sealed class JsonToSearchStep : FSharpFunc<JsonElement, FSharp.Control.IAsyncEnumerable<GraphSearchStep>>
     {
         public System.Diagnostics.Activity span;
 
         [DebuggerNonUserCode]
         internal JsonToSearchStep(System.Diagnostics.Activity span) => this.span = span;
 
-        public override IAsyncEnumerable<GraphSearchStep> Invoke(JsonElement elem)
+        public override FSharp.Control.IAsyncEnumerable<GraphSearchStep> Invoke(JsonElement elem)
         {
             FSharpValueOption<JsonElement> valueOption = JsonActivePatterns.TryProperty("Source", elem);
             FSharpValueOption<int> option;
@@ -312,7 +313,7 @@ static partial class GraphClientFunctions
                 item = option2.Item;
                 // Argument order is source, target, depth. Target is read first, but the step is
                 // still built as source, target.
-                return AsyncSeq.singleton(GraphSearchStep.NewTraversal(item2, item1, item));
+                return FSharp.Control.AsyncSeq.singleton(GraphSearchStep.NewTraversal(item2, item1, item));
             }
             FSharpValueOption<JsonElement> valueOption3 = JsonActivePatterns.TryProperty("Object", elem);
             FSharpValueOption<int> option3;
@@ -324,17 +325,17 @@ static partial class GraphClientFunctions
             {
                 item1 = option3.Item;
                 item2 = option4.Item;
-                return AsyncSeq.singleton(GraphSearchStep.NewFrontierNode(item1, item2));
+                return FSharp.Control.AsyncSeq.singleton(GraphSearchStep.NewFrontierNode(item1, item2));
             }
             // An element of unknown shape is recorded on the span and dropped, and the stream goes
             // on. It does not fail.
             Typex_OTel.AddEvent(span, "UnknownJsonShape");
-            return AsyncSeq.empty<GraphSearchStep>();
+            return FSharp.Control.AsyncSeq.empty<GraphSearchStep>();
         }
     }
 
     [Serializable]
-    internal sealed class SearchStepResponseReader : FSharpFunc<Stream, IAsyncEnumerable<GraphSearchStep>>
+    internal sealed class SearchStepResponseReader : FSharpFunc<Stream, FSharp.Control.IAsyncEnumerable<GraphSearchStep>>
     {
         public System.Diagnostics.Activity span;
         public CancellationToken cancellationToken;
@@ -350,11 +351,11 @@ static partial class GraphClientFunctions
         /// Each array element is turned into zero or one step by the shape matcher, so a malformed
         /// element yields nothing rather than an error.
         /// </summary>
-        public override IAsyncEnumerable<GraphSearchStep> Invoke(Stream responseStream) => AsyncSeq.collect(new JsonToSearchStep(span), AsyncSeq.ofAsyncEnum(JsonSerializer.DeserializeAsyncEnumerable<JsonElement>(responseStream, Server.GraphHttpClient.jsonSerializerOptions, cancellationToken)));
+        public override FSharp.Control.IAsyncEnumerable<GraphSearchStep> Invoke(Stream responseStream) => FSharp.Control.AsyncSeq.collect(new JsonToSearchStep(span), Vallavan.Basis.AsyncSeq.ofAsyncEnum(JsonSerializer.DeserializeAsyncEnumerable<JsonElement>(responseStream, Server.GraphHttpClient.jsonSerializerOptions, cancellationToken)));
     }
 
     [Serializable]
-    internal sealed class ExploreRequest : FSharpFunc<CancellationToken, IAsyncEnumerable<GraphSearchStep>>
+    internal sealed class ExploreRequest : FSharpFunc<CancellationToken, FSharp.Control.IAsyncEnumerable<GraphSearchStep>>
     {
         public Server.GraphHttpClient client;
         public int originNode;
@@ -372,7 +373,7 @@ static partial class GraphClientFunctions
             this.span = span;
         }
 
-        public override IAsyncEnumerable<GraphSearchStep> Invoke(CancellationToken cancellationToken)
+        public override FSharp.Control.IAsyncEnumerable<GraphSearchStep> Invoke(CancellationToken cancellationToken)
         {
             string item;
             switch (direction)
@@ -399,7 +400,7 @@ static partial class GraphClientFunctions
     }
 
     [Serializable]
-    internal sealed class ExploreSpanBody : FSharpFunc<System.Diagnostics.Activity, IAsyncEnumerable<GraphSearchStep>>
+    internal sealed class ExploreSpanBody : FSharpFunc<System.Diagnostics.Activity, FSharp.Control.IAsyncEnumerable<GraphSearchStep>>
     {
         public Server.GraphHttpClient client;
         public int originNode;
@@ -415,7 +416,7 @@ static partial class GraphClientFunctions
             this.limit = limit;
         }
 
-        public override IAsyncEnumerable<GraphSearchStep> Invoke(System.Diagnostics.Activity span)
+        public override FSharp.Control.IAsyncEnumerable<GraphSearchStep> Invoke(System.Diagnostics.Activity span)
         {
             client.addServerInfoTags(span);
             Typex_OTel.SetTag(span, "origin.id", originNode);
@@ -428,7 +429,7 @@ static partial class GraphClientFunctions
     }
 
     [Serializable]
-    internal sealed class ExploreOperation : FSharpFunc<Unit, IAsyncEnumerable<GraphSearchStep>>
+    internal sealed class ExploreOperation : FSharpFunc<Unit, FSharp.Control.IAsyncEnumerable<GraphSearchStep>>
     {
         public Server.GraphHttpClient client;
         public int originNode;
@@ -448,7 +449,7 @@ static partial class GraphClientFunctions
         /// The span name differs from the endpoint name, so look for this call under
         /// FindProceduralGraphAsync in traces.
         /// </summary>
-        public override IAsyncEnumerable<GraphSearchStep> Invoke(Unit unitVar) => AsyncSeqExtensions.asyncSeq.Using(Server.GraphHttpClient.trace.Info("FindProceduralGraphAsync"), new ExploreSpanBody(client, originNode, direction, limit));
+        public override FSharp.Control.IAsyncEnumerable<GraphSearchStep> Invoke(Unit unitVar) => AsyncSeqExtensions.asyncSeq.Using(Server.GraphHttpClient.trace.Info("FindProceduralGraphAsync"), new ExploreSpanBody(client, originNode, direction, limit));
     }
 
     [Serializable]

@@ -25,7 +25,7 @@ public sealed record WorkspaceCodeGraphTranslatorProgress(int Translated, int To
 /// and back (bon: node to object symbol), and per object its declarations and its fields' table
 /// relations (by the start of the declaring name).
 /// </summary>
-public sealed record WorkspaceCodeGraphIndex(IReadOnlyDictionary<int, int> ObjectNodes, IReadOnlyDictionary<int, int> bon,
+public sealed partial record WorkspaceCodeGraphIndex(IReadOnlyDictionary<int, int> ObjectNodes, IReadOnlyDictionary<int, int> bon,
     IReadOnlyDictionary<int, IReadOnlyDictionary<int, int>> Declarations,
     IReadOnlyDictionary<int, IReadOnlyDictionary<int, FSharpList<TableRelation>>> TableRelations);
 

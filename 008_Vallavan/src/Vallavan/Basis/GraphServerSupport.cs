@@ -130,3 +130,43 @@ namespace Vallavan.Net
         }
     }
 }
+
+namespace Vallavan.Basis
+{
+    /// <summary>Query parameters added to a URI.</summary>
+    public static class UrisModule
+    {
+        /// <summary>The URI with name=value added to its query.</summary>
+        public static Uri op_AmpEquals(Uri uri, string name, object value)
+        {
+            var builder = new UriBuilder(uri);
+            string pair = Uri.EscapeDataString(name) + "=" + Uri.EscapeDataString(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+            builder.Query = string.IsNullOrEmpty(builder.Query) ? pair : builder.Query.TrimStart('?') + "&" + pair;
+            return builder.Uri;
+        }
+
+        /// <summary>The URI with name=value added to its query for each value.</summary>
+        public static Uri op_AmpAmpEquals(Uri uri, string name, FSharpList<Uri> values)
+        {
+            foreach (Uri value in values)
+            {
+                uri = op_AmpEquals(uri, name, value.OriginalString);
+            }
+            return uri;
+        }
+    }
+
+    /// <summary>Matches on JSON elements: a property of an object, an Int32 number.</summary>
+    public static class JsonActivePatterns
+    {
+        public static FSharpValueOption<System.Text.Json.JsonElement> TryProperty(string name, System.Text.Json.JsonElement element) =>
+            element.ValueKind == System.Text.Json.JsonValueKind.Object && element.TryGetProperty(name, out var value)
+                ? FSharpValueOption<System.Text.Json.JsonElement>.NewValueSome(value)
+                : FSharpValueOption<System.Text.Json.JsonElement>.ValueNone;
+
+        public static FSharpValueOption<int> TryInt32(System.Text.Json.JsonElement element) =>
+            element.ValueKind == System.Text.Json.JsonValueKind.Number && element.TryGetInt32(out int value)
+                ? FSharpValueOption<int>.NewValueSome(value)
+                : FSharpValueOption<int>.ValueNone;
+    }
+}

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
@@ -109,5 +110,76 @@ namespace Vallavan.Graph.Server
         }
 
         public void Dispose() => http.Dispose();
+
+        /// <summary>The path of each node from the object holding it.</summary>
+        public global::FSharp.Control.IAsyncEnumerable<GraphNodePath> GetNodePathsAsync(DataStream<int> nodeIds) =>
+            global::FSharp.Control.AsyncSeqExtensions.asyncSeq.Delay(new NodePathsOperation(this, nodeIds));
+
+        /// <summary>The nodes of a shortest path along the detail's edges.</summary>
+        public global::FSharp.Control.IAsyncEnumerable<int> GetShortestPathAsync(int sourceId, int targetId, CodeGraphDetail detail) =>
+            global::FSharp.Control.AsyncSeqExtensions.asyncSeq.Delay(new ShortestPathOperation(this, sourceId, targetId, detail));
+
+        /// <summary>The breadth-first search from a node along the procedural edges (explore).</summary>
+        public global::FSharp.Control.IAsyncEnumerable<GraphSearchStep> FindProceduralGraphAsync(int originNode, Vallavan.License.FlowDirection direction, FSharpOption<int> limit) =>
+            global::FSharp.Control.AsyncSeqExtensions.asyncSeq.Delay(new ExploreOperation(this, originNode, direction, limit));
+
+        /// <summary>The server's immediate insights (the Commit invocations) along the procedural
+        /// edges from an object node, or in the whole graph.</summary>
+        public FSharpAsync<ImmediateInsights> FindImmediateInsightsAsync(FSharpOption<int> objectNodeId) =>
+            ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(FSharpAsync.CancellationToken, FuncConvert.FromFunc<CancellationToken, FSharpAsync<ImmediateInsights>>(token => {
+                Uri uri = new Uri(serverInfo.BaseUri, Path.Combine(serverInfo.BasePath, "immediateInsights"));
+                if (objectNodeId != null)
+                {
+                    uri = UrisModule.op_AmpEquals(uri, "startNodeId", objectNodeId.Value);
+                }
+                uri = UrisModule.op_AmpAmpEquals(uri, "predicateUri", ListModule.Map(PredicateUriMapper.Instance, Typex_CodeGraphDetail.edgeLabels(CodeGraphDetail.Procedural)));
+                var nodeIds = new System.Collections.Generic.HashSet<int>();
+                var initial = new System.Collections.Generic.Dictionary<int, RelativeImmediateInsight>();
+                FSharpAsync<Unit> fold = ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(httpGetAsync(uri), FuncConvert.FromFunc<Stream, FSharpAsync<Unit>>(body =>
+                    global::FSharp.Control.AsyncSeq.iterAsync(new InsightSeedFunc(nodeIds, initial),
+                        Vallavan.Basis.AsyncSeq.ofAsyncEnum(JsonSerializer.DeserializeAsyncEnumerable<RawInitialInsight>(body, jsonSerializerOptions, token)))));
+                return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(fold, FuncConvert.FromFunc<Unit, FSharpAsync<ImmediateInsights>>(_ =>
+                    ExtraTopLevelOperators.DefaultAsyncBuilder.Return(new ImmediateInsights(nodeIds,
+                        initial.Select(i => new System.Collections.Generic.KeyValuePair<int, System.Collections.Frozen.FrozenSet<RelativeImmediateInsight>>(i.Key, System.Collections.Frozen.FrozenSet.ToFrozenSet(new[] { i.Value })))))));
+            }));
+    }
+
+    /// <summary>An insight as the server gives it: the node it is at.</summary>
+    public sealed class RawInitialInsight
+    {
+        public int Node { get; set; }
+    }
+
+    /// <summary>A JSON array written from a channel's items as they come (the body of a request
+    /// whose items are still being produced).</summary>
+    public sealed class DataStreamToUtf8JsonContent<T> : HttpContent
+    {
+        private readonly System.Threading.Channels.ChannelReader<T> reader;
+        private readonly OptimizedClosures.FSharpFunc<Utf8JsonWriter, T, Unit> write;
+
+        public DataStreamToUtf8JsonContent(System.Threading.Channels.ChannelReader<T> reader, OptimizedClosures.FSharpFunc<Utf8JsonWriter, T, Unit> write)
+        {
+            this.reader = reader;
+            this.write = write;
+            Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json") { CharSet = "utf-8" };
+        }
+
+        protected override async Task SerializeToStreamAsync(Stream stream, System.Net.TransportContext context)
+        {
+            await using var writer = new Utf8JsonWriter(stream);
+            writer.WriteStartArray();
+            await foreach (T item in reader.ReadAllAsync())
+            {
+                write.Invoke(writer, item);
+                await writer.FlushAsync();
+            }
+            writer.WriteEndArray();
+        }
+
+        protected override bool TryComputeLength(out long length)
+        {
+            length = 0;
+            return false;
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Threading;
@@ -169,6 +170,77 @@ namespace Vallavan.Graph.Sparql
                 "JSON { \"node\": ?node, \"label\": ?label }\n" +
                 $"WHERE {{ {path} ?node a ?label . }}" +
                 (limit == null ? "" : $"\nLIMIT {limit.Value}");
+        }
+    
+        private static string Procedural => EdgePath(CodeGraphDetail.Procedural);
+
+        /// <summary>The Commit invocations reached from the origin; rows JsonShapes.Node.</summary>
+        public static string getProceduralCommittingSparql(int origin) => Prologue +
+            "JSON { \"node\": ?node }\n" +
+            $"WHERE {{ {NodeUri(origin)} {Procedural}* ?node . ?node a label:Invocation ; property:Name ?name . FILTER(LCASE(STR(?name)) = \"commit\") }}";
+
+        private const string RimdMethods = "\"get\", \"find\", \"findfirst\", \"findlast\", \"findset\", \"next\", \"calcfields\", \"calcsums\", \"count\", \"isempty\", \"insert\", \"modify\", \"modifyall\", \"rename\", \"delete\", \"deleteall\"";
+
+        /// <summary>The record reads, inserts, modifies and deletes reached from the origin whose
+        /// record refers to the table's node, with their labels; rows JsonShapes.Rimding.</summary>
+        public static string getProceduralRimdingSparql(int origin, int table) => Prologue +
+            "JSON { \"node\": ?node, \"label\": ?label }\n" +
+            $"WHERE {{ {NodeUri(origin)} {Procedural}* ?node . ?node a ?label ; property:Name ?name . FILTER(LCASE(STR(?name)) IN ({RimdMethods})) " +
+            $"?node (al:Expression|al:Left|al:Reference|al:Type|al:Variable|al:Table)+ {NodeUri(table)} }}";
+
+        /// <summary>A query text.</summary>
+        public sealed class Query
+        {
+            public Query(string text)
+            {
+                Text = text;
+            }
+
+            public string Text { get; }
+            public string bqd => Text;
+        }
+
+        /// <summary>Per Commit invocation: the procedure it is in and the object nodes holding that
+        /// procedure; rows JsonShapes.Commit.</summary>
+        public static Query proceduralCommitsQuery => new Query(Prologue +
+            "JSON { \"commit\": ?commit, \"historyMethod\": ?method, \"implementationsOrOverriden\": ?objects }\n" +
+            "WHERE { SELECT ?commit ?method (GROUP_CONCAT(DISTINCT STRAFTER(STR(?object), \"" + RdfNamespaces.node.uri + "\"); separator=\" \") AS ?objects) WHERE { " +
+            $"?commit a label:Invocation ; property:Name ?name . FILTER(LCASE(STR(?name)) = \"commit\") ?method a label:Procedure ; {Procedural}+ ?commit . " +
+            "OPTIONAL { ?object a label:Object ; al:Procedure ?method } } GROUP BY ?commit ?method }");
+
+        /// <summary>Uses of procedures whose Scope is OnPrem (on the procedure, or on its object:
+        /// isObjectScope); standard SPARQL results with usage, declaration, isObjectScope.</summary>
+        public static Query onPremUsagesQuery => new Query(Prologue +
+            "SELECT ?usage ?declaration ?isObjectScope WHERE { ?usage al:Reference ?declaration . ?declaration a label:Procedure . " +
+            "{ ?declaration al:Property ?scope . BIND(false AS ?isObjectScope) } UNION { ?object a label:Object ; al:Procedure ?declaration ; al:Property ?scope . BIND(true AS ?isObjectScope) } " +
+            "?scope property:Name ?scopeName ; property:Value ?scopeValue . FILTER(LCASE(STR(?scopeName)) = \"scope\" && LCASE(STR(?scopeValue)) = \"onprem\") }");
+    }
+}
+
+namespace Vallavan.Graph
+{
+    public sealed partial record WorkspaceCodeGraphIndex
+    {
+        /// <summary>The symbol of the object holding a node (given by its URI): the object's own
+        /// node, or one of its declarations; 0 when none does.</summary>
+        public static int tryGetObjectSymbol(WorkspaceCodeGraphIndex index, string nodeUri, out int nodeId, out int objectNodeId)
+        {
+            nodeId = 0;
+            objectNodeId = 0;
+            FSharpValueOption<int> id = RdfUriActivePatterns.Uri2NaturalResId(nodeUri ?? "");
+            if (id.IsNone)
+            {
+                return 0;
+            }
+            nodeId = id.Value;
+            int node = nodeId;
+            int symbol = index.bon.TryGetValue(node, out int s) ? s
+                : index.Declarations.Where(d => d.Value.Values.Contains(node)).Select(d => d.Key).FirstOrDefault();
+            if (index.ObjectNodes.TryGetValue(symbol, out int objectNode))
+            {
+                objectNodeId = objectNode;
+            }
+            return symbol;
         }
     }
 }
