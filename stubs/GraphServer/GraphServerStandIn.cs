@@ -3,7 +3,7 @@
 // service wrote into one database file; `serve <databaseDir> <dataset> <port>` loads it and answers
 // on http://127.0.0.1:<port>/<dataset>/ the SPARQL 1.1 protocol (`query`, including Jena's
 // `JSON { "key": ?var } WHERE { … }` form as a JSON array of objects) and the custom `explore`,
-// `shortestPath` and `graphNodePath` requests, from the loaded graph. It runs until its standard
+// `shortestPath`, `graphNodePath` and `immediateInsights` requests, from the loaded graph. It runs until its standard
 // input closes (how the service asks it to stop).
 using System.Net;
 using System.Text;
@@ -105,6 +105,9 @@ public static class Program
                 case "shortestPath":
                     WriteJson(response, store.ShortestPath(request.QueryString));
                     break;
+                case "immediateInsights":
+                    WriteJson(response, store.ImmediateInsights(request.QueryString));
+                    break;
                 case "graphNodePath":
                     WriteJson(response, store.NodePaths(JsonSerializer.Deserialize<int[]>(request.InputStream)));
                     break;
@@ -145,6 +148,7 @@ sealed class Store
     readonly Dictionary<int, List<(string Predicate, int Node)>> outEdges = new();
     readonly Dictionary<int, List<(string Predicate, int Node)>> inEdges = new();
     readonly HashSet<int> objectNodes = new();
+    readonly HashSet<int> commitNodes = new();
 
     public Store(IGraph graph)
     {
@@ -161,6 +165,9 @@ sealed class Store
                 Add(inEdges, o, (predicate, s));
             } else if (predicate == RdfSpecsHelper.RdfType && t.Object is IUriNode type && LocalName(type.Uri.AbsoluteUri) == "Object") {
                 objectNodes.Add(s);
+            } else if (LocalName(predicate) == "Name" && t.Object is ILiteralNode name && string.Equals(name.Value, "Commit", StringComparison.OrdinalIgnoreCase)
+                && graph.GetTriplesWithSubjectPredicate(t.Subject, graph.CreateUriNode(new Uri(RdfSpecsHelper.RdfType))).Any(ty => ty.Object is IUriNode u && LocalName(u.Uri.AbsoluteUri) == "Invocation")) {
+                commitNodes.Add(s);
             }
         }
     }
@@ -291,6 +298,27 @@ sealed class Store
             }
         }
         return steps;
+    }
+
+    /// <summary>The Commit invocations reached from the start node along the given predicates, or
+    /// all of them without a start node.</summary>
+    public List<object> ImmediateInsights(System.Collections.Specialized.NameValueCollection query)
+    {
+        IEnumerable<int> nodes = commitNodes;
+        if (query["startNodeId"] is string start) {
+            HashSet<string> predicates = Predicates(query);
+            var seen = new HashSet<int> { int.Parse(start) };
+            var queue = new Queue<int>(seen);
+            while (queue.Count > 0) {
+                foreach (var (predicate, next) in outEdges.GetValueOrDefault(queue.Dequeue()) ?? new()) {
+                    if (Follows(predicates, predicate) && seen.Add(next)) {
+                        queue.Enqueue(next);
+                    }
+                }
+            }
+            nodes = commitNodes.Where(seen.Contains);
+        }
+        return nodes.OrderBy(n => n).Select(n => (object)new { Node = n }).ToList();
     }
 
     /// <summary>The nodes of a shortest path along the given predicates, from start to end; empty
