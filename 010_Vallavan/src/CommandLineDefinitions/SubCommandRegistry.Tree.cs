@@ -5,6 +5,9 @@ namespace CommandLineDefinitions
 {
     internal static partial class SubCommandRegistry
     {
+        /// <summary>The raw SPARQL query of the graph command (server engine).</summary>
+        internal static readonly Option<string> SparqlOption;
+
         /// <summary>
         /// Builds the graph commands from the fields above, in their order: the group, then its
         /// command followed by its argument and options.
@@ -21,7 +24,8 @@ namespace CommandLineDefinitions
             PrimaryChildCountOption = new Option<int>("--limit") { Description = "Stop after about this many traversals (a node's edges are not cut off)." };
             ActiveChildCountOption = new Option<int>("--depth") { Description = "Print only traversals up to this depth." };
             SecondaryChildTextOption = new Option<string>("--engine") { Description = "The code graph service.", DefaultValueFactory = _ => "procedural" };
-            SecondaryChildTextOption.AcceptOnlyFromAmong("procedural");
+            SecondaryChildTextOption.AcceptOnlyFromAmong("procedural", "server");
+            SparqlOption = new Option<string>("--sparql") { Description = "With the server engine: a SPARQL query to run on the code graph first; its rows are printed." };
 
             PrimaryRootCommand.Subcommands.Add(PrimaryChildCommand);
             PrimaryChildCommand.Arguments.Add(PrimaryChildArgument);
@@ -30,12 +34,15 @@ namespace CommandLineDefinitions
             PrimaryChildCommand.Options.Add(PrimaryChildCountOption);
             PrimaryChildCommand.Options.Add(ActiveChildCountOption);
             PrimaryChildCommand.Options.Add(SecondaryChildTextOption);
+            PrimaryChildCommand.Options.Add(SparqlOption);
             PrimaryChildCommand.SetAction((parseResult, cancellationToken) => GraphCommand.FlowsAsync(
                 parseResult.GetValue(PrimaryChildArgument),
                 parseResult.GetValue(PrimaryChildTextOption),
                 parseResult.GetValue(ActiveChildTextOption),
                 parseResult.GetResult(PrimaryChildCountOption) != null ? parseResult.GetValue(PrimaryChildCountOption) : null,
                 parseResult.GetResult(ActiveChildCountOption) != null ? parseResult.GetValue(ActiveChildCountOption) : null,
+                parseResult.GetValue(SecondaryChildTextOption),
+                parseResult.GetValue(SparqlOption),
                 cancellationToken));
         }
     }

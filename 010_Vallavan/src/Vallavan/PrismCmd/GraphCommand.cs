@@ -22,9 +22,9 @@ namespace Vallavan.PrismCmd
     /// The graph command: indexes the workspace, builds the procedural code graph, prints the flows
     /// from the origin and stops the graph service.
     /// </summary>
-    public static class GraphCommand
+    public static partial class GraphCommand
     {
-        public static async Task<int> FlowsAsync(string workspace, string origin, string direction, int? limit, int? depth, CancellationToken cancellationToken)
+        public static async Task<int> FlowsAsync(string workspace, string origin, string direction, int? limit, int? depth, string engine, string sparql, CancellationToken cancellationToken)
         {
             var logger = Log.Logger;
             var sourceRef = WorkspaceSourceRef.FromFilePath(new FilePath(Path.GetFullPath(workspace)));
@@ -44,6 +44,10 @@ namespace Vallavan.PrismCmd
                 return (int)PrismCmdExit.GenericError;
             }
             await using var _ = index;
+            if (engine == "server")
+            {
+                return await ServerFlowsAsync(index, origin, direction, limit, depth, sparql, logger, cancellationToken);
+            }
             var service = ProceduralGraphServer.New(new ProceduralGraphServerOptions(null, index.Symbols, logger), null);
             service.StatusChanged += (sender, e) => Console.WriteLine($"status {e.Status}");
             try

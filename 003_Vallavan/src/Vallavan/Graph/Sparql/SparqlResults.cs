@@ -77,10 +77,14 @@ namespace Vallavan.Graph.Sparql
     {
         private readonly IReadOnlyDictionary<string, RdfValue> values;
 
-        public SparqlResultRow(IReadOnlyDictionary<string, RdfValue> values)
+        public SparqlResultRow(IReadOnlyList<string> variables, IReadOnlyDictionary<string, RdfValue> values)
         {
+            Variables = variables;
             this.values = values;
         }
+
+        /// <summary>The query's variables, in the order of its results' head.</summary>
+        public IReadOnlyList<string> Variables { get; }
 
         public RdfValue Item(string variable) => values.TryGetValue(variable, out RdfValue value) ? value : RdfValue.Unbound.Instance;
     }
@@ -120,6 +124,9 @@ namespace Vallavan.Graph.Sparql
                 yield return new SparqlResult.Boolean(boolean.GetBoolean());
                 yield break;
             }
+            string[] variables = root.TryGetProperty("head", out JsonElement head) && head.TryGetProperty("vars", out JsonElement vars)
+                ? vars.EnumerateArray().Select(v => v.GetString()).ToArray()
+                : Array.Empty<string>();
             foreach (JsonElement binding in root.GetProperty("results").GetProperty("bindings").EnumerateArray())
             {
                 var values = new Dictionary<string, RdfValue>();
@@ -127,7 +134,7 @@ namespace Vallavan.Graph.Sparql
                 {
                     values[variable.Name] = Value(variable.Value);
                 }
-                yield return new SparqlResult.Variables(new SparqlResultRow(values));
+                yield return new SparqlResult.Variables(new SparqlResultRow(variables, values));
             }
         }
 
