@@ -254,10 +254,13 @@ sealed class Store
         }
     }
 
+    static readonly HashSet<string> NumericTypes = new() { "integer", "int", "long", "short", "byte", "decimal", "double", "float",
+        "nonNegativeInteger", "positiveInteger", "nonPositiveInteger", "negativeInteger", "unsignedInt", "unsignedLong", "unsignedShort", "unsignedByte" };
+
     static object JsonValue(INode node) => node switch {
         IUriNode u => u.Uri.AbsoluteUri,
         ILiteralNode l when l.DataType != null && l.DataType.AbsoluteUri == XmlSpecsHelper.XmlSchemaDataTypeBoolean => bool.Parse(l.Value),
-        ILiteralNode l when l.DataType != null && l.DataType.AbsoluteUri.StartsWith(XmlSpecsHelper.NamespaceXmlSchema)
+        ILiteralNode l when l.DataType != null && NumericTypes.Contains(l.DataType.AbsoluteUri.Substring(XmlSpecsHelper.NamespaceXmlSchema.Length <= l.DataType.AbsoluteUri.Length ? XmlSpecsHelper.NamespaceXmlSchema.Length : 0))
             && decimal.TryParse(l.Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out decimal d) => d,
         ILiteralNode l => l.Value,
         _ => node.ToString(),

@@ -52,9 +52,11 @@ namespace Vallavan.Graph
             [JsonPropertyName("date")]
             public DateTimeOffset date { get; set; }
 
+            [JsonIgnore]
             public IEnumerable<int> implementationsOrOverriden =>
                 (implementationsOrOverridenText ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse);
 
+            [JsonIgnore]
             public IEnumerable<Commit> bindings => new[] { this };
         }
     }
