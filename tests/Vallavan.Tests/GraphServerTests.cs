@@ -63,6 +63,8 @@ public class GraphServerTests
         var nodes = Query(graph.Sparql.Value, "SELECT (COUNT(DISTINCT ?n) AS ?count) WHERE { ?n a ?label }");
         Assert.True(graph.NodeCount > 0);
         Assert.Equal(graph.NodeCount.ToString(), ((RdfValue.Literal)nodes.Single().item.Item("count")).item.value);
+        var edges = Query(graph.Sparql.Value, "SELECT (COUNT(*) AS ?count) WHERE { ?s ?p ?o FILTER(STRSTARTS(STR(?o), \"urn:al:node:\")) }");
+        Assert.Equal(graph.EdgeCount.ToString(), ((RdfValue.Literal)edges.Single().item.Item("count")).item.value);
         var names = Query(graph.Sparql.Value, "SELECT ?name WHERE { ?o a <urn:al:label:Object> ; <urn:al:property:Name> ?name }");
         Assert.Contains("Sample Customer", names.Select(r => ((RdfValue.Literal)r.item.Item("name")).item.value));
 
@@ -74,6 +76,7 @@ public class GraphServerTests
         Assert.Equal(CodeGraphStatus.Inactive, graph.Status);
         Assert.True(server.HasExited);
         Assert.False(Directory.Exists(triples));
+        ((IAsyncDisposable)service).DisposeAsync().AsTask().Wait();
     }
 
     static string SamplePath([System.Runtime.CompilerServices.CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "Sample");
