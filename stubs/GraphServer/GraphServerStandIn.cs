@@ -271,8 +271,8 @@ sealed class Store
 
     bool Follows(HashSet<string> predicates, string predicate) => predicates.Count == 0 || predicates.Contains(predicate);
 
-    /// <summary>Breadth-first from the start node along the given predicates: one step per edge
-    /// to a node not seen before, up to the limit; then the nodes left unexplored, each with the
+    /// <summary>Breadth-first from the start node along the given predicates (against them for
+    /// In): one step per edge to a node not seen before, up to the limit; then the nodes left unexplored, each with the
     /// number of its edges not followed.</summary>
     public List<object> Explore(System.Collections.Specialized.NameValueCollection query)
     {
@@ -289,7 +289,8 @@ sealed class Store
             var (node, depth) = queue.Dequeue();
             foreach (var (predicate, next) in edges.GetValueOrDefault(node) ?? new()) {
                 if (Follows(predicates, predicate) && seen.Add(next)) {
-                    steps.Add(new { Source = node, Target = next, Depth = depth + 1 });
+                    // A step follows its edge's direction: inward, from the node found to the one it leads to.
+                    steps.Add(outward ? new { Source = node, Target = next, Depth = depth + 1 } : new { Source = next, Target = node, Depth = depth + 1 });
                     queue.Enqueue((next, depth + 1));
                 }
             }

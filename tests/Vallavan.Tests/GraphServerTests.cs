@@ -20,24 +20,6 @@ namespace Vallavan.Tests;
 /// (stubs/GraphServer) named by the server-command setting, as a user would set it.</summary>
 public class GraphServerTests
 {
-    /// <summary>The workspace as the service reads it: the folder its name comes from.</summary>
-    sealed class SampleWorkspace(string root) : IWorkspaceAgent, IWorkspaceFileScope
-    {
-        public IFileProvider FileProvider { get; } = new PhysicalFileProvider(new FilePath(root));
-        public FilePath Path { get; } = new FilePath(root);
-        public FSharpList<WorkspaceFile> Files => throw new NotSupportedException();
-        public IEventAgent<WorkspaceFile> FileUpdated => throw new NotSupportedException();
-        public Task<uint> FileTally => throw new NotSupportedException();
-        public Serilog.ILogger Logger => Serilog.Core.Logger.None;
-        public IWorkspaceDiscoveryAgent Discovery => throw new NotSupportedException();
-        public IPackageCacheAgent PackageCache => throw new NotSupportedException();
-        public ICompilationUnitParserAgent Parser => throw new NotSupportedException();
-        public Task ScanningCompletion => Task.CompletedTask;
-        public FSharpList<IWorkspaceModuleAgent> Modules => FSharpList<IWorkspaceModuleAgent>.Empty;
-        public System.Collections.Immutable.IImmutableDictionary<Guid, IWorkspaceModuleAgent> ModuleMap => throw new NotSupportedException();
-        public IEventAgent<IWorkspaceModuleAgent> OnNewModule => throw new NotSupportedException();
-    }
-
     static T Run<T>(FSharpAsync<T> computation) => FSharpAsync.RunSynchronously(computation, FSharpOption<int>.Some(120_000), null);
 
     [Fact]
@@ -47,7 +29,7 @@ public class GraphServerTests
         string sample = SamplePath();
         var objects = Directory.GetFiles(Path.Combine(sample, "src"), "*.al").OrderBy(f => f)
             .SelectMany(f => AlObjectParser.Parse(File.ReadAllText(f), SetModule.Empty<PreprocessorSymbol>(), FSharpList<CompilerDirective>.Empty)).ToList();
-        var options = new GraphServerServiceOptions(new SampleWorkspace(sample), new WorkspaceSymbolIndex(objects), null, null, Serilog.Core.Logger.None);
+        var options = new GraphServerServiceOptions(new Vallavan.PrismCmd.GraphCommand.WorkspaceFolder(sample, Serilog.Core.Logger.None), new WorkspaceSymbolIndex(objects), null, null, Serilog.Core.Logger.None);
         var service = (GraphServerService)GraphServerService.New(options, null);
         ICodeGraphService graph = service;
         var statuses = new List<CodeGraphStatus>();
@@ -90,5 +72,28 @@ public class GraphServerTests
     sealed class SyncProgress<T>(Action<T> report) : IProgress<T>
     {
         public void Report(T value) => report(value);
+    }
+}
+
+/// <summary>The graph command on the server engine from the program's start.</summary>
+[Collection("Program output")]
+public class GraphServerCommandTests
+{
+    [Fact]
+    public async Task GraphFlowsOnTheServerEngineStartsTheServiceAnswersTheRawQueryAndStops()
+    {
+        Environment.SetEnvironmentVariable(GraphServerEnv.ServerCommandVariable, $"dotnet {Path.Combine(AppContext.BaseDirectory, "GraphServer.dll")}");
+        var (exit, output) = await GraphCommandTests.Prism("--origin", "SampleHelper.WriteLog", "--direction", "in", "--depth", "1", "--engine", "server",
+            "--sparql", "SELECT ?name WHERE { ?o a <urn:al:label:Object> ; <urn:al:property:Name> ?name }");
+        output = output.Replace("\r", "");
+        Assert.Equal(0, exit);
+        string[] statuses = ["status Provisioning", "status Activating", "status Active", "status Inactive"];
+        Assert.All(statuses, s => Assert.Contains(s + "\n", output));
+        Assert.Equal(statuses.OrderBy(s => output.IndexOf(s + "\n")), statuses);
+        Assert.Contains("progress Code graph database is prepared", output);
+        Assert.Matches(@"\n[1-9]\d* nodes, [1-9]\d* edges\n", output);
+        Assert.Contains("name=Sample Customer\n", output);
+        string origin = System.Text.RegularExpressions.Regex.Match(output, @"flows in from #(\d+)\n").Groups[1].Value;
+        Assert.Matches($@"\n1\t#\d+ -> #{origin}\n", output);
     }
 }

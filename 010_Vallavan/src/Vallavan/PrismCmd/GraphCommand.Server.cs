@@ -15,6 +15,9 @@ using Vallavan.Graph.Server;
 using Vallavan.Graph.Sparql;
 using Vallavan.Index;
 using Vallavan.License;
+using Vallavan.FileSystem;
+using Vallavan.Workspace;
+using System.IO;
 
 namespace Vallavan.PrismCmd
 {
@@ -25,9 +28,10 @@ namespace Vallavan.PrismCmd
         /// progress printed), prints the node and edge counts, the rows of the raw SPARQL query
         /// when one is given, and the flows from the origin (explore); then stops the service.
         /// </summary>
-        static async Task<int> ServerFlowsAsync(TempWorkspaceSymbolIndex index, string origin, string direction, int? limit, int? depth, string sparql, ILogger logger, CancellationToken cancellationToken)
+        static async Task<int> ServerFlowsAsync(string workspace, TempWorkspaceSymbolIndex index, string origin, string direction, int? limit, int? depth, string sparql, ILogger logger, CancellationToken cancellationToken)
         {
-            var service = GraphServerService.New(new GraphServerServiceOptions(index.Workspace, index.Symbols, null, null, logger), null);
+            string folder = Directory.Exists(workspace) ? Path.GetFullPath(workspace) : Path.GetDirectoryName(Path.GetFullPath(workspace));
+            var service = GraphServerService.New(new GraphServerServiceOptions(new WorkspaceFolder(folder, logger), index.Symbols, null, null, logger), null);
             service.StatusChanged += (sender, e) => Console.WriteLine($"status {e.Status}");
             try
             {
@@ -123,6 +127,25 @@ namespace Vallavan.PrismCmd
                 .Select(r => r.item.Item("method") is RdfValue.Uri u ? RdfUriActivePatterns.Uri2NaturalResId(u.item.UriString) : FSharpValueOption<int>.ValueNone)
                 .Where(id => id.IsSome).Select(id => id.Value).ToList();
             return ids.Count == 0 ? null : ids.Min();
+        }
+
+        /// <summary>The workspace as the graph server service reads it: its folder, which names the
+        /// graph. The service reads nothing else of the workspace agent (the index has been built).</summary>
+        internal sealed class WorkspaceFolder(string folder, ILogger logger) : IWorkspaceAgent, IWorkspaceFileScope
+        {
+            public IFileProvider FileProvider { get; } = new PhysicalFileProvider(new FilePath(folder));
+            public FilePath Path { get; } = new FilePath(folder);
+            public FSharpList<WorkspaceFile> Files => throw new NotSupportedException();
+            public IEventAgent<WorkspaceFile> FileUpdated => throw new NotSupportedException();
+            public Task<uint> FileTally => throw new NotSupportedException();
+            public ILogger Logger => logger;
+            public IWorkspaceDiscoveryAgent Discovery => throw new NotSupportedException();
+            public IPackageCacheAgent PackageCache => throw new NotSupportedException();
+            public ICompilationUnitParserAgent Parser => throw new NotSupportedException();
+            public Task ScanningCompletion => throw new NotSupportedException();
+            public FSharpList<IWorkspaceModuleAgent> Modules => throw new NotSupportedException();
+            public System.Collections.Immutable.IImmutableDictionary<Guid, IWorkspaceModuleAgent> ModuleMap => throw new NotSupportedException();
+            public IEventAgent<IWorkspaceModuleAgent> OnNewModule => throw new NotSupportedException();
         }
 
         /// <summary>The start's progress, printed as it comes: the translation's count, then the

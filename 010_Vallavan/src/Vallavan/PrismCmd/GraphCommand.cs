@@ -46,7 +46,7 @@ namespace Vallavan.PrismCmd
             await using var _ = index;
             if (engine == "server")
             {
-                return await ServerFlowsAsync(index, origin, direction, limit, depth, sparql, logger, cancellationToken);
+                return await ServerFlowsAsync(workspace, index, origin, direction, limit, depth, sparql, logger, cancellationToken);
             }
             var service = ProceduralGraphServer.New(new ProceduralGraphServerOptions(null, index.Symbols, logger), null);
             service.StatusChanged += (sender, e) => Console.WriteLine($"status {e.Status}");
