@@ -21,7 +21,7 @@ namespace Vallavan.Tests;
 public class GraphServerTests
 {
     /// <summary>The workspace as the service reads it: the folder its name comes from.</summary>
-    sealed class SampleWorkspace(string root) : IWorkspaceAgent, IWorkspaceFileScope
+    internal sealed class SampleWorkspace(string root) : IWorkspaceAgent, IWorkspaceFileScope
     {
         public IFileProvider FileProvider { get; } = new PhysicalFileProvider(new FilePath(root));
         public FilePath Path { get; } = new FilePath(root);

@@ -188,7 +188,10 @@ namespace Vallavan.Graph
     public static class Typex_CodeGraphDetail
     {
         private static readonly FSharpList<EdgeLabel> proceduralLabels =
-            ListModule.OfArray(new[] { EdgeLabel.Procedure, EdgeLabel.Trigger, EdgeLabel.Statement, EdgeLabel.Flow, EdgeLabel.Reference });
+            ListModule.OfArray(new[] { EdgeLabel.Procedure, EdgeLabel.Trigger, EdgeLabel.Statement, EdgeLabel.Flow, EdgeLabel.Reference,
+                // The parts of statements and expressions: a call (an Invocation's Reference) sits in them.
+                EdgeLabel.NextStatement, EdgeLabel.Then, EdgeLabel.Else, EdgeLabel.Case, EdgeLabel.Condition, EdgeLabel.Start, EdgeLabel.End,
+                EdgeLabel.Expression, EdgeLabel.Left, EdgeLabel.Right, EdgeLabel.ActualParameter });
 
         private static readonly FSharpList<EdgeLabel> allLabels = ListModule.OfArray(Enum.GetValues<EdgeLabel>());
 

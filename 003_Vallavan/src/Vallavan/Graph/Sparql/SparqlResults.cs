@@ -181,19 +181,34 @@ namespace Vallavan.Graph.Sparql
     
         private static string Procedural => EdgePath(CodeGraphDetail.Procedural);
 
-        /// <summary>The Commit invocations reached from the origin; rows JsonShapes.Node.</summary>
+        /// <summary>The edges inside a method's body: its statements and their expressions, not
+        /// the calls out of it.</summary>
+        private const string Body = "(al:Statement|al:NextStatement|al:Then|al:Else|al:Case|al:Condition|al:Start|al:End|al:Expression|al:Left|al:Right|al:ActualParameter)";
+
+        private static readonly string Methods = $"FILTER(?label IN (label:{NodeLabel.Procedure}, label:{NodeLabel.Trigger}, label:{NodeLabel.Event}))";
+
+        private const string CommitInvocation = "?commit a label:Invocation ; property:Name ?commitName . FILTER(LCASE(STR(?commitName)) = \"commit\")";
+
+        /// <summary>The committing methods reached from the origin (the origin too): those whose
+        /// flows reach a Commit invocation; rows JsonShapes.Node.</summary>
         public static string getProceduralCommittingSparql(int origin) => Prologue +
             "JSON { \"node\": ?node }\n" +
-            $"WHERE {{ {NodeUri(origin)} {Procedural}* ?node . ?node a label:Invocation ; property:Name ?name . FILTER(LCASE(STR(?name)) = \"commit\") }}";
+            $"WHERE {{ {NodeUri(origin)} {Procedural}* ?node . ?node a ?label . {Methods} " +
+            $"FILTER EXISTS {{ ?node {Procedural}+ ?commit . {CommitInvocation} }} }}";
 
-        private const string RimdMethods = "\"get\", \"find\", \"findfirst\", \"findlast\", \"findset\", \"next\", \"calcfields\", \"calcsums\", \"count\", \"isempty\", \"insert\", \"modify\", \"modifyall\", \"rename\", \"delete\", \"deleteall\"";
+        private const string ReadMethods = "\"get\", \"find\", \"findfirst\", \"findlast\", \"findset\", \"next\", \"calcfields\", \"calcsums\", \"count\", \"isempty\"";
+        private const string WriteMethods = "\"insert\", \"modify\", \"modifyall\", \"rename\", \"delete\", \"deleteall\"";
 
-        /// <summary>The record reads, inserts, modifies and deletes reached from the origin whose
-        /// record refers to the table's node, with their labels; rows JsonShapes.Rimding.</summary>
+        /// <summary>The record reads, inserts, modifies and deletes reached from the origin (the
+        /// invocations on a record variable, parameter or return value of the table, declared by
+        /// their method or its object), with their labels; rows JsonShapes.Rimding.</summary>
         public static string getProceduralRimdingSparql(int origin, int table) => Prologue +
             "JSON { \"node\": ?node, \"label\": ?label }\n" +
-            $"WHERE {{ {NodeUri(origin)} {Procedural}* ?node . ?node a ?label ; property:Name ?name . FILTER(LCASE(STR(?name)) IN ({RimdMethods})) " +
-            $"?node (al:Expression|al:Left|al:Reference|al:Type|al:Variable|al:Table)+ {NodeUri(table)} }}";
+            $"WHERE {{ {NodeUri(origin)} {Procedural}* ?method . ?method a ?methodLabel . FILTER(?methodLabel IN (label:{NodeLabel.Procedure}, label:{NodeLabel.Trigger}, label:{NodeLabel.Event})) " +
+            $"?method {Body}+ ?member . ?member a label:{NodeLabel.Member} ; al:Left ?record ; al:Right ?node . ?node a ?label ; property:Name ?name . " +
+            $"FILTER(LCASE(STR(?name)) IN ({ReadMethods}, {WriteMethods})) ?record property:Name ?recordName . " +
+            "{ ?method (al:Variable|al:FormalParameter|al:ReturnVariable) ?variable } UNION { ?object al:Procedure|al:Trigger ?method ; al:Variable ?variable } " +
+            $"?variable property:Name ?variableName ; al:Reference/al:Reference {NodeUri(table)} . FILTER(LCASE(STR(?variableName)) = LCASE(STR(?recordName))) }}";
 
         /// <summary>A query text.</summary>
         public sealed class Query
@@ -212,15 +227,17 @@ namespace Vallavan.Graph.Sparql
         public static Query proceduralCommitsQuery => new Query(Prologue +
             "JSON { \"commit\": ?commit, \"historyMethod\": ?method, \"implementationsOrOverriden\": ?objects }\n" +
             "WHERE { SELECT ?commit ?method (GROUP_CONCAT(DISTINCT STRAFTER(STR(?object), \"" + RdfNamespaces.node.uri + "\"); separator=\" \") AS ?objects) WHERE { " +
-            $"?commit a label:Invocation ; property:Name ?name . FILTER(LCASE(STR(?name)) = \"commit\") ?method a label:Procedure ; {Procedural}+ ?commit . " +
+            $"{CommitInvocation} ?method a label:Procedure ; {Body}+ ?commit . " +
             "OPTIONAL { ?object a label:Object ; al:Procedure ?method } } GROUP BY ?commit ?method }");
 
-        /// <summary>Uses of procedures whose Scope is OnPrem (on the procedure, or on its object:
-        /// isObjectScope); standard SPARQL results with usage, declaration, isObjectScope.</summary>
+        /// <summary>Uses (calls) of procedures whose Scope is OnPrem: set on the procedure
+        /// ([Scope('OnPrem')]), or on its object (isObjectScope); standard SPARQL results with
+        /// usage, declaration, isObjectScope.</summary>
         public static Query onPremUsagesQuery => new Query(Prologue +
             "SELECT ?usage ?declaration ?isObjectScope WHERE { ?usage al:Reference ?declaration . ?declaration a label:Procedure . " +
-            "{ ?declaration al:Property ?scope . BIND(false AS ?isObjectScope) } UNION { ?object a label:Object ; al:Procedure ?declaration ; al:Property ?scope . BIND(true AS ?isObjectScope) } " +
-            "?scope property:Name ?scopeName ; property:Value ?scopeValue . FILTER(LCASE(STR(?scopeName)) = \"scope\" && LCASE(STR(?scopeValue)) = \"onprem\") }");
+            "{ ?declaration al:Annotation|al:Property ?scope . BIND(false AS ?isObjectScope) } UNION { ?object a label:Object ; al:Procedure ?declaration ; al:Annotation|al:Property ?scope . BIND(true AS ?isObjectScope) } " +
+            "?scope property:Name ?scopeName . FILTER(LCASE(STR(?scopeName)) = \"scope\") " +
+            "?scope property:Value|al:ActualParameter/property:Value ?scopeValue . FILTER(LCASE(STR(?scopeValue)) = \"onprem\") }");
     }
 }
 
