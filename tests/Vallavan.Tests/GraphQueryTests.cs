@@ -22,7 +22,7 @@ public class GraphQueryTests
         string sample = SamplePath();
         var objects = Directory.GetFiles(Path.Combine(sample, "src"), "*.al").OrderBy(f => f)
             .SelectMany(f => AlObjectParser.Parse(File.ReadAllText(f), SetModule.Empty<PreprocessorSymbol>(), FSharpList<CompilerDirective>.Empty)).ToList();
-        var options = new GraphServerServiceOptions(new GraphServerTests.SampleWorkspace(sample), new WorkspaceSymbolIndex(objects), null, null, Serilog.Core.Logger.None);
+        var options = new GraphServerServiceOptions(new Vallavan.PrismCmd.GraphCommand.WorkspaceFolder(sample, Serilog.Core.Logger.None), new WorkspaceSymbolIndex(objects), null, null, Serilog.Core.Logger.None);
         ICodeGraphService graph = GraphServerService.New(options, null);
         Run(graph.StartAsync(CodeGraphDetail.Procedural, new Progress<CodeGraphStartProgressInfo>()));
         var o = new System.Text.StringBuilder();
