@@ -1,49 +1,61 @@
-using System.Threading.Channels;
-using Microsoft.FSharp.Collections;
-using Microsoft.FSharp.Control;
-using Microsoft.FSharp.Core;
-using Vallavan.Graph;
 using Vallavan.Graph.Server;
-using Vallavan.Index;
-using Vallavan.Syntax;
 using Xunit;
 
 namespace Vallavan.Tests;
 
+/// <summary>The graph server engine's queries from the program's start (graph nodes, path, commits,
+/// rimd, onprem, insights, node-paths) on the sample workspace, the server being the stand-in.</summary>
 public class GraphQueryTests
 {
-    static T Run<T>(FSharpAsync<T> computation) => FSharpAsync.RunSynchronously(computation, FSharpOption<int>.Some(120_000), null);
-
     [Fact]
-    public void Scratch()
+    public async Task GraphQueriesOnTheServerEngineAnswerWhatTheSampleCodeImplies()
     {
-        Environment.SetEnvironmentVariable("PRISM_AL_DELETE_TEMP_GRAPH_FILES", "false");
         Environment.SetEnvironmentVariable(GraphServerEnv.ServerCommandVariable, $"dotnet {Path.Combine(AppContext.BaseDirectory, "GraphServer.dll")}");
-        string sample = SamplePath();
-        var objects = Directory.GetFiles(Path.Combine(sample, "src"), "*.al").OrderBy(f => f)
-            .SelectMany(f => AlObjectParser.Parse(File.ReadAllText(f), SetModule.Empty<PreprocessorSymbol>(), FSharpList<CompilerDirective>.Empty)).ToList();
-        var options = new GraphServerServiceOptions(new Vallavan.PrismCmd.GraphCommand.WorkspaceFolder(sample, Serilog.Core.Logger.None), new WorkspaceSymbolIndex(objects), null, null, Serilog.Core.Logger.None);
-        ICodeGraphService graph = GraphServerService.New(options, null);
-        Run(graph.StartAsync(CodeGraphDetail.Procedural, new Progress<CodeGraphStartProgressInfo>()));
-        var o = new System.Text.StringBuilder();
-        void Read<T>(string what, ChannelReader<T> reader) { o.Append(what + ": "); foreach (var x in reader.ReadAllAsync().ToBlockingEnumerable()) o.Append(x + "; "); o.AppendLine(); }
-        try {
-        Read("nodes 333", Run(graph.FindNodesAsync(333, Vallavan.License.FlowDirection.Out, CodeGraphDetail.Procedural, null, null)));
-        Read("path 133-340", Run(graph.FindShortestPathAsync(133, 340, CodeGraphDetail.Procedural, null)));
-        Read("commits 133", Run(graph.FindCommitsAsync(133, null)));
-        Read("rimd 333 16", Run(graph.FindRimdAsync(333, 16, null)));
-        Read("rimd 461 16", Run(graph.FindRimdAsync(461, 16, null)));
-        Read("rimd 333 7", Run(graph.FindRimdAsync(333, 7, null)));
-        Read("onprem", Run(graph.FindOnPremProcedureUsages(null)));
-        Read("paths", Run(graph.ContextualizeNodesAsync(DataStream<int>.NewBlock(System.Collections.Immutable.ImmutableArray.Create(311, 238, 14)), null)));
-        Read("graph", Run(graph.FindGraphAsync(333, Vallavan.License.FlowDirection.Out, FSharpOption<int>.Some(5), null)));
-        foreach (var sym in graph.GraphIndex.Value.ObjectNodes) o.AppendLine($"objnode {sym.Key} -> {sym.Value}");
-        var ins = Run(graph.FindImmediateInsightsAsync(null));
-        o.AppendLine("insights all: " + string.Join(",", ins.Nodes) + " | " + string.Join(",", ins.Insights.Select(k => k.Key + ":" + string.Join("/", k.Value))));
-        } catch (Exception e) { o.AppendLine(e.ToString()); }
-        File.WriteAllText("/tmp/i17/out.txt", o.ToString());
-        Run(graph.StopAsync(new Progress<Vallavan.Basis.ProgressInfo>()));
+        string root = Directory.CreateTempSubdirectory("vallavan-query-").FullName;
+        string sample = Path.GetDirectoryName(ProceduralGraphTests.SampleSource());
+        foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Join(root, Path.GetRelativePath(sample, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        AppPackageBuilder.Write(Path.Join(root, ".alpackages"), AppPackageBuilder.BaseModule);
+        AppPackageBuilder.Write(Path.Join(root, ".alpackages"), AppPackageBuilder.SystemApp);
+        var output = new StringWriter();
+        TextWriter stdout = Console.Out;
+        Console.SetOut(output);
+        async Task<string> Prism(params string[] args)
+        {
+            output.GetStringBuilder().Clear();
+            Assert.Equal(0, await Vallavan.PrismCmd.Program.Main(["graph", args[0], root, .. args[1..]]));
+            return output.ToString().Replace("\r", "");
+        }
+        try
+        {
+            // Calls are followed: the page action reaches ResetCounters through PostCustomer and WriteLog.
+            Assert.Equal("Trigger \"OnAction\"|Block|Member|Invocation \"PostCustomer\"|Procedure \"PostCustomer\"|Block|Member|Invocation \"WriteLog\"|Procedure \"WriteLog\"|Block|If|Member|Invocation \"ResetCounters\"|Procedure \"ResetCounters\"",
+                string.Join("|", Lines(await Prism("path", "--origin", "OnAction", "--target", "ResetCounters")).Select(l => l.Split(" #")[0])));
+            // WriteLog and ResetCounters are reached too, but do not commit.
+            Assert.Equal(["Procedure \"PostCustomer\"", "Trigger \"OnAction\""], Lines(await Prism("commits", "--origin", "OnAction")).Order());
+            Assert.Equal(["Invocation \"Delete\"", "Invocation \"FindSet\"", "Invocation \"Next\""], Lines(await Prism("rimd", "--origin", "PostCustomer", "--table", "Sample Order")).Order());
+            Assert.Equal(["Invocation \"Modify\""], Lines(await Prism("rimd", "--origin", "PostCustomer", "--table", "Sample Customer")));
+            Assert.Equal(["Invocation \"Insert\""], Lines(await Prism("rimd", "--origin", "OnAfterInsertCustomer", "--table", "Sample Order")));
+            Assert.Equal(["Invocation \"ResetCounters\" -> Procedure \"ResetCounters\""], Lines(await Prism("onprem")));
+            // The server's Commit invocation and the commit analysis' committing method.
+            Assert.Equal(["Invocation \"Commit\": Commit", "Procedure \"PostCustomer\": Commit"], Lines(await Prism("insights", "--origin", "Sample Management")).Order());
+            var paths = Lines(await Prism("node-paths", "--origin", "PostCustomer"));
+            Assert.Contains("Invocation \"Commit\"\tin Object \"Sample Management\"\tProcedure \"PostCustomer\"", paths);
+            Assert.Contains("Invocation \"ResetCounters\"\tin Object \"SampleHelper\"\tProcedure \"WriteLog\"", paths);
+            Assert.Contains("Procedure \"ResetCounters\"\tin Object \"Sample Management\"\tProcedure \"ResetCounters\"", paths);
+            Assert.DoesNotContain(paths, p => p.Contains("CreateOrder") || p.Contains("Insert"));
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+            Directory.Delete(root, true);
+        }
     }
 
-    static string SamplePath([System.Runtime.CompilerServices.CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "Sample");
+    /// <summary>The answer's lines, without the loading display's.</summary>
+    static List<string> Lines(string output) => output.Split('\n', StringSplitOptions.RemoveEmptyEntries).Where(l => !l.Contains('\u001b')).ToList();
 }

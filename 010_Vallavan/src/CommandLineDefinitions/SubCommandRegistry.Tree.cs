@@ -28,6 +28,7 @@ namespace CommandLineDefinitions
             SparqlOption = new Option<string>("--sparql") { Description = "With the server engine: a SPARQL query to run on the code graph first; its rows are printed." };
 
             PrimaryRootCommand.Subcommands.Add(PrimaryChildCommand);
+            AddQueryCommands(PrimaryRootCommand);
             PrimaryChildCommand.Arguments.Add(PrimaryChildArgument);
             PrimaryChildCommand.Options.Add(PrimaryChildTextOption);
             PrimaryChildCommand.Options.Add(ActiveChildTextOption);

@@ -473,7 +473,8 @@ namespace Vallavan.Graph
     /// that commits (its node carries the insight) and the object it is called from.</summary>
     public sealed record CommitAnalysisResult(int CommitSymbol, DateTimeOffset Date, int LcoSymbol, int SourceSymbol)
     {
-        public int NodeId => LcoSymbol;
+        /// <summary>The node of the method that commits.</summary>
+        public int NodeId { get; init; }
     }
 
     /// <summary>A node that reads, inserts, modifies or deletes a table (the label says which).</summary>

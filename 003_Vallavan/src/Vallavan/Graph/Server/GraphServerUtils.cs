@@ -218,7 +218,7 @@ namespace Vallavan.Graph.Server
 								// to non-zero symbols. The commit symbol itself is not checked, so
 								// it may be 0.
 								if (sourceSymbol != 0 && lcoSymbol != 0) {
-									builder.Add(new CommitAnalysisResult(commitObjectSymbol, cd.date, lcoSymbol, sourceSymbol));
+									builder.Add(new CommitAnalysisResult(commitObjectSymbol, cd.date, lcoSymbol, sourceSymbol) { NodeId = methodNodeId });
 								}
 							}
 							// Null stands in for F# unit, which is what the iteration callback
