@@ -5,6 +5,7 @@ namespace Vallavan.Tests;
 
 /// <summary>The graph server engine's queries from the program's start (graph nodes, path, commits,
 /// rimd, onprem, insights, node-paths) on the sample workspace, the server being the stand-in.</summary>
+[Collection("Program output")]
 public class GraphQueryTests
 {
     [Fact]
