@@ -333,7 +333,6 @@ namespace Vallavan.PrismCmd
     }
 
 
-#if CODE_GRAPH_SERVICE // the graph service supervisor's event adapters: in once ICodeGraphServiceSupervisor (003 AdaptiveGraphService.cs) is built
     [Serializable]
     internal sealed class ServiceChangedSubscriber : FSharpFunc<FSharpHandler<CodeGraphServiceSupervisorEvent>, Unit>
     {
@@ -391,6 +390,29 @@ namespace Vallavan.PrismCmd
         FSharpFunc<object, CodeGraphServiceSupervisorEvent>.InvokeFast<Unit>(callback, delegateArg0, delegateArg1);
       }
     }
-#endif
+
+    /// <summary>
+    /// Makes the handler that subscribes a callback to ServiceChanged: the callback wrapped in a
+    /// ServiceChangedHandlerAdapter.
+    /// </summary>
+    [Serializable]
+    internal sealed class ServiceChangedHandlerFactory : FSharpFunc<FSharpFunc<object, FSharpFunc<CodeGraphServiceSupervisorEvent, Unit>>, FSharpHandler<CodeGraphServiceSupervisorEvent>>
+    {
+      internal static readonly ServiceChangedHandlerFactory Instance = new ServiceChangedHandlerFactory();
+      public override FSharpHandler<CodeGraphServiceSupervisorEvent> Invoke(FSharpFunc<object, FSharpFunc<CodeGraphServiceSupervisorEvent, Unit>> callback)
+      {
+        return new FSharpHandler<CodeGraphServiceSupervisorEvent>(new ServiceChangedHandlerAdapter(callback).Invoke);
+      }
+    }
+
+    /// <summary>
+    /// The supervisor's ServiceChanged as an F# event (observable), subscribed and unsubscribed
+    /// through the closures above.
+    /// </summary>
+    internal static IEvent<FSharpHandler<CodeGraphServiceSupervisorEvent>, CodeGraphServiceSupervisorEvent> ServiceChangedEvent(ICodeGraphServiceSupervisor graphServiceSupervisor)
+    {
+      return global::Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<FSharpHandler<CodeGraphServiceSupervisorEvent>, CodeGraphServiceSupervisorEvent>(
+        new ServiceChangedSubscriber(graphServiceSupervisor), new ServiceChangedUnsubscriber(graphServiceSupervisor), ServiceChangedHandlerFactory.Instance);
+    }
   }
 }
