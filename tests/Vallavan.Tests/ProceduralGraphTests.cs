@@ -92,7 +92,7 @@ public class ProgramOutputCollection { }
 [Collection("Program output")]
 public class GraphCommandTests
 {
-    private static async Task<(int Exit, string Output)> Prism(params string[] args)
+    internal static async Task<(int Exit, string Output)> Prism(params string[] args)
     {
         string root = Directory.CreateTempSubdirectory("vallavan-graph-").FullName;
         string sample = Path.GetDirectoryName(ProceduralGraphTests.SampleSource());

@@ -15,76 +15,14 @@ using Vallavan.Graph.Server;
 using Vallavan.Graph.Sparql;
 using Vallavan.Index;
 using Vallavan.License;
+using Vallavan.FileSystem;
+using Vallavan.Workspace;
+using System.IO;
 
 namespace Vallavan.PrismCmd
 {
     public static partial class GraphCommand
     {
-        /// <summary>
-        /// The graph command on the graph server engine: starts the service (its statuses and
-        /// progress printed), prints the node and edge counts, the rows of the raw SPARQL query
-        /// when one is given, and the flows from the origin (explore); then stops the service.
-        /// </summary>
-        static async Task<int> ServerFlowsAsync(TempWorkspaceSymbolIndex index, string origin, string direction, int? limit, int? depth, string sparql, ILogger logger, CancellationToken cancellationToken)
-        {
-            var service = GraphServerService.New(new GraphServerServiceOptions(index.Workspace, index.Symbols, null, null, logger), null);
-            service.StatusChanged += (sender, e) => Console.WriteLine($"status {e.Status}");
-            try
-            {
-                try
-                {
-                    await Run(service.StartAsync(CodeGraphDetail.Procedural, new ConsoleProgress()), cancellationToken);
-                }
-                catch (Exception e) when (e is not OperationCanceledException)
-                {
-                    Console.Error.WriteLine($"The code graph could not be built: {e.Message}");
-                    return (int)PrismCmdExit.GraphTranslationError;
-                }
-                Console.WriteLine($"{service.NodeCount} nodes, {service.EdgeCount} edges");
-                if (sparql != null)
-                {
-                    foreach (string row in await RowsAsync(service.Sparql.Value, sparql, cancellationToken))
-                    {
-                        Console.WriteLine(row);
-                    }
-                }
-                int? originNode = await FindOriginAsync(service.Sparql.Value, origin, cancellationToken);
-                if (originNode == null)
-                {
-                    Console.Error.WriteLine($"The origin \"{origin}\" is not in the code graph.");
-                    return (int)PrismCmdExit.GenericError;
-                }
-                Console.WriteLine($"flows {direction} from #{originNode}");
-                using var readerStop = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
-                var reader = await Run(service.FindGraphAsync(originNode.Value, direction == "in" ? FlowDirection.In : FlowDirection.Out,
-                    limit == null ? null : FSharpOption<int>.Some(limit.Value), FSharpOption<CancellationToken>.Some(readerStop.Token)), cancellationToken);
-                int count = 0;
-                await foreach (var step in reader.ReadAllAsync(cancellationToken))
-                {
-                    if (step is GraphSearchStep.Traversal t)
-                    {
-                        if (depth != null && t.Depth > depth.Value)
-                        {
-                            readerStop.Cancel();
-                            break;
-                        }
-                        Console.WriteLine($"{t.Depth}\t#{t.Source} -> #{t.Target}");
-                        count++;
-                    }
-                }
-                Console.WriteLine($"{count} traversal(s)");
-                return (int)PrismCmdExit.Ok;
-            }
-            finally
-            {
-                if (service.Status == CodeGraphStatus.Active)
-                {
-                    await Run(service.StopAsync(new Progress<ProgressInfo>()), CancellationToken.None);
-                }
-                await ((IAsyncDisposable)service).DisposeAsync();
-            }
-        }
-
         /// <summary>The rows of a query's results, one line each: its variables' values, tab-separated
         /// (a URI in angle brackets); an ASK query gives its truth value.</summary>
         static async Task<List<string>> RowsAsync(ISparqlService sparql, string query, CancellationToken cancellationToken)
@@ -123,6 +61,25 @@ namespace Vallavan.PrismCmd
                 .Select(r => r.item.Item("method") is RdfValue.Uri u ? RdfUriActivePatterns.Uri2NaturalResId(u.item.UriString) : FSharpValueOption<int>.ValueNone)
                 .Where(id => id.IsSome).Select(id => id.Value).ToList();
             return ids.Count == 0 ? null : ids.Min();
+        }
+
+        /// <summary>The workspace as the graph server service reads it: its folder, which names the
+        /// graph. The service reads nothing else of the workspace agent (the index has been built).</summary>
+        internal sealed class WorkspaceFolder(string folder, ILogger logger) : IWorkspaceAgent, IWorkspaceFileScope
+        {
+            public IFileProvider FileProvider { get; } = new PhysicalFileProvider(new FilePath(folder));
+            public FilePath Path { get; } = new FilePath(folder);
+            public FSharpList<WorkspaceFile> Files => throw new NotSupportedException();
+            public IEventAgent<WorkspaceFile> FileUpdated => throw new NotSupportedException();
+            public Task<uint> FileTally => throw new NotSupportedException();
+            public ILogger Logger => logger;
+            public IWorkspaceDiscoveryAgent Discovery => throw new NotSupportedException();
+            public IPackageCacheAgent PackageCache => throw new NotSupportedException();
+            public ICompilationUnitParserAgent Parser => throw new NotSupportedException();
+            public Task ScanningCompletion => throw new NotSupportedException();
+            public FSharpList<IWorkspaceModuleAgent> Modules => throw new NotSupportedException();
+            public System.Collections.Immutable.IImmutableDictionary<Guid, IWorkspaceModuleAgent> ModuleMap => throw new NotSupportedException();
+            public IEventAgent<IWorkspaceModuleAgent> OnNewModule => throw new NotSupportedException();
         }
 
         /// <summary>The start's progress, printed as it comes: the translation's count, then the

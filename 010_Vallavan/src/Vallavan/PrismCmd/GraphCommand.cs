@@ -6,12 +6,14 @@ using System.Threading;
 using System.Threading.Channels;
 using System.Threading.Tasks;
 using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Serilog;
 using Vallavan.Basis;
 using Vallavan.FileSystem;
 using Vallavan.Graph;
 using Vallavan.Graph.Procedural2;
+using Vallavan.Graph.Server;
 using Vallavan.Index;
 using Vallavan.License;
 using Vallavan.Workspace;
@@ -44,32 +46,56 @@ namespace Vallavan.PrismCmd
                 return (int)PrismCmdExit.GenericError;
             }
             await using var _ = index;
-            if (engine == "server")
-            {
-                return await ServerFlowsAsync(index, origin, direction, limit, depth, sparql, logger, cancellationToken);
-            }
-            var service = ProceduralGraphServer.New(new ProceduralGraphServerOptions(null, index.Symbols, logger), null);
+            // The supervisor's adaptive service runs the queries: the procedural detail on the
+            // procedural service, a full detail on the graph server.
+            string folder = Directory.Exists(workspace) ? Path.GetFullPath(workspace) : Path.GetDirectoryName(Path.GetFullPath(workspace));
+            var supervisor = new CodeGraphServiceSupervisor(
+                FuncConvert.FromFunc<CodeGraphServiceId, ICodeGraphService>(id => ProceduralGraphServer.New(new ProceduralGraphServerOptions(null, index.Symbols, logger), FSharpOption<CodeGraphServiceId>.Some(id))),
+                FuncConvert.FromFunc<CodeGraphServiceId, ICodeGraphService>(id => GraphServerService.New(new GraphServerServiceOptions(new WorkspaceFolder(folder, logger), index.Symbols, null, null, logger), FSharpOption<CodeGraphServiceId>.Some(id))));
+            using var serviceChanges = ObservableModule.Subscribe(
+                FuncConvert.FromAction<CodeGraphServiceSupervisorEvent>(e => Console.WriteLine($"service {e.ServiceId} {e.Event}")), Report.ServiceChangedEvent(supervisor));
+            var service = supervisor.NewService();
+            var detail = engine == "server" ? CodeGraphDetail.Semantic : CodeGraphDetail.Procedural;
             service.StatusChanged += (sender, e) => Console.WriteLine($"status {e.Status}");
             try
             {
                 try
                 {
-                    await Run(service.StartAsync(CodeGraphDetail.Procedural, new Progress<CodeGraphStartProgressInfo>()), cancellationToken);
+                    await Run(service.StartAsync(detail, new ConsoleProgress()), cancellationToken);
                 }
                 catch (Exception e) when (e is not OperationCanceledException)
                 {
                     Console.Error.WriteLine($"The code graph could not be built: {e.Message}");
                     return (int)PrismCmdExit.GraphTranslationError;
                 }
-                var model = ((ProceduralGraphServer)service).proceduralModel.Value;
-                int? originNode = FindOrigin(model, origin);
+                int? originNode;
+                Func<int, string> describe;
+                if (detail.IsProcedural)
+                {
+                    var model = ((ProceduralGraphServer)((AdaptiveGraphService)service).selectedService.Value).proceduralModel.Value;
+                    originNode = FindOrigin(model, origin);
+                    describe = id => Describe(model, id);
+                }
+                else
+                {
+                    Console.WriteLine($"{service.NodeCount} nodes, {service.EdgeCount} edges");
+                    if (sparql != null)
+                    {
+                        foreach (string row in await RowsAsync(service.Sparql.Value, sparql, cancellationToken))
+                        {
+                            Console.WriteLine(row);
+                        }
+                    }
+                    originNode = await FindOriginAsync(service.Sparql.Value, origin, cancellationToken);
+                    describe = id => $"#{id}";
+                }
                 if (originNode == null)
                 {
                     Console.Error.WriteLine($"The origin \"{origin}\" is not in the code graph.");
                     return (int)PrismCmdExit.GenericError;
                 }
                 var flowDirection = direction == "in" ? FlowDirection.In : FlowDirection.Out;
-                Console.WriteLine($"flows {direction} from {Describe(model, originNode.Value)}");
+                Console.WriteLine($"flows {direction} from {describe(originNode.Value)}");
                 using var readerStop = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
                 var reader = await Run(service.FindGraphAsync(originNode.Value, flowDirection,
                     limit == null ? null : FSharpOption<int>.Some(limit.Value), FSharpOption<CancellationToken>.Some(readerStop.Token)), cancellationToken);
@@ -84,7 +110,7 @@ namespace Vallavan.PrismCmd
                             readerStop.Cancel();
                             break;
                         }
-                        Console.WriteLine($"{t.Depth}\t{Describe(model, t.Source)} -> {Describe(model, t.Target)}");
+                        Console.WriteLine($"{t.Depth}\t{describe(t.Source)} -> {describe(t.Target)}");
                         count++;
                     }
                 }
