@@ -18,7 +18,7 @@ public class AdaptiveGraphTests
         var (exit, output) = await GraphCommandTests.Prism("--origin", "SampleHelper.WriteLog", "--direction", "in", "--depth", "1");
         output = output.Replace("\r", "");
         Assert.Equal(0, exit);
-        Assert.Matches(@"\nservice (\w{26}) Inactive -> Provisioning\n(.*\n)*service \1 Active -> Deactivating\nstatus Deactivating\n", output);
+        Assert.Matches(@"(?m)^service (\w{26}) Inactive -> Provisioning\n(.*\n)*service \1 Active -> Deactivating\nstatus Deactivating\n", output);
         Assert.Contains("1\tInvocation \"WriteLog\" -> Procedure \"WriteLog\"", output);
 
         Environment.SetEnvironmentVariable(GraphServerEnv.ServerCommandVariable, $"dotnet {Path.Combine(AppContext.BaseDirectory, "GraphServer.dll")}");
@@ -26,7 +26,7 @@ public class AdaptiveGraphTests
         output = output.Replace("\r", "");
         Assert.Equal(0, exit);
         Assert.Contains("progress Code graph database is prepared", output);
-        Assert.Matches(@"\nservice (\w{26}) Provisioning -> Activating\n(.*\n)*service \1 Deactivating -> Inactive\n", output);
+        Assert.Matches(@"(?m)^service (\w{26}) Provisioning -> Activating\n(.*\n)*service \1 Deactivating -> Inactive\n", output);
         Assert.Matches(@"\n1\t#\d+ -> #\d+\n", output);
     }
 }
