@@ -5,6 +5,7 @@ using Xunit;
 namespace Vallavan.Tests;
 
 /// <summary>The index command, from the program's start, on copies of the sample workspace.</summary>
+[Collection("Program output")]
 public class IndexCommandTests
 {
     static string SampleFolder([CallerFilePath] string file = "") => Path.Join(Path.GetDirectoryName(file), "Sample");
