@@ -21,8 +21,9 @@ using Vallavan.Workspace;
 namespace Vallavan.PrismCmd
 {
     /// <summary>
-    /// The graph command: indexes the workspace, builds the procedural code graph, prints the flows
-    /// from the origin and stops the graph service.
+    /// The graph command: indexes the workspace, builds the code graph at the engine's detail
+    /// through the supervisor's adaptive service, prints the flows from the origin and the service
+    /// changes, and stops the graph service.
     /// </summary>
     public static partial class GraphCommand
     {
