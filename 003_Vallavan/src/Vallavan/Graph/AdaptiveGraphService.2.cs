@@ -27,9 +27,11 @@ namespace Vallavan.Graph
             full.StatusChanged += (sender, e) => RelayStatus(full, e);
         }
 
+        /// <summary>The inner services exit when they are disposed, after this service has
+        /// exited: that is not relayed again.</summary>
         void RelayStatus(ICodeGraphService source, CodeGraphStatusChangedEvent e)
         {
-            if (selectedService != null && ReferenceEquals(selectedService.Value, source))
+            if (selectedService != null && ReferenceEquals(selectedService.Value, source) && status.hostStatus != CodeGraphStatus.Exit)
             {
                 status.Set(e.Status, e.Error, null);
             }
