@@ -100,5 +100,7 @@ public class GraphServerCommandTests
         Assert.Contains("name=Sample Customer\n", output);
         string origin = System.Text.RegularExpressions.Regex.Match(output, @"flows in from #(\d+)\n").Groups[1].Value;
         Assert.Matches($@"\n1\t#\d+ -> #{origin}\n", output);
+        // The semantic detail ran on the server through the supervisor's adaptive service.
+        Assert.Matches(@"(?m)^service (\w{26}) Provisioning -> Activating\n(.*\n)*service \1 Deactivating -> Inactive\n", output);
     }
 }
