@@ -17,7 +17,9 @@ using Xunit;
 namespace Vallavan.Tests;
 
 /// <summary>The graph server service on the sample workspace, its server being the stand-in
-/// (stubs/GraphServer) named by the server-command setting, as a user would set it.</summary>
+/// (stubs/GraphServer) named by the server-command setting, as a user would set it. With the
+/// other tests that start a server: the service probes its ports before the server binds one.</summary>
+[Collection("Program output")]
 public class GraphServerTests
 {
     static T Run<T>(FSharpAsync<T> computation) => FSharpAsync.RunSynchronously(computation, FSharpOption<int>.Some(120_000), null);
