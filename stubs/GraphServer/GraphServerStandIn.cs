@@ -82,7 +82,8 @@ public static class Program
             } catch (HttpListenerException) {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(_ => Answer(store, dataset, context));
+            // One request at a time: the in-memory graph is not safe for queries running at once.
+            Answer(store, dataset, context);
         }
     }
 
@@ -121,7 +122,10 @@ public static class Program
             } catch (Exception) {
             }
         } finally {
-            response.Close();
+            try {
+                response.Close();
+            } catch (Exception) {
+            }
         }
     }
 
