@@ -12,16 +12,7 @@ public class GraphQueryTests
     public async Task GraphQueriesOnTheServerEngineAnswerWhatTheSampleCodeImplies()
     {
         Environment.SetEnvironmentVariable(GraphServerEnv.ServerCommandVariable, $"dotnet {Path.Combine(AppContext.BaseDirectory, "GraphServer.dll")}");
-        string root = Directory.CreateTempSubdirectory("vallavan-query-").FullName;
-        string sample = Path.GetDirectoryName(ProceduralGraphTests.SampleSource());
-        foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-        {
-            string copy = Path.Join(root, Path.GetRelativePath(sample, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy));
-            File.Copy(file, copy);
-        }
-        AppPackageBuilder.Write(Path.Join(root, ".alpackages"), AppPackageBuilder.BaseModule);
-        AppPackageBuilder.Write(Path.Join(root, ".alpackages"), AppPackageBuilder.SystemApp);
+        string root = IndexCommandTests.SampleWorkspace();
         var output = new StringWriter();
         TextWriter stdout = Console.Out;
         Console.SetOut(output);

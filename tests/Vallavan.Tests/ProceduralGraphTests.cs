@@ -94,16 +94,7 @@ public class GraphCommandTests
 {
     internal static async Task<(int Exit, string Output)> Prism(params string[] args)
     {
-        string root = Directory.CreateTempSubdirectory("vallavan-graph-").FullName;
-        string sample = Path.GetDirectoryName(ProceduralGraphTests.SampleSource());
-        foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-        {
-            string copy = Path.Join(root, Path.GetRelativePath(sample, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy));
-            File.Copy(file, copy);
-        }
-        AppPackageBuilder.Write(Path.Join(root, ".alpackages"), AppPackageBuilder.BaseModule);
-        AppPackageBuilder.Write(Path.Join(root, ".alpackages"), AppPackageBuilder.SystemApp);
+        string root = IndexCommandTests.SampleWorkspace();
         var output = new StringWriter();
         TextWriter stdout = Console.Out;
         Console.SetOut(output);
