@@ -4,11 +4,19 @@
 // on http://127.0.0.1:<port>/<dataset>/ the SPARQL 1.1 protocol (`query`, including Jena's
 // `JSON { "key": ?var } WHERE { … }` form as a JSON array of objects) and the custom `explore`,
 // `shortestPath`, `graphNodePath` and `immediateInsights` requests, from the loaded graph. It runs until its standard
-// input closes (how the service asks it to stop).
+// input closes (how the service asks it to stop). It serves on Kestrel: HttpListener's managed listener
+// on Linux can crash in Start() when a client (the service's start-up probe) connects meanwhile.
+using System.Collections.Specialized;
 using System.Net;
 using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
+using System.Web;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
 using VDS.RDF;
 using VDS.RDF.Nodes;
 using VDS.RDF.Parsing;
@@ -64,56 +72,55 @@ public static class Program
         var graph = new Graph();
         new NTriplesParser().Load(graph, Path.Combine(databaseDir, DatabaseFile));
         var store = new Store(graph);
-        using var listener = new HttpListener();
-        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-        listener.Start();
+        WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
+        builder.Logging.ClearProviders();
+        builder.WebHost.ConfigureKestrel(kestrel => {
+            kestrel.Listen(IPAddress.Loopback, port);
+            kestrel.AllowSynchronousIO = true;
+        });
+        using WebApplication app = builder.Build();
+        app.Run(context => {
+            // One request at a time: the in-memory graph is not safe for queries running at once.
+            lock (store) {
+                Answer(store, dataset, context);
+            }
+            return Task.CompletedTask;
+        });
+        app.Start();
         Console.WriteLine($"Started on port {port} with {graph.Triples.Count} triples in /{dataset}");
         // The service closes standard input to stop the server.
-        Task.Run(() => {
-            while (Console.In.ReadLine() != null) { }
-            listener.Stop();
-        });
-        while (true) {
-            HttpListenerContext context;
-            try {
-                context = listener.GetContext();
-            } catch (Exception) when (!listener.IsListening) {
-                return;
-            } catch (HttpListenerException) {
-                return;
-            }
-            // One request at a time: the in-memory graph is not safe for queries running at once.
-            Answer(store, dataset, context);
-        }
+        while (Console.In.ReadLine() != null) { }
+        app.StopAsync().Wait();
     }
 
-    static void Answer(Store store, string dataset, HttpListenerContext context)
+    static void Answer(Store store, string dataset, HttpContext context)
     {
-        HttpListenerRequest request = context.Request;
-        HttpListenerResponse response = context.Response;
+        HttpRequest request = context.Request;
+        HttpResponse response = context.Response;
+        NameValueCollection query = HttpUtility.ParseQueryString(request.QueryString.Value ?? "");
         try {
-            string path = request.Url.AbsolutePath.Trim('/');
+            string path = request.Path.Value.Trim('/');
             string prefix = dataset.Trim('/') + "/";
             string route = path.StartsWith(prefix) ? path.Substring(prefix.Length) : "";
             switch (route) {
                 case "query":
                 case "sparql":
-                    store.Query(request, response);
+                    store.Query(request, query, response);
                     break;
                 case "explore":
-                    WriteJson(response, store.Explore(request.QueryString));
+                    WriteJson(response, store.Explore(query));
                     break;
                 case "shortestPath":
-                    WriteJson(response, store.ShortestPath(request.QueryString));
+                    WriteJson(response, store.ShortestPath(query));
                     break;
                 case "immediateInsights":
-                    WriteJson(response, store.ImmediateInsights(request.QueryString));
+                    WriteJson(response, store.ImmediateInsights(query));
                     break;
                 case "graphNodePath":
-                    WriteJson(response, store.NodePaths(JsonSerializer.Deserialize<int[]>(request.InputStream)));
+                    WriteJson(response, store.NodePaths(JsonSerializer.Deserialize<int[]>(request.Body)));
                     break;
                 default:
-                    WriteText(response, 404, $"Not found: {request.Url.AbsolutePath}");
+                    WriteText(response, 404, $"Not found: {request.Path}");
                     break;
             }
         } catch (Exception ex) {
@@ -121,26 +128,21 @@ public static class Program
                 WriteText(response, ex is RdfParseException or ArgumentException or FormatException ? 400 : 500, ex.Message);
             } catch (Exception) {
             }
-        } finally {
-            try {
-                response.Close();
-            } catch (Exception) {
-            }
         }
     }
 
-    internal static void WriteJson(HttpListenerResponse response, object value)
+    internal static void WriteJson(HttpResponse response, object value)
     {
         response.ContentType = "application/json; charset=utf-8";
         byte[] bytes = JsonSerializer.SerializeToUtf8Bytes(value);
-        response.OutputStream.Write(bytes);
+        response.Body.Write(bytes);
     }
 
-    internal static void WriteText(HttpListenerResponse response, int status, string text)
+    internal static void WriteText(HttpResponse response, int status, string text)
     {
         response.StatusCode = status;
         response.ContentType = "text/plain; charset=utf-8";
-        response.OutputStream.Write(Encoding.UTF8.GetBytes(text));
+        response.Body.Write(Encoding.UTF8.GetBytes(text));
     }
 }
 
@@ -192,17 +194,17 @@ sealed class Store
     static readonly Regex JsonForm = new(@"\bJSON\s*\{(?<template>[^{}]*)\}\s*(?<rest>WHERE\b.*)$", RegexOptions.Singleline | RegexOptions.IgnoreCase);
     static readonly Regex JsonMember = new(@"""(?<key>[^""]+)""\s*:\s*\?(?<var>\w+)");
 
-    public void Query(HttpListenerRequest request, HttpListenerResponse response)
+    public void Query(HttpRequest request, NameValueCollection query, HttpResponse response)
     {
         string text;
-        if (request.HttpMethod == "POST" && (request.ContentType ?? "").StartsWith("application/sparql-query")) {
-            using var reader = new StreamReader(request.InputStream, Encoding.UTF8);
+        if (request.Method == "POST" && (request.ContentType ?? "").StartsWith("application/sparql-query")) {
+            using var reader = new StreamReader(request.Body, Encoding.UTF8);
             text = reader.ReadToEnd();
-        } else if (request.HttpMethod == "POST") {
-            using var reader = new StreamReader(request.InputStream, Encoding.UTF8);
-            text = System.Web.HttpUtility.ParseQueryString(reader.ReadToEnd())["query"];
+        } else if (request.Method == "POST") {
+            using var reader = new StreamReader(request.Body, Encoding.UTF8);
+            text = HttpUtility.ParseQueryString(reader.ReadToEnd())["query"];
         } else {
-            text = request.QueryString["query"];
+            text = query["query"];
         }
         if (string.IsNullOrWhiteSpace(text)) {
             throw new ArgumentException("No query given");
@@ -225,7 +227,7 @@ sealed class Store
             return;
         }
         object result = Run(text);
-        string[] accepts = (request.AcceptTypes ?? Array.Empty<string>()).SelectMany(a => a.Split(',')).Select(a => a.Split(';')[0].Trim()).ToArray();
+        string[] accepts = request.Headers.Accept.ToArray().SelectMany(a => a.Split(',')).Select(a => a.Split(';')[0].Trim()).ToArray();
         bool Accepts(string type) => accepts.Contains(type);
         var writer = new System.IO.StringWriter();
         if (result is SparqlResultSet set) {
@@ -247,7 +249,7 @@ sealed class Store
             new NTriplesWriter().Save((IGraph)result, writer);
         }
         response.ContentType += "; charset=utf-8";
-        response.OutputStream.Write(Encoding.UTF8.GetBytes(writer.ToString()));
+        response.Body.Write(Encoding.UTF8.GetBytes(writer.ToString()));
     }
 
     object Run(string text)
