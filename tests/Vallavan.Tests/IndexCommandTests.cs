@@ -79,6 +79,49 @@ public class IndexCommandTests : IDisposable
         Directory.Delete(root, true);
     }
 
+    /// <summary>The index command's exit code and output; a load that never ends fails the test.</summary>
+    static async Task<(int Exit, string Output)> IndexAsync(string path)
+    {
+        var output = new StringWriter();
+        TextWriter stdout = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            return (await Program.Main(["index", path]).WaitAsync(TimeSpan.FromMinutes(1)), output.ToString());
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+        }
+    }
+
+    /// <summary>An .app alone loads through the app.json made up for it, which depends on the package.</summary>
+    [Fact]
+    public async Task IndexOfAnAppPackageEndsWithItsStatisticsAndRemovesItsPackageCache()
+    {
+        string folder = Directory.CreateTempSubdirectory("vallavan-app-").FullName;
+        var (exit, statistics) = await IndexAsync(AppPackageBuilder.Write(folder, AppPackageBuilder.BaseModule));
+
+        Assert.Equal(0, exit);
+        Assert.Matches(@"Files\s+0\b", statistics);
+        Assert.Matches(@"Errors\s+0\b", statistics);
+        Assert.Empty(Directory.GetDirectories(Path.Join(dataHome, "PackageCache")));
+        Directory.Delete(folder, true);
+    }
+
+    /// <summary>An app.json that does not read leaves the workspace without modules: the load ends with nothing indexed.</summary>
+    [Fact]
+    public async Task IndexOfAWorkspaceWithoutModulesEnds()
+    {
+        string folder = Directory.CreateTempSubdirectory("vallavan-nomodules-").FullName;
+        File.WriteAllText(Path.Join(folder, "app.json"), "{ not json");
+        var (exit, statistics) = await IndexAsync(folder);
+
+        Assert.Equal(0, exit);
+        Assert.Matches(@"Objects\s+0\b", statistics);
+        Directory.Delete(folder, true);
+    }
+
     [Fact]
     public async Task IndexOfAPathThatIsNoWorkspaceExitsMinus10()
     {

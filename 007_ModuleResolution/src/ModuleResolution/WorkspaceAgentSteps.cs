@@ -911,6 +911,14 @@ namespace ModuleResolution
 				// and started.
 				this.@this.scanningCompletion.SetResult(null);
 				global::Vallavan.FileSystem.Typex_IFileProvider.LogSummary(this.@this.fileProvider, this.@this.workspaceOptions.logSink, Serilog.Events.LogEventLevel.Verbose, FSharpOption<string>.Some(this.@this.agentDescriptor));
+				// With no module agents, no module completes or reports its files: the workspace
+				// is complete at once, with no files.
+				if (this.@this.progress.HasCompleted)
+				{
+					this.@this.state = global::Vallavan.Workspace.WorkspaceAgentState.Stopped;
+					this.@this.fileTally.TrySetResult(0u);
+					this.@this.completion.SetResult(null);
+				}
 				return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
 			}
 		}
@@ -1290,9 +1298,8 @@ namespace ModuleResolution
 				// aggregate becomes 8.
 				this.@this.fileTallyAggregate = this.@this.fileTallyAggregate + this.tally;
 				this.@this.fileTalliesCompleted = this.@this.fileTalliesCompleted + 1;
-				// The file tally resolves only once every module in `modules` has reported. With
-				// no modules, no FileTallyCompleted message ever arrives, so this path never
-				// resolves it.
+				// The file tally resolves only once every module in `modules` has reported (with
+				// no modules, MarkWorkspaceStarted resolves it).
 				if (this.@this.fileTalliesCompleted == this.@this.modules.Length)
 				{
 					// This uses TrySetResult because a start or module fault may already have

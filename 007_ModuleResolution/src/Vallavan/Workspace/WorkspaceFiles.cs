@@ -104,7 +104,7 @@ public static class Typex_WorkspaceFile {
 [Serializable]
 public sealed record TranslationFileMetadata(FilePath Path, string SourceLanguage, string TargetLanguage);
 
-/// <summary>Which module definition files a workspace may hold; Default accepts both.</summary>
+/// <summary>Which module definition files a workspace may hold; Default is app.json (a workspace without one gets an artificial app.json that depends on its packages).</summary>
 [Flags]
 public enum ModuleFormats {
     Default = 0,
@@ -120,9 +120,9 @@ public static class WorkspaceFilePatterns {
 
     public static FilePathPattern GetModulePattern(ModuleFormats formats) =>
         formats switch {
-            ModuleFormats.AppJson => new("app.json"),
             ModuleFormats.AppPackage => new("*.app"),
-            _ => new("app.json", "*.app"),
+            ModuleFormats.AppJson | ModuleFormats.AppPackage => new("app.json", "*.app"),
+            _ => new("app.json"),
         };
 }
 
