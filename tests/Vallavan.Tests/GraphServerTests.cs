@@ -100,8 +100,9 @@ public class GraphServerCommandTests
         Assert.Contains("progress Code graph database is prepared", output);
         Assert.Matches(@"\n[1-9]\d* nodes, [1-9]\d* edges\n", output);
         Assert.Contains("name=Sample Customer\n", output);
-        string origin = System.Text.RegularExpressions.Regex.Match(output, @"flows in from #(\d+)\n").Groups[1].Value;
-        Assert.Matches($@"\n1\t#\d+ -> #{origin}\n", output);
+        // Nodes by label and name, as the procedural engine prints them.
+        Assert.Contains("flows in from Procedure \"WriteLog\"\n", output);
+        Assert.Contains("\n1\tInvocation \"WriteLog\" -> Procedure \"WriteLog\"\n", output);
         // The semantic detail ran on the server through the supervisor's adaptive service.
         Assert.Matches(@"(?m)^service (\w{26}) Provisioning -> Activating\n(.*\n)*service \1 Deactivating -> Inactive\n", output);
     }

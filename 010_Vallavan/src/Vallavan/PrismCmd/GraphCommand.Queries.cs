@@ -67,7 +67,7 @@ namespace Vallavan.PrismCmd
                 }
                 var sparql = service.Sparql.Value;
                 var nodes = await NodesAsync(sparql, cancellationToken);
-                string Describe(int id) => nodes.TryGetValue(id, out var n) ? (n.Name != null ? $"{n.Label} \"{n.Name}\"" : $"{n.Label} #{id}") : $"#{id}";
+                string Describe(int id) => GraphCommand.Describe(nodes, id);
                 async Task<int?> Method(string name, string what)
                 {
                     int? node = name == null ? null : await FindOriginAsync(sparql, name, cancellationToken);
@@ -208,5 +208,10 @@ namespace Vallavan.PrismCmd
             }
             return nodes;
         }
+
+        /// <summary>A node of the server's graph as the output shows it: its label and name, or its
+        /// label and id when it has no name.</summary>
+        internal static string Describe(Dictionary<int, (string Label, string Name, string Type)> nodes, int id) =>
+            nodes.TryGetValue(id, out var n) ? (n.Name != null ? $"{n.Label} \"{n.Name}\"" : $"{n.Label} #{id}") : $"#{id}";
     }
 }

@@ -88,7 +88,8 @@ namespace Vallavan.PrismCmd
                         }
                     }
                     originNode = await FindOriginAsync(service.Sparql.Value, origin, cancellationToken);
-                    describe = id => $"#{id}";
+                    var nodes = await NodesAsync(service.Sparql.Value, cancellationToken);
+                    describe = id => Describe(nodes, id);
                 }
                 if (originNode == null)
                 {
