@@ -45,21 +45,9 @@ public class IndexCommandTests : IDisposable
     public async Task IndexPrintsTheStatisticsAndRemovesItsPackageCache()
     {
         string root = SampleWorkspace();
-        var output = new StringWriter();
-        TextWriter stdout = Console.Out;
-        Console.SetOut(output);
-        int exit;
-        try
-        {
-            exit = await Program.Main(["index", root]);
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-        }
+        var (exit, statistics) = await IndexAsync(root);
 
         Assert.Equal(0, exit);
-        string statistics = output.ToString();
         Assert.Matches(@"Table\s+2\b", statistics);
         Assert.Matches(@"Codeunit\s+3\b", statistics);
         Assert.Matches(@"Files\s+20\b", statistics);
