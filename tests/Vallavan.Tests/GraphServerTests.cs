@@ -59,11 +59,7 @@ public class GraphServerTests
 
         Assert.Equal(CodeGraphStatus.Inactive, graph.Status);
         Assert.True(server.HasExited);
-        // The stop deletes the files in the background, for 3 s at most.
-        for (int i = 0; i < 30 && Directory.Exists(triples); i++)
-        {
-            Thread.Sleep(100);
-        }
+        // The stop ends once the files are deleted.
         Assert.False(Directory.Exists(triples));
         ((IAsyncDisposable)service).DisposeAsync().AsTask().Wait();
     }

@@ -118,7 +118,7 @@ internal static partial class AsyncClosures {
 
     public override FSharpAsync<Unit> Invoke(FSharpAsync<Unit[]> results) {
       // The results array is never read. Only completion of the bind matters here.
-      return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+      return FSharpAsync.Ignore<Unit[]>(results);
     }
 
     internal static readonly IgnoreResults Instance = new IgnoreResults();
@@ -132,8 +132,8 @@ internal static partial class AsyncClosures {
     }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
-      // The awaiter of the parallel child is discarded rather than run, so the deletions keep
-      // going in the background while the reset carries on.
+      // The awaiter of the parallel child is run, so the reset waits until the deletions finish
+      // or time out.
       return AsyncPrimitives.Bind<Unit, FSharpAsync<Unit[]>>(ctxt, computation, IgnoreResults.Instance);
     }
   }
@@ -232,8 +232,8 @@ internal static partial class AsyncClosures {
     internal DeleteTempGraphFilesGuard(GraphServerService @this, FSharpAsync<Unit> computation) { this.@this = @this; this.computation = computation; }
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
-      // This only covers failures while the deletion children are started. Failures inside the
-      // children would surface only if their awaiters were run.
+      // This covers failures while the deletion children are started, and failures inside the
+      // children, which surface when their awaiters are run.
       return AsyncPrimitives.TryWith<Unit>(ctxt, computation, new LogTempGraphFilesError(@this));
     }
   }

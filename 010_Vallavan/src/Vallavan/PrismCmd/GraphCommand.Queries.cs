@@ -179,12 +179,6 @@ namespace Vallavan.PrismCmd
                 if (service.Status == CodeGraphStatus.Active)
                 {
                     await Run(service.StopAsync(new Progress<ProgressInfo>()), CancellationToken.None);
-                    // As for the flows: the stop's background deletion ends before the service is disposed.
-                    string data = GraphServerEnv.resolveServiceDataPath(service.Id);
-                    for (int i = 0; i < 30 && Directory.Exists(data); i++)
-                    {
-                        await Task.Delay(100, CancellationToken.None);
-                    }
                 }
                 await ((IAsyncDisposable)service).DisposeAsync();
             }

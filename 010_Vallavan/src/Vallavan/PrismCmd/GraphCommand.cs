@@ -124,13 +124,6 @@ namespace Vallavan.PrismCmd
                 if (service.Status == CodeGraphStatus.Active)
                 {
                     await Run(service.StopAsync(new Progress<ProgressInfo>()), CancellationToken.None);
-                    // The graph server's stop deletes the service's files in the background (for
-                    // 3 s at most); disposing the service before that would cancel the deletion.
-                    string data = GraphServerEnv.resolveServiceDataPath(service.Id);
-                    for (int i = 0; i < 30 && Directory.Exists(data); i++)
-                    {
-                        await Task.Delay(100, CancellationToken.None);
-                    }
                 }
                 await ((IAsyncDisposable)service).DisposeAsync();
             }
