@@ -115,6 +115,8 @@ public class CodeGraphTranslationTests
         Assert.Contains((EdgeLabel.Reference, w.Node(NodeLabel.Procedure, "ResetCounters")), w.From(w.Node(NodeLabel.Invocation, "ResetCounters")));
         Assert.Contains((EdgeLabel.Customizes, page), w.From(Object("Sample Card Customization")));
         Assert.Contains((EdgeLabel.Table, table), w.From(w.Node(NodeLabel.Field, "Customer No.")));
+        // The page extension's addafter(Description) keeps its placement.
+        Assert.Equal("AddAfter", w.Nodes[w.Node(NodeLabel.ControlChange, "Description")].Properties[NodePropertyName.Type]);
     }
 
     [Fact]

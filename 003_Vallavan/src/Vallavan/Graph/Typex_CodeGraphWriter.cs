@@ -88,7 +88,7 @@ namespace Vallavan.Graph
         public static int dbk(ICodeGraphWriter w, Identifier id) => Named(w, NodeLabel.Control, id, type: "Part");
         public static int dbr(ICodeGraphWriter w, Identifier id, Identifier t) => Named(w, NodeLabel.Control, id, t.Name, "SystemPart");
         public static int dbs(ICodeGraphWriter w, Identifier id, Identifier t) => Named(w, NodeLabel.Control, id, t.Name, "ChartPart");
-        public static int WriteControlChange(ICodeGraphWriter w, Identifier id) => Named(w, NodeLabel.ControlChange, id);
+        public static int WriteControlChange(ICodeGraphWriter w, Positioning p, Identifier id) => Named(w, NodeLabel.ControlChange, id, type: "Add" + PositioningName(p));
         public static int WriteControlPropertyChange(ICodeGraphWriter w, Identifier id) => Named(w, NodeLabel.ControlChange, id, type: "Modify");
         public static int WriteControlExpressionChange(ICodeGraphWriter w, Positioning p, Identifier id) => Named(w, NodeLabel.ControlChange, id, type: "Move" + PositioningName(p));
         public static int WriteActionChange(ICodeGraphWriter w, Positioning p, Identifier id) => Named(w, NodeLabel.ActionChange, id, type: "Add" + PositioningName(p));

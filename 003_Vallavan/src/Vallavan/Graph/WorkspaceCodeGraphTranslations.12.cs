@@ -164,7 +164,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             // The change node is written before any edge so its id can serve as the source of the
             // anchor and control edges.
-            int pcDbx = Typex_CodeGraphWriter.WriteControlChange(graphWriter, aidacc.Source);
+            int pcDbx = Typex_CodeGraphWriter.WriteControlChange(graphWriter, positioning, aidacc.Source);
 
             // Anchor edges are written only when controlAnchors is set. The anchor fold must then
             // hold exactly one node.
