@@ -31,6 +31,8 @@ public class ViewModelTests
         var german = new TranslationLanguageViewModel(new LanguageTag("de"), isSource: true);
         Assert.Equal(("Source", "German"), (german.Role, german.EnglishName));
         Assert.Null(german.Flag);
+        // A specific culture without a Windows locale id (English, World) has no flag either.
+        Assert.Null(new TranslationLanguageViewModel(new LanguageTag("en-001"), isSource: false).Flag);
 
         SelectableTranslationLanguageViewModel blank = new BlankTranslationLanguageViewModel();
         Assert.True(blank.IsBlank);

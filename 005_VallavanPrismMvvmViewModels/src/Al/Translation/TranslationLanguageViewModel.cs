@@ -58,7 +58,15 @@ public sealed partial class TranslationLanguageViewModel : SelectableTranslation
         // Region comes from the culture LCID; a neutral culture has no region and so no flag.
         if (culture.Value.IsNeutralCulture)
             return null;
-        var ri = new RegionInfo(culture.Value.LCID);
+        RegionInfo ri;
+        try
+        {
+            ri = new RegionInfo(culture.Value.LCID);
+        }
+        catch (ArgumentException)
+        {
+            return null;
+        }
         // 127397 is the distance from 'A' (65) to Regional Indicator A (U+1F1E6); "FR" gives two
         // indicators shown as one flag.
         string? fl = String.IsNullOrEmpty(ri.TwoLetterISORegionName) ? 
