@@ -103,6 +103,7 @@ public class AsyncValueViewModel<T> : ViewModel, IComputationViewModel<T>
                 else
                 {
                     invoked = true;
+                    OnPropertyChanged(nameof(IsWorking));
 #pragma warning disable CS4014
                     // Not awaited: the getter returns at once and PropertyChanged announces the
                     // result later.
