@@ -77,17 +77,18 @@ namespace ModuleResolution {
         }
         WorkspaceDiscovery.WorkspaceModule workspaceModule = (WorkspaceDiscovery.WorkspaceModule)workspaceDiscovery;
         FSharpResult<Module, Exception> item = workspaceModule.item5;
-        // Tag 1 is Error. An Ok result means the earlier parse succeeded, so the file is skipped.
-        // The stored length is not compared here, so a file changed in place keeps its old result
-        // on this path.
-        if (item.Tag != 1) {
+        // Tag 1 is Error. An Ok result with the same stored length means the earlier parse still
+        // holds, so the file is skipped. A changed length causes the file to be parsed again.
+        if (item.Tag != 1 && workspaceModule.item2 == len2) {
           this.@this.Options.logger.Debug<string>("{agent:l} found existing workspace discovery with a matching path last name and file length, so ignoring.", this.@this.agentDescriptor);
           return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
-        Exception errorValue = item.ErrorValue;
         // The stored parse error is handed to handleMemoryIssue before re-parsing, so a failure
         // from memory pressure is dealt with before the same file is parsed again.
-        this.@this.handleMemoryIssue(errorValue);
+        if (item.Tag == 1) {
+          Exception errorValue = item.ErrorValue;
+          this.@this.handleMemoryIssue(errorValue);
+        }
         this.@this.Options.logger.Debug<string>("{agent:l} found existing workspace discovery with a matching path last name and file length but it had a parse error, so parsing new file.", this.@this.agentDescriptor);
         FSharpAsync<Unit> computation2 = WorkspaceDiscoveryClosures.DiscoverWorkspaceModuleAsync(this.@this, this.settingResolution, this.path, len2, null);
         // The re-parse goes through SequenceUnitAsync, while a new file goes through
