@@ -16,7 +16,7 @@ namespace Vallavan.Workspace
         [CompilationArgumentCounts(new int[] { 1, 1 })]
         public static ImmutableArray<IPackageCacheModuleAgent> ModulesAtOrAfterVersion(IPackageCacheAgent @this, Version version)
         {
-            // Keeps a package when it has no commit, or when its commit version is strictly older
+            // Keeps a package when it has no commit, or when its commit version is equal to or newer
             // than version. Packages keep the order in which Packages enumerates them.
             return System.Collections.Immutable.ImmutableArray.CreateRange<IPackageCacheModuleAgent>(((IEnumerable<IPackageCacheModuleAgent>)@this.Packages).Where(module =>
             {
@@ -27,7 +27,7 @@ namespace Vallavan.Workspace
                 // A commit version that is not PackageCommitVersion.At is treated as
                 // PrismCommitVersions.AtOrBefore_2_1 for the comparison.
                 Version committedVersion = commitVersion is PackageCommitVersion.At at ? at.Item : PrismCommitVersions.AtOrBefore_2_1;
-                return committedVersion < version;
+                return committedVersion >= version;
             }));
         }
     }
