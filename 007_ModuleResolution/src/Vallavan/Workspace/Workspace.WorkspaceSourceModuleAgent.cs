@@ -82,8 +82,11 @@ Agent.IAgentProtocol<WorkspaceSourceModuleAgentMessage>
                         foreach (var file in files) {
                             var unit = CompilationUnitParseResult(CompilationUnitFile.New(file.SyntaxTree));
 
-                            translations = translations.AddRange(
-                                unit.ExpressionSnapshotsWithIssuesQ.Select(TranslationFileMetadata.New)
+                            ImmutableInterlocked.Update(
+                                ref translations,
+                                existing => existing.AddRange(
+                                    unit.ExpressionSnapshotsWithIssuesQ.Select(TranslationFileMetadata.New)
+                                )
                             );
 
                             // A file with issues raises the progress total by its issue count and
@@ -140,17 +143,16 @@ Agent.IAgentProtocol<WorkspaceSourceModuleAgentMessage>
                                 progress.Incrementer.Current++;
                         }
 
-                        // The list is kept reversed internally. IWorkspaceFileScope.Files reverses
-                        // it again for callers.
-                        files = ListModule.Reverse(files);
+                        // Map preserves order, so the list stays reversed internally.
+                        // IWorkspaceFileScope.Files reverses it for callers.
                     }
                     catch (Exception ex) {
-                        // Failures are returned as a faulted task rather than thrown. The
-                        // OnlyOnFaulted continuation below picks them up through Translation.
-                        return Task.FromException(new WorkspaceSourceModuleAgentException(
+                        // Failures are thrown so the outer task faults. The OnlyOnFaulted
+                        // continuation below picks them up through Translation.
+                        throw new WorkspaceSourceModuleAgentException(
                             core: ex,
                             context: $"Unable to process compilation unit summaries."
-                        ));
+                        );
                     }
                     return default(Task)!;
                 });
@@ -173,7 +175,8 @@ Agent.IAgentProtocol<WorkspaceSourceModuleAgentMessage>
                                     var snapshot = snapshotRef.TargetI;
 
                                     byte[]? snapshotData = null;
-                                    var snapshotStream = state.self.Files.Open(snapshot);
+                                    using var openedStream = state.self.Files.Open(snapshot);
+                                    var snapshotStream = openedStream;
 
                                     // Seekable streams are read into a buffer of their full
                                     // length. Other streams are wrapped and read into a fixed 10
@@ -185,7 +188,12 @@ Agent.IAgentProtocol<WorkspaceSourceModuleAgentMessage>
                                         snapshotStream = new DataCaptureReading(snapshotStream);
                                     }
 
-                                    snapshotStream.Read(snapshotData);
+                                    using var readStream = snapshotStream;
+                                    int read = 0, chunk;
+                                    while (read < snapshotData.Length && (chunk = readStream.Read(snapshotData.AsSpan(read))) > 0)
+                                        read += chunk;
+                                    if (read < snapshotData.Length)
+                                        Array.Resize(ref snapshotData, read);
 
                                     TranslationFileMetadata metadata = new(
                                         snapshot, snapshotData!
@@ -220,7 +228,8 @@ Agent.IAgentProtocol<WorkspaceSourceModuleAgentMessage>
                                     state.self = this;
                                     state.weight = 15;
                                     state.file = files[index];
-                                    progress.Incrementer.Total += state.weight;
+                                    lock (progress.Incrementer)
+                                        progress.Incrementer.Total += state.weight;
 
                                     iterator.methodReduceFeed(state);
                                 }
@@ -248,9 +257,9 @@ Agent.IAgentProtocol<WorkspaceSourceModuleAgentMessage>
                 // TrySet makes sure only the first tally published is kept.
                 fileTally.TrySetResult(count);
 
-                // With no completed items, nothing sets completion here.
+                // With no completed items, completion is set once progress goes idle.
                 if (count == 0)
-                    _ = progress.Incrementer.WaitForIdleAsync();
+                    _ = progress.Incrementer.WaitForIdleAsync(onIdle: _ => completion.TrySetResult());
                 else {
                     _ = translationsTask.ContinueWith(
                         Translation,
