@@ -171,11 +171,16 @@ namespace Vallavan.Basis.Cleanup
         {
             if (Interlocked.CompareExchange(ref reaping.state, 1, 0) == 0)
             {
-                ReapObjects();
-
-                // Only the caller that set the flag clears it, so a forced sweep running beside it
-                // cannot release a flag it does not own.
-                bool _ = Interlocked.CompareExchange(ref reaping.state, 0, 1) == 1;
+                try
+                {
+                    ReapObjects();
+                }
+                finally
+                {
+                    // Only the caller that set the flag clears it, so a forced sweep running beside it
+                    // cannot release a flag it does not own.
+                    bool _ = Interlocked.CompareExchange(ref reaping.state, 0, 1) == 1;
+                }
                 return true;
             }
 
