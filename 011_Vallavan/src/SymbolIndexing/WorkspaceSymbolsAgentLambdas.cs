@@ -103,6 +103,18 @@ internal static partial class WorkspaceSymbolsAgentLambdas {
     }
   }
 
+  private sealed class SynchronousPhaseProgress : Progress<WorkspaceSymbolIndexResolutionPhase> {
+    private readonly Action<WorkspaceSymbolIndexResolutionPhase> handler;
+
+    internal SynchronousPhaseProgress(Action<WorkspaceSymbolIndexResolutionPhase> handler) {
+      this.handler = handler;
+    }
+
+    protected override void OnReport(WorkspaceSymbolIndexResolutionPhase value) {
+      handler(value);
+    }
+  }
+
   internal sealed partial class BuildIndexAndComplete : FSharpFunc<Unit, FSharpAsync<Unit>> {
     public WorkspaceSymbolsAgent @this;
 
@@ -114,7 +126,7 @@ internal static partial class WorkspaceSymbolsAgentLambdas {
     public override FSharpAsync<Unit> Invoke(Unit unitVar) {
       // Resolution phases reported while the index is built are written into state as
       // Resolve(phase).
-      Progress<WorkspaceSymbolIndexResolutionPhase> progressReport = new Progress<WorkspaceSymbolIndexResolutionPhase>(new ResolutionPhaseSetter(this.@this).Invoke);
+      Progress<WorkspaceSymbolIndexResolutionPhase> progressReport = new SynchronousPhaseProgress(new ResolutionPhaseSetter(this.@this).Invoke);
       ResetRef<WorkspaceSymbolIndex> indexRef = ResetRef<WorkspaceSymbolIndex>.Of(this.@this.indexBuilderRef.Value.ToImmutable(progressReport));
       this.@this.indexBuilderRef.Reset();
       this.@this.state = WorkspaceSymbolsAgentState.Stopped;
