@@ -199,11 +199,11 @@ namespace Vallavan.Index
 #if VERSION_A // version A's message handling (every message resets); version B's (SymbolIndexing/StartupAgentFactory.cs) is built
         /// <summary>
         /// Every message is treated as a reset. A pending completion is cancelled, all three
-        /// sub-agent references are cleared without being disposed, and the state goes back to
-        /// Initial.
+        /// sub-agent references are cleared, the workspace and symbols agents being disposed, and
+        /// the state goes back to Initial.
         /// </summary>
         FSharpAsync<Unit> IAgentProtocol<WorkspaceStartupAgentMessage>.OnMessageAsync(WorkspaceStartupAgentMessage msg) =>
-            DeferAsync(() =>
+            DeferAsync(async () =>
             {
                 // The guard keeps SetCanceled from running on a completion that has already
                 // finished.
@@ -211,12 +211,11 @@ namespace Vallavan.Index
                     completion.SetCanceled();
 
                 workspaceDiscoveryAgent.Reset();
-                workspaceAgent.Reset();
-                workspaceSymbolsAgent.Reset();
+                await DisposeReferenceAsync(workspaceAgent);
+                await DisposeReferenceAsync(workspaceSymbolsAgent);
                 state = WorkspaceStartupAgentState.Initial;
                 // A new source is needed because a finished task cannot be reset.
                 completion = new SafeTaskCompletionSource<ResetRef<WorkspaceSymbolIndex>>();
-                return Task.CompletedTask;
             });
 
         /// <summary>
@@ -289,6 +288,7 @@ namespace Vallavan.Index
             DeferAsync(async () =>
             {
                 var stage = state.Tag;
+                var runTask = completion.Task;
 
                 if (stage == WorkspaceStartupAgentState.Tags.Discovery)
                 {
@@ -311,14 +311,12 @@ namespace Vallavan.Index
                             await RunAsync(WorkspaceSymbolsAgent.CreateAsync(manifest, options.reactor));
 
                         // The state is switched to Indexing before the symbols agent starts, so
-                        // progress reads from that agent while it runs.
+                        // progress reads from that agent while it runs. The field is set first,
+                        // which progress and the wait below depend on.
+                        workspaceSymbolsAgent.SetValue(symbolsAgent);
                         updateState(WorkspaceStartupAgentState.NewIndexing(ResetRef<IWorkspaceSymbolsAgent>.From(symbolsAgent)));
 
                         await RunAsync(symbolsAgent.StartAsync());
-
-                        // The field is set only after the symbols agent starts, which the wait
-                        // below depends on.
-                        workspaceSymbolsAgent.SetValue(symbolsAgent);
                     }
                     catch (Exception ex)
                     {
@@ -335,6 +333,8 @@ namespace Vallavan.Index
                 {
                     // Now workspace is loaded. Agent will remain in loaded state until a Reset.
                     var index = await RunAsync(workspaceSymbolsAgent.Value.UntilCompletion());
+                    if (runTask != completion.Task)
+                        return;
                     // Completed is entered before the result is published, so waiters see a
                     // finished stage.
                     updateState(WorkspaceStartupAgentState.NewCompleted(index));
