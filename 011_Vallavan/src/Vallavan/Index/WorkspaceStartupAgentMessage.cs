@@ -240,7 +240,7 @@ public class WorkspaceStartupAgentMessage : IEquatable<WorkspaceStartupAgentMess
     public AgentMessageDescriptor Descriptor => this.Tag switch
     {
         1 => AgentMessageDescriptor.CriticalExternalCommand("StartIndexing"),
-        2 => AgentMessageDescriptor.CriticalExternalCommand("InternalComplete"),
+        2 => AgentMessageDescriptor.InternalCommand("InternalComplete"),
         3 => AgentMessageDescriptor.InternalCommand("InternalStop"),
         4 => AgentMessageDescriptor.CriticalExternalCommand("Stop"),
         _ => AgentMessageDescriptor.CriticalExternalCommand("Start"),
