@@ -234,16 +234,17 @@ public sealed partial class WorkspaceSymbolsAgent : ChannelAgent<WorkspaceSymbol
 
     ProgressIndex IProcessAgent<ResetRef<WorkspaceSymbolIndex>>.Progress => this.progress;
     
-#if VERSION_A // version A's start never returns; version B's is in WorkspaceSymbolsAgent.B.cs
+#if VERSION_A // version A's start and complete; version B's is in WorkspaceSymbolsAgent.B.cs
     /// <summary>
-    /// This waits on a task source that nothing ever completes, so awaiting StartAsync does not
-    /// return.
+    /// This waits on a task source that is completed at once, so awaiting StartAsync returns
+    /// immediately.
     /// </summary>
     FSharpAsync<Unit> IProcessAgent<ResetRef<WorkspaceSymbolIndex>>.StartAsync()
     {
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<Unit>>.FromConverter(_ =>
         {
             TaskCompletionSource currentTcs = new TaskCompletionSource();
+            currentTcs.SetResult();
             return FSharpAsync.AwaitTask(currentTcs.Task);
         }));
     }
