@@ -69,9 +69,8 @@ namespace ModuleResolution
                 WorkspaceDiscovery discovery;
                 Microsoft.FSharp.Core.FSharpResult<Vallavan.Workspace.Module, Exception> parseResult;
                 Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> processing;
-                // Only the path is used as the key here; the measured length and write time are
-                // not compared against the stored entry, so an entry that parsed well is skipped
-                // even if the file has since changed.
+                // The path is the key here; an entry that parsed well is skipped only while the
+                // measured length matches the stored one.
                 if (@this.discoveryMap.ContainsKey(path))
                 {
                     discovery = @this.discoveryMap[path];
@@ -79,10 +78,10 @@ namespace ModuleResolution
                     {
                         packageModule = ((WorkspaceDiscovery.PackageModule)discovery);
                         parseResult = packageModule.item7;
-                        // A stored entry is skipped only when its parse result is Ok; an Error
-                        // result causes the file to be processed again so a failed parse can
-                        // recover.
-                        if (!parseResult.IsError)
+                        // A stored entry is skipped only when its parse result is Ok and its length
+                        // is unchanged; otherwise the file is processed again so a failed parse can
+                        // recover and a changed file is read anew.
+                        if (!parseResult.IsError && packageModule.item2 == fileLength)
                         {
                             @this.Options.Logger.Debug<string>("{agent:l} found existing workspace package discovery with a maching path last name and file length, so ignoring.", @this.agentDescriptor);
                             return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
