@@ -89,7 +89,7 @@ internal static partial class PackageCacheAgentClosures
          // Providers without a physical path are logged as not applicable.
          FSharpOption< string > physicalName = physicalSearchPath != null ? FSharpOption< string >.Some(physicalSearchPath.Value.Name) : null;
          this.@this.options.dat.Information< string, FilePath, string >("{agent:l} zero compilation unit files at {path} which corresponds to the physical path {physPath}.", this.@this.agentDescriptor, searchPath, physicalName != null ? physicalName.Value : "<not-applicable>");
-         Vallavan.FileSystem.Typex_IFileProvider.__n19d61455a6134ffd6369cd87(this.@this.options.dap.FileProvider, this.@this.options.dat, Serilog.Events.LogEventLevel.Verbose, FSharpOption< string >.Some(this.@this.agentDescriptor));
+         Vallavan.FileSystem.Typex_IFileProvider.LogSummary(this.@this.options.dap.FileProvider, this.@this.options.dat, Serilog.Events.LogEventLevel.Verbose, FSharpOption< string >.Some(this.@this.agentDescriptor));
          this.@this.state = WorkspacePackageCacheModuleAgentState.Completed;
          // SetResult throws if completion was already set, so this path must run at most once per
          // agent.
@@ -213,7 +213,7 @@ internal static partial class PackageCacheAgentClosures
          objectArg = Vallavan.Workspace.Typex_Module.eev(this.@this.resolution.cxr) ? WorkspaceFilePatterns.ALFilePathPattern : WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern;
          FilePathPattern searchPattern = objectArg;
          FilePath pathLocal = this.@this.options.dap.LocalPath;
-         FSharpOption< FileName > physicalPath = Vallavan.FileSystem.Typex_IFileProvider.__nbb55db4a35ccf957c6a2648b( this.@this.options.dap.FileProvider, FileName.NewDirectory( pathLocal ) );
+         FSharpOption< FileName > physicalPath = Vallavan.FileSystem.Typex_IFileProvider.TryResolve( this.@this.options.dap.FileProvider, FileName.NewDirectory( pathLocal ) );
          this.@this.options.dat.Debug< string, string, FilePathPattern >("{agent:l} searching {searchPath} recursively using {searchPattern}.", this.@this.agentDescriptor, pathLocal.Name, searchPattern);
          FSharpList< FilePath > compilationUnitPaths = SeqModule.ToList< FilePath >( Vallavan.Workspace.Typex_IFileProvider.ema( this.@this.options.dap.FileProvider, pathLocal, PathRecursionDepth.Bottom, searchPattern ));
          // The total is the number of discovered compilation units plus one, because the manifest
@@ -325,7 +325,7 @@ internal static partial class PackageCacheAgentClosures
          // On a start failure the state becomes Error, the file tally is faulted if still unset,
          // and completion is faulted; SetException on completion throws if completion was already
          // set.
-         Vallavan.Basis.Typex_ILogger.__n53029882100f748671efe218(this.@this.options.dat, ex, "{agent:l} start error.", new object[]{ this.@this.agentDescriptor });
+         Vallavan.Basis.Typex_ILogger.LogException(this.@this.options.dat, ex, "{agent:l} start error.", new object[]{ this.@this.agentDescriptor });
          bool tallyFaulted = this.@this.fileTally.TrySetException( ex );
          this.@this.completion.SetException( ex );
          return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();

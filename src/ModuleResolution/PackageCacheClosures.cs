@@ -399,9 +399,9 @@ namespace ModuleResolution
                 // The exception is recorded on the handle span first, then logged, and only then
                 // is the reply failed. Keep this order so the trace and the log are complete
                 // before the caller is released.
-                Vallavan.Basis.Typex_OTel.__n700a802be56b8732f79b311e(this.handleSpan, ex);
+                Vallavan.Basis.Typex_OTel.RecordException(this.handleSpan, ex);
 
-                Vallavan.Basis.Typex_ILogger.__n53029882100f748671efe218(this.@this.env.Log, ex, "{agent:l} failed processing.", new object[] { this.@this.agentDescriptor });
+                Vallavan.Basis.Typex_ILogger.LogException(this.@this.env.Log, ex, "{agent:l} failed processing.", new object[] { this.@this.agentDescriptor });
                 // The reply is failed here so the caller learns of the error even though the
                 // exception itself is swallowed.
                 reply.Fail(ex);

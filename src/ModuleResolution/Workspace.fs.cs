@@ -158,7 +158,7 @@ internal static partial class PackageAgentContinuations
       i[m] = b != null ? b.Value : ((object)"<not-applicable>");
       i[3] = searchPattern;
       e.Information("{agent:l} zero compilation unit files at {path} which corresponds to physical path {physPath}.", i);
-      Vallavan.FileSystem.Typex_IFileProvider.__n19d61455a6134ffd6369cd87(packageCacheModuleFileProvider, options.logger, Serilog.Events.LogEventLevel.Verbose, FSharpOption<string>.Some(@this.agentDescriptor));
+      Vallavan.FileSystem.Typex_IFileProvider.LogSummary(packageCacheModuleFileProvider, options.logger, Serilog.Events.LogEventLevel.Verbose, FSharpOption<string>.Some(@this.agentDescriptor));
       // Completed is set before the completion source is resolved, so anything woken by the
       // completion sees the final state.
       @this.state = WorkspacePackageModuleAgentState.Completed;
@@ -330,7 +330,7 @@ internal static partial class PackageAgentContinuations
       FilePathPattern b = Vallavan.Workspace.Typex_Module.eev(@this.resolution.cxr) ? WorkspaceFilePatterns.ALFilePathPattern : WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern;
       WorkspacePackageModuleAgentOptions c = @this.Options;
       FilePath d = c.packageCacheScopePath;
-      FSharpOption<FileName> e = Vallavan.FileSystem.Typex_IFileProvider.__nbb55db4a35ccf957c6a2648b(packageCacheModuleFileProvider, FileName.NewDirectory(d));
+      FSharpOption<FileName> e = Vallavan.FileSystem.Typex_IFileProvider.TryResolve(packageCacheModuleFileProvider, FileName.NewDirectory(d));
       c.logger.Debug<string, string, FilePathPattern>("{agent:l} searching {searchPath} recursively using {searchPattern}.", @this.agentDescriptor, d.Name, b);
       // The search runs to the bottom of the directory tree. The result is materialised once, so
       // its count and the later loop see the same files.
@@ -549,7 +549,7 @@ internal static partial class PackageAgentContinuations
     public override FSharpAsync<Unit> Invoke(Unit _arg8)
     {
       @this.state = WorkspacePackageModuleAgentState.NewError(ex);
-      Vallavan.Basis.Typex_ILogger.__n53029882100f748671efe218(@this.Options.logger, ex, "{agent:l} start error.", new object[1] { @this.agentDescriptor });
+      Vallavan.Basis.Typex_ILogger.LogException(@this.Options.logger, ex, "{agent:l} start error.", new object[1] { @this.agentDescriptor });
       // TrySetException is used because the file count may already have been set before the
       // failure. A second SetException would throw.
       bool flag = @this.fileTally.TrySetException(ex);
@@ -591,7 +591,7 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
     {
-      Vallavan.Basis.Typex_OTel.__n700a802be56b8732f79b311e(handleSpan, ex);
+      Vallavan.Basis.Typex_OTel.RecordException(handleSpan, ex);
       // Events already triggered for scanned files are delivered before waiters are faulted.
       FSharpAsync<Unit> a = @this.fileUpdated.FlushAsync;
       return FSharpOption<FSharpAsync<Unit>>.Some(AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
@@ -676,7 +676,7 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
     {
-      Vallavan.Basis.Typex_OTel.__n700a802be56b8732f79b311e(handleSpan, ex);
+      Vallavan.Basis.Typex_OTel.RecordException(handleSpan, ex);
       reply.Fail(ex);
       return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
     }

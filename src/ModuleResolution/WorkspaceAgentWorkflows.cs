@@ -101,7 +101,7 @@ internal static partial class WorkspaceAgentWorkflows
             this.@this.Options.czy.Information<string, FilePath, string>("{agent:l} zero compilation unit files at {path} which corresponds to the physical path {physPath}.", this.@this.agentDescriptor, searchPath, physicalSearchPath == null ? "<not-applicable>" : physicalSearchPath.Value.Name);
             // Writes the file provider's state to the log at Verbose level, so an empty search can
             // be diagnosed.
-            Vallavan.FileSystem.Typex_IFileProvider.__n19d61455a6134ffd6369cd87(this.@this.Options.czu, (ILogger) this.@this.Options.czy, LogEventLevel.Verbose, FSharpOption<string>.Some(this.@this.agentDescriptor));
+            Vallavan.FileSystem.Typex_IFileProvider.LogSummary(this.@this.Options.czu, (ILogger) this.@this.Options.czy, LogEventLevel.Verbose, FSharpOption<string>.Some(this.@this.agentDescriptor));
             this.@this.state = WorkspaceSourceModuleAgentState.Completed;
             this.@this.completion.SetResult((Unit) null);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -216,7 +216,7 @@ internal static partial class WorkspaceAgentWorkflows
             this.@this.progress = this.@this.progress.Increment;
             this.@this.fileUpdated.Trigger(moduleFile, (FSharpOption<TimeSpan>) null);
             FilePath path = this.@this.Options.czv;
-            FSharpOption<FileName> directory = Vallavan.FileSystem.Typex_IFileProvider.__nbb55db4a35ccf957c6a2648b(this.@this.Options.czu, FileName.NewDirectory(path));
+            FSharpOption<FileName> directory = Vallavan.FileSystem.Typex_IFileProvider.TryResolve(this.@this.Options.czu, FileName.NewDirectory(path));
             this.@this.Options.czy.Debug<string, string, FilePathPattern>("{agent:l} searching {searchPath} recursively using {searchPattern}.", this.@this.agentDescriptor, path.Name, WorkspaceFilePatterns.CompilationUnitFilePathPattern);
             FSharpList<FilePath> list = SeqModule.ToList<FilePath>(Vallavan.Workspace.Typex_IFileProvider.ema(this.@this.Options.czu, path, PathRecursionDepth.Bottom, WorkspaceFilePatterns.CompilationUnitFilePathPattern));
             // The total counts the module file itself plus every compilation unit found; the
@@ -323,7 +323,7 @@ internal static partial class WorkspaceAgentWorkflows
         public override FSharpAsync<Unit> Invoke(Unit _arg7)
         {
             this.@this.state = WorkspaceSourceModuleAgentState.NewError(this.ex);
-            Vallavan.Basis.Typex_ILogger.__n53029882100f748671efe218(this.@this.Options.czy, this.ex, "{agent:l} start error.", new object[1]
+            Vallavan.Basis.Typex_ILogger.LogException(this.@this.Options.czy, this.ex, "{agent:l} start error.", new object[1]
             {
                 (object) this.@this.agentDescriptor
             });
@@ -358,7 +358,7 @@ internal static partial class WorkspaceAgentWorkflows
         {
             // The exception is attached to the start activity before recovery runs, because the
             // activity is disposed when the Using scope ends.
-            Vallavan.Basis.Typex_OTel.__n700a802be56b8732f79b311e(this.handleStartSpan, ex);
+            Vallavan.Basis.Typex_OTel.RecordException(this.handleStartSpan, ex);
             var fileUpdated = this.@this.fileUpdated;
             FSharpAsync<Unit> flushAsync = fileUpdated.FlushAsync;
             // On a start failure, pending file update notifications are flushed first, then the
@@ -426,7 +426,7 @@ internal static partial class WorkspaceAgentWorkflows
 
         public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
         {
-            Vallavan.Basis.Typex_OTel.__n700a802be56b8732f79b311e(this.handleStopSpan, ex);
+            Vallavan.Basis.Typex_OTel.RecordException(this.handleStopSpan, ex);
             // Stop failures are reported to the caller through the reply and then swallowed, so
             // the agent's message loop keeps running.
             this.reply.Fail(ex);

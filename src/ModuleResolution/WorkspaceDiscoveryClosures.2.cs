@@ -55,7 +55,7 @@ namespace ModuleResolution
             }
             catch (Exception e)
             {
-                Vallavan.Basis.Typex_OTel.__n700a802be56b8732f79b311e<ChangeModuleStatus>
+                Vallavan.Basis.Typex_OTel.RecordException<ChangeModuleStatus>
                 (
                     span,
                     e,
@@ -64,7 +64,7 @@ namespace ModuleResolution
                         Tuple.Create("status_change", statusChange)
                     }
                 );
-                Vallavan.Basis.Typex_ILogger.__n53029882100f748671efe218
+                Vallavan.Basis.Typex_ILogger.LogException
                 (
                     @this.Options.cyx,
                     e,
@@ -194,7 +194,7 @@ namespace ModuleResolution
                         }
                     }
 
-                    Vallavan.Basis.Typex_OTel.__n51e122f443d5ae05e5787af9<object>
+                    Vallavan.Basis.Typex_OTel.AddEvent<object>
                     (
                         span,
                         "TopMinVersionChanged",
@@ -208,7 +208,7 @@ namespace ModuleResolution
                         moduleRefUpdated.cxk.Value
                     ;
 
-                    Vallavan.Basis.Typex_OTel.__n51e122f443d5ae05e5787af9<object>
+                    Vallavan.Basis.Typex_OTel.AddEvent<object>
                     (
                         span,
                         "ModuleResolved",
@@ -303,7 +303,7 @@ namespace ModuleResolution
             FSharpFunc<RequiredModuleStatus, RequiredModuleStatus> update
         )
         {
-            Vallavan.Basis.Typex_OTel.__nd5598b590e94e0eb360ec94c(span, "module.ref", (object)moduleRef.Name);
+            Vallavan.Basis.Typex_OTel.SetTag(span, "module.ref", (object)moduleRef.Name);
             ApplyModuleStatusUpdate
             (
                 @this,

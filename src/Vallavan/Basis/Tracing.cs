@@ -71,7 +71,7 @@ public static class Typex_OTel {
     public static void AddEvent(Activity span, string name) => span?.AddEvent(new ActivityEvent(name));
 
     /// <summary>Adds an event carrying the tags.</summary>
-    public static void __n51e122f443d5ae05e5787af9<T>(Activity span, string name, IEnumerable<Tuple<string, T>> tags) {
+    public static void AddEvent<T>(Activity span, string name, IEnumerable<Tuple<string, T>> tags) {
         if (span == null) {
             return;
         }
@@ -82,10 +82,10 @@ public static class Typex_OTel {
         span.AddEvent(new ActivityEvent(name, tags: collection));
     }
 
-    public static void AddTags<T>(Activity span, string name, FSharpList<Tuple<string, T>> tags) => __n51e122f443d5ae05e5787af9(span, name, tags);
+    public static void AddTags<T>(Activity span, string name, FSharpList<Tuple<string, T>> tags) => AddEvent(span, name, tags);
 
     /// <summary>Adds an "exception" event (with the extra tags) and marks the activity failed.</summary>
-    public static void __n700a802be56b8732f79b311e<T>(Activity span, Exception ex, IEnumerable<Tuple<string, T>> tags) {
+    public static void RecordException<T>(Activity span, Exception ex, IEnumerable<Tuple<string, T>> tags) {
         if (span == null) {
             return;
         }
@@ -101,23 +101,19 @@ public static class Typex_OTel {
         span.SetStatus(ActivityStatusCode.Error, ex.Message);
     }
 
-    public static void __n700a802be56b8732f79b311e(Activity span, Exception ex) => __n700a802be56b8732f79b311e(span, ex, Array.Empty<Tuple<string, object>>());
+    public static void RecordException(Activity span, Exception ex) => RecordException(span, ex, Array.Empty<Tuple<string, object>>());
 
-    public static void RecordException(Activity span, Exception ex) => __n700a802be56b8732f79b311e(span, ex);
+    public static void SetError(Activity span, Exception ex) => RecordException(span, ex);
 
-    public static void SetError(Activity span, Exception ex) => __n700a802be56b8732f79b311e(span, ex);
-
-    public static void SetException(this Activity span, Exception ex) => __n700a802be56b8732f79b311e(span, ex);
+    public static void SetException(this Activity span, Exception ex) => RecordException(span, ex);
 
     /// <summary>Records a failure that is not an exception object: an event named after it.</summary>
-    public static void AddExceptionEvent(this Activity span, string name, Tuple<string, object>[] tags) => __n51e122f443d5ae05e5787af9(span, name, tags);
+    public static void AddExceptionEvent(this Activity span, string name, Tuple<string, object>[] tags) => AddEvent(span, name, tags);
 
     public static void SetStatus(Activity span, string status) {
         span?.SetTag("status", status);
         span?.SetStatus(ActivityStatusCode.Ok);
     }
-
-    public static void __nd5598b590e94e0eb360ec94c(Activity span, string key, object value) => SetTag(span, key, value);
 }
 
 public static class Typex_ILogger {
@@ -129,8 +125,6 @@ public static class Typex_ILogger {
     public static void logError(ILogger logger, Exception ex, string messageTemplate, object[] propertyValues) => LogException(logger, ex, messageTemplate, propertyValues);
 
     public static void Error(ILogger logger, Exception ex, string messageTemplate, object[] propertyValues) => LogException(logger, ex, messageTemplate, propertyValues);
-
-    public static void __n53029882100f748671efe218(ILogger logger, Exception ex, string messageTemplate, object[] propertyValues) => LogException(logger, ex, messageTemplate, propertyValues);
 }
 
 /// <summary>Builds one log event piece by piece: text, and named values.</summary>

@@ -226,19 +226,6 @@ public static class Typex_IFileProvider {
     public static FSharpOption<long> FileLength(IFileProvider provider, FilePath path) => provider.FileLength(path);
     public static FSharpOption<DateTimeOffset> LastWriteTime(IFileProvider provider, FilePath path) => provider.LastWriteTime(path);
     public static FSharpOption<FileName> TryResolve(IFileProvider provider, FileName name) => provider.TryResolve(name);
-
-    public static void __n19d61455a6134ffd6369cd87(IFileProvider provider, ILogger logger, LogEventLevel level, FSharpOption<string> descriptor) => LogSummary(provider, logger, level, descriptor);
-    public static FSharpOption<FileName> __nbb55db4a35ccf957c6a2648b(IFileProvider provider, FileName name) => TryResolve(provider, name);
-    public static FSharpOption<long> __nfbd9b0094ca513c519107aaa(IFileProvider provider, FilePath path) => FileLength(provider, path);
-}
-
-[CompilationMapping(SourceConstructFlags.Module)]
-public static class Typex_IFileProviderExtensions_2 {
-    /// <summary>The provider restricted to directory.</summary>
-    public static IFileProvider __n3a5012f4d5d9f5099b5aa38e(IFileProvider provider, FilePath directory) => new PathRestrictedFileProvider(provider, directory);
-
-    /// <summary>The physical root of the provider, if it has one.</summary>
-    public static FSharpOption<FilePath> __n1e26dd6c8e24dcc7386f287c(IFileProvider provider) => provider.RootPath;
 }
 
 public static class IFileProviderExtensions3 {

@@ -54,7 +54,7 @@ namespace Vallavan.Graph
                     throw new Exception("Expected a return type when node is of kind type");
                   else
                   {
-                    Typex_CodeGraphWriter.dar(factory.graphWriter, id, EdgeLabel.Type, SemanticAnalysis.__nf8233ba114ac1ba418c43d3d(retOpt.Source.Value), node.bnz);
+                    Typex_CodeGraphWriter.dar(factory.graphWriter, id, EdgeLabel.Type, retOpt.Source.Value.Type, node.bnz);
                     break;
                   }
                 }

@@ -227,7 +227,7 @@ namespace Vallavan.Graph {
           // The permission node is written before the object lookup so that its id can be captured
           // by the linker callback.
           var permissionId = Typex_CodeGraphWriter.dev(graphWriter, pi);
-          var optO = Vallavan.Syntax.Extensions.__n5a1a2272f613571662b09afd(pi);
+          var optO = Vallavan.Syntax.Extensions.TryPermissionObject(pi);
           // A null option means the permission names no object. In that case the permission node
           // still exists but has no object edge.
           if (optO != null) {

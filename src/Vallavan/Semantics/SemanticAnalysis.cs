@@ -856,8 +856,5 @@ namespace Vallavan.Semantics
         };
 
         public static Identifier procedureIdentifier(ProcedureDeclaration p) => procedureDeclaratorToIdentifier(p);
-
-        /// <summary>The type of a return value, the source of the typed edge the code graph writes for it.</summary>
-        public static TypeDefinition __nf8233ba114ac1ba418c43d3d(ReturnType r) => r.Type;
     }
 }

@@ -164,7 +164,7 @@ namespace Vallavan.Syntax
                 : null;
 
         /// <summary>The object a permission names; none for a wildcard permission.</summary>
-        public static FSharpOption<ObjectReference> __n5a1a2272f613571662b09afd(PermissionInfo pi) =>
+        public static FSharpOption<ObjectReference> TryPermissionObject(PermissionInfo pi) =>
             pi.Object == null ? null : FSharpOption<ObjectReference>.Some(new ObjectReference(pi.ObjectType, pi.Object.Value));
     }
 }

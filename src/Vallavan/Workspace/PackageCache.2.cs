@@ -28,7 +28,7 @@ public static partial class PackageCache
     /// <summary>A mutable progress shared between the extraction and its progress reporter.</summary>
     internal sealed class ProgressCell
     {
-        public ProgressIndex __n2098b98d10a868cb929947c5;
+        public ProgressIndex Progress;
     }
 
     internal sealed partial class ExtractionProgressReporter
@@ -47,7 +47,7 @@ public static partial class PackageCache
 
     /// <summary>Logs how far an extraction of total files has come.</summary>
     internal static void dwb(ILogger logger, uint total, ProgressCell progress, FSharpOption<string> label) =>
-        logger.Information("{label:l} {index} of {total} files.", label == null ? "Extracting package:" : label.Value, progress.__n2098b98d10a868cb929947c5.Index, total);
+        logger.Information("{label:l} {index} of {total} files.", label == null ? "Extracting package:" : label.Value, progress.Progress.Index, total);
 
     /// <summary>
     /// Completes a step after its compensation ran: the step's outcome, unless the compensation
@@ -200,7 +200,7 @@ public static partial class PackageCache
             var entries = archive.archive.Entries
                 .Where(e => !e.FullName.EndsWith('/') && (showMyCode || !e.FullName.EndsWith(".al", StringComparison.OrdinalIgnoreCase)))
                 .ToList();
-            var cell = new ProgressCell { __n2098b98d10a868cb929947c5 = new ProgressIndex(0, FSharpValueOption<uint>.NewValueSome((uint)entries.Count)) };
+            var cell = new ProgressCell { Progress = new ProgressIndex(0, FSharpValueOption<uint>.NewValueSome((uint)entries.Count)) };
             var reporter = new ExtractionProgressReporter(cell, logger, (uint)entries.Count);
             var symbolFileWritten = new FSharpRef<bool>(false);
             using (new Timer(reporter.Invoke, null, TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(2)))
@@ -208,8 +208,8 @@ public static partial class PackageCache
                 foreach (ZipArchiveEntry entry in entries)
                 {
                     await FSharpAsync.StartAsTask(extractEntryAsync(fs, targetDirectory, entry, showMyCode, progress, logger, symbolFileWritten, ct), null, ct);
-                    cell.__n2098b98d10a868cb929947c5 = cell.__n2098b98d10a868cb929947c5.Increment;
-                    await FSharpAsync.StartAsTask(progress.Invoke(PackageCacheProcessingStatus.NewExtractingPackageFile(entry.FullName, cell.__n2098b98d10a868cb929947c5)), null, ct);
+                    cell.Progress = cell.Progress.Increment;
+                    await FSharpAsync.StartAsTask(progress.Invoke(PackageCacheProcessingStatus.NewExtractingPackageFile(entry.FullName, cell.Progress)), null, ct);
                 }
             }
             return await writeCommitAsync(fs, targetDirectory, signature, ct);

@@ -23,7 +23,7 @@ public static partial class PackageCache
         {
             // Once the extraction has completed, a late progress tick must not report again, so
             // this returns before reporting.
-            if (packageExtractionProgress.__n2098b98d10a868cb929947c5.HasCompleted)
+            if (packageExtractionProgress.Progress.HasCompleted)
             {
                 return;
             }
@@ -252,7 +252,7 @@ public static partial class PackageCache
             symbolFileWritten.contents = true;
             // The split reads and writes through the provider returned for the target directory,
             // not through the outer provider.
-            global::Vallavan.FileSystem.IFileProvider targetFileProvider = global::Vallavan.FileSystem.Typex_IFileProviderExtensions_2.__n3a5012f4d5d9f5099b5aa38e(this.targetFileProvider, targetDirectory);
+            global::Vallavan.FileSystem.IFileProvider targetFileProvider = new global::Vallavan.FileSystem.PathRestrictedFileProvider(this.targetFileProvider, targetDirectory);
             // The file name must match the name the symbol reference entry was written under, or
             // the split will not find the file. The true argument is passed on every call from
             // this path.

@@ -40,7 +40,7 @@ public sealed class PackageCacheModuleAgent : ChannelAgent<PackageCacheModuleAge
         };
         module = initialState is InitialPackageCacheModuleState.PackageFile { item.Module: { } m } ? m.Value : null;
         agentDescriptor = $"PackageCacheModuleAgent[{options.LocalPath.LastName}]";
-        FileProvider = Typex_IFileProviderExtensions_2.__n3a5012f4d5d9f5099b5aa38e(options.FileSystem, options.LocalPath);
+        FileProvider = new PathRestrictedFileProvider(options.FileSystem, options.LocalPath);
     }
 
     public static IPackageCacheModuleAgent New(InitialPackageCacheModuleState initialState) => new PackageCacheModuleAgent(initialState);

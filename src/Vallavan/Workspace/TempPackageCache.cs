@@ -37,7 +37,7 @@ public sealed class AccessControlTokenSource {
 
 public static class Typex_AccessControlTokenSource {
     /// <summary>Takes back every access granted by source.</summary>
-    public static void __ne630c1ff37a81c089a522eac(AccessControlTokenSource source) => source.Release();
+    public static void Release(AccessControlTokenSource source) => source.Release();
 }
 
 public static class TempPackageCache {
@@ -76,7 +76,7 @@ public sealed class TempPackageCacheHelper : IAsyncDisposable {
     bool Keep { get; init; }
 
     public async ValueTask DisposeAsync() {
-        Typex_AccessControlTokenSource.__ne630c1ff37a81c089a522eac(AccessControl);
+        Typex_AccessControlTokenSource.Release(AccessControl);
         await ((PackageCacheAgent)Agent).DisposeAsync();
         DeleteFolder();
     }

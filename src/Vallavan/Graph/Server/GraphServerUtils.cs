@@ -102,7 +102,7 @@ namespace Vallavan.Graph.Server
 					var graphFileComputation = FSharpAsync.AwaitTask(translatorTask);
 					return DefaultAsyncBuilder.Bind(graphFileComputation, FSharpFunc<WorkspaceCodeGraphIndex, FSharpAsync<GraphServerServiceActivationData>>.FromConverter(workspaceGraphIndex => {
 						var fileScope = (IWorkspaceFileScope)options.bsn;
-						var providerRootPath = Typex_IFileProviderExtensions_2.__n1e26dd6c8e24dcc7386f287c(fileScope.FileProvider);
+						var providerRootPath = fileScope.FileProvider.RootPath;
 						// Prefers the file provider's root path when it has one, and otherwise
 						// falls back to the scope's own path; the workspace name is taken from
 						// whichever is chosen.
