@@ -79,12 +79,6 @@ namespace Vallavan.Syntax
         }
     }
 
-    public static class Typex_AdamsSemantics { }
-
-    public static class Typex_AdamsSyntax { }
-
-    public static class Typex_SyntaxNodes { }
-
     /// <summary>Where an extension adds or moves elements: addafter/addbefore/addfirst/addlast, moveafter/….</summary>
     public sealed class Positioning
     {

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
 using Microsoft.FSharp.Core;
-using Jolt = Microsoft.FSharp.Core.ExtraTopLevelOperators;
 using System.Collections.Generic;
 using System;
 using Microsoft.FSharp.Collections;
@@ -133,13 +132,13 @@ namespace Vallavan.Workspace
         [SpecialName]
         [DebuggerNonUserCode]
         internal object __DebugDisplay() {
-            return Jolt.PrintFormatToString(
+            return ExtraTopLevelOperators.PrintFormatToString(
                 new Str("%+0.8A")
             ).Invoke(this);
         }
 
         public override string ToString() {
-            return Jolt.PrintFormatToString(
+            return ExtraTopLevelOperators.PrintFormatToString(
                 new Str("%+A")
             ).Invoke(this);
         }

@@ -10,7 +10,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Agent = Vallavan.Basis.Agent;
-using Jolt = Microsoft.FSharp.Core.ExtraTopLevelOperators;
 using Seq = System.Collections.Generic.IEnumerable<object>;
 using Tasks = System.Threading.Tasks;
 namespace Vallavan.Workspace;
@@ -50,7 +49,7 @@ Agent.IAgentProtocol<WorkspaceSourceModuleAgentMessage>
     /// Without the Delay, body() would run at construction time.
     /// </summary>
     static FSharpAsync<T> Defer<T>(Func<Task<T>> body) =>
-        Jolt.DefaultAsyncBuilder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<T>>(_ => FSharpAsync.AwaitTask(body())));
+        ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<T>>(_ => FSharpAsync.AwaitTask(body())));
 
     /// <summary>
     /// Every message is first gated by state.CanProcess. A message not allowed in the current state
