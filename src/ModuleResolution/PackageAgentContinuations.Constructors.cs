@@ -14,7 +14,7 @@ using Vallavan.Workspace;
 
 namespace ModuleResolution;
 
-// Constructors of the closures in Workspace.fs.cs: their fields, in declaration order.
+// Constructors of the closures in PackageAgentContinuations.cs: their fields, in declaration order.
 internal static partial class PackageAgentContinuations
 {
 	partial class TranslationsLoadedContinuation
