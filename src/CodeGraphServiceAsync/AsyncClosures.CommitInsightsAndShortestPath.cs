@@ -246,7 +246,7 @@ namespace CodeGraphServiceAsync
         System.Threading.Channels.Channel<int> channel = System.Threading.Channels.Channel.CreateUnbounded<int>();
         // The requested detail is capped by the activation data before the query, so a caller
         // cannot ask for more detail than the active service allows.
-        Vallavan.Graph.CodeGraphDetail limitedDetail = @this.activationData.Value.bst.Limit(detail);
+        Vallavan.Graph.CodeGraphDetail limitedDetail = @this.activationData.Value.detail.Limit(detail);
         FSharp.Control.IAsyncEnumerable<int> shortestPath = @this.graphClient.Value.GetShortestPathAsync(fromNode, toNode, limitedDetail);
         Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> startWriting, writeAll;
         FSharp.Control.IAsyncEnumerable<int> cancelablePath;

@@ -44,7 +44,7 @@ static partial class AsyncClosures
         {
             CodeGraphServiceStatusAssertionException.Assert(CodeGraphStatus.Active, @this.status.bsm);
             FSharpOption<int> objectNodeId = baseObjectSymbol == null ? null
-                : FSharpOption<int>.Some(@this.activationData.Value.bsu.ObjectNodes[baseObjectSymbol.Value]);
+                : FSharpOption<int>.Some(@this.activationData.Value.workspaceGraphIndex.ObjectNodes[baseObjectSymbol.Value]);
             FSharpAsync<ImmediateInsights> insights = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new FindImmediateInsightsStart(@this, objectNodeId));
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(insights, FuncConvert.FromFunc<ImmediateInsights, FSharpAsync<Unit>>(result => {
                 reply.Ok(result);

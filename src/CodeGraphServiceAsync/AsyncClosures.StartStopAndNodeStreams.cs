@@ -356,7 +356,7 @@ internal static partial class AsyncClosures
       // The requested detail is passed through Limit on the activation data before it goes into
       // the query, so the query may use less detail than was asked for.
       Vallavan.Graph.CodeGraphDetail codeGraphDetail =
-        @this.activationData.Value.bst.Limit(detail);
+        @this.activationData.Value.detail.Limit(detail);
       
       string query =
         Vallavan.Graph.Sparql.SparqlQueries.getFlowsSparql(originNodeId, direction, limit, codeGraphDetail);

@@ -172,7 +172,7 @@ internal static partial class AsyncClosures {
         // waiting for it. It runs under a token source linked to the activation's cancellation
         // token, so cancelling the start also cancels the analysis. Both the task and the source
         // are kept on the service so a later step can await or cancel it.
-        System.Threading.Tasks.Task<System.Collections.Immutable.ImmutableArray<global::Vallavan.Graph.CommitAnalysisResult>> analysisTask = Microsoft.FSharp.Control.FSharpAsync.StartAsTask<System.Collections.Immutable.ImmutableArray<global::Vallavan.Graph.CommitAnalysisResult>>(global::Vallavan.Graph.Server.GraphServerUtils.commitAnalysisAsync(sparqlClient, newActivationData.bsu), null, Microsoft.FSharp.Core.FSharpOption<System.Threading.CancellationToken>.Some(analysisCancellation.Token));
+        System.Threading.Tasks.Task<System.Collections.Immutable.ImmutableArray<global::Vallavan.Graph.CommitAnalysisResult>> analysisTask = Microsoft.FSharp.Control.FSharpAsync.StartAsTask<System.Collections.Immutable.ImmutableArray<global::Vallavan.Graph.CommitAnalysisResult>>(global::Vallavan.Graph.Server.GraphServerUtils.commitAnalysisAsync(sparqlClient, newActivationData.workspaceGraphIndex), null, Microsoft.FSharp.Core.FSharpOption<System.Threading.CancellationToken>.Some(analysisCancellation.Token));
         service.commitAnalysis = Microsoft.FSharp.Core.FSharpOption<System.Tuple<System.Threading.Tasks.Task<System.Collections.Immutable.ImmutableArray<global::Vallavan.Graph.CommitAnalysisResult>>, System.Threading.CancellationTokenSource>>.Some(new System.Tuple<System.Threading.Tasks.Task<System.Collections.Immutable.ImmutableArray<global::Vallavan.Graph.CommitAnalysisResult>>, System.Threading.CancellationTokenSource>(analysisTask, analysisCancellation));
         // Active is set only after the process token, both clients and the analysis task are in
         // place. An observer that sees Active can therefore rely on sparqlClient, graphClient and
@@ -217,7 +217,7 @@ internal static partial class AsyncClosures {
         // System.Progress posts each report to the synchronization context captured when it is
         // constructed, so reports may arrive after the step that raised them has finished.
         System.Progress<global::Vallavan.Basis.ProgressInfo> activatingProgress = new System.Progress<global::Vallavan.Basis.ProgressInfo>(new System.Action<global::Vallavan.Basis.ProgressInfo>(new AsyncClosures.ActivatingProgressForwarder(progress).Invoke));
-        Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Basis.ProcessToken> activation = global::Vallavan.Graph.Server.GraphServerUtils.activateAsync(newConfiguration, @this.options.bsq, activatingProgress, @this.logger);
+        Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Basis.ProcessToken> activation = global::Vallavan.Graph.Server.GraphServerUtils.activateAsync(newConfiguration, @this.options.ServerSettings, activatingProgress, @this.logger);
         return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new AsyncClosures.BindProcessTokenAsync(@this, reply, cancellationToken, newActivationData, activation));
       }
       
@@ -251,7 +251,7 @@ internal static partial class AsyncClosures {
         // The activation data is stored before configuration is created, so shutdown after a later
         // failure can see what was prepared.
         @this.activationData = Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Graph.Server.GraphServerServiceActivationData>.Some(newActivationData);
-        Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Graph.Server.GraphServerConfiguration> createConfiguration = global::Vallavan.Graph.Server.GraphServerUtils.createConfigurationAsync(@this.serviceId, newActivationData.bsx, @this.options.bsp, configProgress, @this.logger);
+        Microsoft.FSharp.Control.FSharpAsync<global::Vallavan.Graph.Server.GraphServerConfiguration> createConfiguration = global::Vallavan.Graph.Server.GraphServerUtils.createConfigurationAsync(@this.serviceId, newActivationData.graphData, @this.options.LoaderSettings, configProgress, @this.logger);
         return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new AsyncClosures.BindConfigurationAsync(@this, reply, progress, cancellationToken, newActivationData, createConfiguration));
       }
       

@@ -36,11 +36,6 @@ namespace Vallavan.Graph.Server
         public FSharpOption<JavaRuntimeSettings> LoaderSettings { get; }
         public FSharpOption<JavaRuntimeSettings> ServerSettings { get; }
         public ILogger Logger { get; }
-
-        public IWorkspaceAgent bsn => Workspace;
-        public WorkspaceSymbolIndex bso => Symbols;
-        public FSharpOption<JavaRuntimeSettings> bsp => LoaderSettings;
-        public FSharpOption<JavaRuntimeSettings> bsq => ServerSettings;
     }
 
     /// <summary>Where the graph comes from: Turtle files still to be loaded, or a server folder
@@ -97,10 +92,6 @@ namespace Vallavan.Graph.Server
             this.serverSettings = serverSettings;
             this.graphData = graphData;
         }
-
-        public CodeGraphDetail bst => detail;
-        public WorkspaceCodeGraphIndex bsu => workspaceGraphIndex;
-        public GraphServerServiceActivationGraphData bsx => graphData;
     }
 
     /// <summary>The server of one service: its program, its database folder, dataset and port.</summary>

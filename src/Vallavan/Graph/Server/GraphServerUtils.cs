@@ -96,18 +96,18 @@ namespace Vallavan.Graph.Server
 					// Uses twice the processor count minus one as the worker bound; on an 8-core
 					// machine that gives 15. The uint arithmetic relies on ProcessorCount being at
 					// least 1, so it never underflows.
-					var translatorOptions = new TurtleUtils.Options(detailOptions, options.bso, triplePath, true, FSharpOption<CodeGraphCounter>.Some(counter), 2, 2u * (uint)Environment.ProcessorCount - 1u, false, FSharpOption<SuperEdgeMaterialization>.Some(SuperEdgeMaterialization.GraphAsserted), progress, cancellationToken, logger);
+					var translatorOptions = new TurtleUtils.Options(detailOptions, options.Symbols, triplePath, true, FSharpOption<CodeGraphCounter>.Some(counter), 2, 2u * (uint)Environment.ProcessorCount - 1u, false, FSharpOption<SuperEdgeMaterialization>.Some(SuperEdgeMaterialization.GraphAsserted), progress, cancellationToken, logger);
 					var translatorTask = TurtleUtils.buildFilesAsync(translatorOptions);
 					logger.Debug("Waiting for translator to complete...");
 					var graphFileComputation = FSharpAsync.AwaitTask(translatorTask);
 					return DefaultAsyncBuilder.Bind(graphFileComputation, FSharpFunc<WorkspaceCodeGraphIndex, FSharpAsync<GraphServerServiceActivationData>>.FromConverter(workspaceGraphIndex => {
-						var fileScope = (IWorkspaceFileScope)options.bsn;
+						var fileScope = (IWorkspaceFileScope)options.Workspace;
 						var providerRootPath = fileScope.FileProvider.RootPath;
 						// Prefers the file provider's root path when it has one, and otherwise
 						// falls back to the scope's own path; the workspace name is taken from
 						// whichever is chosen.
 						var workspacePath = providerRootPath != null ? providerRootPath.Value : fileScope.Path;
-						var activationOptions = new GraphServerServiceActivationData(workspacePath.Name, detail, workspaceGraphIndex, options.bsp, options.bsq, GraphServerServiceActivationGraphData.NewTriples(triplePath));
+						var activationOptions = new GraphServerServiceActivationData(workspacePath.Name, detail, workspaceGraphIndex, options.LoaderSettings, options.ServerSettings, GraphServerServiceActivationGraphData.NewTriples(triplePath));
 						return DefaultAsyncBuilder.Return(activationOptions);
 					}));
 				}))));
