@@ -240,7 +240,7 @@ namespace CodeGraphServiceAsync
         // The stream is only opened while the service is Active; the assertion throws before any
         // channel or child work exists, so a failure here leaves nothing running and reaches the
         // caller through the surrounding error handler.
-        Vallavan.Graph.CodeGraphServiceStatusAssertionException.Assert(expected, status.bsm);
+        Vallavan.Graph.CodeGraphServiceStatusAssertionException.Assert(expected, status.Current);
         // Unbounded, so the child writer never blocks on a slow reader; a reader that stops
         // draining lets ids accumulate in memory until the path ends or the stop token fires.
         System.Threading.Channels.Channel<int> channel = System.Threading.Channels.Channel.CreateUnbounded<int>();

@@ -110,7 +110,7 @@ namespace CodeGraphServiceAsync
             {
                 // Checked before any channel or search is created, so an inactive service throws
                 // without starting background work.
-                CodeGraphServiceStatusAssertionException.Assert(CodeGraphStatus.Active, @this.status.bsm);
+                CodeGraphServiceStatusAssertionException.Assert(CodeGraphStatus.Active, @this.status.Current);
                 // Unbounded, so the pump never waits on a slow reader; unread steps accumulate in
                 // memory until the reader drains them or stops.
                 var replyChannel = Channel.CreateUnbounded<GraphSearchStep>();

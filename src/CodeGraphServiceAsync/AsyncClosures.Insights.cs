@@ -42,7 +42,7 @@ static partial class AsyncClosures
 
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
-            CodeGraphServiceStatusAssertionException.Assert(CodeGraphStatus.Active, @this.status.bsm);
+            CodeGraphServiceStatusAssertionException.Assert(CodeGraphStatus.Active, @this.status.Current);
             FSharpOption<int> objectNodeId = baseObjectSymbol == null ? null
                 : FSharpOption<int>.Some(@this.activationData.Value.workspaceGraphIndex.ObjectNodes[baseObjectSymbol.Value]);
             FSharpAsync<ImmediateInsights> insights = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new FindImmediateInsightsStart(@this, objectNodeId));

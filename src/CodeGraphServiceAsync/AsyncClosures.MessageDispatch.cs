@@ -23,7 +23,7 @@ namespace CodeGraphServiceAsync
                 // This is checked before the channel and writer exist. A service that is not
                 // Active therefore fails the reply through FailReplyOnError2 without starting any
                 // work.
-                Vallavan.Graph.CodeGraphServiceStatusAssertionException.Assert(codeGraphStatus, codeGraphStatusRelay.bsm);
+                Vallavan.Graph.CodeGraphServiceStatusAssertionException.Assert(codeGraphStatus, codeGraphStatusRelay.Current);
                 // The channel is unbounded, so the writer never waits on a slow reader. A reader
                 // that stops consuming lets items pile up in memory until the source ends or the
                 // stop token fires.
@@ -170,7 +170,7 @@ namespace CodeGraphServiceAsync
                 Vallavan.Graph.CodeGraphStatus codeGraphStatus = Vallavan.Graph.CodeGraphStatus.Active;
                 // This is asserted before the SPARQL client is touched, so an inactive service
                 // fails the reply instead of running the query.
-                Vallavan.Graph.CodeGraphServiceStatusAssertionException.Assert(codeGraphStatus, codeGraphStatusRelay.bsm);
+                Vallavan.Graph.CodeGraphServiceStatusAssertionException.Assert(codeGraphStatus, codeGraphStatusRelay.Current);
                 Vallavan.Graph.Server.SparqlHttpClient client = @this.sparqlClient.Value;
                 FSharpAsync<Unit> completion = Vallavan.Basis.Agent.ReplyModule.completeAsync<Vallavan.Graph.Sparql.SparqlResultsStream>(reply, client.ExecuteQueryAsync(query, accept));
                 // As with the usage stream, the query runs as a detached child. The handler

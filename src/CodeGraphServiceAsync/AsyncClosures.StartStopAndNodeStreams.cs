@@ -142,7 +142,7 @@ internal static partial class AsyncClosures
       
       // Deactivation is allowed only from Active; otherwise the assertion throws before the status
       // is changed to Deactivating, so a service in another state keeps that state.
-      Vallavan.Graph.CodeGraphServiceStatusAssertionException.Assert(b, codeGraphStatus.bsm);
+      Vallavan.Graph.CodeGraphServiceStatusAssertionException.Assert(b, codeGraphStatus.Current);
       
       // Deactivating is set before the reset work starts so that other requests asserting Active
       // are refused while the reset is running.
@@ -347,7 +347,7 @@ internal static partial class AsyncClosures
       Vallavan.Graph.CodeGraphStatus b = Vallavan.Graph.CodeGraphStatus.Active;
       
       // Nothing is created or queried unless the service is Active; the assertion throws first.
-      Vallavan.Graph.CodeGraphServiceStatusAssertionException.Assert(b, codeGraphStatus.bsm);
+      Vallavan.Graph.CodeGraphServiceStatusAssertionException.Assert(b, codeGraphStatus.Current);
       
       // The channel is unbounded, so the writer never waits on a slow reader; every unread id
       // stays in memory until it is read.
@@ -529,7 +529,7 @@ internal static partial class AsyncClosures
       
       // The Active check comes before the paths stream and channel are created, so a refused
       // request creates neither.
-      Vallavan.Graph.CodeGraphServiceStatusAssertionException.Assert(b, codeGraphStatus.bsm);
+      Vallavan.Graph.CodeGraphServiceStatusAssertionException.Assert(b, codeGraphStatus.Current);
       
       FSharp.Control.IAsyncEnumerable<Vallavan.Graph.GraphNodePath> pathsAsyncSeq =
         @this.graphClient.Value.GetNodePathsAsync(nodeStream);

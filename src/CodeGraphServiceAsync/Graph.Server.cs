@@ -367,7 +367,7 @@ internal static partial class AsyncClosures {
         global::Vallavan.Graph.CodeGraphStatus expected = global::Vallavan.Graph.CodeGraphStatus.Inactive;
         // Starting is allowed only from Inactive. Any other state throws before any field or
         // status is changed.
-        global::Vallavan.Graph.CodeGraphServiceStatusAssertionException.Assert(expected, statusRelay.bsm);
+        global::Vallavan.Graph.CodeGraphServiceStatusAssertionException.Assert(expected, statusRelay.Current);
         // Cancelling the start runs the shutdown routine synchronously on the cancelling thread,
         // with no error attached. The registration is disposed through Using once the body
         // completes, so a cancel that comes after a normal finish does not trigger it.

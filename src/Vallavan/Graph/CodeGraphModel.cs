@@ -125,7 +125,6 @@ namespace Vallavan.Graph
         private ImmutableList<Exception> exceptions = ImmutableList<Exception>.Empty;
 
         public CodeGraphStatus Current => (CodeGraphStatus)Volatile.Read(ref current);
-        public CodeGraphStatus bsm => Current;
         public CodeGraphStatus status => Current;
         public CodeGraphStatus hostStatus => Current;
 

@@ -192,7 +192,7 @@ namespace Vallavan.Graph
                 {
                     LanguagePrimitives.IntrinsicFunctions.FailInit();
                 }
-                return this.status.bsm;
+                return this.status.Current;
             }
         }
         event FSharpHandler<CodeGraphStatusChangedEvent> ICodeGraphService.StatusChanged
