@@ -16,7 +16,7 @@ namespace CodeGraphServiceAsync
       public override Microsoft.FSharp.Control.FSharpAsync<ImmediateInsights> Invoke(Microsoft.FSharp.Core.Unit unitVar)
       {
         Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> copyPropagated;
-        System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<int, System.Collections.Frozen.FrozenSet<RelativeImmediateInsight>>> regularPropagated = regularInsights.bqp;
+        System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<int, System.Collections.Frozen.FrozenSet<RelativeImmediateInsight>>> regularPropagated = regularInsights.Insights;
         // Every regular insight entry is copied into the shared propagated map before commit
         // analysis runs; the chain below binds this loop first, so analysis always sees the
         // regular insights already in place.
@@ -72,7 +72,7 @@ namespace CodeGraphServiceAsync
         System.Collections.Generic.HashSet<int> nodes = new();
         System.Collections.Generic.Dictionary<int, System.Collections.Generic.HashSet<RelativeImmediateInsight>> propagated = new();
         Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> collectNodes;
-        System.Collections.Generic.IEnumerable<int> nodeIds = regularInsights.bqq;
+        System.Collections.Generic.IEnumerable<int> nodeIds = regularInsights.Nodes;
         // Node ids from the regular insights are gathered into the fresh set first; the merge step
         // reads this set, so the bind order must stay collect-then-merge.
         collectNodes = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.For<int>(nodeIds, new AsyncClosures.CollectNodeId(nodes));

@@ -463,9 +463,6 @@ namespace Vallavan.Graph
 
         public FrozenSet<int> Nodes { get; }
         public FrozenDictionary<int, FrozenSet<RelativeImmediateInsight>> Insights { get; }
-
-        public IEnumerable<KeyValuePair<int, FrozenSet<RelativeImmediateInsight>>> bqp => Insights;
-        public IEnumerable<int> bqq => Nodes;
     }
 
     /// <summary>A commit found by the commit analysis: the committing object, when, the method
