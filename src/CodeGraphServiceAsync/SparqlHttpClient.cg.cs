@@ -264,11 +264,11 @@ namespace CodeGraphServiceAsync {
         // None, the serializer's defaults apply.
         if (serializerOptions != null) {
           var serializerOptions = this.serializerOptions;
-          // Rows are read lazily from sparqlStream.bpv as the sequence is enumerated, and the
+          // Rows are read lazily from sparqlStream.Body as the sequence is enumerated, and the
           // token stops the read.
-          asyncEnumerable = JsonSerializer.DeserializeAsyncEnumerable<TResult>(sparqlStream.bpv, serializerOptions.Value, cancellationToken);
+          asyncEnumerable = JsonSerializer.DeserializeAsyncEnumerable<TResult>(sparqlStream.Body, serializerOptions.Value, cancellationToken);
         }
-        else asyncEnumerable = JsonSerializer.DeserializeAsyncEnumerable<TResult>(sparqlStream.bpv, default(JsonSerializerOptions), 
+        else asyncEnumerable = JsonSerializer.DeserializeAsyncEnumerable<TResult>(sparqlStream.Body, default(JsonSerializerOptions), 
                                                                                   cancellationToken);
         // Adapts the BCL async enumerable to an AsyncSeq so it can be combined with the bind and
         // using steps around it.

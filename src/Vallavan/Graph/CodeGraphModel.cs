@@ -500,17 +500,17 @@ namespace Vallavan.Graph.Sparql
         public SparqlResultsStream(HttpResponseMessage response, Stream body)
         {
             this.response = response;
-            bpv = body;
+            this.body = body;
         }
 
         internal readonly HttpResponseMessage response;
-        public readonly Stream bpv;
+        public readonly Stream body;
 
-        public Stream Body => bpv;
+        public Stream Body => body;
 
         public void Dispose()
         {
-            bpv.Dispose();
+            body.Dispose();
             response?.Dispose();
         }
     }

@@ -113,7 +113,7 @@ namespace Vallavan.Graph.Sparql
     {
         /// <summary>The results of an application/sparql-results+json answer, in order.</summary>
         public static global::FSharp.Control.IAsyncEnumerable<SparqlResult> parseResultSetAsync(SparqlResultsStream stream) =>
-            Vallavan.Basis.AsyncSeq.ofAsyncEnum(Parse(stream.bpv));
+            Vallavan.Basis.AsyncSeq.ofAsyncEnum(Parse(stream.Body));
 
         private static async IAsyncEnumerable<SparqlResult> Parse(Stream body, [EnumeratorCancellation] CancellationToken cancellationToken = default)
         {
