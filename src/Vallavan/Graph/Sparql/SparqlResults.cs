@@ -219,7 +219,6 @@ namespace Vallavan.Graph.Sparql
             }
 
             public string Text { get; }
-            public string bqd => Text;
         }
 
         /// <summary>Per Commit invocation: the procedure it is in and the object nodes holding that
