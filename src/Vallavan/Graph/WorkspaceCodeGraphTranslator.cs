@@ -22,10 +22,10 @@ public sealed record WorkspaceCodeGraphTranslatorProgress(int Translated, int To
 
 /// <summary>
 /// What the translation of a workspace leaves: the graph node of each translated object (by symbol)
-/// and back (bon: node to object symbol), and per object its declarations and its fields' table
+/// and back (ObjectSymbols: node to object symbol), and per object its declarations and its fields' table
 /// relations (by the start of the declaring name).
 /// </summary>
-public sealed partial record WorkspaceCodeGraphIndex(IReadOnlyDictionary<int, int> ObjectNodes, IReadOnlyDictionary<int, int> bon,
+public sealed partial record WorkspaceCodeGraphIndex(IReadOnlyDictionary<int, int> ObjectNodes, IReadOnlyDictionary<int, int> ObjectSymbols,
     IReadOnlyDictionary<int, IReadOnlyDictionary<int, int>> Declarations,
     IReadOnlyDictionary<int, IReadOnlyDictionary<int, FSharpList<TableRelation>>> TableRelations);
 

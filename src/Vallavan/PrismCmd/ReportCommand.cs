@@ -185,7 +185,7 @@ namespace Vallavan.PrismCmd
             foreach (var (symbol, objectNode) in graph.ObjectNodes)
             {
                 owner[objectNode] = symbol;
-                Visit(objectNode, edges, n => !graph.bon.ContainsKey(n) && (!declarations.TryGetValue(n, out var d) || d.Symbol == symbol), n => owner[n] = symbol, n => owner[n] >= 0);
+                Visit(objectNode, edges, n => !graph.ObjectSymbols.ContainsKey(n) && (!declarations.TryGetValue(n, out var d) || d.Symbol == symbol), n => owner[n] = symbol, n => owner[n] >= 0);
             }
             for (int node = 0; node < recorder.Labels.Count; node++)
                 if (recorder.Labels[node] is NodeLabel.Procedure or NodeLabel.Trigger && owner[node] >= 0)
@@ -198,7 +198,7 @@ namespace Vallavan.PrismCmd
             foreach (var (from, label, to) in recorder.Edges)
             {
                 int source = owner[from];
-                int target = graph.bon.TryGetValue(to, out int o) ? o : declarations.TryGetValue(to, out var d) ? d.Symbol : owner[to];
+                int target = graph.ObjectSymbols.TryGetValue(to, out int o) ? o : declarations.TryGetValue(to, out var d) ? d.Symbol : owner[to];
                 if (source < 0 || target < 0)
                     continue;
                 if (source != target || (label == EdgeLabel.Reference && recorder.Labels[from] == NodeLabel.Invocation))

@@ -200,7 +200,7 @@ namespace Vallavan.Graph.Server
 		public static FSharpAsync<ImmutableArray<CommitAnalysisResult>> commitAnalysisAsync(SparqlHttpClient sparqlClient, WorkspaceCodeGraphIndex graphIndex) =>
 			DefaultAsyncBuilder.Delay(FSharpFunc<Unit, FSharpAsync<ImmutableArray<CommitAnalysisResult>>>.FromConverter(unitVar => {
 				var sparql = SparqlQueries.proceduralCommitsQuery.Text;
-				var nodeIdToObjectSymbol = graphIndex.bon;
+				var nodeIdToObjectSymbol = graphIndex.ObjectSymbols;
 				// The builder is shared by the iteration callback. This is fine only while the
 				// async sequence invokes it one item at a time.
 				var builder = ImmutableArray.CreateBuilder<CommitAnalysisResult>(100);

@@ -257,7 +257,7 @@ namespace Vallavan.Graph
             }
             nodeId = id.Value;
             int node = nodeId;
-            int symbol = index.bon.TryGetValue(node, out int s) ? s
+            int symbol = index.ObjectSymbols.TryGetValue(node, out int s) ? s
                 : index.Declarations.Where(d => d.Value.Values.Contains(node)).Select(d => d.Key).FirstOrDefault();
             if (index.ObjectNodes.TryGetValue(symbol, out int objectNode))
             {
