@@ -311,7 +311,7 @@ namespace CodeGraphServiceAsync
       internal SparqlNodeToIdSeq() { }
       public override FSharp.Control.IAsyncEnumerable<int> Invoke(Vallavan.Graph.JsonShapes.Node tempResult)
       {
-        string nodeUri = tempResult.byl;
+        string nodeUri = tempResult.NodeUri;
         Microsoft.FSharp.Core.FSharpValueOption<int> nodeId = RdfUriActivePatterns.dip(nodeUri);
         // Tag 1 is the value-option case carrying an id; anything else means the URI did not match
         // the node-id pattern.

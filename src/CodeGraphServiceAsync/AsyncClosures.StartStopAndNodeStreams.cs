@@ -221,14 +221,14 @@ internal static partial class AsyncClosures
     
     public override FSharp.Control.IAsyncEnumerable<int> Invoke(Vallavan.Graph.JsonShapes.Flow tempResult)
     {
-      // A row with both a node id in byf and a label in byg yields the id alone; the label is
+      // A row with both a node id in NodeUri and a label in LabelUri yields the id alone; the label is
       // matched but not used.
-      FSharpValueOption<int> b = Vallavan.Graph.Rdf.RdfUriActivePatterns.dip(tempResult.byf);
+      FSharpValueOption<int> b = Vallavan.Graph.Rdf.RdfUriActivePatterns.dip(tempResult.NodeUri);
       
       if (b.Tag == 1)
       {
         FSharpValueOption<Vallavan.Graph.NodeLabel> b_1 =
-          Vallavan.Graph.Rdf.RdfUriActivePatterns.dio(tempResult.byg);
+          Vallavan.Graph.Rdf.RdfUriActivePatterns.dio(tempResult.LabelUri);
         
         if (b_1.Tag == 1)
         {
@@ -240,9 +240,9 @@ internal static partial class AsyncClosures
         }
       }
       
-      // A row with only a node id in byf also yields that id, so either shape gives exactly one
+      // A row with only a node id in NodeUri also yields that id, so either shape gives exactly one
       // int per row.
-      FSharpValueOption<int> b_2 = Vallavan.Graph.Rdf.RdfUriActivePatterns.dip(tempResult.byf);
+      FSharpValueOption<int> b_2 = Vallavan.Graph.Rdf.RdfUriActivePatterns.dip(tempResult.NodeUri);
       
       if (b_2.Tag == 1)
       {
@@ -251,7 +251,7 @@ internal static partial class AsyncClosures
         return FSharp.Control.AsyncSeq.singleton<int>(a_2);
       }
       
-      // A row without a node id in byf stops the whole stream with this exception instead of being
+      // A row without a node id in NodeUri stops the whole stream with this exception instead of being
       // skipped.
       throw new System.Exception("Unknown SPARQL result shape");
     }

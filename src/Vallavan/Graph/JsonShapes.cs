@@ -12,17 +12,17 @@ namespace Vallavan.Graph
         public sealed class Flow
         {
             [JsonPropertyName("node")]
-            public string byf { get; set; }
+            public string NodeUri { get; set; }
 
             [JsonPropertyName("label")]
-            public string byg { get; set; }
+            public string LabelUri { get; set; }
         }
     
         /// <summary>A node (URI).</summary>
         public sealed class Node
         {
             [JsonPropertyName("node")]
-            public string byl { get; set; }
+            public string NodeUri { get; set; }
         }
 
         /// <summary>A node that reads, inserts, modifies or deletes a table, and its label (URIs).</summary>
