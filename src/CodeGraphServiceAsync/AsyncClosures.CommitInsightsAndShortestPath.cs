@@ -312,7 +312,7 @@ namespace CodeGraphServiceAsync
       public override FSharp.Control.IAsyncEnumerable<int> Invoke(Vallavan.Graph.JsonShapes.Node tempResult)
       {
         string nodeUri = tempResult.NodeUri;
-        Microsoft.FSharp.Core.FSharpValueOption<int> nodeId = RdfUriActivePatterns.dip(nodeUri);
+        Microsoft.FSharp.Core.FSharpValueOption<int> nodeId = RdfUriActivePatterns.Uri2NaturalResId(nodeUri);
         // Tag 1 is the value-option case carrying an id; anything else means the URI did not match
         // the node-id pattern.
         if (nodeId.Tag is 1)

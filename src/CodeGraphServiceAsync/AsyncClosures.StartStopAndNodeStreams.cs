@@ -223,12 +223,12 @@ internal static partial class AsyncClosures
     {
       // A row with both a node id in NodeUri and a label in LabelUri yields the id alone; the label is
       // matched but not used.
-      FSharpValueOption<int> b = Vallavan.Graph.Rdf.RdfUriActivePatterns.dip(tempResult.NodeUri);
+      FSharpValueOption<int> b = Vallavan.Graph.Rdf.RdfUriActivePatterns.Uri2NaturalResId(tempResult.NodeUri);
       
       if (b.Tag == 1)
       {
         FSharpValueOption<Vallavan.Graph.NodeLabel> b_1 =
-          Vallavan.Graph.Rdf.RdfUriActivePatterns.dio(tempResult.LabelUri);
+          Vallavan.Graph.Rdf.RdfUriActivePatterns.Uri2Label(tempResult.LabelUri);
         
         if (b_1.Tag == 1)
         {
@@ -242,7 +242,7 @@ internal static partial class AsyncClosures
       
       // A row with only a node id in NodeUri also yields that id, so either shape gives exactly one
       // int per row.
-      FSharpValueOption<int> b_2 = Vallavan.Graph.Rdf.RdfUriActivePatterns.dip(tempResult.NodeUri);
+      FSharpValueOption<int> b_2 = Vallavan.Graph.Rdf.RdfUriActivePatterns.Uri2NaturalResId(tempResult.NodeUri);
       
       if (b_2.Tag == 1)
       {

@@ -80,14 +80,10 @@ namespace Vallavan.Graph.Rdf
                 ? FSharpValueOption<int>.NewValueSome(id)
                 : FSharpValueOption<int>.ValueNone;
 
-        public static FSharpValueOption<int> dip(string uri) => Uri2NaturalResId(uri);
-
         /// <summary>The node label of a label's URI.</summary>
         public static FSharpValueOption<NodeLabel> Uri2Label(string uri) =>
             ClassifyUri(uri) is FSharpChoice<string, string, string, string, string, Unit>.Choice2Of6 label && Enum.TryParse(label.Item, out NodeLabel value)
                 ? FSharpValueOption<NodeLabel>.NewValueSome(value)
                 : FSharpValueOption<NodeLabel>.ValueNone;
-
-        public static FSharpValueOption<NodeLabel> dio(string uri) => Uri2Label(uri);
     }
 }
