@@ -65,8 +65,8 @@ internal static partial class AsyncClosures
       reply.Fail(a_1);
       
       // Unlike the status assertion case, any other start failure is reported to the caller first
-      // and then passed with the exception to buz, which runs as the rest of the recovery.
-      Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> d = AsyncClosures.buz(@this, progress, FSharpOption<System.Exception>.Some(a_1));
+      // and then passed with the exception to StartWithProgressAsync, which runs as the rest of the recovery.
+      Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> d = AsyncClosures.StartWithProgressAsync(@this, progress, FSharpOption<System.Exception>.Some(a_1));
       
       Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> e_1 =
         Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new AsyncBindStep(d));

@@ -119,8 +119,6 @@ static partial class AsyncClosures
 
   internal static FSharpOption<int> Uri2Int(Sparql.RdfValue value) => UriToIntOption(value);
 
-  internal static FSharpAsync<Unit> buz(GraphServerService _this, IProgress<CodeGraphStartProgressInfo> progress, FSharpOption<Exception> error) => StartWithProgressAsync(_this, progress, error);
-
   /// <summary>
   /// Reads the graph server's JSON rows: property names case-insensitive, numbers also from
   /// strings.

@@ -80,7 +80,7 @@ internal static partial class AsyncClosures {
       public override Microsoft.FSharp.Core.Unit Invoke(Microsoft.FSharp.Core.Unit unit) {
         // Passing null means no exception is recorded, so the service is marked Failed without an
         // error.
-        Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> cleanup = AsyncClosures.buz(@this, progress, null);
+        Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> cleanup = AsyncClosures.StartWithProgressAsync(@this, progress, null);
         // This blocks until the failure status has been set and deactivation has finished. It runs
         // inside the OnCancel callback, which cannot await.
         return Microsoft.FSharp.Control.FSharpAsync.RunSynchronously<Microsoft.FSharp.Core.Unit>(cleanup, null, null);
