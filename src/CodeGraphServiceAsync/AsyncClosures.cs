@@ -128,7 +128,7 @@ static partial class AsyncClosures
   /// <summary>
   /// The ports tried first for a graph server (the usual graph server port and the nine after it).
   /// </summary>
-  internal static readonly IEnumerable<int> buu = Enumerable.Range(3030, 10).ToArray();
+  internal static readonly IEnumerable<int> PrimaryPortRange = Enumerable.Range(3030, 10).ToArray();
 
   [Serializable]
   internal sealed partial class ProcessKilledHandler : FSharpFunc<ProcessShutdownKind, FSharpAsync<Unit>>

@@ -25,7 +25,7 @@ namespace Vallavan.Graph.Server
 	public static class GraphServerUtils
 	{
 		internal static JsonSerializerOptions defaultJsonSerializerOptions => CodeGraphServiceAsync.AsyncClosures.but;
-		public static IEnumerable<int> primaryPortRange => CodeGraphServiceAsync.AsyncClosures.buu;
+		public static IEnumerable<int> primaryPortRange => CodeGraphServiceAsync.AsyncClosures.PrimaryPortRange;
 
 		internal static void ReportLoaderStatus(IProgress<ProgressInfo> progress, TDB2LoaderStatus loaderStatus, ProgressIndex loaderProgress)
 		{
