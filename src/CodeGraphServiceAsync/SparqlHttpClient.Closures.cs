@@ -20,11 +20,11 @@ namespace CodeGraphServiceAsync {
     /// A failed answer: reads its text, tags the span with it and raises the status and text.
     /// </summary>
     [Serializable]
-    internal sealed class rs : FSharpFunc<AsyncActivation<Unit>, AsyncReturn> {
+    internal sealed class RaiseFailedResponse : FSharpFunc<AsyncActivation<Unit>, AsyncReturn> {
       public Activity span;
       public HttpResponseMessage responseMessage;
       public FSharpAsync<string> computation;
-      internal rs(Activity span, HttpResponseMessage responseMessage, FSharpAsync<string> computation) { this.span = span; this.responseMessage = responseMessage; this.computation = computation; }
+      internal RaiseFailedResponse(Activity span, HttpResponseMessage responseMessage, FSharpAsync<string> computation) { this.span = span; this.responseMessage = responseMessage; this.computation = computation; }
       public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
         return AsyncPrimitives.Bind<Unit, string>(ctxt, computation, FuncConvert.FromFunc<string, FSharpAsync<Unit>>(text => {
           Vallavan.Basis.Typex_OTel.SetTag(span, "response.error", text);
@@ -37,10 +37,10 @@ namespace CodeGraphServiceAsync {
     /// Wraps the answer and its opened body as the results stream.
     /// </summary>
     [Serializable]
-    internal sealed class sb : FSharpFunc<AsyncActivation<Vallavan.Graph.Sparql.SparqlResultsStream>, AsyncReturn> {
+    internal sealed class WrapResultsStream : FSharpFunc<AsyncActivation<Vallavan.Graph.Sparql.SparqlResultsStream>, AsyncReturn> {
       public HttpResponseMessage responseMessage;
       public FSharpAsync<Stream> computation;
-      internal sb(HttpResponseMessage responseMessage, FSharpAsync<Stream> computation) { this.responseMessage = responseMessage; this.computation = computation; }
+      internal WrapResultsStream(HttpResponseMessage responseMessage, FSharpAsync<Stream> computation) { this.responseMessage = responseMessage; this.computation = computation; }
       public override AsyncReturn Invoke(AsyncActivation<Vallavan.Graph.Sparql.SparqlResultsStream> ctxt) {
         return AsyncPrimitives.Bind<Vallavan.Graph.Sparql.SparqlResultsStream, Stream>(ctxt, computation, FuncConvert.FromFunc<Stream, FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream>>(stream =>
           ExtraTopLevelOperators.DefaultAsyncBuilder.Return(new Vallavan.Graph.Sparql.SparqlResultsStream(responseMessage, stream))));
@@ -51,9 +51,9 @@ namespace CodeGraphServiceAsync {
     /// Adds the media type of one accepted results format to the request's Accept header.
     /// </summary>
     [Serializable]
-    internal sealed class rn : FSharpFunc<Vallavan.Graph.Sparql.SparqlResultsFormat, FSharpAsync<Unit>> {
+    internal sealed class AddAcceptHeader : FSharpFunc<Vallavan.Graph.Sparql.SparqlResultsFormat, FSharpAsync<Unit>> {
       public HttpRequestMessage message;
-      internal rn(HttpRequestMessage message) { this.message = message; }
+      internal AddAcceptHeader(HttpRequestMessage message) { this.message = message; }
       public override FSharpAsync<Unit> Invoke(Vallavan.Graph.Sparql.SparqlResultsFormat format) {
         string mediaType = format switch {
           Vallavan.Graph.Sparql.SparqlResultsFormat.Json => "application/sparql-results+json",

@@ -55,8 +55,8 @@ namespace CodeGraphServiceAsync {
           FSharpAsync<string> computation =
           FSharpAsync.AwaitTask<string>(responseMessage.Content.ReadAsStringAsync(cancellationToken));
           // On a non-success status the body is read as a string and passed with the span and
-          // response to rs. The stream step below still follows once rs completes normally.
-          computation1 = AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>((FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit>, AsyncReturn>) new rs(span, responseMessage, computation));
+          // response to RaiseFailedResponse. The stream step below still follows once RaiseFailedResponse completes normally.
+          computation1 = AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>((FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit>, AsyncReturn>) new RaiseFailedResponse(span, responseMessage, computation));
         }
         FSharpAsync<Microsoft.FSharp.Core.Unit> computation2 = computation1;
         // Reading the body stream is delayed so it starts only after the failure branch has
@@ -74,9 +74,9 @@ namespace CodeGraphServiceAsync {
       internal ReadResponseStream(CancellationToken cancellationToken, HttpResponseMessage responseMessage) { this.cancellationToken = cancellationToken; this.responseMessage = responseMessage; }
       public override FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream> Invoke(Microsoft.FSharp.Core.Unit unitVar) {
         // The body is opened as a stream, not buffered, so rows can be deserialized while they
-        // arrive. sb receives the response along with the stream read.
+        // arrive. WrapResultsStream receives the response along with the stream read.
         FSharpAsync<System.IO.Stream> computation = FSharpAsync.AwaitTask<System.IO.Stream>(responseMessage.Content.ReadAsStreamAsync(cancellationToken));
-        return AsyncPrimitives.MakeAsync<Vallavan.Graph.Sparql.SparqlResultsStream>((FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<Vallavan.Graph.Sparql.SparqlResultsStream>, AsyncReturn>) new sb(responseMessage, computation));
+        return AsyncPrimitives.MakeAsync<Vallavan.Graph.Sparql.SparqlResultsStream>((FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<Vallavan.Graph.Sparql.SparqlResultsStream>, AsyncReturn>) new WrapResultsStream(responseMessage, computation));
       }
     }
 
@@ -171,12 +171,12 @@ namespace CodeGraphServiceAsync {
         message.RequestUri = Client.serverQueryUri;
         message.Method = HttpMethod.Post;
         message.Content = sc;
-        // rn runs once for each requested format on the same message before it is sent. An
+        // AddAcceptHeader runs once for each requested format on the same message before it is sent. An
         // FSharpSet is ordered and holds no duplicates, so each format is visited once, in set
-        // order. With an empty set, rn never runs.
+        // order. With an empty set, AddAcceptHeader never runs.
         FSharpAsync<Microsoft.FSharp.Core.Unit> computation1 = 
           Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.For<Vallavan.Graph.Sparql.SparqlResultsFormat>(accepts, 
-                                                                                                                          new rn(message));
+                                                                                                                          new AddAcceptHeader(message));
         // Sending is delayed so the message is fully built, with every format applied, before
         // SendAsync sees it.
         FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream> computation3 =
