@@ -100,7 +100,7 @@ internal static partial class AgentClosures
 }
 
 /// <summary>The closures of WorkspaceLanguageTranslationIndexAgent.</summary>
-internal static partial class fp
+internal static partial class WorkspaceAgentClosures
 {
     /// <summary>Create: an object agent for each key of an object in the index that has none yet.</summary>
     internal sealed class HandleMessageBody : FSharpFunc<Unit, FSharpAsync<Unit>>

@@ -26,17 +26,17 @@ public sealed partial class WorkspaceLanguageTranslationIndexAgent : ChannelAgen
 	{
 		// Delay means the handler body runs only when the agent runs the returned computation, not
 		// when this method is called.
-		return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new SymbolIndexing.fp.HandleMessageBody(this, msg));
+		return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new SymbolIndexing.WorkspaceAgentClosures.HandleMessageBody(this, msg));
 	}
 
 	FSharpAsync<ErrorDirective> IAgentProtocol<WorkspaceLanguageTranslationIndexAgentMessage>.OnErrorAsync(WorkspaceLanguageTranslationIndexAgentMessage msg, Exception ex)
 	{
-		return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<ErrorDirective>(new SymbolIndexing.fp.HandleErrorBody());
+		return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<ErrorDirective>(new SymbolIndexing.WorkspaceAgentClosures.HandleErrorBody());
 	}
 
 	FSharpAsync<Unit> IAgentProtocol<WorkspaceLanguageTranslationIndexAgentMessage>.OnShutdownAsync()
 	{
-		return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new SymbolIndexing.fp.ShutdownBody());
+		return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new SymbolIndexing.WorkspaceAgentClosures.ShutdownBody());
 	}
 
 	internal static Trace<WorkspaceLanguageTranslationIndexAgent> trace = Trace.create<WorkspaceLanguageTranslationIndexAgent>();
@@ -92,14 +92,14 @@ public sealed partial class WorkspaceLanguageTranslationIndexAgent : ChannelAgen
 			// returns them, and the returned keys keep that order.
 			objects = result.Close();
 		}
-		return ImmutableArray.CreateRange(SeqModule.Map<int, ObjectLanguageTranslationKey>(new SymbolIndexing.fp.CreateObjectKeyMapper(this, languageMapping), objects));
+		return ImmutableArray.CreateRange(SeqModule.Map<int, ObjectLanguageTranslationKey>(new SymbolIndexing.WorkspaceAgentClosures.CreateObjectKeyMapper(this, languageMapping), objects));
 	}
 	// Sync
 	public bool HasObjectTranslationsReady(int @object, LanguageToLanguage languageMapping, bool isExtended)
 	{
 		// True only if every key from CreateObjectKeys is ready, so one missing or unready
 		// extension index makes the whole object not ready.
-		return Block.forall<ObjectLanguageTranslationKey>(new SymbolIndexing.fp.IsKeyReadyPredicate(this), CreateObjectKeys(@object, languageMapping, isExtended));
+		return Block.forall<ObjectLanguageTranslationKey>(new SymbolIndexing.WorkspaceAgentClosures.IsKeyReadyPredicate(this), CreateObjectKeys(@object, languageMapping, isExtended));
 	}
 	public bool HasObjectTranslationsReady(ObjectLanguageTranslationKey key)
 	{
@@ -121,13 +121,13 @@ public sealed partial class WorkspaceLanguageTranslationIndexAgent : ChannelAgen
 	public ImmutableArray<ObjectLanguageTranslationIndexAgent> TryFind(int @object, LanguageToLanguage languageMapping, bool isExtended)
 	{
 		// Keys with no agent are dropped, so the result can be shorter than the key list or empty.
-		return Block.choose<ObjectLanguageTranslationKey, ObjectLanguageTranslationIndexAgent>(new SymbolIndexing.fp.TryFindAgentMapper(this), CreateObjectKeys(@object, languageMapping, isExtended));
+		return Block.choose<ObjectLanguageTranslationKey, ObjectLanguageTranslationIndexAgent>(new SymbolIndexing.WorkspaceAgentClosures.TryFindAgentMapper(this), CreateObjectKeys(@object, languageMapping, isExtended));
 	}
 	// Async - creates the keys and index agents if they don't exist
 	public FSharpAsync<Unit> CreateAsync(int @object, LanguageToLanguage languageMapping, bool isExtended)
 	{
 		// Nothing is created until the returned async is run.
-		return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new SymbolIndexing.fp.CreateAsyncBody(this, @object, languageMapping, isExtended));
+		return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new SymbolIndexing.WorkspaceAgentClosures.CreateAsyncBody(this, @object, languageMapping, isExtended));
 	}
 	#region Events
 	public event FSharpHandler<ImmutableArray<ObjectLanguageTranslationKey>>? ObjectTranslationIndexCreated
@@ -148,7 +148,7 @@ public sealed partial class WorkspaceLanguageTranslationIndexAgent : ChannelAgen
 	{
 		// The state machine is a struct, so it is started through the builder by reference and the
 		// builder's task is returned.
-		var stateMachine = default(SymbolIndexing.fp.DisposeStateMachine2);
+		var stateMachine = default(SymbolIndexing.WorkspaceAgentClosures.DisposeStateMachine2);
 		stateMachine.@this = this;
 		stateMachine.Data.MethodBuilder = AsyncValueTaskMethodBuilder.Create();
 		stateMachine.Data.MethodBuilder.Start(ref stateMachine);
@@ -165,7 +165,7 @@ public sealed partial class WorkspaceLanguageTranslationIndexAgent : ChannelAgen
 			// does nothing.
 			if (objectAgentsUnsafe.TryGetValue(key, out var objectAgent))
 			{
-				var destroy = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new SymbolIndexing.fp.DestroyKeyBody(this, keys, i, key, objectAgent));
+				var destroy = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new SymbolIndexing.WorkspaceAgentClosures.DestroyKeyBody(this, keys, i, key, objectAgent));
 				// Each destroy is started without being awaited, so this method returns before any
 				// index is shut down.
 				FSharpAsync.Start(destroy, null);
