@@ -4,7 +4,7 @@ using Microsoft.FSharp.Core;
 
 public static partial class LexerHelper
 {
-	internal sealed partial class mr : global::Microsoft.FSharp.Core.FSharpFunc<string, Parser.token>
+	internal sealed partial class BooleanToken : global::Microsoft.FSharp.Core.FSharpFunc<string, Parser.token>
     {
 		/// <summary>
 		/// Hands the matched text over unchanged as a boolean property token. No parsing, trimming
@@ -18,7 +18,7 @@ public static partial class LexerHelper
 		/// One shared instance is enough because the object holds no per-call state. Every call
 		/// with the same text builds an equal token.
 		/// </summary>
-		internal static readonly mr Instance = new mr();
+		internal static readonly BooleanToken Instance = new BooleanToken();
 	}
 
 	/// <summary>
@@ -172,7 +172,7 @@ public static partial class LexerHelper
 
 		public override Parser.token Invoke(string Item)
         {
-			// Builds the same boolean case as mr and the other BooleanToken classes. The text is
+			// Builds the same boolean case as BooleanToken and the numbered BooleanToken classes. The text is
 			// not converted to a bool, so any matched spelling is kept as it is.
 			return Parser.token.NewT_PROPERTYTYPE_BOOLEAN(Item);
 		}
@@ -922,13 +922,13 @@ public static partial class LexerHelper
 	}
 
 	[global::System.Serializable]
-	internal sealed partial class ow : global::Microsoft.FSharp.Core.FSharpFunc<string, Parser.token>
+	internal sealed partial class InterfaceImplementationsToken : global::Microsoft.FSharp.Core.FSharpFunc<string, Parser.token>
     {
 		/// <summary>
 		/// With Just My Code enabled, the debugger steps over this empty constructor.
 		/// </summary>
 		[global::System.Diagnostics.DebuggerNonUserCode]
-		internal ow()
+		internal InterfaceImplementationsToken()
         {
 		}
 

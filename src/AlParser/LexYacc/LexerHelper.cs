@@ -6,7 +6,7 @@ namespace AlParser.LexYacc;
 
 public static partial class LexerHelper
 {
-    internal sealed partial class il : FSharpFunc<string, token>
+    internal sealed partial class StringLiteralToken : FSharpFunc<string, token>
     {
         /// <summary>
         /// Returns a string-literal token that holds the matched text exactly as given, with no
@@ -20,7 +20,7 @@ public static partial class LexerHelper
         /// This is the single shared instance. The object holds no state, so one copy can serve
         /// every call.
         /// </summary>
-        internal static readonly il Instance = new il();
+        internal static readonly StringLiteralToken Instance = new StringLiteralToken();
     }
     /// <summary>
     /// The class has no fields, so a serialized copy holds nothing beyond its type.
@@ -656,13 +656,13 @@ public static partial class LexerHelper
         internal static readonly CommaSeparatedStringsToken Instance = new CommaSeparatedStringsToken();
     }
     [Serializable]
-    internal sealed partial class kp : FSharpFunc<string, token>
+    internal sealed partial class BooleanToken : FSharpFunc<string, token>
     {
         /// <summary>
         /// Keeps the debugger from stepping into the empty constructor.
         /// </summary>
         [global::System.Diagnostics.DebuggerNonUserCode]
-        internal kp() { }
+        internal BooleanToken() { }
         public override token Invoke(string Item)
         {
             return token.NewT_PROPERTYTYPE_BOOLEAN(Item);
