@@ -4,21 +4,21 @@ using Microsoft.FSharp.Core;
 namespace Vallavan.Semantics
 {
   /// <summary>
-  /// What the NodePathContextBuilder closures record. dwd: record page views, analysis views and
-  /// request page extensions in full; dwe: record request page extensions without their variables;
-  /// dwg: told each new path (none: nobody is told).
+  /// What the NodePathContextBuilder closures record. recordViewsInFull: record page views, analysis views and
+  /// request page extensions in full; recordRequestPageExtensionsWithoutVariables: record request page extensions without their variables;
+  /// onNewPath: told each new path (none: nobody is told).
   /// </summary>
   public sealed class NodePathContextBuilderOptions
   {
-    public readonly bool dwd;
-    public readonly bool dwe;
-    public readonly FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> dwg;
+    public readonly bool recordViewsInFull;
+    public readonly bool recordRequestPageExtensionsWithoutVariables;
+    public readonly FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> onNewPath;
 
-    public NodePathContextBuilderOptions(bool dwd, bool dwe, FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> dwg)
+    public NodePathContextBuilderOptions(bool recordViewsInFull, bool recordRequestPageExtensionsWithoutVariables, FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> onNewPath)
     {
-      this.dwd = dwd;
-      this.dwe = dwe;
-      this.dwg = dwg;
+      this.recordViewsInFull = recordViewsInFull;
+      this.recordRequestPageExtensionsWithoutVariables = recordRequestPageExtensionsWithoutVariables;
+      this.onNewPath = onNewPath;
     }
   }
 
@@ -50,12 +50,12 @@ namespace Vallavan.Semantics
       {
         SemanticAnalysis.NodePath result = SemanticAnalysis.NodePath.NewReportColumnStep(new SemanticAnalysis.Step<Syntax.Identifier>(rc.Name, nodePath));
 
-        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> dwg = this.options.dwg;
-        if (dwg == null)
+        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> onNewPath = this.options.onNewPath;
+        if (onNewPath == null)
         { }
         else
         {
-          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = dwg.Value;
+          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = onNewPath.Value;
           if (nodePath == result)
           { }
           else

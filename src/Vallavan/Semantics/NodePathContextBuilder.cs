@@ -34,14 +34,14 @@ namespace Vallavan.Semantics
 
         SemanticAnalysis.NodePath result = SemanticAnalysis.NodePath.NewPageActionChangeStep(new SemanticAnalysis.Step<SemanticAnalysis.PageActionChangeStep>(tT, nodePath));
 
-        var dwg = this.options.dwg;
+        var onNewPath = this.options.onNewPath;
         // A null FSharpOption is None, so with no callback configured the path is built and
         // returned without notifying anyone.
-        if (dwg == null)
+        if (onNewPath == null)
         { }
         else
         {
-          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = dwg.Value;
+          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = onNewPath.Value;
           // The callback fires only when the returned path differs from the incoming one under ==.
           // Every branch here builds a new step, so in practice it fires on each call whenever a
           // callback is set.
@@ -70,7 +70,7 @@ namespace Vallavan.Semantics
 
       /// <summary>
       /// Appends a page view step, named by the view identifier in the first tuple item, only when
-      /// options.dwd is set. Otherwise the path comes back unchanged, the == check sees no change,
+      /// options.recordViewsInFull is set. Otherwise the path comes back unchanged, the == check sees no change,
       /// and the callback is not told.
       /// </summary>
       public override SemanticAnalysis.NodePath Invoke(Tuple<Syntax.Identifier, Syntax.Property, FSharpOption<Syntax.PageExtensionLayout>, ImmutableArray<Syntax.Position>> pv, SemanticAnalysis.NodePath nodePath)
@@ -78,7 +78,7 @@ namespace Vallavan.Semantics
         SemanticAnalysis.NodePath result;
         // When this flag is clear, the other tuple items (property, layout and positions) are
         // never read.
-        if (this.options.dwd)
+        if (this.options.recordViewsInFull)
         {
           Syntax.Identifier id = pv.Item1;
 
@@ -89,12 +89,12 @@ namespace Vallavan.Semantics
           result = nodePath;
         }
 
-        var dwg = this.options.dwg;
-        if (dwg == null)
+        var onNewPath = this.options.onNewPath;
+        if (onNewPath == null)
         { }
         else
         {
-          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = dwg.Value;
+          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = onNewPath.Value;
           if (nodePath == result)
           { }
           else
@@ -120,12 +120,12 @@ namespace Vallavan.Semantics
 
       /// <summary>
       /// Works like PageViewPath but for analysis views. Only the view name goes into the step, and
-      /// only when options.dwd is set.
+      /// only when options.recordViewsInFull is set.
       /// </summary>
       public override SemanticAnalysis.NodePath Invoke(Syntax.AnalysisView av, SemanticAnalysis.NodePath nodePath)
       {
         SemanticAnalysis.NodePath result;
-        if (this.options.dwd)
+        if (this.options.recordViewsInFull)
         {
           result = SemanticAnalysis.NodePath.NewAnalysisViewStep(new SemanticAnalysis.Step<Syntax.Identifier>(av.Name, nodePath));
         }
@@ -134,12 +134,12 @@ namespace Vallavan.Semantics
           result = nodePath;
         }
 
-        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> dwg = this.options.dwg;
-        if (dwg == null)
+        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> onNewPath = this.options.onNewPath;
+        if (onNewPath == null)
         { }
         else
         {
-          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = dwg.Value;
+          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = onNewPath.Value;
           if (nodePath == result)
           { }
           else
@@ -188,12 +188,12 @@ namespace Vallavan.Semantics
 
         SemanticAnalysis.NodePath result = SemanticAnalysis.NodePath.NewPageViewChangeStep(new SemanticAnalysis.Step<SemanticAnalysis.PageViewChangeStep>(tT, nodePath));
 
-        var dwg = this.options.dwg;
-        if (dwg == null)
+        var onNewPath = this.options.onNewPath;
+        if (onNewPath == null)
         { }
         else
         {
-          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = dwg.Value;
+          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = onNewPath.Value;
           if (nodePath == result)
           { }
           else
@@ -239,12 +239,12 @@ namespace Vallavan.Semantics
 
         SemanticAnalysis.NodePath result = SemanticAnalysis.NodePath.NewAnalysisViewChangeStep(new SemanticAnalysis.Step<SemanticAnalysis.AnalysisViewChangeStep>(tT, nodePath));
 
-        var dwg = this.options.dwg;
-        if (dwg == null)
+        var onNewPath = this.options.onNewPath;
+        if (onNewPath == null)
         { }
         else
         {
-          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = dwg.Value;
+          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = onNewPath.Value;
           if (nodePath == result)
           { }
           else
@@ -305,12 +305,12 @@ namespace Vallavan.Semantics
         }
 
         SemanticAnalysis.NodePath result2 = result;
-        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> dwg = this.options.dwg;
-        if (dwg == null)
+        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> onNewPath = this.options.onNewPath;
+        if (onNewPath == null)
         { }
         else
         {
-          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = dwg.Value;
+          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = onNewPath.Value;
           if (nodePath == result2)
           { }
           else
@@ -360,12 +360,12 @@ namespace Vallavan.Semantics
         }
 
         SemanticAnalysis.NodePath result2 = result;
-        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> dwg = this.options.dwg;
-        if (dwg == null)
+        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> onNewPath = this.options.onNewPath;
+        if (onNewPath == null)
         { }
         else
         {
-          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = dwg.Value;
+          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = onNewPath.Value;
           if (nodePath == result2)
           { }
           else
@@ -397,12 +397,12 @@ namespace Vallavan.Semantics
       {
         SemanticAnalysis.NodePath result = SemanticAnalysis.NodePath.NewSystemFieldStep(new SemanticAnalysis.Step<Syntax.SystemField>(sf, nodePath));
 
-        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> dwg = this.options.dwg;
-        if (dwg == null)
+        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> onNewPath = this.options.onNewPath;
+        if (onNewPath == null)
         { }
         else
         {
-          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = dwg.Value;
+          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = onNewPath.Value;
           if (nodePath == result)
           { }
           else
@@ -456,12 +456,12 @@ namespace Vallavan.Semantics
         }
 
         SemanticAnalysis.NodePath result2 = result;
-        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> dwg = this.options.dwg;
-        if (dwg == null)
+        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> onNewPath = this.options.onNewPath;
+        if (onNewPath == null)
         { }
         else
         {
-          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = dwg.Value;
+          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = onNewPath.Value;
           if (nodePath == result2)
           { }
           else
@@ -500,12 +500,12 @@ namespace Vallavan.Semantics
 
         SemanticAnalysis.NodePath result = SemanticAnalysis.NodePath.NewRequestPageStep(new SemanticAnalysis.Step<SemanticAnalysis.RequestPageStep>(tT, nodePath));
 
-        var dwg = this.options.dwg;
-        if (dwg == null)
+        var onNewPath = this.options.onNewPath;
+        if (onNewPath == null)
         { }
         else
         {
-          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = dwg.Value;
+          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = onNewPath.Value;
           if (nodePath == result)
           { }
           else
@@ -530,13 +530,13 @@ namespace Vallavan.Semantics
       }
 
       /// <summary>
-      /// options.dwd is checked before options.dwe. When both are set, the full step with variable
+      /// options.recordViewsInFull is checked before options.recordRequestPageExtensionsWithoutVariables. When both are set, the full step with variable
       /// declarations wins.
       /// </summary>
       public override SemanticAnalysis.NodePath Invoke(Tuple<Syntax.Property, FSharpOption<Syntax.PageExtensionLayout>, FSharpOption<Syntax.PageExtensionActions>, Tuple<FSharpList<Syntax.VariableDeclarations>, Syntax.ProcedureDeclaration, Syntax.EventDeclaration, ImmutableArray<Syntax.Position>>, Syntax.Identifier, ImmutableArray<Syntax.Position>> rpe, SemanticAnalysis.NodePath nodePath)
       {
         SemanticAnalysis.NodePath result;
-        if (this.options.dwd)
+        if (this.options.recordViewsInFull)
         {
           FSharpList<Syntax.VariableDeclarations> item = rpe.Item4.Item1;
           Syntax.Property pl = rpe.Item1;
@@ -544,9 +544,9 @@ namespace Vallavan.Semantics
           SemanticAnalysis.RequestPageStep t = new SemanticAnalysis.RequestPageStep(subject, item, pl);
           result = SemanticAnalysis.NodePath.NewRequestPageStep(new SemanticAnalysis.Step<SemanticAnalysis.RequestPageStep>(t, nodePath));
         }
-        else if (this.options.dwe)
+        else if (this.options.recordRequestPageExtensionsWithoutVariables)
         {
-          // Under dwe alone the step still records subject and property, but its variable
+          // Under recordRequestPageExtensionsWithoutVariables alone the step still records subject and property, but its variable
           // declaration list is always empty.
           Syntax.Property pl = rpe.Item1;
           Syntax.Identifier subject = rpe.Item5;
@@ -560,12 +560,12 @@ namespace Vallavan.Semantics
         }
 
         SemanticAnalysis.NodePath result2 = result;
-        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> dwg = this.options.dwg;
-        if (dwg == null)
+        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> onNewPath = this.options.onNewPath;
+        if (onNewPath == null)
         { }
         else
         {
-          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = dwg.Value;
+          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = onNewPath.Value;
           if (nodePath == result2)
           { }
           else
@@ -612,12 +612,12 @@ namespace Vallavan.Semantics
         // the three-state UseTemporary value.
         SemanticAnalysis.NodePath result = SemanticAnalysis.NodePath.NewReportDataItemStep(new SemanticAnalysis.Step<SemanticAnalysis.ReportDataItemStep>(new SemanticAnalysis.ReportDataItemStep(rdi.Name, rdi.Table, useTemporary), nodePath));
 
-        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> dwg = this.options.dwg;
-        if (dwg == null)
+        FSharpOption<FSharpFunc<SemanticAnalysis.NodePath, Unit>> onNewPath = this.options.onNewPath;
+        if (onNewPath == null)
         { }
         else
         {
-          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = dwg.Value;
+          FSharpFunc<SemanticAnalysis.NodePath, Unit> tlp = onNewPath.Value;
           if (nodePath == result)
           { }
           else
