@@ -10,7 +10,7 @@ public static partial class TypeConversion
     /// Whether two optional identifiers name the same thing: both none, or both some with names
     /// equal as AL compares them (ignoring case). Where they were written does not count.
     /// </summary>
-    internal static bool ehc(FSharpOption<Identifier> a, FSharpOption<Identifier> b)
+    internal static bool OptionalIdentifiersEqual(FSharpOption<Identifier> a, FSharpOption<Identifier> b)
     {
         if (a == null || b == null)
             return a == null && b == null;

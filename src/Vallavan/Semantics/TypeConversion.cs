@@ -28,9 +28,9 @@ public static partial class TypeConversion
             FSharpOption<Identifier> first = tupledArg.Item1;
             FSharpOption<Identifier> second = tupledArg.Item2;
 
-            // Negates ehc, so a pair for which ehc returns true yields false and is dropped by a
+            // Negates OptionalIdentifiersEqual, so a pair for which OptionalIdentifiersEqual returns true yields false and is dropped by a
             // filter.
-            return !ehc(first, second);
+            return !OptionalIdentifiersEqual(first, second);
         }
     }
 }
