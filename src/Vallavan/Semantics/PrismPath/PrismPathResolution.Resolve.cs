@@ -38,7 +38,7 @@ namespace Vallavan.Semantics.PrismPath
             for (var up = FSharpValueOption<SemanticAnalysis.NodePath>.NewValueSome(nodePath.NodePath); up.IsValueSome; up = up.Item.TryUp)
                 subpaths.Add(up.Item);
             subpaths.Reverse();
-            return subpaths.SelectMany(subpath => new ms(subpath, qnaming, symbols, nodePath, overloadIndex(subpath), 0, null));
+            return subpaths.SelectMany(subpath => new SubpathSteps(subpath, qnaming, symbols, nodePath, overloadIndex(subpath), 0, null));
         }
 
         /// <summary>The place of a procedure among the procedures of its object that have its name; none without overloads.</summary>
@@ -79,7 +79,7 @@ namespace Vallavan.Semantics.PrismPath
             _ => Enumerable.Empty<ProcedureDeclaration.Procedure>(),
         };
 
-        internal sealed partial class ms
+        internal sealed partial class SubpathSteps
         {
             public SemanticAnalysis.NodePath subpath;
             public PrismPathNaming qnaming;
@@ -89,7 +89,7 @@ namespace Vallavan.Semantics.PrismPath
             public int pc;
             public PrismPathStep current;
 
-            public ms(SemanticAnalysis.NodePath subpath, PrismPathNaming qnaming, IPrismPathSymbols symbols, SymbolNodePath nodePath, FSharpOption<int> overloadIndex, int pc, PrismPathStep current)
+            public SubpathSteps(SemanticAnalysis.NodePath subpath, PrismPathNaming qnaming, IPrismPathSymbols symbols, SymbolNodePath nodePath, FSharpOption<int> overloadIndex, int pc, PrismPathStep current)
             {
                 this.subpath = subpath;
                 this.qnaming = qnaming;
@@ -110,7 +110,7 @@ namespace Vallavan.Semantics.PrismPath
             public override PrismPathStep LastGenerated => this.current;
 
             public override IEnumerator<PrismPathStep> GetFreshEnumerator() =>
-                new ms(this.subpath, this.qnaming, this.symbols, this.nodePath, this.overloadIndex, 0, null);
+                new SubpathSteps(this.subpath, this.qnaming, this.symbols, this.nodePath, this.overloadIndex, 0, null);
         }
     }
 }

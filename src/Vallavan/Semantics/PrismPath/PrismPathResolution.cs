@@ -1,7 +1,7 @@
 namespace Vallavan.Semantics.PrismPath {
     public static partial class PrismPathResolution
     {
-        internal sealed partial class ms : global::Microsoft.FSharp.Core.CompilerServices.GeneratedSequenceBase<global::Vallavan.Syntax.PrismPath.PrismPathStep>
+        internal sealed partial class SubpathSteps : global::Microsoft.FSharp.Core.CompilerServices.GeneratedSequenceBase<global::Vallavan.Syntax.PrismPath.PrismPathStep>
         {
             /// <summary>
             /// Produces the path steps for one located node. Called repeatedly; pc holds the resume
