@@ -234,7 +234,7 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpAsync<Unit> Invoke(FilePath compilationUnitPath)
     {
-      options.compilationUnitParserAgent.Parse(new CompilationUnitParseRequest(packageCacheModuleFileProvider, compilationUnitPath, @this.moduleId, @this.resolution.cxr.csr, new CompilationUnitParseCallback(LanguagePrimitives.IntrinsicFunctions.CheckThis<WorkspacePackageModuleAgent>(@this.self.contents))));
+      options.compilationUnitParserAgent.Parse(new CompilationUnitParseRequest(packageCacheModuleFileProvider, compilationUnitPath, @this.moduleId, @this.resolution.Module.PreprocessorSymbols, new CompilationUnitParseCallback(LanguagePrimitives.IntrinsicFunctions.CheckThis<WorkspacePackageModuleAgent>(@this.self.contents))));
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
     }
   }
@@ -317,9 +317,9 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpAsync<Unit> Invoke(Unit unitVar)
     {
-      // The module file is wrapped with a successful resolution result, the same cxr the rest of
+      // The module file is wrapped with a successful resolution result, the same Module the rest of
       // the agent uses.
-      WorkspaceFile a = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.Typex_IFileProvider.ely(packageCacheModuleFileProvider, path), FSharpResult<Module, Exception>.NewOk(@this.resolution.cxr)));
+      WorkspaceFile a = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.Typex_IFileProvider.ely(packageCacheModuleFileProvider, path), FSharpResult<Module, Exception>.NewOk(@this.resolution.Module)));
       // Files are prepended, so the list runs newest first.
       @this.files = FSharpList<WorkspaceFile>.Cons(a, @this.files);
       // The module file counts as the first completed item, before the total is even known.
@@ -327,7 +327,7 @@ internal static partial class PackageAgentContinuations
       @this.fileUpdated.Trigger(a, null);
       // The module chooses which file pattern is searched: source files or mountable symbol
       // reference files.
-      FilePathPattern b = Vallavan.Workspace.Typex_Module.eev(@this.resolution.cxr) ? WorkspaceFilePatterns.ALFilePathPattern : WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern;
+      FilePathPattern b = Vallavan.Workspace.Typex_Module.eev(@this.resolution.Module) ? WorkspaceFilePatterns.ALFilePathPattern : WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern;
       WorkspacePackageModuleAgentOptions c = @this.Options;
       FilePath d = c.packageCacheScopePath;
       FSharpOption<FileName> e = Vallavan.FileSystem.Typex_IFileProvider.TryResolve(packageCacheModuleFileProvider, FileName.NewDirectory(d));
@@ -526,10 +526,10 @@ internal static partial class PackageAgentContinuations
       // The reply is sent before any package work, so the Start caller returns at once. Later
       // failures reach only the state, fileTally and completion, through StartErrorHandler.
       reply.Ok(null);
-      FileProviderFileAccessor a = new FileProviderFileAccessor(@this.Options.fileProvider, @this.resolution.cxp);
+      FileProviderFileAccessor a = new FileProviderFileAccessor(@this.Options.fileProvider, @this.resolution.DefinitionPath);
       // Asks for the package with the resolved module as context. An existing cache entry is
       // reused.
-      FSharpAsync<IPackageCacheModuleAgent> d = @this.Options.packageCacheAgent.GetOrAddAsync(a, FSharpOption<Module>.Some(@this.resolution.cxr), null);
+      FSharpAsync<IPackageCacheModuleAgent> d = @this.Options.packageCacheAgent.GetOrAddAsync(a, FSharpOption<Module>.Some(@this.resolution.Module), null);
       return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
         new AwaitPackageAgentBind(@this, d)
       );

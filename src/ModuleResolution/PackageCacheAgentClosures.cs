@@ -138,7 +138,7 @@ internal static partial class PackageCacheAgentClosures
          IFileProvider arg0 = this.@this.options.dap.FileProvider;
          FilePath arg1 = compilationUnitPath;
          Guid arg2 = this.@this.moduleId;
-         FSharpSet< PreprocessorSymbol > arg3 = this.@this.resolution.cxr.csr;
+         FSharpSet< PreprocessorSymbol > arg3 = this.@this.resolution.Module.PreprocessorSymbols;
          // Results are sent back to this agent as messages through the forwarder rather than
          // handled on the parser's thread.
          IWorkspaceModuleAgent agent = LanguagePrimitives.IntrinsicFunctions.CheckThis< WorkspacePackageCacheModuleAgent >(this.@this.self.contents);
@@ -201,7 +201,7 @@ internal static partial class PackageCacheAgentClosures
       public FilePath path;
       public override FSharpAsync< Microsoft.FSharp.Core.Unit > Invoke(Microsoft.FSharp.Core.Unit unitVar)
       {
-         WorkspaceFile arg00 = WorkspaceFile.NewModuleFile( new ModuleFile( Vallavan.Workspace.Typex_IFileProvider.ely( this.@this.options.dap.FileProvider, path ), FSharpResult< Module, Exception >.NewOk( this.@this.resolution.cxr ) ) );
+         WorkspaceFile arg00 = WorkspaceFile.NewModuleFile( new ModuleFile( Vallavan.Workspace.Typex_IFileProvider.ely( this.@this.options.dap.FileProvider, path ), FSharpResult< Module, Exception >.NewOk( this.@this.resolution.Module ) ) );
          this.@this.files = FSharpList< WorkspaceFile >.Cons(arg00, this.@this.files);
          // This increment counts the manifest entry, so progress starts at 1 before the total is
          // known; the plus one in the total below relies on it.
@@ -210,7 +210,7 @@ internal static partial class PackageCacheAgentClosures
          FilePathPattern objectArg;
          // The module decides which file pattern is searched: one pattern when the check on the
          // module holds, the symbol reference pattern otherwise.
-         objectArg = Vallavan.Workspace.Typex_Module.eev(this.@this.resolution.cxr) ? WorkspaceFilePatterns.ALFilePathPattern : WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern;
+         objectArg = Vallavan.Workspace.Typex_Module.eev(this.@this.resolution.Module) ? WorkspaceFilePatterns.ALFilePathPattern : WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern;
          FilePathPattern searchPattern = objectArg;
          FilePath pathLocal = this.@this.options.dap.LocalPath;
          FSharpOption< FileName > physicalPath = Vallavan.FileSystem.Typex_IFileProvider.TryResolve( this.@this.options.dap.FileProvider, FileName.NewDirectory( pathLocal ) );

@@ -149,7 +149,7 @@ internal static partial class WorkspaceAgentWorkflows
             IFileProvider fileProvider = this.@this.Options.czu;
             FilePath compilationUnitPath1 = compilationUnitPath;
             Guid moduleId = this.@this.moduleId;
-            FSharpSet<PreprocessorSymbol> preprocessorSymbols = this.@this.resolution.cxr.csr;
+            FSharpSet<PreprocessorSymbol> preprocessorSymbols = this.@this.resolution.Module.PreprocessorSymbols;
             // The parse callback posts back to this same agent, so results are handled one at a
             // time by its message loop.
             CompilationUnitParseRequest compilationUnitParseRequest = new CompilationUnitParseRequest(fileProvider, compilationUnitPath1, moduleId, preprocessorSymbols, (FSharpFunc<CompilationUnitFile, Unit>) new ParseResultCallback(LanguagePrimitives.IntrinsicFunctions.CheckThis<Vallavan.Workspace.WorkspaceSourceModuleAgent>(this.@this.self.contents)));
@@ -209,7 +209,7 @@ internal static partial class WorkspaceAgentWorkflows
 
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
-            WorkspaceFile moduleFile = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.Typex_IFileProvider.ely(this.@this.Options.czu, this.path), FSharpResult<Module, Exception>.NewOk(this.@this.resolution.cxr)));
+            WorkspaceFile moduleFile = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.Typex_IFileProvider.ely(this.@this.Options.czu, this.path), FSharpResult<Module, Exception>.NewOk(this.@this.resolution.Module)));
             // The module file is prepended to the file list and announced before any compilation
             // unit, so listeners always see it first.
             this.@this.files = FSharpList<WorkspaceFile>.Cons(moduleFile, this.@this.files);
@@ -296,7 +296,7 @@ internal static partial class WorkspaceAgentWorkflows
             // before the module check and scan run; failures after this point surface through the
             // completion source, not the reply.
             reply.Ok((Unit) null);
-            FilePath filePath = this.@this.Options.czt.cxk.Value.cxp;
+            FilePath filePath = this.@this.Options.czt.Resolution.Value.DefinitionPath;
             FSharpAsync<Unit> fsharpAsync1;
             // A missing module file is only logged as an error; scanning still proceeds along the
             // same path as when it exists.

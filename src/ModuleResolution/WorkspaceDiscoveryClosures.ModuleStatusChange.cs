@@ -73,8 +73,8 @@ namespace ModuleResolution
                     {
                         @this.agentDescriptor,
                         moduleRef,
-                        moduleRefInit.cxk.Tag == 1 ?
-                            FSharpValueOption<string>.NewValueSome(moduleRefInit.cxk.Item.cxp.Name) :
+                        moduleRefInit.Resolution.Tag == 1 ?
+                            FSharpValueOption<string>.NewValueSome(moduleRefInit.Resolution.Item.DefinitionPath.Name) :
                             FSharpValueOption<string>.ValueNone
                     }
                 );
@@ -92,11 +92,11 @@ namespace ModuleResolution
                     "{agent:l} addOrUpdateModuleStatus({moduleRef}, {resolution1}) => {resolution2}.",
                     @this.agentDescriptor,
                     moduleRef,
-                    moduleRefInit.cxk.Tag == 1 ?
-                        FSharpValueOption<string>.NewValueSome(moduleRefInit.cxk.Item.cxp.Name) :
+                    moduleRefInit.Resolution.Tag == 1 ?
+                        FSharpValueOption<string>.NewValueSome(moduleRefInit.Resolution.Item.DefinitionPath.Name) :
                         FSharpValueOption<string>.ValueNone,
-                    moduleRefUpdated.cxk.Tag == 1 ?
-                        FSharpValueOption<string>.NewValueSome(moduleRefUpdated.cxk.Item.cxp.Name) :
+                    moduleRefUpdated.Resolution.Tag == 1 ?
+                        FSharpValueOption<string>.NewValueSome(moduleRefUpdated.Resolution.Item.DefinitionPath.Name) :
                         FSharpValueOption<string>.ValueNone
                 );
 
@@ -110,15 +110,15 @@ namespace ModuleResolution
                 // resolved module to another does not count, so ModuleResolved and the application
                 // linking do not fire again.
                 var resolutionChanged =
-                    moduleRefInit.cxk.Tag == 0 &&
-                    moduleRefUpdated.cxk.Tag == 1
+                    moduleRefInit.Resolution.Tag == 0 &&
+                    moduleRefUpdated.Resolution.Tag == 1
                 ;
 
                 var topMinimumVersion_old =
-                    moduleRefInit.cxj.TopMinimumVersion
+                    moduleRefInit.VersionConstraints.TopMinimumVersion
                 ;
                 var topMinimumVersion_new =
-                    moduleRefUpdated.cxj.TopMinimumVersion
+                    moduleRefUpdated.VersionConstraints.TopMinimumVersion
                 ;
                 // Changed when a minimum appears, or when both exist and their constraints differ
                 // by F# structural equality. A minimum that disappears (old set, new null) counts
@@ -165,30 +165,30 @@ namespace ModuleResolution
                             case TraceableVersionConstraint.Dependency dependencyConstraint:
                             {
                                 tags.Add(Tuple.Create("version_constraint.new.source_path", (object)dependencyConstraint.item1.Name));
-                                tags.Add(Tuple.Create("version_constraint.new.source_module.id", (object)dependencyConstraint.item2.crq));
-                                tags.Add(Tuple.Create("version_constraint.new.source_module.publisher", (object)dependencyConstraint.item2.crs));
-                                tags.Add(Tuple.Create("version_constraint.new.source_module.name", (object)dependencyConstraint.item2.crr));
-                                tags.Add(Tuple.Create("version_constraint.new.source_module.version", (object)dependencyConstraint.item2.crv));
+                                tags.Add(Tuple.Create("version_constraint.new.source_module.id", (object)dependencyConstraint.item2.Id));
+                                tags.Add(Tuple.Create("version_constraint.new.source_module.publisher", (object)dependencyConstraint.item2.Publisher));
+                                tags.Add(Tuple.Create("version_constraint.new.source_module.name", (object)dependencyConstraint.item2.Name));
+                                tags.Add(Tuple.Create("version_constraint.new.source_module.version", (object)dependencyConstraint.item2.Version));
                                 tags.Add(Tuple.Create("version_constraint.new.source_module.origin", (object)dependencyConstraint.item5));
                                 break;
                             }
                             case TraceableVersionConstraint.Application applicationConstraint:
                             {
                                 tags.Add(Tuple.Create("version_constraint.new.source_path", (object)applicationConstraint.item1.Name));
-                                tags.Add(Tuple.Create("version_constraint.new.source_module.id", (object)applicationConstraint.item2.crq));
-                                tags.Add(Tuple.Create("version_constraint.new.source_module.publisher", (object)applicationConstraint.item2.crs));
-                                tags.Add(Tuple.Create("version_constraint.new.source_module.name", (object)applicationConstraint.item2.crr));
-                                tags.Add(Tuple.Create("version_constraint.new.source_module.version", (object)applicationConstraint.item2.crv));
+                                tags.Add(Tuple.Create("version_constraint.new.source_module.id", (object)applicationConstraint.item2.Id));
+                                tags.Add(Tuple.Create("version_constraint.new.source_module.publisher", (object)applicationConstraint.item2.Publisher));
+                                tags.Add(Tuple.Create("version_constraint.new.source_module.name", (object)applicationConstraint.item2.Name));
+                                tags.Add(Tuple.Create("version_constraint.new.source_module.version", (object)applicationConstraint.item2.Version));
                                 tags.Add(Tuple.Create("version_constraint.new.source_module.origin", (object)applicationConstraint.item4));
                                 break;
                             }
                             case TraceableVersionConstraint.Intrinsic intrinsicConstraint:
                             {
                                 tags.Add(Tuple.Create("version_constraint.new.source_path", (object)intrinsicConstraint.item1.Name));
-                                tags.Add(Tuple.Create("version_constraint.new.source_module.id", (object)intrinsicConstraint.item2.crq));
-                                tags.Add(Tuple.Create("version_constraint.new.source_module.publisher", (object)intrinsicConstraint.item2.crs));
-                                tags.Add(Tuple.Create("version_constraint.new.source_module.name", (object)intrinsicConstraint.item2.crr));
-                                tags.Add(Tuple.Create("version_constraint.new.source_module.version", (object)intrinsicConstraint.item2.crv));
+                                tags.Add(Tuple.Create("version_constraint.new.source_module.id", (object)intrinsicConstraint.item2.Id));
+                                tags.Add(Tuple.Create("version_constraint.new.source_module.publisher", (object)intrinsicConstraint.item2.Publisher));
+                                tags.Add(Tuple.Create("version_constraint.new.source_module.name", (object)intrinsicConstraint.item2.Name));
+                                tags.Add(Tuple.Create("version_constraint.new.source_module.version", (object)intrinsicConstraint.item2.Version));
                                 break;
                             }
                         }
@@ -205,7 +205,7 @@ namespace ModuleResolution
                 if (resolutionChanged)
                 {
                     var resolvedModule =
-                        moduleRefUpdated.cxk.Value
+                        moduleRefUpdated.Resolution.Value
                     ;
 
                     Vallavan.Basis.Typex_OTel.AddEvent<object>
@@ -214,10 +214,10 @@ namespace ModuleResolution
                         "ModuleResolved",
                         new[]
                         {
-                            Tuple.Create("module.id", (object)resolvedModule.cxr.crq),
-                            Tuple.Create("module.publisher", (object)resolvedModule.cxr.crs),
-                            Tuple.Create("module.name", (object)resolvedModule.cxr.crr),
-                            Tuple.Create("module.version", (object)resolvedModule.cxr.crv)
+                            Tuple.Create("module.id", (object)resolvedModule.Module.Id),
+                            Tuple.Create("module.publisher", (object)resolvedModule.Module.Publisher),
+                            Tuple.Create("module.name", (object)resolvedModule.Module.Name),
+                            Tuple.Create("module.version", (object)resolvedModule.Module.Version)
                         }
                     );
                 }
@@ -232,11 +232,11 @@ namespace ModuleResolution
                         if (resolutionChanged)
                         {
                             var moduleRef_resolution =
-                                moduleRefUpdated.cxk.Value
+                                moduleRefUpdated.Resolution.Value
                             ;
                             // Any module whose resolved name equals "Application", ignoring case,
                             // also marks the Application ref as resolved.
-                            if (string.Equals("Application", moduleRef_resolution.cxr.crr, OrdinalIgnoreCase))
+                            if (string.Equals("Application", moduleRef_resolution.Module.Name, OrdinalIgnoreCase))
                             {
                                 @this.Options.cyx.Debug
                                 (
@@ -265,13 +265,13 @@ namespace ModuleResolution
                             @this.agentDescriptor
                         );
                         var moduleRef_resolution =
-                            moduleRefUpdated.cxk.Value
+                            moduleRefUpdated.Resolution.Value
                         ;
                         // Once the Application ref resolves, its resolution is copied under the
                         // module id ref built from the module's id, so later lookups by id find
                         // the same resolution.
                         var moduleIdRef =
-                            ModuleRef.NewModuleId(moduleRef_resolution.cxr.crq)
+                            ModuleRef.NewModuleId(moduleRef_resolution.Module.Id)
                         ;
                         ApplyModuleStatusUpdate
                         (
@@ -339,12 +339,12 @@ namespace ModuleResolution
                 module_state_option.Value
             ;
             var resolution =
-                module_state.cxk
+                module_state.Resolution
             ;
             if (resolution.Tag == 1)
             {
                 var version =
-                    resolution.Item.cxn
+                    resolution.Item.Version
                 ;
                 // The second argument is passed as false at every call in this method.
                 return

@@ -322,10 +322,10 @@ namespace ModuleResolution
 			if (matchValue != null)
 			{
 				var moduleValue = matchValue.Value;
-				// The second flag is true only when crs equals "Microsoft" and crr equals
+				// The second flag is true only when Publisher equals "Microsoft" and Name equals
 				// "Application", both ignoring case. For example, "microsoft"/"APPLICATION" gives
 				// true, and "Microsoft"/"Other" gives false.
-				return new System.Tuple<bool, bool, int>(Vallavan.Workspace.Typex_Module.eey(moduleValue), System.String.Equals(("Microsoft"), moduleValue.crs, System.StringComparison.OrdinalIgnoreCase) ? System.String.Equals(("Application"), moduleValue.crr, System.StringComparison.OrdinalIgnoreCase) : false, seed);
+				return new System.Tuple<bool, bool, int>(Vallavan.Workspace.Typex_Module.eey(moduleValue), System.String.Equals(("Microsoft"), moduleValue.Publisher, System.StringComparison.OrdinalIgnoreCase) ? System.String.Equals(("Application"), moduleValue.Name, System.StringComparison.OrdinalIgnoreCase) : false, seed);
 			}
 			else
 			{
@@ -341,10 +341,10 @@ namespace ModuleResolution
 		/// </summary>
 		internal static bool HasPropagatedDependencies(Vallavan.Workspace.WorkspaceDiscoveryAgent @this, System.Collections.Generic.KeyValuePair<Vallavan.Workspace.ModuleRef, Vallavan.Workspace.RequiredModuleStatus> x)
 		{
-			var matchValue = x.Value.cxk;
+			var matchValue = x.Value.Resolution;
 			if (matchValue.Tag == 1)
 			{
-				return Vallavan.Workspace.Typex_Module.eey(matchValue.Item.cxr);
+				return Vallavan.Workspace.Typex_Module.eey(matchValue.Item.Module);
 			}
 			else
 			{

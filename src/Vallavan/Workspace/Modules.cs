@@ -99,11 +99,6 @@ public sealed record Module(
     bool PropagateDependencies,
     bool ShowMyCode) {
     public Guid Identity => Id;
-    public Guid crq => Id;
-    public string crr => Name;
-    public string crs => Publisher;
-    public Version crv => Version;
-    public FSharpSet<PreprocessorSymbol> csr => PreprocessorSymbols;
     public bool Equals(object obj, IEqualityComparer comp) => Equals(obj);
     public int GetHashCode(IEqualityComparer comp) => GetHashCode();
     public override string ToString() => $"{Publisher} {Name} {Version} ({Id})";
@@ -243,8 +238,6 @@ public sealed class ResolvableVersionConstraints : IEquatable<ResolvableVersionC
 [Serializable]
 public sealed record RequiredModuleStatus(ResolvableVersionConstraints VersionConstraints, FSharpValueOption<ResolvedModule> Resolution) {
     public FSharpValueOption<ResolvedModule> Module => Resolution;
-    public ResolvableVersionConstraints cxj => VersionConstraints;
-    public FSharpValueOption<ResolvedModule> cxk => Resolution;
 
     /// <summary>
     /// True when module is the one moduleRef names and its version meets the constraints
@@ -305,9 +298,6 @@ public sealed record ResolvedModule(
     ModuleSource ModuleSource,
     FSharpOption<WorkspaceDiscovery> PrimaryPackageDiscovery,
     ModuleRef RequiredModuleRef) {
-    public Version cxn => Version;
-    public FilePath cxp => DefinitionPath;
-    public Module cxr => Module;
     public FilePath Path => DefinitionPath;
     public FSharpOption<PackageCommit> PackageResolution => Commit;
     public string VersionRange => Version.ToString();
