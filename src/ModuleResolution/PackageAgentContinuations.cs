@@ -327,7 +327,7 @@ internal static partial class PackageAgentContinuations
       @this.fileUpdated.Trigger(a, null);
       // The module chooses which file pattern is searched: source files or mountable symbol
       // reference files.
-      FilePathPattern b = Vallavan.Workspace.Typex_Module.eev(@this.resolution.Module) ? WorkspaceFilePatterns.ALFilePathPattern : WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern;
+      FilePathPattern b = @this.resolution.Module.ShowMyCode ? WorkspaceFilePatterns.ALFilePathPattern : WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern;
       WorkspacePackageModuleAgentOptions c = @this.Options;
       FilePath d = c.packageCacheScopePath;
       FSharpOption<FileName> e = Vallavan.FileSystem.Typex_IFileProvider.TryResolve(packageCacheModuleFileProvider, FileName.NewDirectory(d));

@@ -210,7 +210,7 @@ internal static partial class PackageCacheAgentClosures
          FilePathPattern objectArg;
          // The module decides which file pattern is searched: one pattern when the check on the
          // module holds, the symbol reference pattern otherwise.
-         objectArg = Vallavan.Workspace.Typex_Module.eev(this.@this.resolution.Module) ? WorkspaceFilePatterns.ALFilePathPattern : WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern;
+         objectArg = this.@this.resolution.Module.ShowMyCode ? WorkspaceFilePatterns.ALFilePathPattern : WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern;
          FilePathPattern searchPattern = objectArg;
          FilePath pathLocal = this.@this.options.dap.LocalPath;
          FSharpOption< FileName > physicalPath = Vallavan.FileSystem.Typex_IFileProvider.TryResolve( this.@this.options.dap.FileProvider, FileName.NewDirectory( pathLocal ) );

@@ -181,17 +181,17 @@ namespace ModuleResolution
             }
 
             /// <summary>
-            /// Returns true only when x has a module, efb accepts it against moduleRef, and eey
-            /// holds for it. A discovery with no module is false.
+            /// Returns true only when x has a module, MatchesModuleRef accepts it against moduleRef, and
+            /// hasPropagatedDependencies holds for it. A discovery with no module is false.
             /// </summary>
             public override bool Invoke(WorkspaceDiscovery x)
             {
                 FSharpOption<Module> fsOption1 = x.TryGetModule;
                 if (fsOption1 != null) {
                     FSharpOption<Module> fsOption2 = fsOption1;
-                    if (Typex_Module.efb(fsOption2.Value, this.moduleRef)) {
+                    if (Typex_Module.MatchesModuleRef(fsOption2.Value, this.moduleRef)) {
                         Module module = fsOption2.Value;
-                        return Typex_Module.eey(module);
+                        return Typex_Module.hasPropagatedDependencies(module);
                     }
                 }
                 return false;
@@ -390,9 +390,9 @@ namespace ModuleResolution
 
             public override bool Invoke(ModuleDependency dep)
             {
-                // A dependency that efr gives no version constraint for counts as satisfied
+                // A dependency that MinimumVersionConstraint gives no version constraint for counts as satisfied
                 // without checking the required modules.
-                FSharpOption<VersionConstraint> fsOption1 = Typex_Module.efr(dep);
+                FSharpOption<VersionConstraint> fsOption1 = Typex_Module.MinimumVersionConstraint(dep);
                 if (fsOption1 == null)
                     return true;
                 FSharpOption<VersionConstraint> fsOption2 = fsOption1;

@@ -244,7 +244,7 @@ public sealed record RequiredModuleStatus(ResolvableVersionConstraints VersionCo
     /// (exactly, when exact).
     /// </summary>
     public bool Matches(ModuleRef moduleRef, Module module, bool exact) {
-        bool named = Typex_Module.efb(module, moduleRef);
+        bool named = Typex_Module.MatchesModuleRef(module, moduleRef);
         var resolved = VersionConstraints.Resolve;
         return named && resolved.IsOk && resolved.ResultValue.IsSatisfiedBy(module.Version, exact);
     }
@@ -356,12 +356,9 @@ public static class Typex_Module {
 
     public static bool hasPropagatedDependencies(Module module) => module.PropagateDependencies;
 
-    /// <summary>True when the package ships its source (its .al files are read instead of its symbols).</summary>
-    public static bool eev(Module module) => module.ShowMyCode;
-    public static bool eey(Module module) => hasPropagatedDependencies(module);
     /// <summary>True when module is the one moduleRef names.</summary>
-    public static bool efb(Module module, ModuleRef moduleRef) =>
+    public static bool MatchesModuleRef(Module module, ModuleRef moduleRef) =>
         moduleRef is ModuleRef.ModuleId m ? m.Item == module.Id : string.Equals(module.Name, "Application", StringComparison.OrdinalIgnoreCase);
-    public static FSharpOption<VersionConstraint> efr(ModuleDependency dependency) =>
+    public static FSharpOption<VersionConstraint> MinimumVersionConstraint(ModuleDependency dependency) =>
         dependency.Version == null ? null : FSharpOption<VersionConstraint>.Some(VersionConstraint.Minimum(dependency.Version));
 }
