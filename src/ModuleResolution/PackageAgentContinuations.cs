@@ -319,7 +319,7 @@ internal static partial class PackageAgentContinuations
     {
       // The module file is wrapped with a successful resolution result, the same Module the rest of
       // the agent uses.
-      WorkspaceFile a = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.Typex_IFileProvider.ely(packageCacheModuleFileProvider, path), FSharpResult<Module, Exception>.NewOk(@this.resolution.Module)));
+      WorkspaceFile a = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.Typex_IFileProvider.GetFileStamp(packageCacheModuleFileProvider, path), FSharpResult<Module, Exception>.NewOk(@this.resolution.Module)));
       // Files are prepended, so the list runs newest first.
       @this.files = FSharpList<WorkspaceFile>.Cons(a, @this.files);
       // The module file counts as the first completed item, before the total is even known.
@@ -334,7 +334,7 @@ internal static partial class PackageAgentContinuations
       c.logger.Debug<string, string, FilePathPattern>("{agent:l} searching {searchPath} recursively using {searchPattern}.", @this.agentDescriptor, d.Name, b);
       // The search runs to the bottom of the directory tree. The result is materialised once, so
       // its count and the later loop see the same files.
-      FSharpList<FilePath> f = SeqModule.ToList<FilePath>(Vallavan.Workspace.Typex_IFileProvider.ema(packageCacheModuleFileProvider, d, PathRecursionDepth.Bottom, b));
+      FSharpList<FilePath> f = SeqModule.ToList<FilePath>(Vallavan.Workspace.Typex_IFileProvider.GetFilesWithPattern(packageCacheModuleFileProvider, d, PathRecursionDepth.Bottom, b));
       // The total is the compilation units plus one for the module file already counted. For
       // example, 4 units give a total of 5. Progress is already at 1, and each parse result adds
       // one until it reaches 5.
@@ -799,9 +799,9 @@ internal static partial class PackageAgentContinuations
     public override FSharpAsync<Unit> Invoke(Activity _arg11)
     {
       WorkspaceFile a = WorkspaceFile.NewCompilationUnitFile(file);
-      // Unless objects are kept in memory, the stored copy passes through edn, while subscribers
+      // Unless objects are kept in memory, the stored copy passes through WithoutContents, while subscribers
       // still receive the unmodified file.
-      WorkspaceFile b = @this.Options.keepObjectsInMemory ? a : Vallavan.Workspace.Typex_WorkspaceFile.edn(a);
+      WorkspaceFile b = @this.Options.keepObjectsInMemory ? a : Vallavan.Workspace.Typex_WorkspaceFile.WithoutContents(a);
       @this.files = FSharpList<WorkspaceFile>.Cons(b, @this.files);
       @this.progress = @this.progress.Increment;
       @this.fileUpdated.Trigger(a, null);

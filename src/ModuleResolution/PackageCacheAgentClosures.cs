@@ -201,7 +201,7 @@ internal static partial class PackageCacheAgentClosures
       public FilePath path;
       public override FSharpAsync< Microsoft.FSharp.Core.Unit > Invoke(Microsoft.FSharp.Core.Unit unitVar)
       {
-         WorkspaceFile arg00 = WorkspaceFile.NewModuleFile( new ModuleFile( Vallavan.Workspace.Typex_IFileProvider.ely( this.@this.options.dap.FileProvider, path ), FSharpResult< Module, Exception >.NewOk( this.@this.resolution.Module ) ) );
+         WorkspaceFile arg00 = WorkspaceFile.NewModuleFile( new ModuleFile( Vallavan.Workspace.Typex_IFileProvider.GetFileStamp( this.@this.options.dap.FileProvider, path ), FSharpResult< Module, Exception >.NewOk( this.@this.resolution.Module ) ) );
          this.@this.files = FSharpList< WorkspaceFile >.Cons(arg00, this.@this.files);
          // This increment counts the manifest entry, so progress starts at 1 before the total is
          // known; the plus one in the total below relies on it.
@@ -215,7 +215,7 @@ internal static partial class PackageCacheAgentClosures
          FilePath pathLocal = this.@this.options.dap.LocalPath;
          FSharpOption< FileName > physicalPath = Vallavan.FileSystem.Typex_IFileProvider.TryResolve( this.@this.options.dap.FileProvider, FileName.NewDirectory( pathLocal ) );
          this.@this.options.dat.Debug< string, string, FilePathPattern >("{agent:l} searching {searchPath} recursively using {searchPattern}.", this.@this.agentDescriptor, pathLocal.Name, searchPattern);
-         FSharpList< FilePath > compilationUnitPaths = SeqModule.ToList< FilePath >( Vallavan.Workspace.Typex_IFileProvider.ema( this.@this.options.dap.FileProvider, pathLocal, PathRecursionDepth.Bottom, searchPattern ));
+         FSharpList< FilePath > compilationUnitPaths = SeqModule.ToList< FilePath >( Vallavan.Workspace.Typex_IFileProvider.GetFilesWithPattern( this.@this.options.dap.FileProvider, pathLocal, PathRecursionDepth.Bottom, searchPattern ));
          // The total is the number of discovered compilation units plus one, because the manifest
          // file was already counted by the Increment above. Example: 3 source files gives a total
          // of 4, and progress is already at 1.
@@ -506,7 +506,7 @@ internal static partial class PackageCacheAgentClosures
          WorkspaceFile file = WorkspaceFile.NewCompilationUnitFile(this.file);
          // When das is false the file is passed through a conversion before being stored; when it
          // is true it is stored as received.
-         WorkspaceFile arg00 = this.@this.options.das ? file : Vallavan.Workspace.Typex_WorkspaceFile.edn( file );
+         WorkspaceFile arg00 = this.@this.options.das ? file : Vallavan.Workspace.Typex_WorkspaceFile.WithoutContents( file );
          this.@this.files = FSharpList< WorkspaceFile >.Cons(arg00, this.@this.files);
          this.@this.progress = this.@this.progress.Increment;
          // The event carries the unconverted file even when the stored entry was converted by the

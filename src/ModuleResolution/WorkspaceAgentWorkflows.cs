@@ -209,7 +209,7 @@ internal static partial class WorkspaceAgentWorkflows
 
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
-            WorkspaceFile moduleFile = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.Typex_IFileProvider.ely(this.@this.Options.czu, this.path), FSharpResult<Module, Exception>.NewOk(this.@this.resolution.Module)));
+            WorkspaceFile moduleFile = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.Typex_IFileProvider.GetFileStamp(this.@this.Options.czu, this.path), FSharpResult<Module, Exception>.NewOk(this.@this.resolution.Module)));
             // The module file is prepended to the file list and announced before any compilation
             // unit, so listeners always see it first.
             this.@this.files = FSharpList<WorkspaceFile>.Cons(moduleFile, this.@this.files);
@@ -218,7 +218,7 @@ internal static partial class WorkspaceAgentWorkflows
             FilePath path = this.@this.Options.czv;
             FSharpOption<FileName> directory = Vallavan.FileSystem.Typex_IFileProvider.TryResolve(this.@this.Options.czu, FileName.NewDirectory(path));
             this.@this.Options.czy.Debug<string, string, FilePathPattern>("{agent:l} searching {searchPath} recursively using {searchPattern}.", this.@this.agentDescriptor, path.Name, WorkspaceFilePatterns.CompilationUnitFilePathPattern);
-            FSharpList<FilePath> list = SeqModule.ToList<FilePath>(Vallavan.Workspace.Typex_IFileProvider.ema(this.@this.Options.czu, path, PathRecursionDepth.Bottom, WorkspaceFilePatterns.CompilationUnitFilePathPattern));
+            FSharpList<FilePath> list = SeqModule.ToList<FilePath>(Vallavan.Workspace.Typex_IFileProvider.GetFilesWithPattern(this.@this.Options.czu, path, PathRecursionDepth.Bottom, WorkspaceFilePatterns.CompilationUnitFilePathPattern));
             // The total counts the module file itself plus every compilation unit found; the
             // module file was already counted by the increment above, so with 4 units the total is
             // 5 and completion comes after four parse results.
@@ -525,7 +525,7 @@ internal static partial class WorkspaceAgentWorkflows
             // The stored entry and the announced entry can differ: when the czx option is off, the
             // list receives the transformed file while the event still carries the untransformed
             // one.
-            WorkspaceFile workspaceFile = !this.@this.Options.czx ? Vallavan.Workspace.Typex_WorkspaceFile.edn(fileInput) : fileInput;
+            WorkspaceFile workspaceFile = !this.@this.Options.czx ? Vallavan.Workspace.Typex_WorkspaceFile.WithoutContents(fileInput) : fileInput;
             this.@this.files = FSharpList<WorkspaceFile>.Cons(workspaceFile, this.@this.files);
             this.@this.progress = this.@this.progress.Increment;
             this.@this.fileUpdated.Trigger(fileInput, (FSharpOption<TimeSpan>) null);

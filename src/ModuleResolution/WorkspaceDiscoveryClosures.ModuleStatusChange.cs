@@ -463,7 +463,7 @@ namespace ModuleResolution
             public override FSharpAsync<MU> Invoke(ModuleFile moduleFile)
             {
                 var discovery =
-                    WorkspaceDiscovery.NewWorkspaceModule(path, len, moduleFile.cve.ctj, settingResolution, moduleFile.cvf)
+                    WorkspaceDiscovery.NewWorkspaceModule(path, len, moduleFile.Stamp.LastWriteTime, settingResolution, moduleFile.Definition)
                 ;
 
                 @this.@this.contents.Post(WorkspaceDiscoveryAgentMessage.NewOnDiscovery(path, discovery), null);
@@ -553,7 +553,7 @@ namespace ModuleResolution
             public override FSharpAsync<MU> Invoke(MU unitVar)
             {
                 var reading =
-                    Vallavan.Workspace.Typex_IFileProvider.elt(@this.Options.cys, path, Guid.Empty, FSharpOption<bool>.Some(true))
+                    Vallavan.Workspace.Typex_IFileProvider.ReadSourceFileInfoAsync(@this.Options.cys, path, Guid.Empty, FSharpOption<bool>.Some(true))
                 ;
                 return AsyncPrimitives.MakeAsync<MU>
                 (

@@ -35,7 +35,7 @@ public class WorkspaceModelTests
         Assert.Equal(new[] { "a.al" }, List(provider, PathRecursionDepth.NewLevels(0)));
         Assert.Equal(new[] { "a.al", "sub/b.al" }, List(provider, PathRecursionDepth.NewLevels(1)));
         Assert.Equal(new[] { "sub/b.al", "sub/deep/c.al" }, List(new PathRestrictedFileProvider(provider, FilePath.New("sub")), PathRecursionDepth.Bottom));
-        Assert.Equal("sub/b.al", Run(WorkspaceTypex.elt(provider, FilePath.New("sub", "b.al"), Guid.Empty, null)).Text);
+        Assert.Equal("sub/b.al", Run(WorkspaceTypex.ReadSourceFileInfoAsync(provider, FilePath.New("sub", "b.al"), Guid.Empty, null)).Text);
     }
 
     [Fact]

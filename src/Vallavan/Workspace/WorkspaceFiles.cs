@@ -14,7 +14,6 @@ namespace Vallavan.Workspace;
 /// </summary>
 [Serializable]
 public sealed record FileStamp(FilePath Path, object Contents, DateTimeOffset LastWriteTime, long Length, DateTimeOffset ReadTime) {
-    public DateTimeOffset ctj => LastWriteTime;
 }
 
 /// <summary>A source file read for parsing.</summary>
@@ -24,8 +23,6 @@ public sealed record SourceFileInfo(FileStamp Stamp, Guid ModuleId, string Text)
 /// <summary>A module definition file (app.json or NavxManifest.xml) and what it parsed into.</summary>
 [Serializable]
 public sealed record ModuleFile(FileStamp Stamp, FSharpResult<Module, Exception> Definition) {
-    public FileStamp cve => Stamp;
-    public FSharpResult<Module, Exception> cvf => Definition;
 }
 
 [Serializable]
@@ -90,8 +87,6 @@ public static class Typex_WorkspaceFile {
         WorkspaceFile.CompilationUnitFile c => WorkspaceFile.NewCompilationUnitFile(c.Item with { Stamp = c.Item.Stamp with { Contents = null } }),
         _ => throw new System.Diagnostics.UnreachableException(),
     };
-
-    public static WorkspaceFile edn(WorkspaceFile file) => WithoutContents(file);
 
     /// <summary>The kind of compilation unit path names, by its file name.</summary>
     public static FSharpValueOption<CompilationUnitType> TryGetCompilationUnitType(FilePath path, StringComparison comparison) =>
@@ -327,7 +322,7 @@ public abstract record WorkspaceSourceRef {
 [CompilationMapping(SourceConstructFlags.Module)]
 public static class Typex_IFileProvider {
     /// <summary>The stamp of path, without its contents.</summary>
-    public static FileStamp ely(IFileProvider provider, FilePath path) {
+    public static FileStamp GetFileStamp(IFileProvider provider, FilePath path) {
         var now = DateTimeOffset.Now;
         var lastWrite = provider.LastWriteTime(path);
         var length = provider.FileLength(path);
@@ -338,15 +333,12 @@ public static class Typex_IFileProvider {
     public static IEnumerable<FilePath> GetFilesWithPattern(IFileProvider provider, FilePath directory, PathRecursionDepth depth, FilePathPattern pattern) =>
         provider.GetFiles(directory, depth, pattern);
 
-    public static IEnumerable<FilePath> ema(IFileProvider provider, FilePath directory, PathRecursionDepth depth, FilePathPattern pattern) =>
-        GetFilesWithPattern(provider, directory, depth, pattern);
-
     /// <summary>Reads path as text for module moduleId; the stamp keeps the text when keepContents is Some true.</summary>
-    public static FSharpAsync<SourceFileInfo> elt(IFileProvider provider, FilePath path, Guid moduleId, FSharpOption<bool> keepContents) =>
+    public static FSharpAsync<SourceFileInfo> ReadSourceFileInfoAsync(IFileProvider provider, FilePath path, Guid moduleId, FSharpOption<bool> keepContents) =>
         FSharpAsync.AwaitTask(ReadSourceFileAsync(provider, path, moduleId, keepContents != null && keepContents.Value));
 
     static async Task<SourceFileInfo> ReadSourceFileAsync(IFileProvider provider, FilePath path, Guid moduleId, bool keepContents) {
-        var stamp = ely(provider, path);
+        var stamp = GetFileStamp(provider, path);
         string text;
         using (var reader = new StreamReader(provider.OpenRead(path), Encoding.UTF8, true))
             text = await reader.ReadToEndAsync();
