@@ -66,7 +66,7 @@ namespace ModuleResolution
                 );
                 Vallavan.Basis.Typex_ILogger.LogException
                 (
-                    @this.Options.cyx,
+                    @this.Options.Logger,
                     e,
                     "{agent:l} addOrUpdateModuleStatus({moduleRef}, {resolution1}) => exception.",
                     new object[]
@@ -87,7 +87,7 @@ namespace ModuleResolution
             // types, not by reference.
             if (!(moduleRefUpdated.Equals(moduleRefInit, LanguagePrimitives.GenericEqualityComparer)))
             {
-                @this.Options.cyx.Debug
+                @this.Options.Logger.Debug
                 (
                     "{agent:l} addOrUpdateModuleStatus({moduleRef}, {resolution1}) => {resolution2}.",
                     @this.agentDescriptor,
@@ -238,7 +238,7 @@ namespace ModuleResolution
                             // also marks the Application ref as resolved.
                             if (string.Equals("Application", moduleRef_resolution.Module.Name, OrdinalIgnoreCase))
                             {
-                                @this.Options.cyx.Debug
+                                @this.Options.Logger.Debug
                                 (
                                     "{agent:l} resolved application module.",
                                     @this.agentDescriptor
@@ -259,7 +259,7 @@ namespace ModuleResolution
                     }
                     else if (resolutionChanged)
                     {
-                        @this.Options.cyx.Debug
+                        @this.Options.Logger.Debug
                         (
                             "{agent:l} resolved application module.",
                             @this.agentDescriptor
@@ -553,7 +553,7 @@ namespace ModuleResolution
             public override FSharpAsync<MU> Invoke(MU unitVar)
             {
                 var reading =
-                    Vallavan.Workspace.Typex_IFileProvider.ReadSourceFileInfoAsync(@this.Options.cys, path, Guid.Empty, FSharpOption<bool>.Some(true))
+                    Vallavan.Workspace.Typex_IFileProvider.ReadSourceFileInfoAsync(@this.Options.FileProvider, path, Guid.Empty, FSharpOption<bool>.Some(true))
                 ;
                 return AsyncPrimitives.MakeAsync<MU>
                 (

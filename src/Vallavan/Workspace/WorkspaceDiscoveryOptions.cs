@@ -55,9 +55,7 @@ public sealed class WorkspaceDiscoveryOptions {
 
     public bool IsResolvingModulesUsingPackageCache => UsePackageCache;
     public ILogger logger => Logger;
-    public ILogger cyx => Logger;
     public IFileProvider fileProvider => FileProvider;
-    public IFileProvider cys => FileProvider;
 }
 
 /// <summary>The discovery agent's stage: before Start, walking and resolving, done.</summary>
