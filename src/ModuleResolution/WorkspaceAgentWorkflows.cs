@@ -54,7 +54,7 @@ internal static partial class WorkspaceAgentWorkflows
             this.@this.translations = System.Collections.Immutable.ImmutableArray.CreateRange<TranslationFileMetadata>((IEnumerable<TranslationFileMetadata>) translationsList);
             clock.Stop();
             if (this.@this.translations.Length > 0)
-                this.@this.Options.czy.Debug<string, int, TimeSpan>("{agent:l} loaded metadata from {N} translation files in {Elapsed}", this.@this.agentDescriptor, this.@this.translations.Length, clock.Elapsed);
+                this.@this.Options.Logger.Debug<string, int, TimeSpan>("{agent:l} loaded metadata from {N} translation files in {Elapsed}", this.@this.agentDescriptor, this.@this.translations.Length, clock.Elapsed);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
     }
@@ -80,7 +80,7 @@ internal static partial class WorkspaceAgentWorkflows
             var stopwatch = Stopwatch.StartNew();
             // Loads metadata only, for all accepted languages, with no culture filter; the whole
             // sequence is collected into a list before the handler runs.
-            FSharpAsync<FSharpList<TranslationFileMetadata>> computation = FSharp.Control.AsyncSeq.toListAsync<TranslationFileMetadata>(WorkspaceTranslationScanner.loadTranslationFilesFromModuleAgentAsync(LanguagePrimitives.IntrinsicFunctions.CheckThis<Vallavan.Workspace.WorkspaceSourceModuleAgent>(this.@this.self.contents), WorkspaceTranslationScanner.LoadKind.Metadata, Vallavan.Syntax.Xliff.AcceptedLanguages.All, Vallavan.Syntax.Xliff.AcceptedLanguages.All, null, this.@this.Options.czy));
+            FSharpAsync<FSharpList<TranslationFileMetadata>> computation = FSharp.Control.AsyncSeq.toListAsync<TranslationFileMetadata>(WorkspaceTranslationScanner.loadTranslationFilesFromModuleAgentAsync(LanguagePrimitives.IntrinsicFunctions.CheckThis<Vallavan.Workspace.WorkspaceSourceModuleAgent>(this.@this.self.contents), WorkspaceTranslationScanner.LoadKind.Metadata, Vallavan.Syntax.Xliff.AcceptedLanguages.All, Vallavan.Syntax.Xliff.AcceptedLanguages.All, null, this.@this.Options.Logger));
             return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new LoadMetadataActivation(this.@this, stopwatch, computation));
         }
     }
@@ -97,11 +97,11 @@ internal static partial class WorkspaceAgentWorkflows
             // This path moves straight from Started to Completed because no parse results will
             // follow.
             this.@this.state = WorkspaceSourceModuleAgentState.Started;
-            this.@this.Options.czy.Information<string>("{agent:l} started.", this.@this.agentDescriptor);
-            this.@this.Options.czy.Information<string, FilePath, string>("{agent:l} zero compilation unit files at {path} which corresponds to the physical path {physPath}.", this.@this.agentDescriptor, searchPath, physicalSearchPath == null ? "<not-applicable>" : physicalSearchPath.Value.Name);
+            this.@this.Options.Logger.Information<string>("{agent:l} started.", this.@this.agentDescriptor);
+            this.@this.Options.Logger.Information<string, FilePath, string>("{agent:l} zero compilation unit files at {path} which corresponds to the physical path {physPath}.", this.@this.agentDescriptor, searchPath, physicalSearchPath == null ? "<not-applicable>" : physicalSearchPath.Value.Name);
             // Writes the file provider's state to the log at Verbose level, so an empty search can
             // be diagnosed.
-            Vallavan.FileSystem.Typex_IFileProvider.LogSummary(this.@this.Options.czu, (ILogger) this.@this.Options.czy, LogEventLevel.Verbose, FSharpOption<string>.Some(this.@this.agentDescriptor));
+            Vallavan.FileSystem.Typex_IFileProvider.LogSummary(this.@this.Options.FileProvider, (ILogger) this.@this.Options.Logger, LogEventLevel.Verbose, FSharpOption<string>.Some(this.@this.agentDescriptor));
             this.@this.state = WorkspaceSourceModuleAgentState.Completed;
             this.@this.completion.SetResult((Unit) null);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -146,14 +146,14 @@ internal static partial class WorkspaceAgentWorkflows
 
         public override FSharpAsync<Unit> Invoke(FilePath compilationUnitPath)
         {
-            IFileProvider fileProvider = this.@this.Options.czu;
+            IFileProvider fileProvider = this.@this.Options.FileProvider;
             FilePath compilationUnitPath1 = compilationUnitPath;
             Guid moduleId = this.@this.moduleId;
             FSharpSet<PreprocessorSymbol> preprocessorSymbols = this.@this.resolution.Module.PreprocessorSymbols;
             // The parse callback posts back to this same agent, so results are handled one at a
             // time by its message loop.
             CompilationUnitParseRequest compilationUnitParseRequest = new CompilationUnitParseRequest(fileProvider, compilationUnitPath1, moduleId, preprocessorSymbols, (FSharpFunc<CompilationUnitFile, Unit>) new ParseResultCallback(LanguagePrimitives.IntrinsicFunctions.CheckThis<Vallavan.Workspace.WorkspaceSourceModuleAgent>(this.@this.self.contents)));
-            this.@this.Options.czw.Parse(compilationUnitParseRequest);
+            this.@this.Options.CompilationUnitParser.Parse(compilationUnitParseRequest);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
     }
@@ -166,7 +166,7 @@ internal static partial class WorkspaceAgentWorkflows
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
             this.@this.state = WorkspaceSourceModuleAgentState.Started;
-            this.@this.Options.czy.Information<string>("{agent:l} started.", this.@this.agentDescriptor);
+            this.@this.Options.Logger.Information<string>("{agent:l} started.", this.@this.agentDescriptor);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
     }
@@ -209,16 +209,16 @@ internal static partial class WorkspaceAgentWorkflows
 
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
-            WorkspaceFile moduleFile = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.Typex_IFileProvider.GetFileStamp(this.@this.Options.czu, this.path), FSharpResult<Module, Exception>.NewOk(this.@this.resolution.Module)));
+            WorkspaceFile moduleFile = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.Typex_IFileProvider.GetFileStamp(this.@this.Options.FileProvider, this.path), FSharpResult<Module, Exception>.NewOk(this.@this.resolution.Module)));
             // The module file is prepended to the file list and announced before any compilation
             // unit, so listeners always see it first.
             this.@this.files = FSharpList<WorkspaceFile>.Cons(moduleFile, this.@this.files);
             this.@this.progress = this.@this.progress.Increment;
             this.@this.fileUpdated.Trigger(moduleFile, (FSharpOption<TimeSpan>) null);
-            FilePath path = this.@this.Options.czv;
-            FSharpOption<FileName> directory = Vallavan.FileSystem.Typex_IFileProvider.TryResolve(this.@this.Options.czu, FileName.NewDirectory(path));
-            this.@this.Options.czy.Debug<string, string, FilePathPattern>("{agent:l} searching {searchPath} recursively using {searchPattern}.", this.@this.agentDescriptor, path.Name, WorkspaceFilePatterns.CompilationUnitFilePathPattern);
-            FSharpList<FilePath> list = SeqModule.ToList<FilePath>(Vallavan.Workspace.Typex_IFileProvider.GetFilesWithPattern(this.@this.Options.czu, path, PathRecursionDepth.Bottom, WorkspaceFilePatterns.CompilationUnitFilePathPattern));
+            FilePath path = this.@this.Options.ScopePath;
+            FSharpOption<FileName> directory = Vallavan.FileSystem.Typex_IFileProvider.TryResolve(this.@this.Options.FileProvider, FileName.NewDirectory(path));
+            this.@this.Options.Logger.Debug<string, string, FilePathPattern>("{agent:l} searching {searchPath} recursively using {searchPattern}.", this.@this.agentDescriptor, path.Name, WorkspaceFilePatterns.CompilationUnitFilePathPattern);
+            FSharpList<FilePath> list = SeqModule.ToList<FilePath>(Vallavan.Workspace.Typex_IFileProvider.GetFilesWithPattern(this.@this.Options.FileProvider, path, PathRecursionDepth.Bottom, WorkspaceFilePatterns.CompilationUnitFilePathPattern));
             // The total counts the module file itself plus every compilation unit found; the
             // module file was already counted by the increment above, so with 4 units the total is
             // 5 and completion comes after four parse results.
@@ -296,13 +296,13 @@ internal static partial class WorkspaceAgentWorkflows
             // before the module check and scan run; failures after this point surface through the
             // completion source, not the reply.
             reply.Ok((Unit) null);
-            FilePath filePath = this.@this.Options.czt.Resolution.Value.DefinitionPath;
+            FilePath filePath = this.@this.Options.Status.Resolution.Value.DefinitionPath;
             FSharpAsync<Unit> fsharpAsync1;
             // A missing module file is only logged as an error; scanning still proceeds along the
             // same path as when it exists.
-            if (!this.@this.Options.czu.Exists(FileName.NewFile(filePath)))
+            if (!this.@this.Options.FileProvider.Exists(FileName.NewFile(filePath)))
             {
-                this.@this.Options.czy.Error<string>("Unexpected missing module; expected to find {path}", filePath.Name);
+                this.@this.Options.Logger.Error<string>("Unexpected missing module; expected to find {path}", filePath.Name);
                 fsharpAsync1 = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
             else
@@ -323,7 +323,7 @@ internal static partial class WorkspaceAgentWorkflows
         public override FSharpAsync<Unit> Invoke(Unit _arg7)
         {
             this.@this.state = WorkspaceSourceModuleAgentState.NewError(this.ex);
-            Vallavan.Basis.Typex_ILogger.LogException(this.@this.Options.czy, this.ex, "{agent:l} start error.", new object[1]
+            Vallavan.Basis.Typex_ILogger.LogException(this.@this.Options.Logger, this.ex, "{agent:l} start error.", new object[1]
             {
                 (object) this.@this.agentDescriptor
             });
@@ -405,7 +405,7 @@ internal static partial class WorkspaceAgentWorkflows
             // Stopping marks the agent Completed before replying, so the reply tells the caller
             // the state has already changed.
             this.@this.state = WorkspaceSourceModuleAgentState.Completed;
-            this.@this.Options.czy.Information<string>("{agent:l} stopped.", this.@this.agentDescriptor);
+            this.@this.Options.Logger.Information<string>("{agent:l} stopped.", this.@this.agentDescriptor);
             this.reply.Ok((Unit) null);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
@@ -522,10 +522,10 @@ internal static partial class WorkspaceAgentWorkflows
         public override FSharpAsync<Unit> Invoke(Activity _arg10)
         {
             WorkspaceFile fileInput = WorkspaceFile.NewCompilationUnitFile(this.file);
-            // The stored entry and the announced entry can differ: when the czx option is off, the
+            // The stored entry and the announced entry can differ: when the KeepObjectsInMemory option is off, the
             // list receives the transformed file while the event still carries the untransformed
             // one.
-            WorkspaceFile workspaceFile = !this.@this.Options.czx ? Vallavan.Workspace.Typex_WorkspaceFile.WithoutContents(fileInput) : fileInput;
+            WorkspaceFile workspaceFile = !this.@this.Options.KeepObjectsInMemory ? Vallavan.Workspace.Typex_WorkspaceFile.WithoutContents(fileInput) : fileInput;
             this.@this.files = FSharpList<WorkspaceFile>.Cons(workspaceFile, this.@this.files);
             this.@this.progress = this.@this.progress.Increment;
             this.@this.fileUpdated.Trigger(fileInput, (FSharpOption<TimeSpan>) null);
@@ -555,7 +555,7 @@ internal static partial class WorkspaceAgentWorkflows
             if (!this.@this.state.CanProcess(this.msg))
             {
                 this.msg.ReplyDroppedMessage();
-                this.msg.Descriptor.LogTo((ILogger) this.@this.Options.czy, this.@this.agentDescriptor, false);
+                this.msg.Descriptor.LogTo((ILogger) this.@this.Options.Logger, this.@this.agentDescriptor, false);
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
             WorkspaceSourceModuleAgentMessage msg = this.msg;
@@ -752,7 +752,7 @@ internal static partial class WorkspaceAgentWorkflows
         {
             // The Started event is raised before the Start message is posted, so observers hear of
             // the start before scanning begins.
-            var value = this.@this.Options.czz.Invoke(Operation<PrismEvent>.NewStarted(PrismEvent.WorkspaceSourceModuleAgent));
+            var value = this.@this.Options.Reactor.Invoke(Operation<PrismEvent>.NewStarted(PrismEvent.WorkspaceSourceModuleAgent));
             FSharpAsync<Microsoft.FSharp.Core.Unit> computation = value;
             return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new StartedEventActivation(this.@this, computation));
         }
@@ -876,7 +876,7 @@ internal static partial class WorkspaceAgentWorkflows
 
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
-            var value = this.@this.Options.czz.Invoke(Operation<PrismEvent>.NewStopped(PrismEvent.WorkspaceSourceModuleAgent));
+            var value = this.@this.Options.Reactor.Invoke(Operation<PrismEvent>.NewStopped(PrismEvent.WorkspaceSourceModuleAgent));
             FSharpAsync<Microsoft.FSharp.Core.Unit> computation = value;
             return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new UnitCompletionBindActivation(computation));
         }

@@ -50,15 +50,6 @@ namespace Vallavan.Workspace
         public Serilog.ILogger Logger => logger;
         public Microsoft.FSharp.Core.FSharpFunc<Vallavan.Basis.Operation<Vallavan.Basis.PrismEvent>, Microsoft.FSharp.Control.FSharpAsync<Unit>> Reactor => reactor;
 
-        // The names WorkspaceAgentWorkflows reads the fields under.
-        internal RequiredModuleStatus czt => status;
-        internal Vallavan.FileSystem.IFileProvider czu => fileProvider;
-        internal Vallavan.FileSystem.FilePath czv => scopePath;
-        internal ICompilationUnitParserAgent czw => compilationUnitParser;
-        internal bool czx => keepObjectsInMemory;
-        internal Serilog.ILogger czy => logger;
-        internal Microsoft.FSharp.Core.FSharpFunc<Vallavan.Basis.Operation<Vallavan.Basis.PrismEvent>, Microsoft.FSharp.Control.FSharpAsync<Unit>> czz => reactor;
-
         /// <summary>
         /// Keeps the fields and properties of this type when trimming, since the formatter in
         /// ToString reads them through reflection.
