@@ -40,7 +40,7 @@ internal static partial class PackageCacheAgentClosures
          // Only a non-empty result is logged; both branches otherwise finish the same way.
          if (this.@this.translations.Length > 0)
          {
-            this.@this.options.dat.Debug< string, int, global::System.TimeSpan >("{agent:l} loaded metadata from {N} translation files in {Elapsed}", this.@this.agentDescriptor, this.@this.translations.Length, clock.Elapsed);
+            this.@this.options.Logger.Debug< string, int, global::System.TimeSpan >("{agent:l} loaded metadata from {N} translation files in {Elapsed}", this.@this.agentDescriptor, this.@this.translations.Length, clock.Elapsed);
             return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
          }
          
@@ -70,7 +70,7 @@ internal static partial class PackageCacheAgentClosures
          // The clock covers both scanning and reading the list and is stopped in the continuation,
          // so the elapsed time logged includes the whole load.
          System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-         FSharpAsync< FSharpList< TranslationFileMetadata > > computation = global::FSharp.Control.AsyncSeq.toListAsync< TranslationFileMetadata >( WorkspaceTranslationScanner.loadTranslationFilesFromModuleAgentAsync( LanguagePrimitives.IntrinsicFunctions.CheckThis< WorkspacePackageCacheModuleAgent >(this.@this.self.contents), WorkspaceTranslationScanner.LoadKind.Metadata, Vallavan.Syntax.Xliff.AcceptedLanguages.All, Vallavan.Syntax.Xliff.AcceptedLanguages.All, null, this.@this.options.dat ) );
+         FSharpAsync< FSharpList< TranslationFileMetadata > > computation = global::FSharp.Control.AsyncSeq.toListAsync< TranslationFileMetadata >( WorkspaceTranslationScanner.loadTranslationFilesFromModuleAgentAsync( LanguagePrimitives.IntrinsicFunctions.CheckThis< WorkspacePackageCacheModuleAgent >(this.@this.self.contents), WorkspaceTranslationScanner.LoadKind.Metadata, Vallavan.Syntax.Xliff.AcceptedLanguages.All, Vallavan.Syntax.Xliff.AcceptedLanguages.All, null, this.@this.options.Logger ) );
          return AsyncPrimitives.MakeAsync< Microsoft.FSharp.Core.Unit >( new LoadTranslationsBinding(this.@this, clock, computation) );
       }
       
@@ -85,11 +85,11 @@ internal static partial class PackageCacheAgentClosures
       public override FSharpAsync< Microsoft.FSharp.Core.Unit > Invoke(Microsoft.FSharp.Core.Unit _arg3)
       {
          this.@this.state = WorkspacePackageCacheModuleAgentState.Started;
-         this.@this.options.dat.Information< string >("{agent:l} started.", this.@this.agentDescriptor);
+         this.@this.options.Logger.Information< string >("{agent:l} started.", this.@this.agentDescriptor);
          // Providers without a physical path are logged as not applicable.
          FSharpOption< string > physicalName = physicalSearchPath != null ? FSharpOption< string >.Some(physicalSearchPath.Value.Name) : null;
-         this.@this.options.dat.Information< string, FilePath, string >("{agent:l} zero compilation unit files at {path} which corresponds to the physical path {physPath}.", this.@this.agentDescriptor, searchPath, physicalName != null ? physicalName.Value : "<not-applicable>");
-         Vallavan.FileSystem.Typex_IFileProvider.LogSummary(this.@this.options.dap.FileProvider, this.@this.options.dat, Serilog.Events.LogEventLevel.Verbose, FSharpOption< string >.Some(this.@this.agentDescriptor));
+         this.@this.options.Logger.Information< string, FilePath, string >("{agent:l} zero compilation unit files at {path} which corresponds to the physical path {physPath}.", this.@this.agentDescriptor, searchPath, physicalName != null ? physicalName.Value : "<not-applicable>");
+         Vallavan.FileSystem.Typex_IFileProvider.LogSummary(this.@this.options.PackageCacheModule.FileProvider, this.@this.options.Logger, Serilog.Events.LogEventLevel.Verbose, FSharpOption< string >.Some(this.@this.agentDescriptor));
          this.@this.state = WorkspacePackageCacheModuleAgentState.Completed;
          // SetResult throws if completion was already set, so this path must run at most once per
          // agent.
@@ -135,7 +135,7 @@ internal static partial class PackageCacheAgentClosures
       public WorkspacePackageCacheModuleAgent @this;
       public override FSharpAsync< Microsoft.FSharp.Core.Unit > Invoke(FilePath compilationUnitPath)
       {
-         IFileProvider arg0 = this.@this.options.dap.FileProvider;
+         IFileProvider arg0 = this.@this.options.PackageCacheModule.FileProvider;
          FilePath arg1 = compilationUnitPath;
          Guid arg2 = this.@this.moduleId;
          FSharpSet< PreprocessorSymbol > arg3 = this.@this.resolution.Module.PreprocessorSymbols;
@@ -145,7 +145,7 @@ internal static partial class PackageCacheAgentClosures
          // The request carries the module id and the preprocessor symbols of the resolved module,
          // so each file is parsed with the package's own symbol set.
          CompilationUnitParseRequest arg = new CompilationUnitParseRequest( arg0, arg1, arg2, arg3, new ParseResultForwarder(agent) );
-         this.@this.options.dar.Parse(arg);
+         this.@this.options.CompilationUnitParser.Parse(arg);
          return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       
@@ -158,7 +158,7 @@ internal static partial class PackageCacheAgentClosures
       public override FSharpAsync< Microsoft.FSharp.Core.Unit > Invoke(Microsoft.FSharp.Core.Unit unitVar)
       {
          this.@this.state = WorkspacePackageCacheModuleAgentState.Started;
-         this.@this.options.dat.Information< string >("{agent:l} started.", this.@this.agentDescriptor);
+         this.@this.options.Logger.Information< string >("{agent:l} started.", this.@this.agentDescriptor);
          return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       
@@ -201,7 +201,7 @@ internal static partial class PackageCacheAgentClosures
       public FilePath path;
       public override FSharpAsync< Microsoft.FSharp.Core.Unit > Invoke(Microsoft.FSharp.Core.Unit unitVar)
       {
-         WorkspaceFile arg00 = WorkspaceFile.NewModuleFile( new ModuleFile( Vallavan.Workspace.Typex_IFileProvider.GetFileStamp( this.@this.options.dap.FileProvider, path ), FSharpResult< Module, Exception >.NewOk( this.@this.resolution.Module ) ) );
+         WorkspaceFile arg00 = WorkspaceFile.NewModuleFile( new ModuleFile( Vallavan.Workspace.Typex_IFileProvider.GetFileStamp( this.@this.options.PackageCacheModule.FileProvider, path ), FSharpResult< Module, Exception >.NewOk( this.@this.resolution.Module ) ) );
          this.@this.files = FSharpList< WorkspaceFile >.Cons(arg00, this.@this.files);
          // This increment counts the manifest entry, so progress starts at 1 before the total is
          // known; the plus one in the total below relies on it.
@@ -212,10 +212,10 @@ internal static partial class PackageCacheAgentClosures
          // module holds, the symbol reference pattern otherwise.
          objectArg = this.@this.resolution.Module.ShowMyCode ? WorkspaceFilePatterns.ALFilePathPattern : WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern;
          FilePathPattern searchPattern = objectArg;
-         FilePath pathLocal = this.@this.options.dap.LocalPath;
-         FSharpOption< FileName > physicalPath = Vallavan.FileSystem.Typex_IFileProvider.TryResolve( this.@this.options.dap.FileProvider, FileName.NewDirectory( pathLocal ) );
-         this.@this.options.dat.Debug< string, string, FilePathPattern >("{agent:l} searching {searchPath} recursively using {searchPattern}.", this.@this.agentDescriptor, pathLocal.Name, searchPattern);
-         FSharpList< FilePath > compilationUnitPaths = SeqModule.ToList< FilePath >( Vallavan.Workspace.Typex_IFileProvider.GetFilesWithPattern( this.@this.options.dap.FileProvider, pathLocal, PathRecursionDepth.Bottom, searchPattern ));
+         FilePath pathLocal = this.@this.options.PackageCacheModule.LocalPath;
+         FSharpOption< FileName > physicalPath = Vallavan.FileSystem.Typex_IFileProvider.TryResolve( this.@this.options.PackageCacheModule.FileProvider, FileName.NewDirectory( pathLocal ) );
+         this.@this.options.Logger.Debug< string, string, FilePathPattern >("{agent:l} searching {searchPath} recursively using {searchPattern}.", this.@this.agentDescriptor, pathLocal.Name, searchPattern);
+         FSharpList< FilePath > compilationUnitPaths = SeqModule.ToList< FilePath >( Vallavan.Workspace.Typex_IFileProvider.GetFilesWithPattern( this.@this.options.PackageCacheModule.FileProvider, pathLocal, PathRecursionDepth.Bottom, searchPattern ));
          // The total is the number of discovered compilation units plus one, because the manifest
          // file was already counted by the Increment above. Example: 3 source files gives a total
          // of 4, and progress is already at 1.
@@ -294,16 +294,16 @@ internal static partial class PackageCacheAgentClosures
          // the caller's reply does not wait for, or report, discovery failures; those surface
          // through the completion task and the error state.
          reply.Ok( (Microsoft.FSharp.Core.Unit)( null ) );
-         FilePath localManifestFilePath = this.@this.options.dap.LocalPath.Combine(new string[]{ "NavxManifest.xml" });
+         FilePath localManifestFilePath = this.@this.options.PackageCacheModule.LocalPath.Combine(new string[]{ "NavxManifest.xml" });
          FSharpAsync< Microsoft.FSharp.Core.Unit > manifestCheck;
          // A missing manifest is only logged; discovery continues either way.
-         if (this.@this.options.dap.FileProvider.Exists( FileName.NewFile( localManifestFilePath ) ))
+         if (this.@this.options.PackageCacheModule.FileProvider.Exists( FileName.NewFile( localManifestFilePath ) ))
          {
             manifestCheck = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
          }
          else
          {
-            this.@this.options.dat.Error< string >( "Unexpected missing package manifest in package cache module agent; expected to find {path}", localManifestFilePath.Name );
+            this.@this.options.Logger.Error< string >( "Unexpected missing package manifest in package cache module agent; expected to find {path}", localManifestFilePath.Name );
             manifestCheck = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
          }
          FSharpAsync< Microsoft.FSharp.Core.Unit > computation1 = manifestCheck;
@@ -325,7 +325,7 @@ internal static partial class PackageCacheAgentClosures
          // On a start failure the state becomes Error, the file tally is faulted if still unset,
          // and completion is faulted; SetException on completion throws if completion was already
          // set.
-         Vallavan.Basis.Typex_ILogger.LogException(this.@this.options.dat, ex, "{agent:l} start error.", new object[]{ this.@this.agentDescriptor });
+         Vallavan.Basis.Typex_ILogger.LogException(this.@this.options.Logger, ex, "{agent:l} start error.", new object[]{ this.@this.agentDescriptor });
          bool tallyFaulted = this.@this.fileTally.TrySetException( ex );
          this.@this.completion.SetException( ex );
          return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -391,7 +391,7 @@ internal static partial class PackageCacheAgentClosures
       public override FSharpAsync< Microsoft.FSharp.Core.Unit > Invoke(Microsoft.FSharp.Core.Unit unitVar)
       {
          this.@this.state = WorkspacePackageCacheModuleAgentState.Completed;
-         this.@this.options.dat.Information< string >("{agent:l} stopped.", this.@this.agentDescriptor);
+         this.@this.options.Logger.Information< string >("{agent:l} stopped.", this.@this.agentDescriptor);
          // The reply is sent after the state and log are updated; if either step throws, the reply
          // is failed with that exception instead.
          reply.Ok( (Microsoft.FSharp.Core.Unit)( null ) );
@@ -504,13 +504,13 @@ internal static partial class PackageCacheAgentClosures
       public override FSharpAsync< Microsoft.FSharp.Core.Unit > Invoke(Activity _arg10)
       {
          WorkspaceFile file = WorkspaceFile.NewCompilationUnitFile(this.file);
-         // When das is false the file is passed through a conversion before being stored; when it
+         // When KeepObjectsInMemory is false the file is passed through a conversion before being stored; when it
          // is true it is stored as received.
-         WorkspaceFile arg00 = this.@this.options.das ? file : Vallavan.Workspace.Typex_WorkspaceFile.WithoutContents( file );
+         WorkspaceFile arg00 = this.@this.options.KeepObjectsInMemory ? file : Vallavan.Workspace.Typex_WorkspaceFile.WithoutContents( file );
          this.@this.files = FSharpList< WorkspaceFile >.Cons(arg00, this.@this.files);
          this.@this.progress = this.@this.progress.Increment;
          // The event carries the unconverted file even when the stored entry was converted by the
-         // das option.
+         // KeepObjectsInMemory option.
          this.@this.fileUpdated.Trigger( file, null );
          // Once every counted file, manifest included, has arrived, pending file updates are
          // flushed, then translations are awaited, and only then is the state set to Completed and
@@ -538,7 +538,7 @@ internal static partial class PackageCacheAgentClosures
          if (this.@this.state.CanProcess(msg)) {} else
          {
             msg.ReplyToDroppedMessage();
-            msg.Descriptor.LogTo(this.@this.options.dat, this.@this.agentDescriptor, false);
+            msg.Descriptor.LogTo(this.@this.options.Logger, this.@this.agentDescriptor, false);
             return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
          }
          
@@ -715,7 +715,7 @@ internal static partial class PackageCacheAgentClosures
       {
          // The Started event is published before the Start message is posted, and before the state
          // is checked.
-         FSharpAsync< Microsoft.FSharp.Core.Unit > computation = this.@this.options.dau.Invoke(Operation< PrismEvent >.NewStarted(PrismEvent.WorkspacePackageCacheModuleAgent));
+         FSharpAsync< Microsoft.FSharp.Core.Unit > computation = this.@this.options.Reactor.Invoke(Operation< PrismEvent >.NewStarted(PrismEvent.WorkspacePackageCacheModuleAgent));
          return AsyncPrimitives.MakeAsync< Microsoft.FSharp.Core.Unit >( new StartIfInitialBinding(this.@this, computation) );
       }
       
@@ -832,7 +832,7 @@ internal static partial class PackageCacheAgentClosures
       public override FSharpAsync< Microsoft.FSharp.Core.Unit > Invoke(Microsoft.FSharp.Core.Unit unitVar)
       {
          // The Stopped event is published only after any Complete request has been answered.
-         FSharpAsync< Microsoft.FSharp.Core.Unit > computation = this.@this.options.dau.Invoke(Operation< PrismEvent >.NewStopped(PrismEvent.WorkspacePackageCacheModuleAgent));
+         FSharpAsync< Microsoft.FSharp.Core.Unit > computation = this.@this.options.Reactor.Invoke(Operation< PrismEvent >.NewStopped(PrismEvent.WorkspacePackageCacheModuleAgent));
          return AsyncPrimitives.MakeAsync< Microsoft.FSharp.Core.Unit >( new ZeroResultSecondBinding(computation) );
       }
       

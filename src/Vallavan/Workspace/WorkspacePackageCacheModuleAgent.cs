@@ -78,12 +78,7 @@ public sealed class WorkspacePackageCacheModuleAgentOptions
     /// Arguments are stored as given with no null checks, so a missing service surfaces only when
     /// the agent first uses it.
     /// </summary>
-    // The names the closures read the fields under; Id is the resolved module's.
-    internal IPackageCacheModuleAgent dap => cacheModuleAgent;
-    internal ICompilationUnitParserAgent dar => unitParserAgent;
-    internal bool das => keepInMemory;
-    internal ILogger dat => logSink;
-    internal FSharpFunc<Operation<PrismEvent>, FSharpAsync<Unit>> dau => reactorHandler;
+    // Id is the resolved module's.
     internal Guid Id => moduleStatus.Module.Value.Module.Id;
 
     [DynamicDependency(DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields | DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(WorkspacePackageCacheModuleAgentOptions))]
