@@ -18,8 +18,8 @@ namespace ModuleResolution
                 await Archive.archive.DisposeAsync();
                 if (Archive.readyToRunContext != null)
                 {
-                    await Archive.readyToRunContext.Value.cwt.DisposeAsync();
-                    await Archive.readyToRunContext.Value.cwu.DisposeAsync();
+                    await Archive.readyToRunContext.Value.outerArchive.DisposeAsync();
+                    await Archive.readyToRunContext.Value.embeddedStream.DisposeAsync();
                 }
                 return null;
             }

@@ -48,8 +48,8 @@ namespace ModuleResolution
                 var context = readyToRunContext.Value;
                 // Both handles of the precompiled context are disposed here, in this order; a
                 // throw from the first leaves the second undisposed.
-                context.cwt.Dispose();
-                context.cwu.Dispose();
+                context.outerArchive.Dispose();
+                context.embeddedStream.Dispose();
                 return null;
             }
         }

@@ -43,7 +43,7 @@ namespace Vallavan.Workspace
 					{
 						return FSharpResult<PackageArchive, Exception>.NewOk(new PackageArchive(za, null));
 					}
-					string embeddedName = readyToRun.Value.cwr.EmbeddedApp;
+					string embeddedName = readyToRun.Value.manifest.EmbeddedApp;
 					ZipArchiveEntry embeddedEntry = za.GetEntry(embeddedName ?? "")
 						?? throw new InvalidDataException($"ReadyToRun package without its embedded package {embeddedName}.");
 					Stream embeddedStream = embeddedEntry.Open();

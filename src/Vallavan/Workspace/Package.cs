@@ -220,7 +220,7 @@ namespace Vallavan.Workspace
 					var rtrArchive = embeddedArchive.ResultValue;
 					// The context keeps the outer archive and the embedded stream. Both must stay
 					// open for as long as the returned PackageArchive is in use.
-					var archive = new ReadyToRunArchiveContext(za, embeddedStream, readyToRun.cwr);
+					var archive = new ReadyToRunArchiveContext(za, embeddedStream, readyToRun.manifest);
 					// The returned archive is the nested one, and its ReadyToRun context is always
 					// Some on this path.
 					var archiveWrapped = new PackageArchive(rtrArchive.archive, FSharpOption<ReadyToRunArchiveContext>.Some(archive));

@@ -25,27 +25,27 @@ public sealed class PackageArchive : IDisposable {
     public void Dispose() => new ModuleResolution.PackageHelpers.ArchiveDisposer(this).Invoke(null);
 }
 
-/// <summary>The outer archive of a ReadyToRun package (cwt), the embedded package's stream (cwu) and the manifest (cwv).</summary>
+/// <summary>The outer archive of a ReadyToRun package (outerArchive), the embedded package's stream (embeddedStream) and the manifest (manifest).</summary>
 public sealed class ReadyToRunArchiveContext {
-    public readonly ZipArchive cwt;
-    public readonly Stream cwu;
-    public readonly ReadyToRunManifest cwv;
+    public readonly ZipArchive outerArchive;
+    public readonly Stream embeddedStream;
+    public readonly ReadyToRunManifest manifest;
 
-    public ReadyToRunArchiveContext(ZipArchive cwt, Stream cwu, ReadyToRunManifest cwv) {
-        this.cwt = cwt;
-        this.cwu = cwu;
-        this.cwv = cwv;
+    public ReadyToRunArchiveContext(ZipArchive outerArchive, Stream embeddedStream, ReadyToRunManifest manifest) {
+        this.outerArchive = outerArchive;
+        this.embeddedStream = embeddedStream;
+        this.manifest = manifest;
     }
 }
 
-/// <summary>The ReadyToRun manifest entry of an archive and its contents (cwr).</summary>
+/// <summary>The ReadyToRun manifest entry of an archive and its contents (manifest).</summary>
 public sealed class ReadyToRunArchiveEntry {
     public readonly ZipArchiveEntry entry;
-    public readonly ReadyToRunManifest cwr;
+    public readonly ReadyToRunManifest manifest;
 
-    public ReadyToRunArchiveEntry(ZipArchiveEntry entry, ReadyToRunManifest cwr) {
+    public ReadyToRunArchiveEntry(ZipArchiveEntry entry, ReadyToRunManifest manifest) {
         this.entry = entry;
-        this.cwr = cwr;
+        this.manifest = manifest;
     }
 }
 
