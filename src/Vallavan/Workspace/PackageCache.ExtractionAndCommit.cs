@@ -46,14 +46,14 @@ public static partial class PackageCache
     }
 
     /// <summary>Logs how far an extraction of total files has come.</summary>
-    internal static void dwb(ILogger logger, uint total, ProgressCell progress, FSharpOption<string> label) =>
+    internal static void LogExtractionProgress(ILogger logger, uint total, ProgressCell progress, FSharpOption<string> label) =>
         logger.Information("{label:l} {index} of {total} files.", label == null ? "Extracting package:" : label.Value, progress.Progress.Index, total);
 
     /// <summary>
     /// Completes a step after its compensation ran: the step's outcome, unless the compensation
     /// failed or was cancelled (then an error; both errors when the step failed too).
     /// </summary>
-    internal static void dwc<TResult, TError, TCancel, TCompensationError, TCompensationCancel>(FSharpChoice<TResult, TError, TCancel> compResult, FSharpChoice<Unit, TCompensationError, TCompensationCancel> compensation, FSharpFunc<TResult, Unit> onResult, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
+    internal static void CompleteAfterCompensation<TResult, TError, TCancel, TCompensationError, TCompensationCancel>(FSharpChoice<TResult, TError, TCancel> compResult, FSharpChoice<Unit, TCompensationError, TCompensationCancel> compensation, FSharpFunc<TResult, Unit> onResult, FSharpFunc<Exception, Unit> onError, FSharpFunc<TCancel, Unit> onCancel)
         where TError : Exception where TCompensationError : Exception where TCompensationCancel : Exception
     {
         if (compensation is FSharpChoice<Unit, TCompensationError, TCompensationCancel>.Choice3Of3 cancelled)
@@ -76,7 +76,7 @@ public static partial class PackageCache
         }
     }
 
-    /// <summary>Runs body, then compensation, however body ended; the outcome goes through dwc.</summary>
+    /// <summary>Runs body, then compensation, however body ended; the outcome goes through CompleteAfterCompensation.</summary>
     internal static FSharpAsync<T> tryFinallyAsync<T>(FSharpAsync<T> body, FSharpAsync<Unit> compensation) =>
         ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(FSharpAsync.CancellationToken, FuncConvert.FromFunc<CancellationToken, FSharpAsync<T>>(ct =>
             FSharpAsync.FromContinuations(FuncConvert.FromFunc<Tuple<FSharpFunc<T, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit>(k =>

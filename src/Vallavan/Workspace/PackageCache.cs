@@ -29,7 +29,7 @@ public static partial class PackageCache
             }
             // The last argument is passed as null on every call from this path; the reporter logs
             // against the total it holds.
-            global::Vallavan.Workspace.PackageCache.dwb(logger, total, packageExtractionProgress, null);
+            global::Vallavan.Workspace.PackageCache.LogExtractionProgress(logger, total, packageExtractionProgress, null);
         }
     }
 
@@ -430,7 +430,7 @@ public static partial class PackageCache
     }
 
     /// <summary>
-    /// Success branch of a three-way completion. It forwards a unit success result to dwc together
+    /// Success branch of a three-way completion. It forwards a unit success result to CompleteAfterCompensation together
     /// with the original result and all three handlers.
     /// </summary>
     [Serializable]
@@ -459,13 +459,13 @@ public static partial class PackageCache
 
         public override global::Microsoft.FSharp.Core.Unit Invoke(global::Microsoft.FSharp.Core.Unit unitVar0)
         {
-            global::Vallavan.Workspace.PackageCache.dwc<TSuccess, TError, TCancel, global::System.Exception, global::System.Exception>(compResult, global::Microsoft.FSharp.Core.FSharpChoice<global::Microsoft.FSharp.Core.Unit, global::System.Exception, global::System.Exception>.NewChoice1Of3(null), tupledArg0, tupledArg1, tupledArg2);
+            global::Vallavan.Workspace.PackageCache.CompleteAfterCompensation<TSuccess, TError, TCancel, global::System.Exception, global::System.Exception>(compResult, global::Microsoft.FSharp.Core.FSharpChoice<global::Microsoft.FSharp.Core.Unit, global::System.Exception, global::System.Exception>.NewChoice1Of3(null), tupledArg0, tupledArg1, tupledArg2);
             return null;
         }
     }
 
     /// <summary>
-    /// Error branch of a three-way completion. It forwards the exception to dwc as the second
+    /// Error branch of a three-way completion. It forwards the exception to CompleteAfterCompensation as the second
     /// choice, together with the original result and the handlers.
     /// </summary>
     [Serializable]
@@ -494,14 +494,14 @@ public static partial class PackageCache
 
         public override global::Microsoft.FSharp.Core.Unit Invoke(global::System.Exception exn)
         {
-            global::Vallavan.Workspace.PackageCache.dwc<TSuccess, TError, TCancel, global::System.Exception, global::System.Exception>(compResult, global::Microsoft.FSharp.Core.FSharpChoice<global::Microsoft.FSharp.Core.Unit, global::System.Exception, global::System.Exception>.NewChoice2Of3(exn), tupledArg0, tupledArg1, tupledArg2);
+            global::Vallavan.Workspace.PackageCache.CompleteAfterCompensation<TSuccess, TError, TCancel, global::System.Exception, global::System.Exception>(compResult, global::Microsoft.FSharp.Core.FSharpChoice<global::Microsoft.FSharp.Core.Unit, global::System.Exception, global::System.Exception>.NewChoice2Of3(exn), tupledArg0, tupledArg1, tupledArg2);
             return null;
         }
     }
 
     /// <summary>
     /// Cancellation branch of a three-way completion. It forwards the OperationCanceledException to
-    /// dwc as the third choice.
+    /// CompleteAfterCompensation as the third choice.
     /// </summary>
     [Serializable]
     internal sealed class CancellationContinuation<TSuccess, TError, TCancel> : global::Microsoft.FSharp.Core.FSharpFunc<global::System.OperationCanceledException, global::Microsoft.FSharp.Core.Unit> where TError : global::System.Exception
@@ -529,7 +529,7 @@ public static partial class PackageCache
 
         public override global::Microsoft.FSharp.Core.Unit Invoke(global::System.OperationCanceledException exn)
         {
-            global::Vallavan.Workspace.PackageCache.dwc<TSuccess, TError, TCancel, global::System.Exception, global::System.OperationCanceledException>(compResult, global::Microsoft.FSharp.Core.FSharpChoice<global::Microsoft.FSharp.Core.Unit, global::System.Exception, global::System.OperationCanceledException>.NewChoice3Of3(exn), tupledArg0, tupledArg1, tupledArg2);
+            global::Vallavan.Workspace.PackageCache.CompleteAfterCompensation<TSuccess, TError, TCancel, global::System.Exception, global::System.OperationCanceledException>(compResult, global::Microsoft.FSharp.Core.FSharpChoice<global::Microsoft.FSharp.Core.Unit, global::System.Exception, global::System.OperationCanceledException>.NewChoice3Of3(exn), tupledArg0, tupledArg1, tupledArg2);
             return null;
         }
     }
