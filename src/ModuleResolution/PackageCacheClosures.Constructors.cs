@@ -31,13 +31,13 @@ namespace ModuleResolution
         /// Takes a package whose commit failed out of the cache: its commit file first, so the
         /// folder is never taken for committed while it is being deleted, then the folder.
         /// </summary>
-        internal sealed class aqa : FSharpFunc<Unit, FSharpAsync<Unit>>
+        internal sealed class RemoveFailedCommitPackage : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public PackageCacheAgent @this;
             public FilePath path;
             public FileName commitFileName;
 
-            internal aqa(PackageCacheAgent @this, FilePath path, FileName commitFileName)
+            internal RemoveFailedCommitPackage(PackageCacheAgent @this, FilePath path, FileName commitFileName)
             {
                 this.@this = @this;
                 this.path = path;
@@ -61,11 +61,11 @@ namespace ModuleResolution
         }
 
         /// <summary>A package that cannot be removed stays on disk; the failure is only logged.</summary>
-        internal sealed class aqb : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
+        internal sealed class PackageRemovalFailureHandler : FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>
         {
             public PackageCacheAgent @this;
 
-            internal aqb(PackageCacheAgent @this)
+            internal PackageRemovalFailureHandler(PackageCacheAgent @this)
             {
                 this.@this = @this;
             }
@@ -79,11 +79,11 @@ namespace ModuleResolution
 
         partial class DeletePackageDirectoryAsync
         {
-            internal DeletePackageDirectoryAsync(PackageCacheAgent @this, PackageCacheScanResult result, Exception cex)
+            internal DeletePackageDirectoryAsync(PackageCacheAgent @this, PackageCacheScanResult result, Exception commitError)
             {
                 this.@this = @this;
                 this.result = result;
-                this.cex = cex;
+                this.commitError = commitError;
             }
         }
 

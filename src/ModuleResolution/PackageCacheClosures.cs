@@ -16,7 +16,7 @@ namespace ModuleResolution
             {
                 // Failures of the wrapped computation are handed to the handler built from the
                 // agent. Whether they are swallowed depends on the option that handler returns.
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.TryWith<global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation, ((global::Microsoft.FSharp.Core.FSharpFunc<global::System.Exception, global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>>)(new global::ModuleResolution.PackageCacheClosures.aqb(@this))));
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.TryWith<global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation, ((global::Microsoft.FSharp.Core.FSharpFunc<global::System.Exception, global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>>)(new global::ModuleResolution.PackageCacheClosures.PackageRemovalFailureHandler(@this))));
             }
         }
 
@@ -35,7 +35,7 @@ namespace ModuleResolution
             {
                 // Delay keeps the body from running until the guard below invokes it inside its
                 // try-with.
-                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> body = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>)(new global::ModuleResolution.PackageCacheClosures.aqa(@this, path, commitFileName))));
+                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> body = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>)(new global::ModuleResolution.PackageCacheClosures.RemoveFailedCommitPackage(@this, path, commitFileName))));
                 return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::ModuleResolution.PackageCacheClosures.CommitErrorGuard(@this, body))));
             }
         }
@@ -49,12 +49,12 @@ namespace ModuleResolution
 
             public Vallavan.Workspace.PackageCacheScanResult result;
 
-            public global::System.Exception cex;
+            public global::System.Exception commitError;
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
             {
                 ((global::Serilog.ILogger)this.@this.env.Log).Information<string, string>(
-                  cex, "{agent:l} detected package with commit error; deleting package cache directory {path}.",
+                  commitError, "{agent:l} detected package with commit error; deleting package cache directory {path}.",
                   this.@this.agentDescriptor, result.path.Name
                 );
                 // The delete runs synchronously inside the async body. Any exception it throws
@@ -247,14 +247,14 @@ namespace ModuleResolution
 
                 if (commitWithExceptionMaybe.IsError)
                 {
-                    global::System.Exception cex = commitWithExceptionMaybe.ErrorValue;
+                    global::System.Exception commitError = commitWithExceptionMaybe.ErrorValue;
 
                     // A package whose commit failed leaves the count unchanged. The "found {count}
                     // packages" log therefore reports only packages that were given a processor.
                     // For example, three scan results with one commit error log a count of 2.
                     packageCount.contents = packageCount.contents + 0;
 
-                    global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> deletion = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>)(new global::ModuleResolution.PackageCacheClosures.DeletePackageDirectoryAsync(@this, result, cex))));
+                    global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> deletion = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>)(new global::ModuleResolution.PackageCacheClosures.DeletePackageDirectoryAsync(@this, result, commitError))));
 
                     // A failed deletion must not end the scan. The delete runs inside a try-with
                     // whose handler logs a warning and returns a completed async, so iteration
