@@ -102,14 +102,14 @@ namespace ModuleResolution
             }
 
             /// <summary>
-            /// Each key from dsr is read with b first and a second, so all three keys sort in
+            /// Each key from DiscoveryPriorityKey is read with b first and a second, so all three keys sort in
             /// descending order. For example, if a has Item1 true and b has it false, num3 = 0 - 1
             /// = -1 and a sorts before b.
             /// </summary>
             public override int Invoke(WorkspaceDiscovery a, WorkspaceDiscovery b)
             {
-                Tuple<bool, bool, int> tuple1 = WorkspaceDiscoveryClosures.dsr(entropy, b);
-                Tuple<bool, bool, int> tuple2 = WorkspaceDiscoveryClosures.dsr(entropy, a);
+                Tuple<bool, bool, int> tuple1 = WorkspaceDiscoveryClosures.DiscoveryPriorityKey(entropy, b);
+                Tuple<bool, bool, int> tuple2 = WorkspaceDiscoveryClosures.DiscoveryPriorityKey(entropy, a);
                 bool item = tuple1.Item1;
                 bool flag = tuple1.Item2;
                 int num1 = tuple1.Item3;
@@ -206,11 +206,11 @@ namespace ModuleResolution
 
             public override int Invoke(KeyValuePair<ModuleRef, RequiredModuleStatus> a, KeyValuePair<ModuleRef, RequiredModuleStatus> b)
             {
-                // The result is always -1, 0 or 1. Entries for which dss is true sort before
+                // The result is always -1, 0 or 1. Entries for which HasPropagatedDependencies is true sort before
                 // entries for which it is false; entries with equal results keep no defined
                 // relative order.
-                bool flag1 = WorkspaceDiscoveryClosures.dss(this.@this, b);
-                bool flag2 = WorkspaceDiscoveryClosures.dss(this.@this, a);
+                bool flag1 = WorkspaceDiscoveryClosures.HasPropagatedDependencies(this.@this, b);
+                bool flag2 = WorkspaceDiscoveryClosures.HasPropagatedDependencies(this.@this, a);
                 return (flag1 ? 1 : 0) - (flag2 ? 1 : 0);
             }
         }

@@ -21,10 +21,6 @@ namespace ModuleResolution
     {
         internal static int InitStep;
 
-        internal static int drr(System.Collections.IEqualityComparer comp, WorkspaceDiscoveryAgentMessage @this, Unit unitVar0) => AgentMessageHashCode(comp, @this, unitVar0);
-        internal static bool drs(WorkspaceDiscoveryAgentMessage @this, WorkspaceDiscoveryAgentMessage obj, System.Collections.IEqualityComparer comp, Unit unitVar0) => AgentMessageEquals(@this, obj, comp, unitVar0);
-        internal static Tuple<bool, bool, int> dsr(FSharpFunc<Unit, int> entropy, WorkspaceDiscovery x) => DiscoveryPriorityKey(entropy, x);
-        internal static bool dss(WorkspaceDiscoveryAgent @this, KeyValuePair<ModuleRef, RequiredModuleStatus> x) => HasPropagatedDependencies(@this, x);
         internal static FSharpAsync<Unit> DiscoverWorkspaceModuleAsync(WorkspaceDiscoveryAgent @this, FSharpList<PackagePathSettingResolution> settingResolution, FilePath path, long len, Unit unitVar0) => ReadSourceFileAsync(@this, settingResolution, path, len, unitVar0);
         internal static FSharpAsync<Unit> ProcessPackageFile(WorkspaceDiscoveryAgent @this, PackagePathSettingResolution settingResolution, FilePath path, long len, DateTimeOffset timestamp, Unit unitVar0) => ProcessPackageAsync(@this, settingResolution, path, len, timestamp, unitVar0);
         internal static FSharpFunc<Tuple<FSharpFunc<Unit, Unit>, FSharpFunc<Exception, Unit>, FSharpFunc<OperationCanceledException, Unit>>, Unit> CreateContinuationRunner(FSharpAsync<Unit> computation, FSharpAsync<Unit> compensation, CancellationToken ct) => CreateRunWithContinuations(computation, compensation, ct);

@@ -445,7 +445,7 @@ public class WorkspaceDiscoveryAgentMessage : IEquatable<WorkspaceDiscoveryAgent
     /// </summary>
     public int GetHashCode(System.Collections.IEqualityComparer comp)
     {
-        return (this != null) ? ModuleResolution.WorkspaceDiscoveryClosures.drr(comp, this, null) : 0;
+        return (this != null) ? ModuleResolution.WorkspaceDiscoveryClosures.AgentMessageHashCode(comp, this, null) : 0;
     }
 
     /// <summary>
@@ -463,7 +463,7 @@ public class WorkspaceDiscoveryAgentMessage : IEquatable<WorkspaceDiscoveryAgent
     /// </summary>
     public bool Equals(WorkspaceDiscoveryAgentMessage obj, System.Collections.IEqualityComparer comp)
     {
-        return ((this != null)) ? ModuleResolution.WorkspaceDiscoveryClosures.drs(this, obj, comp, null) : obj == null;
+        return ((this != null)) ? ModuleResolution.WorkspaceDiscoveryClosures.AgentMessageEquals(this, obj, comp, null) : obj == null;
     }
     /// <summary>
     /// Anything that is not a WorkspaceDiscoveryAgentMessage, including null, compares unequal.
