@@ -177,9 +177,9 @@ namespace ModuleResolution
             }
         }
 
-        internal sealed partial class DiscoveryRequestHandler2
+        internal sealed partial class PackageDiscoveryRequestHandler
         {
-            internal DiscoveryRequestHandler2(WorkspaceDiscoveryAgent @this)
+            internal PackageDiscoveryRequestHandler(WorkspaceDiscoveryAgent @this)
             {
                 this.@this = @this;
             }

@@ -118,7 +118,7 @@ namespace ModuleResolution
         [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
         [CompilationMapping(SourceConstructFlags.Closure)]
         [SpecialName]
-        internal sealed partial class DiscoveryRequestHandler2
+        internal sealed partial class PackageDiscoveryRequestHandler
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public WorkspaceDiscoveryAgent @this;

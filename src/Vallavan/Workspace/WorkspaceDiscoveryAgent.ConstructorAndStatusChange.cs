@@ -35,7 +35,7 @@ public sealed partial class WorkspaceDiscoveryAgent
       new global::ModuleResolution.WorkspaceDiscoveryClosures.DiscoveryRequestHandler(this).Invoke);
     this.processPackageBlock = new global::System.Threading.Tasks.Dataflow.ActionBlock<
       global::System.Tuple<global::Vallavan.FileSystem.FilePath, global::Vallavan.Workspace.PackagePathSettingResolution>>(
-      new global::ModuleResolution.WorkspaceDiscoveryClosures.DiscoveryRequestHandler2(this).Invoke);
+      new global::ModuleResolution.WorkspaceDiscoveryClosures.PackageDiscoveryRequestHandler(this).Invoke);
     this.initGuard = 1;
   }
 
