@@ -234,7 +234,7 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpAsync<Unit> Invoke(FilePath compilationUnitPath)
     {
-      options.compilationUnitParserAgent.Parse(new CompilationUnitParseRequest(packageCacheModuleFileProvider, compilationUnitPath, @this.moduleId, @this.resolution.cxr.csr, new CompilationUnitParseCallback(LanguagePrimitives.IntrinsicFunctions.CheckThis<WorkspacePackageModuleAgent>(@this.self.contents))));
+      options.compilationUnitParserAgent.Parse(new CompilationUnitParseRequest(packageCacheModuleFileProvider, compilationUnitPath, @this.moduleId, @this.resolution.Module.PreprocessorSymbols, new CompilationUnitParseCallback(LanguagePrimitives.IntrinsicFunctions.CheckThis<WorkspacePackageModuleAgent>(@this.self.contents))));
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
     }
   }
@@ -317,9 +317,9 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpAsync<Unit> Invoke(Unit unitVar)
     {
-      // The module file is wrapped with a successful resolution result, the same cxr the rest of
+      // The module file is wrapped with a successful resolution result, the same Module the rest of
       // the agent uses.
-      WorkspaceFile a = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.Typex_IFileProvider.ely(packageCacheModuleFileProvider, path), FSharpResult<Module, Exception>.NewOk(@this.resolution.cxr)));
+      WorkspaceFile a = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.Typex_IFileProvider.GetFileStamp(packageCacheModuleFileProvider, path), FSharpResult<Module, Exception>.NewOk(@this.resolution.Module)));
       // Files are prepended, so the list runs newest first.
       @this.files = FSharpList<WorkspaceFile>.Cons(a, @this.files);
       // The module file counts as the first completed item, before the total is even known.
@@ -327,14 +327,14 @@ internal static partial class PackageAgentContinuations
       @this.fileUpdated.Trigger(a, null);
       // The module chooses which file pattern is searched: source files or mountable symbol
       // reference files.
-      FilePathPattern b = Vallavan.Workspace.Typex_Module.eev(@this.resolution.cxr) ? WorkspaceFilePatterns.ALFilePathPattern : WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern;
+      FilePathPattern b = @this.resolution.Module.ShowMyCode ? WorkspaceFilePatterns.ALFilePathPattern : WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern;
       WorkspacePackageModuleAgentOptions c = @this.Options;
       FilePath d = c.packageCacheScopePath;
       FSharpOption<FileName> e = Vallavan.FileSystem.Typex_IFileProvider.TryResolve(packageCacheModuleFileProvider, FileName.NewDirectory(d));
       c.logger.Debug<string, string, FilePathPattern>("{agent:l} searching {searchPath} recursively using {searchPattern}.", @this.agentDescriptor, d.Name, b);
       // The search runs to the bottom of the directory tree. The result is materialised once, so
       // its count and the later loop see the same files.
-      FSharpList<FilePath> f = SeqModule.ToList<FilePath>(Vallavan.Workspace.Typex_IFileProvider.ema(packageCacheModuleFileProvider, d, PathRecursionDepth.Bottom, b));
+      FSharpList<FilePath> f = SeqModule.ToList<FilePath>(Vallavan.Workspace.Typex_IFileProvider.GetFilesWithPattern(packageCacheModuleFileProvider, d, PathRecursionDepth.Bottom, b));
       // The total is the compilation units plus one for the module file already counted. For
       // example, 4 units give a total of 5. Progress is already at 1, and each parse result adds
       // one until it reaches 5.
@@ -526,10 +526,10 @@ internal static partial class PackageAgentContinuations
       // The reply is sent before any package work, so the Start caller returns at once. Later
       // failures reach only the state, fileTally and completion, through StartErrorHandler.
       reply.Ok(null);
-      FileProviderFileAccessor a = new FileProviderFileAccessor(@this.Options.fileProvider, @this.resolution.cxp);
+      FileProviderFileAccessor a = new FileProviderFileAccessor(@this.Options.fileProvider, @this.resolution.DefinitionPath);
       // Asks for the package with the resolved module as context. An existing cache entry is
       // reused.
-      FSharpAsync<IPackageCacheModuleAgent> d = @this.Options.packageCacheAgent.GetOrAddAsync(a, FSharpOption<Module>.Some(@this.resolution.cxr), null);
+      FSharpAsync<IPackageCacheModuleAgent> d = @this.Options.packageCacheAgent.GetOrAddAsync(a, FSharpOption<Module>.Some(@this.resolution.Module), null);
       return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
         new AwaitPackageAgentBind(@this, d)
       );
@@ -799,9 +799,9 @@ internal static partial class PackageAgentContinuations
     public override FSharpAsync<Unit> Invoke(Activity _arg11)
     {
       WorkspaceFile a = WorkspaceFile.NewCompilationUnitFile(file);
-      // Unless objects are kept in memory, the stored copy passes through edn, while subscribers
+      // Unless objects are kept in memory, the stored copy passes through WithoutContents, while subscribers
       // still receive the unmodified file.
-      WorkspaceFile b = @this.Options.keepObjectsInMemory ? a : Vallavan.Workspace.Typex_WorkspaceFile.edn(a);
+      WorkspaceFile b = @this.Options.keepObjectsInMemory ? a : Vallavan.Workspace.Typex_WorkspaceFile.WithoutContents(a);
       @this.files = FSharpList<WorkspaceFile>.Cons(b, @this.files);
       @this.progress = @this.progress.Increment;
       @this.fileUpdated.Trigger(a, null);

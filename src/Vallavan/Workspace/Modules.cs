@@ -99,11 +99,6 @@ public sealed record Module(
     bool PropagateDependencies,
     bool ShowMyCode) {
     public Guid Identity => Id;
-    public Guid crq => Id;
-    public string crr => Name;
-    public string crs => Publisher;
-    public Version crv => Version;
-    public FSharpSet<PreprocessorSymbol> csr => PreprocessorSymbols;
     public bool Equals(object obj, IEqualityComparer comp) => Equals(obj);
     public int GetHashCode(IEqualityComparer comp) => GetHashCode();
     public override string ToString() => $"{Publisher} {Name} {Version} ({Id})";
@@ -243,15 +238,13 @@ public sealed class ResolvableVersionConstraints : IEquatable<ResolvableVersionC
 [Serializable]
 public sealed record RequiredModuleStatus(ResolvableVersionConstraints VersionConstraints, FSharpValueOption<ResolvedModule> Resolution) {
     public FSharpValueOption<ResolvedModule> Module => Resolution;
-    public ResolvableVersionConstraints cxj => VersionConstraints;
-    public FSharpValueOption<ResolvedModule> cxk => Resolution;
 
     /// <summary>
     /// True when module is the one moduleRef names and its version meets the constraints
     /// (exactly, when exact).
     /// </summary>
     public bool Matches(ModuleRef moduleRef, Module module, bool exact) {
-        bool named = Typex_Module.efb(module, moduleRef);
+        bool named = Typex_Module.MatchesModuleRef(module, moduleRef);
         var resolved = VersionConstraints.Resolve;
         return named && resolved.IsOk && resolved.ResultValue.IsSatisfiedBy(module.Version, exact);
     }
@@ -305,9 +298,6 @@ public sealed record ResolvedModule(
     ModuleSource ModuleSource,
     FSharpOption<WorkspaceDiscovery> PrimaryPackageDiscovery,
     ModuleRef RequiredModuleRef) {
-    public Version cxn => Version;
-    public FilePath cxp => DefinitionPath;
-    public Module cxr => Module;
     public FilePath Path => DefinitionPath;
     public FSharpOption<PackageCommit> PackageResolution => Commit;
     public string VersionRange => Version.ToString();
@@ -366,12 +356,9 @@ public static class Typex_Module {
 
     public static bool hasPropagatedDependencies(Module module) => module.PropagateDependencies;
 
-    /// <summary>True when the package ships its source (its .al files are read instead of its symbols).</summary>
-    public static bool eev(Module module) => module.ShowMyCode;
-    public static bool eey(Module module) => hasPropagatedDependencies(module);
     /// <summary>True when module is the one moduleRef names.</summary>
-    public static bool efb(Module module, ModuleRef moduleRef) =>
+    public static bool MatchesModuleRef(Module module, ModuleRef moduleRef) =>
         moduleRef is ModuleRef.ModuleId m ? m.Item == module.Id : string.Equals(module.Name, "Application", StringComparison.OrdinalIgnoreCase);
-    public static FSharpOption<VersionConstraint> efr(ModuleDependency dependency) =>
+    public static FSharpOption<VersionConstraint> MinimumVersionConstraint(ModuleDependency dependency) =>
         dependency.Version == null ? null : FSharpOption<VersionConstraint>.Some(VersionConstraint.Minimum(dependency.Version));
 }
