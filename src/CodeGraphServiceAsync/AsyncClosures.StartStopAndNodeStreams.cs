@@ -225,12 +225,12 @@ internal static partial class AsyncClosures
       // matched but not used.
       FSharpValueOption<int> b = Vallavan.Graph.Rdf.RdfUriActivePatterns.Uri2NaturalResId(tempResult.NodeUri);
       
-      if (b.Tag == 1)
+      if (b.IsSome)
       {
         FSharpValueOption<Vallavan.Graph.NodeLabel> b_1 =
           Vallavan.Graph.Rdf.RdfUriActivePatterns.Uri2Label(tempResult.LabelUri);
         
-        if (b_1.Tag == 1)
+        if (b_1.IsSome)
         {
           Vallavan.Graph.NodeLabel a = b_1.Item;
           
@@ -244,7 +244,7 @@ internal static partial class AsyncClosures
       // int per row.
       FSharpValueOption<int> b_2 = Vallavan.Graph.Rdf.RdfUriActivePatterns.Uri2NaturalResId(tempResult.NodeUri);
       
-      if (b_2.Tag == 1)
+      if (b_2.IsSome)
       {
         int a_2 = b_2.Item;
         

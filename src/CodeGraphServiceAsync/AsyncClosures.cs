@@ -138,12 +138,12 @@ static partial class AsyncClosures
     internal ProcessKilledHandler(GraphServerService @this, System.Diagnostics.Activity span) { this.@this = @this; this.span = span; }
 
     /// <summary>
-    /// Only shutdown kind tag 1 records a span event and logs a warning. Every other kind completes
+    /// Only the Killed shutdown kind records a span event and logs a warning. Every other kind completes
     /// silently.
     /// </summary>
     public override FSharpAsync<Unit> Invoke(ProcessShutdownKind _arg4)
     {
-      if (_arg4.Tag != 1)
+      if (!_arg4.IsKilled)
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       Typex_OTel.AddEvent(this.span, "GraphServerProcessKilled");
       this.@this.logger.Warning("Graph server process was killed");

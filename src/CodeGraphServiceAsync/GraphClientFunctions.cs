@@ -33,7 +33,7 @@ static partial class GraphClientFunctions
             HttpContent httpContent;
             // A non-block stream is written to the request body as it is read, so no byte array is
             // built and no verbose body log is written for it.
-            if (nodeIds_1.Tag != 1)
+            if (!nodeIds_1.IsBlock)
                 httpContent = new Server.DataStreamToUtf8JsonContent<int>(((DataStream<int>.Stream)nodeIds_1)._reader, WriteIntToJson.Instance);
             else
             {
@@ -118,7 +118,7 @@ static partial class GraphClientFunctions
             FSharp.Control.IAsyncEnumerable<GraphNodePath> asyncSeq1;
             // The ids count is tagged only for block input. The count of a stream is not known
             // until it has been read.
-            if (nodeIds.Tag != 1)
+            if (!nodeIds.IsBlock)
                 asyncSeq1 = FSharp.Control.AsyncSeq.empty<GraphNodePath>();
             else
             {
@@ -306,7 +306,7 @@ static partial class GraphClientFunctions
             int item;
             // Source, Target and Depth must all be present and all be 32-bit integers for a
             // traversal. A partial match falls through to the frontier check below.
-            if (valueOption.Tag == 1 && (option = JsonActivePatterns.TryInt32(valueOption.Value)).Tag == 1 && (valueOption1 = JsonActivePatterns.TryProperty("Target", elem)).Tag == 1 && (option1 = JsonActivePatterns.TryInt32(valueOption1.Value)).Tag == 1 && (valueOption2 = JsonActivePatterns.TryProperty("Depth", elem)).Tag == 1 && (option2 = JsonActivePatterns.TryInt32(valueOption2.Value)).Tag == 1)
+            if (valueOption.IsSome && (option = JsonActivePatterns.TryInt32(valueOption.Value)).IsSome && (valueOption1 = JsonActivePatterns.TryProperty("Target", elem)).IsSome && (option1 = JsonActivePatterns.TryInt32(valueOption1.Value)).IsSome && (valueOption2 = JsonActivePatterns.TryProperty("Depth", elem)).IsSome && (option2 = JsonActivePatterns.TryInt32(valueOption2.Value)).IsSome)
             {
                 item1 = option1.Item;
                 item2 = option.Item;
@@ -321,7 +321,7 @@ static partial class GraphClientFunctions
             FSharpValueOption<int> option4;
             // A frontier node needs both Object and Count as integers. An element that has
             // traversal fields as well was already taken above.
-            if (valueOption3.Tag == 1 && (option3 = JsonActivePatterns.TryInt32(valueOption3.Value)).Tag == 1 && (valueOption4 = JsonActivePatterns.TryProperty("Count", elem)).Tag == 1 && (option4 = JsonActivePatterns.TryInt32(valueOption4.Value)).Tag == 1)
+            if (valueOption3.IsSome && (option3 = JsonActivePatterns.TryInt32(valueOption3.Value)).IsSome && (valueOption4 = JsonActivePatterns.TryProperty("Count", elem)).IsSome && (option4 = JsonActivePatterns.TryInt32(valueOption4.Value)).IsSome)
             {
                 item1 = option3.Item;
                 item2 = option4.Item;

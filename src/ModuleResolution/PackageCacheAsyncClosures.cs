@@ -75,7 +75,7 @@ namespace ModuleResolution {
             // Tag 1 is ValueSome. When no partitioning status has been seen, the field stays
             // ValueNone rather than turning into a completed index, so a package that never
             // partitioned symbols does not report finished partitioning.
-            if (partitionProgress.Tag == 1) {
+            if (partitionProgress.IsSome) {
               completedProgress = global::Microsoft.FSharp.Core.FSharpValueOption<global::Vallavan.Basis.ProgressIndex>.NewValueSome(partitionProgress.Item.Completed);
             }
             else {

@@ -42,9 +42,9 @@ namespace ModuleResolution
             {
                 FSharpAsync<Unit> computation;
                 FSharpAsync<Unit> completion;
-                // When state.Tag is 2, no Complete message is posted and no reply is awaited; any
-                // other tag posts the message and waits for the agent's reply.
-                if (this.@this.state.Tag != 2) {
+                // When the state is Stopped, no Complete message is posted and no reply is awaited;
+                // any other state posts the message and waits for the agent's reply.
+                if (this.@this.state.Tag != WorkspaceDiscoveryAgentState.Tags.Stopped) {
                     computation = this.@this.PostAndAsyncReply<Unit>(WorkspaceDiscoveryClosures.CompleteMessageFactory.Instance, AgentCancellation.AmbientPostToken);
                     completion = AsyncPrimitives.MakeAsync<Unit>(new WorkspaceDiscoveryClosures.BindThenReturnUnitLazy(computation));
                 }

@@ -69,23 +69,23 @@ namespace ModuleResolution {
           return AsyncPrimitives.MakeAsync<Unit>(new WorkspaceDiscoveryClosures.AsyncBindStep(computation));
         }
         WorkspaceDiscovery workspaceDiscovery = this.@this.discoveryMap[this.path];
-        // Tag 0 is the WorkspaceModule case. Any other kind stored under a module file's path is
-        // logged as an error, and the file is left alone rather than re-parsed.
-        if (workspaceDiscovery.Tag != 0) {
+        // Any kind other than WorkspaceModule stored under a module file's path is logged as an
+        // error, and the file is left alone rather than re-parsed.
+        if (!workspaceDiscovery.IsWorkspaceModule) {
           this.@this.Options.logger.Error<string, string>("{agent:l} had unexpected workspace discovery. Expected workspace module file: {path}.", this.@this.agentDescriptor, this.path.Name);
           return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
         WorkspaceDiscovery.WorkspaceModule workspaceModule = (WorkspaceDiscovery.WorkspaceModule)workspaceDiscovery;
         FSharpResult<Module, Exception> item = workspaceModule.item5;
-        // Tag 1 is Error. An Ok result with the same stored length means the earlier parse still
-        // holds, so the file is skipped. A changed length causes the file to be parsed again.
-        if (item.Tag != 1 && workspaceModule.item2 == len2) {
+        // An Ok result with the same stored length means the earlier parse still holds, so the
+        // file is skipped. A changed length causes the file to be parsed again.
+        if (!item.IsError && workspaceModule.item2 == len2) {
           this.@this.Options.logger.Debug<string>("{agent:l} found existing workspace discovery with a matching path last name and file length, so ignoring.", this.@this.agentDescriptor);
           return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
         // The stored parse error is handed to handleMemoryIssue before re-parsing, so a failure
         // from memory pressure is dealt with before the same file is parsed again.
-        if (item.Tag == 1) {
+        if (item.IsError) {
           Exception errorValue = item.ErrorValue;
           this.@this.handleMemoryIssue(errorValue);
         }
@@ -137,9 +137,8 @@ namespace ModuleResolution {
       public WorkspaceDiscoveryAgent @this;
       public FSharpOption<PackageSignature> signature;
       public override FSharpAsync<Unit> Invoke(FSharpResult<Tuple<Module, string>, Exception> manifestResult) {
-        // Tag 1 is Error, so this branch handles an Ok pair of the parsed module and the manifest
-        // text.
-        if (manifestResult.Tag != 1) {
+        // This branch handles an Ok pair of the parsed module and the manifest text.
+        if (!manifestResult.IsError) {
           Tuple<Module, string> resultValue = manifestResult.ResultValue;
           string item = resultValue.Item2;
           Module item2 = resultValue.Item1;

@@ -73,7 +73,7 @@ namespace ModuleResolution
                     {
                         @this.agentDescriptor,
                         moduleRef,
-                        moduleRefInit.Resolution.Tag == 1 ?
+                        moduleRefInit.Resolution.IsSome ?
                             FSharpValueOption<string>.NewValueSome(moduleRefInit.Resolution.Item.DefinitionPath.Name) :
                             FSharpValueOption<string>.ValueNone
                     }
@@ -92,10 +92,10 @@ namespace ModuleResolution
                     "{agent:l} addOrUpdateModuleStatus({moduleRef}, {resolution1}) => {resolution2}.",
                     @this.agentDescriptor,
                     moduleRef,
-                    moduleRefInit.Resolution.Tag == 1 ?
+                    moduleRefInit.Resolution.IsSome ?
                         FSharpValueOption<string>.NewValueSome(moduleRefInit.Resolution.Item.DefinitionPath.Name) :
                         FSharpValueOption<string>.ValueNone,
-                    moduleRefUpdated.Resolution.Tag == 1 ?
+                    moduleRefUpdated.Resolution.IsSome ?
                         FSharpValueOption<string>.NewValueSome(moduleRefUpdated.Resolution.Item.DefinitionPath.Name) :
                         FSharpValueOption<string>.ValueNone
                 );
@@ -110,8 +110,8 @@ namespace ModuleResolution
                 // resolved module to another does not count, so ModuleResolved and the application
                 // linking do not fire again.
                 var resolutionChanged =
-                    moduleRefInit.Resolution.Tag == 0 &&
-                    moduleRefUpdated.Resolution.Tag == 1
+                    moduleRefInit.Resolution.IsNone &&
+                    moduleRefUpdated.Resolution.IsSome
                 ;
 
                 var topMinimumVersion_old =
@@ -341,7 +341,7 @@ namespace ModuleResolution
             var resolution =
                 module_state.Resolution
             ;
-            if (resolution.Tag == 1)
+            if (resolution.IsSome)
             {
                 var version =
                     resolution.Item.Version

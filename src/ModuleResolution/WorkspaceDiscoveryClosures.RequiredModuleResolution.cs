@@ -38,9 +38,9 @@ namespace ModuleResolution
       {
         var moduleRef = requiredModuleKV.Key;
         var requiredModule = requiredModuleKV.Value;
-        // Tag 0 is the unresolved case. A module that already has a resolution yields nothing, so
-        // each round of the closure considers only open requirements.
-        if (requiredModule.Resolution.Tag == 0) {//Unresolved
+        // A module that already has a resolution yields nothing, so each round of the closure
+        // considers only open requirements.
+        if (requiredModule.Resolution.IsNone) {//Unresolved
           return FSharp.Control.AsyncSeqExtensions.asyncSeq.Bind<FSharpOption<global::Vallavan.Workspace.ResolvedModule>, global::Vallavan.Workspace.ResolvedModule>(TryResolveRequiredModuleAsync(@this, moduleRef, requiredModule), new global::ModuleResolution.WorkspaceDiscoveryClosures.AsyncSeqResolutionFunc(@this));
         }
         return FSharp.Control.AsyncSeq.empty<global::Vallavan.Workspace.ResolvedModule>();

@@ -336,13 +336,13 @@ namespace ModuleResolution
 		}
 
 		/// <summary>
-		/// For tag 1, the answer comes from the module held in the status. For any other tag, the
+		/// For a resolved module, the answer comes from the module held in the status. Otherwise the
 		/// agent looks among its discoveries for the key.
 		/// </summary>
 		internal static bool HasPropagatedDependencies(Vallavan.Workspace.WorkspaceDiscoveryAgent @this, System.Collections.Generic.KeyValuePair<Vallavan.Workspace.ModuleRef, Vallavan.Workspace.RequiredModuleStatus> x)
 		{
 			var matchValue = x.Value.Resolution;
-			if (matchValue.Tag == 1)
+			if (matchValue.IsSome)
 			{
 				return Vallavan.Workspace.Typex_Module.hasPropagatedDependencies(matchValue.Item.Module);
 			}

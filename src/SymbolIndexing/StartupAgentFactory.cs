@@ -820,7 +820,7 @@ internal static partial class StartupAgentFactory
             // InternalStop is posted only while the state tag is not 3.
             // InternalStopActivityFunction and StopAgentFunction use the same check to ignore late
             // stop requests.
-            if (this.@this.state.Tag != 3)
+            if (this.@this.state.Tag != Vallavan.Index.WorkspaceStartupAgentState.Tags.Stopped)
             {
                 this.@this.Post(Vallavan.Index.WorkspaceStartupAgentMessage.NewInternalStop(FSharpOption<System.Exception>.Some(this.ex)), null);
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -1349,7 +1349,7 @@ internal static partial class StartupAgentFactory
             // Repeats the tag 3 check at handling time. The state may have changed between posting
             // the message and processing it, so this guard stops the completion from being set
             // twice.
-            if (this.@this.state.Tag != 3)
+            if (this.@this.state.Tag != Vallavan.Index.WorkspaceStartupAgentState.Tags.Stopped)
             {
                 FSharpAsync<Microsoft.FSharp.Core.Unit> computation;
                 this.@this.updateState(Vallavan.Index.WorkspaceStartupAgentState.Stopped);
@@ -1733,7 +1733,7 @@ internal static partial class StartupAgentFactory
             FSharpAsync<Microsoft.FSharp.Core.Unit> computation1, computation, computation3;
             // A Stop is posted only while the state tag is not 3. Once stopped, CompleteAsync
             // still raises the Stopped event but sends no message.
-            if (this.@this.state.Tag != 3)
+            if (this.@this.state.Tag != Vallavan.Index.WorkspaceStartupAgentState.Tags.Stopped)
             {
                 computation = this.@this.PostAndAsyncReply<Microsoft.FSharp.Core.Unit>(StartupAgentFactory.StopMessageFactory.Instance, Vallavan.Basis.Agent.AgentCancellation.AmbientPostToken);
                 computation3 = AsyncPrimitives.MakeAsync(new ZeroBindFunction(computation));
