@@ -123,7 +123,7 @@ static partial class AsyncClosures
   /// Reads the graph server's JSON rows: property names case-insensitive, numbers also from
   /// strings.
   /// </summary>
-  internal static readonly System.Text.Json.JsonSerializerOptions but = new System.Text.Json.JsonSerializerOptions(System.Text.Json.JsonSerializerDefaults.Web);
+  internal static readonly System.Text.Json.JsonSerializerOptions GraphServerJsonOptions = new System.Text.Json.JsonSerializerOptions(System.Text.Json.JsonSerializerDefaults.Web);
 
   /// <summary>
   /// The ports tried first for a graph server (the usual graph server port and the nine after it).

@@ -24,7 +24,7 @@ namespace Vallavan.Graph.Server
 {
 	public static class GraphServerUtils
 	{
-		internal static JsonSerializerOptions defaultJsonSerializerOptions => CodeGraphServiceAsync.AsyncClosures.but;
+		internal static JsonSerializerOptions defaultJsonSerializerOptions => CodeGraphServiceAsync.AsyncClosures.GraphServerJsonOptions;
 		public static IEnumerable<int> primaryPortRange => CodeGraphServiceAsync.AsyncClosures.PrimaryPortRange;
 
 		internal static void ReportLoaderStatus(IProgress<ProgressInfo> progress, TDB2LoaderStatus loaderStatus, ProgressIndex loaderProgress)
