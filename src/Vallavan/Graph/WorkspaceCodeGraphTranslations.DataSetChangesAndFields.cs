@@ -43,7 +43,7 @@ public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.St
 {
 if (detailingOptions.Declarations)
 {
-int thiz = Typex_CodeGraphWriter.WriteIdentifier(graphWriter, id, FSharpValueOption<string>.ValueNone, null);
+int thiz = Typex_CodeGraphWriter.WriteLabel(graphWriter, id, FSharpValueOption<string>.ValueNone, null);
 // Indexing must follow the write, because the tag being saved is the node index the writer just
 // returned.
 WorkspaceCodeGraphTranslations.ConcurrentlySaveIdentifierTag(declarationIndex, identifierIndex, id, thiz, IdentifierIndexing.Declaration);
@@ -420,7 +420,7 @@ if (detailingOptions.Declarations)
 if (tdOpt.IsSome)
 {
 // The type edge also takes the source of the folded type definition, not only its node index.
-Typex_CodeGraphWriter.WriteFieldType(graphWriter, tag, EdgeLabel.Type, tdacc.Source, tdOpt.Value.Index);
+Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, tag, EdgeLabel.Type, tdacc.Source, tdOpt.Value.Index);
 }
 }
 // Property edges are connected whatever the detailing options are.

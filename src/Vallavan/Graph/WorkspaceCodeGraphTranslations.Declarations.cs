@@ -27,9 +27,9 @@ public static partial class WorkspaceCodeGraphTranslations
             if (name == null) return tdacc.Result;
             if (!detailingOptions.bjk) return ResultCollection.empty;
             var type = ResultCollection.tryOneOrNone(tdacc.Result);
-            var node = Typex_CodeGraphWriter.daz(graphWriter, name.Value, VariableScope.Local);
+            var node = Typex_CodeGraphWriter.WriteVariable(graphWriter, name.Value, VariableScope.Local);
             ccv(declarationIndex, identifierIndex, name.Value, node, IdentifierIndexing.Declaration);
-            if (type.IsSome) Typex_CodeGraphWriter.dar(graphWriter, node, EdgeLabel.Reference, tdacc.Source, type.Value.bnz);
+            if (type.IsSome) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, node, EdgeLabel.Reference, tdacc.Source, type.Value.bnz);
             return N.Empty.Add(new SyntaxNode(node, SyntaxKind.Variable));
         }
     }
@@ -106,7 +106,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 ccy(graphWriter, detailingOptions, node, paramsacc.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, FlowOptions.Skip);
                 foreach (var r in retOpt.Result)
                 {
-                    if (r.Kind == SyntaxKind.Type) Typex_CodeGraphWriter.dar(graphWriter, node, EdgeLabel.Type, retOpt.Source.Value.Type, r.Id);
+                    if (r.Kind == SyntaxKind.Type) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, node, EdgeLabel.Type, retOpt.Source.Value.Type, r.Id);
                     else if (r.Kind == SyntaxKind.Variable) { graphWriter.StartWriteEdge(node, EdgeLabel.ReturnVariable, r.Id); graphWriter.StopWriteEdge(); }
                     else throw new UnmappedResultException(r);
                 }

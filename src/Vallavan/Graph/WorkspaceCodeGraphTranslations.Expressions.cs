@@ -34,7 +34,7 @@ namespace Vallavan.Graph
             // Only the first position is read, and its StartIndex anchors the node. The array must
             // hold at least one entry, because indexing an empty ImmutableArray throws.
             Vallavan.Syntax.Position a = p[0];
-            int b = Typex_CodeGraphWriter.dap(graphWriter, NodeLabel.Break, a.StartIndex);
+            int b = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.Break, a.StartIndex);
             // Statement kind marks this as a statement result, unlike the Expression nodes
             // produced by the other translations.
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Statement);
@@ -67,7 +67,7 @@ namespace Vallavan.Graph
             // The asserted statement may have produced no node. In that case the AssertError node
             // is written with no outgoing edges and is still returned.
             FSharpValueOption<SyntaxNode> b = ResultCollection.tryOneOrNone(sacc.Result);
-            int c = Typex_CodeGraphWriter.dap(graphWriter, NodeLabel.AssertError,
+            int c = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.AssertError,
               a.StartIndex);
             // The Statement edge is written whenever a child node exists. A Flow edge to the same
             // child follows only when detailingOptions.bji is set.
@@ -183,9 +183,9 @@ namespace Vallavan.Graph
             // it adds no nodes to any list it is concatenated into.
             if (detailingOptions.bjk)
             {
-              // The node id from ddr is passed to ccs together with identifierIndex before the
+              // The node id from WriteIdentifierNode is passed to ccs together with identifierIndex before the
               // node is returned.
-              int a = Typex_CodeGraphWriter.ddr(graphWriter, id);
+              int a = Typex_CodeGraphWriter.WriteIdentifierNode(graphWriter, id);
               WorkspaceCodeGraphTranslations.ccs(identifierIndex, id, a);
               SyntaxNode b = new SyntaxNode(a, SyntaxKind.Expression);
               return ImmutableList<SyntaxNode>.Empty.Add(b);
@@ -239,7 +239,7 @@ namespace Vallavan.Graph
             ImmutableArray<Vallavan.Syntax.Position> p)
           {
             Vallavan.Syntax.Position a = p[0];
-            int b = Typex_CodeGraphWriter.ddx(graphWriter, n, a.StartIndex);
+            int b = Typex_CodeGraphWriter.WriteNamedNode(graphWriter, n, a.StartIndex);
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Expression);
             return ImmutableList<SyntaxNode>.Empty.Add(c);
           }
@@ -293,7 +293,7 @@ namespace Vallavan.Graph
           {
             // Unlike an identifier reference, an invocation node is written regardless of bjk. The
             // position array is never read.
-            int a = Typex_CodeGraphWriter.dds(graphWriter, id);
+            int a = Typex_CodeGraphWriter.WriteInvocationNode(graphWriter, id);
             WorkspaceCodeGraphTranslations.ccs(identifierIndex, id, a);
             // The whole argument result list, not a single node, is passed to ccy under the
             // ActualParameter label, with the invocation node as source.
@@ -306,7 +306,7 @@ namespace Vallavan.Graph
         }
         /// <summary>
         /// Translates a string literal into one node built from its text and start position, using
-        /// ddy.
+        /// WriteStringLiteral.
         /// </summary>
         [Serializable]
         internal sealed class StringLiteralTranslation : OptimizedClosures.FSharpFunc<
@@ -324,13 +324,13 @@ namespace Vallavan.Graph
             ImmutableArray<Vallavan.Syntax.Position> p)
           {
             Vallavan.Syntax.Position a = p[0];
-            int b = Typex_CodeGraphWriter.ddy(graphWriter, d, a.StartIndex);
+            int b = Typex_CodeGraphWriter.WriteStringLiteral(graphWriter, d, a.StartIndex);
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Expression);
             return ImmutableList<SyntaxNode>.Empty.Add(c);
           }
         }
         /// <summary>
-        /// Translates a string constant into one node using dea. It differs from the literal
+        /// Translates a string constant into one node using WriteStringConstant. It differs from the literal
         /// translation only in that call.
         /// </summary>
         [Serializable]
@@ -349,7 +349,7 @@ namespace Vallavan.Graph
             ImmutableArray<Vallavan.Syntax.Position> p)
           {
             Vallavan.Syntax.Position a = p[0];
-            int b = Typex_CodeGraphWriter.dea(graphWriter, d, a.StartIndex);
+            int b = Typex_CodeGraphWriter.WriteStringConstant(graphWriter, d, a.StartIndex);
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Expression);
             return ImmutableList<SyntaxNode>.Empty.Add(c);
           }
@@ -374,7 +374,7 @@ namespace Vallavan.Graph
             Vallavan.Syntax.Position a = p[0];
             // The value is fixed to false rather than read from the input, so this class must only
             // be bound to the false case.
-            int b = Typex_CodeGraphWriter.deb(graphWriter, false, a.StartIndex);
+            int b = Typex_CodeGraphWriter.WriteBoolean(graphWriter, false, a.StartIndex);
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Expression);
             return ImmutableList<SyntaxNode>.Empty.Add(c);
           }
@@ -397,7 +397,7 @@ namespace Vallavan.Graph
             int n, ImmutableArray<Vallavan.Syntax.Position> p)
           {
             Vallavan.Syntax.Position a = p[0];
-            int b = Typex_CodeGraphWriter.dec(graphWriter, n, a.StartIndex);
+            int b = Typex_CodeGraphWriter.WriteInteger(graphWriter, n, a.StartIndex);
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Expression);
             return ImmutableList<SyntaxNode>.Empty.Add(c);
           }
@@ -434,7 +434,7 @@ namespace Vallavan.Graph
             // The node label is derived from the operator through Typex_AlSyntax.dhf. No label is
             // chosen here.
             NodeLabel c = Typex_AlSyntax.dhf(op);
-            int d = Typex_CodeGraphWriter.dap(graphWriter, c, a.StartIndex);
+            int d = Typex_CodeGraphWriter.CreateNode(graphWriter, c, a.StartIndex);
             int e = b.bnz;
             graphWriter.StartWriteEdge(d, EdgeLabel.Expression, e);
             graphWriter.StopWriteEdge();
@@ -480,7 +480,7 @@ namespace Vallavan.Graph
             SyntaxNode b = ResultCollection.exactlyOne(e1acc.Result);
             SyntaxNode c = ResultCollection.exactlyOne(e2acc.Result);
             NodeLabel d = Typex_AlSyntax.dhg(op);
-            int e = Typex_CodeGraphWriter.dap(graphWriter, d, a.StartIndex);
+            int e = Typex_CodeGraphWriter.CreateNode(graphWriter, d, a.StartIndex);
             int f = b.bnz;
             // Left is written before Right, so the writer receives operand edges in source order.
             // Each is followed by its optional Flow edge, giving 2 edges per operation, or 4 with
@@ -538,7 +538,7 @@ namespace Vallavan.Graph
               ResultCollection.exactlyOne(conditionAcc.Result);
             SyntaxNode c = ResultCollection.exactlyOne(ifTrueAcc.Result);
             SyntaxNode d = ResultCollection.exactlyOne(ifFalseAcc.Result);
-            int e = Typex_CodeGraphWriter.dap(graphWriter, NodeLabel.Conditional,
+            int e = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.Conditional,
               a.StartIndex);
             int f = b.bnz;
             // Edges go out in Condition, Then, Else order, each optionally followed by a Flow edge
@@ -603,7 +603,7 @@ namespace Vallavan.Graph
             // ccy further down.
             SyntaxNode b =
               ResultCollection.exactlyOne(e1acc.Result);
-            int c = Typex_CodeGraphWriter.dap(graphWriter, NodeLabel.ArrayLookup,
+            int c = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.ArrayLookup,
               a.StartIndex);
             int d = b.bnz;
             graphWriter.StartWriteEdge(c, EdgeLabel.Array, d);

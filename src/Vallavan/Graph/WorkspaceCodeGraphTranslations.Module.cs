@@ -184,7 +184,7 @@ public static partial class WorkspaceCodeGraphTranslations
         var node = Typex_CodeGraphWriter.Node(w, NodeLabel.Type, name,
             reference == null ? null : Typex_Reference.TryName(reference.Reference) is { IsSome: true } n ? n.Value : null);
         if (reference != null)
-            cde(currentObject, context, reference, FuncConvert.FromAction<int>(s => Typex_CodeGraphWriter.daq(w, node, EdgeLabel.Reference, s, context.boc)));
+            cde(currentObject, context, reference, FuncConvert.FromAction<int>(s => Typex_CodeGraphWriter.WriteSymbolEdge(w, node, EdgeLabel.Reference, s, context.boc)));
         return N.Empty.Add(new SyntaxNode(node, SyntaxKind.Type));
     }
 }

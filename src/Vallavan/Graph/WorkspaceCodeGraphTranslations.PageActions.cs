@@ -20,7 +20,7 @@ namespace Vallavan.Graph {
       /// </summary>
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, ObjectReference coref, Folded<Property, ImmutableList<SyntaxNode>> pacc) {
         int currentEdgeSourceNode;
-        currentEdgeSourceNode = Zalleren_CodeGraphWriter.WriteReferencingPageControlNode(graphWriter, id);
+        currentEdgeSourceNode = PageCodeGraphWriter.WriteReferencingPageControlNode(graphWriter, id);
         WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         // The object reference is resolved through an edge writer bound to this node, so any edges
         // to the referenced object have this control as their source.
@@ -97,7 +97,7 @@ namespace Vallavan.Graph {
         int currentEdgeSourceNode;
         // The group node is written before its child edges because its returned id is the source
         // of every Control, Action and property edge below.
-        currentEdgeSourceNode = Zalleren_CodeGraphWriter.WritePageGroupNode(parent.graphWriter, id);
+        currentEdgeSourceNode = PageCodeGraphWriter.WritePageGroupNode(parent.graphWriter, id);
         // The declaration is indexed against the new node id right after it is written, so later
         // lookups of this identifier resolve to this group.
         WorkspaceCodeGraphTranslations.RecordIdentifier(parent.declarationIndex, parent.identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
@@ -171,7 +171,7 @@ namespace Vallavan.Graph {
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<PageControl, ImmutableList<SyntaxNode>> pcacc, Folded<Property, ImmutableList<SyntaxNode>> pacc) {
         int currentEdgeSourceNode;
         // An area node is written first so its id can be the source of control and property edges.
-        currentEdgeSourceNode = Zalleren_CodeGraphWriter.WritePageAreaNode(graphWriter, id);
+        currentEdgeSourceNode = PageCodeGraphWriter.WritePageAreaNode(graphWriter, id);
         WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, currentEdgeSourceNode, pcacc.Result, SyntaxKind.PageControl, EdgeLabel.Control);
         WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, currentEdgeSourceNode, pacc.Result);
@@ -234,7 +234,7 @@ namespace Vallavan.Graph {
       /// </summary>
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Property, ImmutableList<SyntaxNode>> pacc) {
         int currentEdgeSourceNode;
-        currentEdgeSourceNode = Zalleren_CodeGraphWriter.WritePropertyActionNode(graphWriter, id);
+        currentEdgeSourceNode = PageCodeGraphWriter.WritePropertyActionNode(graphWriter, id);
         WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, currentEdgeSourceNode, pacc.Result);
         var node = new SyntaxNode(currentEdgeSourceNode, SyntaxKind.PageAction);
@@ -263,7 +263,7 @@ namespace Vallavan.Graph {
       /// </summary>
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id) {
         int currentEdgeSourceNode;
-        currentEdgeSourceNode = Zalleren_CodeGraphWriter.WriteSimpleActionNode(graphWriter, id);
+        currentEdgeSourceNode = PageCodeGraphWriter.WriteSimpleActionNode(graphWriter, id);
         WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         var node = new SyntaxNode(currentEdgeSourceNode, SyntaxKind.PageAction);
         var nodes = ImmutableList<SyntaxNode>.Empty;
@@ -292,7 +292,7 @@ namespace Vallavan.Graph {
       /// </summary>
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Property, ImmutableList<SyntaxNode>> pacc, Folded<PageAction, ImmutableList<SyntaxNode>> paacc) {
         int currentEdgeSourceNode;
-        currentEdgeSourceNode = Zalleren_CodeGraphWriter.WriteNestedActionNode(graphWriter, id);
+        currentEdgeSourceNode = PageCodeGraphWriter.WriteNestedActionNode(graphWriter, id);
         WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, currentEdgeSourceNode, paacc.Result, SyntaxKind.PageAction, EdgeLabel.Action);
         WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, currentEdgeSourceNode, pacc.Result);
@@ -324,7 +324,7 @@ namespace Vallavan.Graph {
       /// </summary>
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Identifier, ImmutableList<SyntaxNode>> ridacc, Folded<Property, ImmutableList<SyntaxNode>> pacc) {
         int currentEdgeSourceNode;
-        currentEdgeSourceNode = Zalleren_CodeGraphWriter.WriteReferencingActionNode(graphWriter, id);
+        currentEdgeSourceNode = PageCodeGraphWriter.WriteReferencingActionNode(graphWriter, id);
         WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         // Only when intermediate edges are requested is a Reference edge written from this action
         // to its referenced identifier; otherwise the reference adds nothing to the graph.
@@ -368,7 +368,7 @@ namespace Vallavan.Graph {
       /// </summary>
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Property, ImmutableList<SyntaxNode>> pacc) {
         int currentEdgeSourceNode;
-        currentEdgeSourceNode = Zalleren_CodeGraphWriter.WritePlainActionNode(graphWriter, id);
+        currentEdgeSourceNode = PageCodeGraphWriter.WritePlainActionNode(graphWriter, id);
         WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, currentEdgeSourceNode, pacc.Result);
         var node = new SyntaxNode(currentEdgeSourceNode, SyntaxKind.PageAction);
@@ -393,7 +393,7 @@ namespace Vallavan.Graph {
 
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Property, ImmutableList<SyntaxNode>> pacc) {
         int currentEdgeSourceNode;
-        currentEdgeSourceNode = Zalleren_CodeGraphWriter.WriteDefaultActionNode(graphWriter, id);
+        currentEdgeSourceNode = PageCodeGraphWriter.WriteDefaultActionNode(graphWriter, id);
         WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, currentEdgeSourceNode, pacc.Result);
         var node = new SyntaxNode(currentEdgeSourceNode, SyntaxKind.PageAction);
@@ -418,7 +418,7 @@ namespace Vallavan.Graph {
 
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Property, ImmutableList<SyntaxNode>> pacc) {
         int currentEdgeSourceNode;
-        currentEdgeSourceNode = Zalleren_CodeGraphWriter.WriteValueActionNode(graphWriter, id);
+        currentEdgeSourceNode = PageCodeGraphWriter.WriteValueActionNode(graphWriter, id);
         WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, currentEdgeSourceNode, pacc.Result);
         var node = new SyntaxNode(currentEdgeSourceNode, SyntaxKind.PageAction);

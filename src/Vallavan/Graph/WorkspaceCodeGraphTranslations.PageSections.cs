@@ -73,7 +73,7 @@ namespace Vallavan.Graph
       /// </summary>
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<PageAction, ImmutableList<SyntaxNode>> paacc, Folded<Property, ImmutableList<SyntaxNode>> pacc)
       {
-        var nodeId = Zalleren_CodeGraphWriter.dcf(graphWriter, id);
+        var nodeId = PageCodeGraphWriter.WriteActionArea(graphWriter, id);
         // Registers the declaration before any edges are written, so the identifier already maps
         // to this node id while its children are linked.
         WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, nodeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
@@ -108,7 +108,7 @@ namespace Vallavan.Graph
       /// </summary>
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Property, ImmutableList<SyntaxNode>> pacc, FSharpOption<Folded<PageExtensionLayout, ImmutableList<SyntaxNode>>> laccOpt, ImmutableArray<Position> positions)
       {
-        var nodeId = Zalleren_CodeGraphWriter.dbt(graphWriter, id);
+        var nodeId = PageCodeGraphWriter.WriteView(graphWriter, id);
         WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, nodeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         int layoutId;
         SyntaxNode layoutNode;
@@ -178,7 +178,7 @@ namespace Vallavan.Graph
       /// </summary>
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Property, ImmutableList<SyntaxNode>> pacc, ImmutableArray<Position> positions)
       {
-        var nodeId = Zalleren_CodeGraphWriter.dbu(graphWriter, id);
+        var nodeId = PageCodeGraphWriter.WriteAnalysisView(graphWriter, id);
         WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, nodeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         WorkspaceCodeGraphTranslations.cda(graphWriter, nodeId, pacc.Result);
         var node = new SyntaxNode(nodeId, SyntaxKind.AnalysisView);

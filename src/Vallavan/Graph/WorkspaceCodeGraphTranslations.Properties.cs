@@ -73,7 +73,7 @@ namespace Vallavan.Graph
             {
                 if (detailingOptions.SearchPositionForPropertyAssignments)
                 {
-                    var propId = Typex_CodeGraphWriter.NewPropertyIdentifierNode(graphWriter, id);
+                    var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
                     // Uses the folded source list, not the folded result, so the values are
                     // written from the parsed identifiers themselves.
@@ -108,7 +108,7 @@ namespace Vallavan.Graph
             {
                 if (detailingOptions.SearchPositionForPropertyAssignments)
                 {
-                    var propId = Typex_CodeGraphWriter.NewPropertyIdentifierNode(graphWriter, id);
+                    var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
                     foreach (var item in iess)
                     {
@@ -195,7 +195,7 @@ namespace Vallavan.Graph
             {
                 if (detailingOptions.SearchPositionForPropertyAssignments)
                 {
-                    var propId = Typex_CodeGraphWriter.NewPropertyIdentifierNode(graphWriter, id);
+                    var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
                     foreach (var item in impls)
                     {
@@ -336,7 +336,7 @@ namespace Vallavan.Graph
             /// </summary>
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg139, Property _arg138, Identifier id, ObjectReference oref, ImmutableArray<Position> _arg137)
             {
-                var propId = Typex_CodeGraphWriter.NewPropertyIdentifierNode(graphWriter, id);
+                var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
                 WorkspaceCodeGraphTranslations.IndexAndStore(declarationIndex, identifierIndex, id, propId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
 
@@ -398,7 +398,7 @@ namespace Vallavan.Graph
             {
                 if (detailingOptions.SearchPositionForPropertyAssignments)
                 {
-                    var propId = Typex_CodeGraphWriter.NewPropertyIdentifierNode(graphWriter, id);
+                    var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
                     // Each reference resolves independently; those that fail to resolve are simply
                     // missing, and duplicates in the list may produce repeated edges.
@@ -435,7 +435,7 @@ namespace Vallavan.Graph
             {
                 if (detailingOptions.SearchPositionForPropertyAssignments)
                 {
-                    var propId = Typex_CodeGraphWriter.NewPropertyIdentifierNode(graphWriter, id);
+                    var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
                     // Every folded permission result must be a permission property node; any other
                     // kind throws, so the permission fold and this mapping have to stay in step
@@ -534,7 +534,7 @@ namespace Vallavan.Graph
                 // this builder, not through the copies held in this object's own fields; both hold
                 // the same references passed at construction.
                 WorkspaceCodeGraphTranslations.PropertyExpressionBuilderFactory factory = BuilderFactory;
-                var propId = Typex_CodeGraphWriter.NewPropertyIdentifierNode(factory.graphWriter, id);
+                var propId = Typex_CodeGraphWriter.WritePropertyNode(factory.graphWriter, id);
 
                 WorkspaceCodeGraphTranslations.IndexAndStore(factory.declarationIndex, factory.identifierIndex, id, propId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
 

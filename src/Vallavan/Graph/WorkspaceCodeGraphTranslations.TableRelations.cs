@@ -26,7 +26,7 @@ namespace Vallavan.Graph
         {
           // The declaration node is written before the index entry so that ccv can record the id
           // it was given; every edge below hangs off this same id.
-          var id = Typex_CodeGraphWriter.dau(this.graphWriter, identifier);
+          var id = Typex_CodeGraphWriter.WriteTrigger(this.graphWriter, identifier);
           WorkspaceCodeGraphTranslations.ccv(this.declarationIndex, this.identifierIndex, identifier, id, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
           var n = new SyntaxNode(id, SyntaxKind.Trigger);
           // When bjk is false nothing past this point is written, so annotations, parameters,
@@ -54,7 +54,7 @@ namespace Vallavan.Graph
                     throw new Exception("Expected a return type when node is of kind type");
                   else
                   {
-                    Typex_CodeGraphWriter.dar(factory.graphWriter, id, EdgeLabel.Type, retOpt.Source.Value.Type, node.bnz);
+                    Typex_CodeGraphWriter.WriteTypeEdge(factory.graphWriter, id, EdgeLabel.Type, retOpt.Source.Value.Type, node.bnz);
                     break;
                   }
                 }
@@ -282,14 +282,14 @@ namespace Vallavan.Graph
         this.detailingOptions = detailingOptions;
       }
       /// <summary>
-      /// Filter conditions get their node id from der over the source filter expression rather than
+      /// Filter conditions get their node id from WriteConditionFilter over the source filter expression rather than
       /// a plain start/stop pair; the expression edge is optional as for constants.
       /// </summary>
       public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg180, Folder.Folded<FilterExpression, System.Collections.Immutable.ImmutableList<SyntaxNode>> feacc)
       {
         if (this.detailingOptions.bjk)
         {
-          var id = Typex_CodeGraphWriter.der(this.graphWriter, feacc.Source);
+          var id = Typex_CodeGraphWriter.WriteConditionFilter(this.graphWriter, feacc.Source);
           {
             var single = ResultCollection.tryOneOrNone(feacc.Result);
             if (single.IsSome)
@@ -399,7 +399,7 @@ namespace Vallavan.Graph
         this.flowExpressionIndex = flowExpressionIndex;
       }
       /// <summary>
-      /// Writes a field-filter condition whose node id comes from dep over the optional extra data,
+      /// Writes a field-filter condition whose node id comes from WriteConditionField over the optional extra data,
       /// then links the single field and records it against the enclosing property. The returned
       /// kind is Condition, the same as ConditionWriter's.
       /// </summary>
@@ -407,7 +407,7 @@ namespace Vallavan.Graph
       {
         if (this.detailingOptions.bjk)
         {
-          var id = Typex_CodeGraphWriter.dep(this.graphWriter, extraOpt);
+          var id = Typex_CodeGraphWriter.WriteConditionField(this.graphWriter, extraOpt);
           {
             var f = ResultCollection.exactlyOne(fieldacc.Result);
             var fieldId = f.bnz;
@@ -445,7 +445,7 @@ namespace Vallavan.Graph
           // The node id is derived from the data item identifier source, while the field must fold
           // to exactly one node; the field is also recorded for flow analysis under the enclosing
           // property.
-          var id = Typex_CodeGraphWriter.deq(this.graphWriter, diacc.Source);
+          var id = Typex_CodeGraphWriter.WriteConditionDataItemField(this.graphWriter, diacc.Source);
           {
             var f = ResultCollection.exactlyOne(fieldacc.Result);
             var fieldId = f.bnz;
@@ -482,7 +482,7 @@ namespace Vallavan.Graph
       }
       public override Microsoft.FSharp.Core.Unit Invoke(int tableSymbol)
       {
-        Typex_CodeGraphWriter.daq(this.graphWriter, this.calcFormulaId, EdgeLabel.Table, tableSymbol, this.context.boc);
+        Typex_CodeGraphWriter.WriteSymbolEdge(this.graphWriter, this.calcFormulaId, EdgeLabel.Table, tableSymbol, this.context.boc);
         return null;
       }
     }

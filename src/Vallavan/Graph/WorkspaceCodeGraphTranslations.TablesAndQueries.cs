@@ -273,12 +273,12 @@ public static partial class WorkspaceCodeGraphTranslations
         }
 
         /// <summary>
-        /// Writes the edge through asymmetricEdge with the definition edge map taken from the build
+        /// Writes the edge through WriteSymbolEdge with the definition edge map taken from the build
         /// context.
         /// </summary>
         public override Unit Invoke(int baseSymbol)
         {
-            Typex_CodeGraphWriter.asymmetricEdge(graphWriter, tableExtensionId, EdgeLabel.Extends, baseSymbol, context.definitionEdgeMap);
+            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, tableExtensionId, EdgeLabel.Extends, baseSymbol, context.definitionEdgeMap);
             // F# represents unit as null, so returning null satisfies the Unit result type.
             return null!;
         }
