@@ -66,9 +66,9 @@ namespace Vallavan.Graph
             {
                 graphWriter.StartWriteNode(NodeLabel.Actions);
                 // The node id exists only once StopWriteNode returns. The Actions node must
-                // therefore be closed before ccy writes edges that start from it.
+                // therefore be closed before WriteChildEdges writes edges that start from it.
                 var aid = graphWriter.StopWriteNode();
-                ccy(graphWriter, detailingOptions, aid, acacc.Result, SyntaxKind.PageActionChange, EdgeLabel.ActionChange, FlowOptions.Skip);
+                WriteChildEdges(graphWriter, detailingOptions, aid, acacc.Result, SyntaxKind.PageActionChange, EdgeLabel.ActionChange, FlowOptions.Skip);
                 var syntaxNode = new SyntaxNode(aid, SyntaxKind.PageExtensionActions);
                 // The parent gets one node for the whole Actions block, however many action
                 // changes it holds. An empty block still yields an Actions node.
@@ -115,7 +115,7 @@ namespace Vallavan.Graph
                 // The identifier is passed as its source option, not as folded nodes. The keyword
                 // id is passed as well.
                 var viewId = Typex_CodeGraphWriter.WriteAddViewChange(graphWriter, psng, idOptacc.Source, keywordId);
-                ccz(graphWriter, viewId, viewacc.Result, SyntaxKind.PageView, EdgeLabel.View);
+                WriteChildEdgesNoFlow(graphWriter, viewId, viewacc.Result, SyntaxKind.PageView, EdgeLabel.View);
                 var syntaxNode = new SyntaxNode(viewId, SyntaxKind.PageViewChange);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
             }
@@ -148,12 +148,12 @@ namespace Vallavan.Graph
                     // or several.
                     var targetNode = ResultCollection.exactlyOne(aidacc.Result);
                     graphWriter.StartWriteEdge(viewId, EdgeLabel.View, targetNode.bnz);
-                    // The edge is closed here, before cda writes properties through the same
+                    // The edge is closed here, before WritePropertyEdges writes properties through the same
                     // writer, so each StartWriteEdge has its StopWriteEdge before the next write
                     // begins.
                     graphWriter.StopWriteEdge();
                 }
-                cda(graphWriter, viewId, pacc.Result);
+                WritePropertyEdges(graphWriter, viewId, pacc.Result);
                 // The result is tagged PageViewChange, the kind PageExtensionViewsNodeBuilder
                 // links under the Views node. This holds no matter which of the three page view
                 // builders made it.
@@ -181,7 +181,7 @@ namespace Vallavan.Graph
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> steps, Positioning psng, Folder.Folded<FSharpOption<Identifier>, ImmutableList<SyntaxNode>> idOptacc, Folder.Folded<FSharpList<Identifier>, ImmutableList<SyntaxNode>> viewacc, Identifier keywordId)
             {
                 var viewId = Typex_CodeGraphWriter.WriteMoveViewChange(graphWriter, psng, idOptacc.Source, keywordId);
-                ccy(graphWriter, detailingOptions, viewId, viewacc.Result, SyntaxKind.Expression, EdgeLabel.View, FlowOptions.Skip);
+                WriteChildEdges(graphWriter, detailingOptions, viewId, viewacc.Result, SyntaxKind.Expression, EdgeLabel.View, FlowOptions.Skip);
                 var syntaxNode = new SyntaxNode(viewId, SyntaxKind.PageViewChange);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
             }
@@ -244,7 +244,7 @@ namespace Vallavan.Graph
             {
                 graphWriter.StartWriteNode(NodeLabel.Views);
                 var aid = graphWriter.StopWriteNode();
-                ccy(graphWriter, detailingOptions, aid, vcacc.Result, SyntaxKind.PageViewChange, EdgeLabel.ViewChange, FlowOptions.Skip);
+                WriteChildEdges(graphWriter, detailingOptions, aid, vcacc.Result, SyntaxKind.PageViewChange, EdgeLabel.ViewChange, FlowOptions.Skip);
                 var syntaxNode = new SyntaxNode(aid, SyntaxKind.PageExtensionViews);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
             }
@@ -267,7 +267,7 @@ namespace Vallavan.Graph
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> ctx, Positioning psng, Folder.Folded<FSharpOption<Identifier>, ImmutableList<SyntaxNode>> idOptacc, Folder.Folded<FSharpList<AnalysisView>, ImmutableList<SyntaxNode>> avsacc, Identifier keywordId)
             {
                 var viewId = Typex_CodeGraphWriter.WriteAddAnalysisViewChange(graphWriter, psng, idOptacc.Source, keywordId);
-                ccz(graphWriter, viewId, avsacc.Result, SyntaxKind.AnalysisView, EdgeLabel.AnalysisView);
+                WriteChildEdgesNoFlow(graphWriter, viewId, avsacc.Result, SyntaxKind.AnalysisView, EdgeLabel.AnalysisView);
                 var syntaxNode = new SyntaxNode(viewId, SyntaxKind.AnalysisViewChange);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
             }
@@ -299,7 +299,7 @@ namespace Vallavan.Graph
                     graphWriter.StartWriteEdge(viewId, EdgeLabel.AnalysisView, targetNode.bnz);
                     graphWriter.StopWriteEdge();
                 }
-                cda(graphWriter, viewId, pacc.Result);
+                WritePropertyEdges(graphWriter, viewId, pacc.Result);
                 // The result is tagged AnalysisViewChange, the kind AnalysisViewsNodeBuilder
                 // links. All three analysis view builders produce that kind.
                 var syntaxNode = new SyntaxNode(viewId, SyntaxKind.AnalysisViewChange);
@@ -326,7 +326,7 @@ namespace Vallavan.Graph
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> ctx, Positioning psng, Folder.Folded<FSharpOption<Identifier>, ImmutableList<SyntaxNode>> idOptacc, Folder.Folded<FSharpList<Identifier>, ImmutableList<SyntaxNode>> avsacc, Identifier keywordId)
             {
                 var viewId = Typex_CodeGraphWriter.WriteMoveAnalysisViewChange(graphWriter, psng, idOptacc.Source, keywordId);
-                ccy(graphWriter, detailingOptions, viewId, avsacc.Result, SyntaxKind.Expression, EdgeLabel.AnalysisView, FlowOptions.Skip);
+                WriteChildEdges(graphWriter, detailingOptions, viewId, avsacc.Result, SyntaxKind.Expression, EdgeLabel.AnalysisView, FlowOptions.Skip);
                 var syntaxNode = new SyntaxNode(viewId, SyntaxKind.AnalysisViewChange);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
             }
@@ -370,7 +370,7 @@ namespace Vallavan.Graph
             {
                 graphWriter.StartWriteNode(NodeLabel.AnalysisViews);
                 var aid = graphWriter.StopWriteNode();
-                ccy(graphWriter, detailingOptions, aid, avcacc.Result, SyntaxKind.AnalysisViewChange, EdgeLabel.AnalysisViewChange, FlowOptions.Skip);
+                WriteChildEdges(graphWriter, detailingOptions, aid, avcacc.Result, SyntaxKind.AnalysisViewChange, EdgeLabel.AnalysisViewChange, FlowOptions.Skip);
                 var syntaxNode = new SyntaxNode(aid, SyntaxKind.PageExtensionAnalysisViews);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
             }
@@ -396,7 +396,7 @@ namespace Vallavan.Graph
                 // The data set node is closed first so its id can serve as the source of the
                 // Element edges.
                 var aid = graphWriter.StopWriteNode();
-                ccz(graphWriter, aid, dsiacc.Result, SyntaxKind.ReportElement, EdgeLabel.Element);
+                WriteChildEdgesNoFlow(graphWriter, aid, dsiacc.Result, SyntaxKind.ReportElement, EdgeLabel.Element);
                 var syntaxNode = new SyntaxNode(aid, SyntaxKind.ReportDataSet);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
             }

@@ -82,8 +82,8 @@ public static partial class WorkspaceCodeGraphTranslations
             // returned here.
             var caseLabel = graphWriter.FlushWriteNode(NodeLabel.Of, startIndex);
             // Unlike the loop folders, a case branch may carry several values, so all of them go
-            // through WriteEdges instead of being reduced to exactly one.
-            WriteEdges(graphWriter, detailingOptions, caseLabel, eacc.Result, SyntaxKind.Expression, EdgeLabel.Value,
+            // through WriteChildEdges instead of being reduced to exactly one.
+            WriteChildEdges(graphWriter, detailingOptions, caseLabel, eacc.Result, SyntaxKind.Expression, EdgeLabel.Value,
                 FlowOptions.Write);
             // A branch with no statement gets only its value edges and no Then edge.
             if (s.IsSome)

@@ -21,7 +21,7 @@ public ICodeGraphWriter graphWriter;
 public GraphDetailingOptions detailingOptions;
 
 /// <summary>
-/// Shared with identifierIndex. Both are updated together through ConcurrentlySaveIdentifierTag.
+/// Shared with identifierIndex. Both are updated together through IndexDeclaration.
 /// </summary>
 public Dictionary<int, int> declarationIndex;
 
@@ -46,7 +46,7 @@ if (detailingOptions.Declarations)
 int thiz = Typex_CodeGraphWriter.WriteLabel(graphWriter, id, FSharpValueOption<string>.ValueNone, null);
 // Indexing must follow the write, because the tag being saved is the node index the writer just
 // returned.
-WorkspaceCodeGraphTranslations.ConcurrentlySaveIdentifierTag(declarationIndex, identifierIndex, id, thiz, IdentifierIndexing.Declaration);
+WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, thiz, IdentifierIndexing.Declaration);
 FSharpList<Vallavan.Syntax.IdentifierEqualsString> xs = idss;
 FSharpList<Vallavan.Syntax.IdentifierEqualsString> ys = xs.TailOrNull;
 // F# lists end in an empty node whose tail is null, so checking the tail ahead of the head visits
@@ -103,7 +103,7 @@ graphWriter.StartWriteEdge(rac, EdgeLabel.DataItem, id);
 graphWriter.StopWriteEdge();
 }
 var cols = rcacc.Result;
-WorkspaceCodeGraphTranslations.ConnectEdgesUnrestricted(graphWriter, rac, cols, SyntaxKind.ReportElement, EdgeLabel.Column);
+WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(graphWriter, rac, cols, SyntaxKind.ReportElement, EdgeLabel.Column);
 var node = new SyntaxNode(rac, SyntaxKind.AbstractReportDataSetChange);
 return ImmutableList<SyntaxNode>.Empty.Add(node);
 }
@@ -135,7 +135,7 @@ graphWriter.StartWriteEdge(tag, EdgeLabel.Anchor, id);
 graphWriter.StopWriteEdge();
 }
 var items = rdiacc.Result;
-WorkspaceCodeGraphTranslations.ConnectEdgesUnrestricted(graphWriter, tag, items, SyntaxKind.ReportElement, EdgeLabel.DataItem);
+WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(graphWriter, tag, items, SyntaxKind.ReportElement, EdgeLabel.DataItem);
 var node = new SyntaxNode(tag, SyntaxKind.AbstractReportDataSetChange);
 return ImmutableList<SyntaxNode>.Empty.Add(node);
 }
@@ -168,7 +168,7 @@ graphWriter.StartWriteEdge(mdi, EdgeLabel.DataItem, id);
 graphWriter.StopWriteEdge();
 }
 var props = pacc.Result;
-WorkspaceCodeGraphTranslations.ConnectPropertyEdges(graphWriter, mdi, props);
+WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, mdi, props);
 var node = new SyntaxNode(mdi, SyntaxKind.AbstractReportDataSetChange);
 return ImmutableList<SyntaxNode>.Empty.Add(node);
 }
@@ -220,7 +220,7 @@ public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.St
 graphWriter.StartWriteNode(NodeLabel.ReportDataSet);
 int rds = graphWriter.StopWriteNode();
 var cdscs = cdscacc.Result;
-WorkspaceCodeGraphTranslations.ConnectEdgesUnrestricted(graphWriter, rds, cdscs, SyntaxKind.AbstractReportDataSetChange, EdgeLabel.DataSetChange);
+WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(graphWriter, rds, cdscs, SyntaxKind.AbstractReportDataSetChange, EdgeLabel.DataSetChange);
 var ret = new SyntaxNode(rds, SyntaxKind.ReportDataSetChange);
 return ImmutableList<SyntaxNode>.Empty.Add(ret);
 }
@@ -335,12 +335,12 @@ var identifierIndex = parent.identifierIndex;
 if (detailingOptions.Declarations)
 {
 int thiz = Typex_CodeGraphWriter.WriteKey(graphWriter, id, enabled);
-WorkspaceCodeGraphTranslations.ConcurrentlySaveIdentifierTag(declarationIndex, identifierIndex, id, thiz, IdentifierIndexing.Declaration);
+WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, thiz, IdentifierIndexing.Declaration);
 var fs = fsacc.Result;
 // Field expressions are linked with flow skipped, so the key's field references add Field edges
 // only and no flow edges.
-WorkspaceCodeGraphTranslations.ConnectEdges(graphWriter, detailingOptions, thiz, fs, SyntaxKind.Expression, EdgeLabel.Field, FlowOptions.Skip);
-WorkspaceCodeGraphTranslations.ConnectPropertyEdges(graphWriter, thiz, pacc.Result);
+WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, thiz, fs, SyntaxKind.Expression, EdgeLabel.Field, FlowOptions.Skip);
+WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, thiz, pacc.Result);
 var node = new SyntaxNode(thiz, SyntaxKind.Key);
 return ImmutableList<SyntaxNode>.Empty.Add(node);
 }
@@ -414,7 +414,7 @@ var idIndex = identifierIndex;
 int tag_ = tag;
 var key = IdentifierIndexing.Declaration;
 // The field is indexed as a declaration under the tag returned by WriteField.
-WorkspaceCodeGraphTranslations.ConcurrentlySaveIdentifierTag(declIndex, idIndex, id, tag_, key);
+WorkspaceCodeGraphTranslations.IndexDeclaration(declIndex, idIndex, id, tag_, key);
 if (detailingOptions.Declarations)
 {
 if (tdOpt.IsSome)
@@ -424,7 +424,7 @@ Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, tag, EdgeLabel.Type, tdacc.Sour
 }
 }
 // Property edges are connected whatever the detailing options are.
-WorkspaceCodeGraphTranslations.ConnectPropertyEdges(graphWriter, tag, pacc.Result);
+WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, tag, pacc.Result);
 var node = new SyntaxNode(tag, SyntaxKind.Field);
 return ImmutableList<SyntaxNode>.Empty.Add(node);
 }

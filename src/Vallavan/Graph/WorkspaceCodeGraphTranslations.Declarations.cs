@@ -28,7 +28,7 @@ public static partial class WorkspaceCodeGraphTranslations
             if (!detailingOptions.bjk) return ResultCollection.empty;
             var type = ResultCollection.tryOneOrNone(tdacc.Result);
             var node = Typex_CodeGraphWriter.WriteVariable(graphWriter, name.Value, VariableScope.Local);
-            ccv(declarationIndex, identifierIndex, name.Value, node, IdentifierIndexing.Declaration);
+            IndexDeclaration(declarationIndex, identifierIndex, name.Value, node, IdentifierIndexing.Declaration);
             if (type.IsSome) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, node, EdgeLabel.Reference, tdacc.Source, type.Value.bnz);
             return N.Empty.Add(new SyntaxNode(node, SyntaxKind.Variable));
         }
@@ -99,18 +99,18 @@ public static partial class WorkspaceCodeGraphTranslations
         public override N Invoke(Folded<FSharpOption<ReturnType>, N> retOpt, Folded<Body, N> pbacc, Ps positions)
         {
             var node = Typex_CodeGraphWriter.Named(graphWriter, NodeLabel.Procedure, id, type: new[] { "Global", "Local", "Internal", "Protected" }[scope.Tag]);
-            ccv(declarationIndex, identifierIndex, id, node, IdentifierIndexing.Declaration);
+            IndexDeclaration(declarationIndex, identifierIndex, id, node, IdentifierIndexing.Declaration);
             if (detailingOptions.bjk)
             {
-                ccz(graphWriter, node, annosacc.Result, SyntaxKind.Annotation, EdgeLabel.Annotation);
-                ccy(graphWriter, detailingOptions, node, paramsacc.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, FlowOptions.Skip);
+                WriteChildEdgesNoFlow(graphWriter, node, annosacc.Result, SyntaxKind.Annotation, EdgeLabel.Annotation);
+                WriteChildEdges(graphWriter, detailingOptions, node, paramsacc.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, FlowOptions.Skip);
                 foreach (var r in retOpt.Result)
                 {
                     if (r.Kind == SyntaxKind.Type) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, node, EdgeLabel.Type, retOpt.Source.Value.Type, r.Id);
                     else if (r.Kind == SyntaxKind.Variable) { graphWriter.StartWriteEdge(node, EdgeLabel.ReturnVariable, r.Id); graphWriter.StopWriteEdge(); }
                     else throw new UnmappedResultException(r);
                 }
-                cdc(graphWriter, detailingOptions, pbacc, node);
+                WriteBodyEdges(graphWriter, detailingOptions, pbacc, node);
             }
             return N.Empty.Add(new SyntaxNode(node, SyntaxKind.Procedure));
         }
@@ -123,11 +123,11 @@ public static partial class WorkspaceCodeGraphTranslations
         public override N Invoke(Steps steps, Folded<FSharpList<Annotation>, N> annosacc, Identifier id, Folded<ParameterDeclaration, N> paramsacc, Ps positions)
         {
             var node = Typex_CodeGraphWriter.Named(graphWriter, NodeLabel.Event, id);
-            ccv(declarationIndex, identifierIndex, id, node, IdentifierIndexing.Declaration);
+            IndexDeclaration(declarationIndex, identifierIndex, id, node, IdentifierIndexing.Declaration);
             if (detailingOptions.bjk)
             {
-                ccz(graphWriter, node, annosacc.Result, SyntaxKind.Annotation, EdgeLabel.Annotation);
-                ccy(graphWriter, detailingOptions, node, paramsacc.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, FlowOptions.Skip);
+                WriteChildEdgesNoFlow(graphWriter, node, annosacc.Result, SyntaxKind.Annotation, EdgeLabel.Annotation);
+                WriteChildEdges(graphWriter, detailingOptions, node, paramsacc.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, FlowOptions.Skip);
             }
             return N.Empty.Add(new SyntaxNode(node, SyntaxKind.Event));
         }

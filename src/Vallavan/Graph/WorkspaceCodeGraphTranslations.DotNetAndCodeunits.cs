@@ -38,7 +38,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
 			// Records the declaration so that later lookups by name resolve to this node; this
 			// must follow the write, because it needs the id.
-			updateIndex(
+			IndexDeclaration(
 				declarationIndex,
 				identifierIndex,
 				name,
@@ -46,7 +46,7 @@ public static partial class WorkspaceCodeGraphTranslations
 				IdentifierIndexing.Declaration);
 
 			// Properties attach to the node just written; an empty property result adds nothing.
-			addProperties(
+			WritePropertyEdges(
 				graphWriter,
 				a,
 				pacc.Result);
@@ -130,14 +130,14 @@ public static partial class WorkspaceCodeGraphTranslations
 				graphWriter,
 				id);
 
-			addProperties(
+			WritePropertyEdges(
 				graphWriter,
 				o,
 				pacc.Result);
 
 			// Links each folded type result to the assembly with a DotNetType edge, using the
 			// given kind to select which results take part.
-			addElementary(
+			WriteChildEdgesNoFlow(
 				graphWriter,
 				o,
 				tacc.Result,
@@ -294,7 +294,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
 			// Properties of the reference attach to whichever node was chosen, whether it was
 			// reused or newly written.
-			addProperties(factory.graphWriter, objectId, pacc.Result);
+			WritePropertyEdges(factory.graphWriter, objectId, pacc.Result);
 
 			// Reused or not, the result is reported as a DotNetType node, so the callers treat
 			// resolved and fresh references alike.
@@ -448,7 +448,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
 			// The object node is written before any edges, since every edge below starts from its
 			// id.
-			var h = processAlObject(
+			var h = ObjectNode(
 				factory.graphWriter,
 				factory.context,
 				factory.alo,
@@ -457,7 +457,7 @@ public static partial class WorkspaceCodeGraphTranslations
 			// Registration happens after the object node exists because the edge writer captures
 			// its id; each interface symbol later handed to it becomes an Implements edge from
 			// this object.
-			registerObject(factory.currentObject, factory.context, new ImplementsEdgeWriter(factory.graphWriter, factory.context, h));
+			ForEachInterface(factory.currentObject, factory.context, new ImplementsEdgeWriter(factory.graphWriter, factory.context, h));
 
 			var greg =
 				cbacc.Result;

@@ -68,7 +68,7 @@ namespace Vallavan.Graph
             {
                 // Obtains the node for the current object first, because every edge below starts
                 // from it.
-                int objectNode = WorkspaceCodeGraphTranslations.cdb(graphWriter, context, Source, currentObject);
+                int objectNode = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, Source, currentObject);
                 // Each member is written as its own edge, opened and closed immediately. Nothing
                 // stays open between iterations, and an empty result writes no edges but still
                 // returns the object node.
@@ -170,7 +170,7 @@ namespace Vallavan.Graph
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, string objectName, Vallavan.Folder.Folded<Tuple<Vallavan.Syntax.Property, Vallavan.Syntax.ProcedureDeclaration, Vallavan.Syntax.EventDeclaration>, ImmutableList<SyntaxNode>> bacc, ImmutableArray<Vallavan.Syntax.Position> positions)
             {
                 // The object node must exist before any member edge can point from it.
-                int objectNode = WorkspaceCodeGraphTranslations.cdb(graphWriter, context, Source, currentObject);
+                int objectNode = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, Source, currentObject);
                 foreach (SyntaxNode member in bacc.Result)
                 {
                     switch (member.boa)
@@ -334,10 +334,10 @@ namespace Vallavan.Graph
                 WorkspaceCodeGraphTranslations.EnumValueEdgeWriterFactory parent = Parent;
                 // The enum node is created before the Implements edges, because those edges use it
                 // as their source.
-                int objectNode = WorkspaceCodeGraphTranslations.cdb(parent.graphWriter, parent.context, parent.Source, parent.currentObject);
-                // Implements edges are written before member edges. cdg receives a callback that
+                int objectNode = WorkspaceCodeGraphTranslations.ObjectNode(parent.graphWriter, parent.context, parent.Source, parent.currentObject);
+                // Implements edges are written before member edges. ForEachInterface receives a callback that
                 // adds one Implements edge per symbol it reports.
-                WorkspaceCodeGraphTranslations.cdg(parent.currentObject, parent.context, new WorkspaceCodeGraphTranslations.ImplementsEdgeWriter2(parent.graphWriter, parent.context, objectNode));
+                WorkspaceCodeGraphTranslations.ForEachInterface(parent.currentObject, parent.context, new WorkspaceCodeGraphTranslations.ImplementsEdgeWriter2(parent.graphWriter, parent.context, objectNode));
                 foreach (SyntaxNode member in bacc.Result)
                 {
                     switch (member.boa)

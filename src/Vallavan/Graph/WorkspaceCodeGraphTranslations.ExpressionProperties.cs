@@ -108,7 +108,7 @@ public static partial class WorkspaceCodeGraphTranslations
             var declaration = Typex_CodeGraphWriter.WritePropertyNode(context.graphWriter, id);
 
             // Insight for the declared expression, so that it links to this declaration of the property.
-            indexIdentifier(
+            IndexDeclaration(
                 context.declarationIndex,
                 context.identifierIndex,
                 id,
@@ -136,7 +136,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 // can follow from the property to what it is set to. This runs only when
                 // EdgeProperty is set, so without it the flow index has no entry for this
                 // property.
-                indexFlow(context.flowExpressionIndex, id, expression.nodeIdentifier);
+                AddFlowExpression(context.flowExpressionIndex, id, expression.nodeIdentifier);
             }
 
             // One Property node is returned whether or not edges were written, so callers always
@@ -197,7 +197,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
             if (detailingOptions.EdgeProperty)
             {
-                wfollow(graphWriter, detailingOptions, declaration, trsacc.Result, SyntaxKind.TableRelation, EdgeLabel.TableRelation, FlowOptions.Skip);
+                WriteChildEdges(graphWriter, detailingOptions, declaration, trsacc.Result, SyntaxKind.TableRelation, EdgeLabel.TableRelation, FlowOptions.Skip);
             }
 
             var node = new SyntaxNode(declaration, SyntaxKind.Property);
@@ -286,7 +286,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
                 // Order-by expressions are attached with the Value label, not a dedicated label,
                 // and flows are skipped.
-                wfollow(graphWriter, detailingOptions, declaration, obesacc.Result, SyntaxKind.OrderByExpression, EdgeLabel.Value, FlowOptions.Skip);
+                WriteChildEdges(graphWriter, detailingOptions, declaration, obesacc.Result, SyntaxKind.OrderByExpression, EdgeLabel.Value, FlowOptions.Skip);
 
                 var node = new SyntaxNode(declaration, SyntaxKind.Property);
                 return ImmutableList<SyntaxNode>.Empty.Add(node);
@@ -328,7 +328,7 @@ public static partial class WorkspaceCodeGraphTranslations
             {
                 var declaration = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
-                wfollow(graphWriter, detailingOptions, declaration, leacc.Result, SyntaxKind.Condition, EdgeLabel.Condition, FlowOptions.Skip);
+                WriteChildEdges(graphWriter, detailingOptions, declaration, leacc.Result, SyntaxKind.Condition, EdgeLabel.Condition, FlowOptions.Skip);
 
                 var node = new SyntaxNode(declaration, SyntaxKind.Property);
                 return ImmutableList<SyntaxNode>.Empty.Add(node);
@@ -418,7 +418,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
                 // Each listed field is followed as a plain Expression node under the Field label;
                 // flows are skipped.
-                wfollow(graphWriter, detailingOptions, prop, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, FlowOptions.Skip);
+                WriteChildEdges(graphWriter, detailingOptions, prop, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, FlowOptions.Skip);
 
                 var node = new SyntaxNode(prop, SyntaxKind.Property);
                 return ImmutableList<SyntaxNode>.Empty.Add(node);

@@ -183,10 +183,10 @@ namespace Vallavan.Graph
             // it adds no nodes to any list it is concatenated into.
             if (detailingOptions.bjk)
             {
-              // The node id from WriteIdentifierNode is passed to ccs together with identifierIndex before the
+              // The node id from WriteIdentifierNode is passed to IndexIdentifierUse together with identifierIndex before the
               // node is returned.
               int a = Typex_CodeGraphWriter.WriteIdentifierNode(graphWriter, id);
-              WorkspaceCodeGraphTranslations.ccs(identifierIndex, id, a);
+              WorkspaceCodeGraphTranslations.IndexIdentifierUse(identifierIndex, id, a);
               SyntaxNode b = new SyntaxNode(a, SyntaxKind.Expression);
               return ImmutableList<SyntaxNode>.Empty.Add(b);
             }
@@ -294,10 +294,10 @@ namespace Vallavan.Graph
             // Unlike an identifier reference, an invocation node is written regardless of bjk. The
             // position array is never read.
             int a = Typex_CodeGraphWriter.WriteInvocationNode(graphWriter, id);
-            WorkspaceCodeGraphTranslations.ccs(identifierIndex, id, a);
-            // The whole argument result list, not a single node, is passed to ccy under the
+            WorkspaceCodeGraphTranslations.IndexIdentifierUse(identifierIndex, id, a);
+            // The whole argument result list, not a single node, is passed to WriteChildEdges under the
             // ActualParameter label, with the invocation node as source.
-            WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, a,
+            WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, a,
               eacc.Result, SyntaxKind.Expression,
               EdgeLabel.ActualParameter, WorkspaceCodeGraphTranslations.FlowOptions.Write);
             SyntaxNode b = new SyntaxNode(a, SyntaxKind.Expression);
@@ -600,7 +600,7 @@ namespace Vallavan.Graph
           {
             Vallavan.Syntax.Position a = p[0];
             // Only the array operand is narrowed to one node. The index result is passed whole to
-            // ccy further down.
+            // WriteChildEdges further down.
             SyntaxNode b =
               ResultCollection.exactlyOne(e1acc.Result);
             int c = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.ArrayLookup,
@@ -614,9 +614,9 @@ namespace Vallavan.Graph
               graphWriter.StartWriteEdge(c, EdgeLabel.Flow, d);
               graphWriter.StopWriteEdge();
             }
-            // The complete index result list goes to ccy under the ArrayIndex label, together with
+            // The complete index result list goes to WriteChildEdges under the ArrayIndex label, together with
             // detailingOptions and FlowOptions.Write.
-            WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, c,
+            WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, c,
               e2acc.Result, SyntaxKind.Expression,
               EdgeLabel.ArrayIndex, WorkspaceCodeGraphTranslations.FlowOptions.Write);
             SyntaxNode e = new SyntaxNode(c, SyntaxKind.Expression);

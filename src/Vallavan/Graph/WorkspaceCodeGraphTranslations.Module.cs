@@ -11,8 +11,8 @@ using Body = System.Tuple<Microsoft.FSharp.Core.FSharpOption<Vallavan.Syntax.Var
 
 namespace Vallavan.Graph;
 
-// The module's own functions, which the closures call. The slices were renamed one by one, so one
-// function goes under several names: the first holds the body, the others forward to it.
+// The module's own functions, which the closures call. The slices were renamed one by one; of the
+// names they gave one function, only WriteOptionalStatement still forwards (to WriteBlockBody).
 public static partial class WorkspaceCodeGraphTranslations
 {
     /// <summary>How an identifier enters the per-object indexes.</summary>
@@ -20,7 +20,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
     /// <summary>An edge from src to each child node (whatever its kind; kind names what the caller
     /// expects), each followed by a Flow edge when flow is Write and the Flow option is on.</summary>
-    internal static void ccy(ICodeGraphWriter w, GraphDetailingOptions o, int src, N nodes, SyntaxKind kind, EdgeLabel label, FlowOptions flow)
+    internal static void WriteChildEdges(ICodeGraphWriter w, GraphDetailingOptions o, int src, N nodes, SyntaxKind kind, EdgeLabel label, FlowOptions flow)
     {
         foreach (var n in nodes)
         {
@@ -34,63 +34,38 @@ public static partial class WorkspaceCodeGraphTranslations
         }
     }
 
-    internal static void WriteChildEdges(ICodeGraphWriter w, GraphDetailingOptions o, int src, N nodes, SyntaxKind kind, EdgeLabel label, FlowOptions flow) => ccy(w, o, src, nodes, kind, label, flow);
-    internal static void WriteEdges(ICodeGraphWriter w, GraphDetailingOptions o, int src, N nodes, SyntaxKind kind, EdgeLabel label, FlowOptions flow) => ccy(w, o, src, nodes, kind, label, flow);
-    internal static void ProcessResultAcc(ICodeGraphWriter w, GraphDetailingOptions o, int src, N nodes, SyntaxKind kind, EdgeLabel label, FlowOptions flow) => ccy(w, o, src, nodes, kind, label, flow);
-    internal static void wfollow(ICodeGraphWriter w, GraphDetailingOptions o, int src, N nodes, SyntaxKind kind, EdgeLabel label, FlowOptions flow) => ccy(w, o, src, nodes, kind, label, flow);
-    internal static void ConnectEdges(ICodeGraphWriter w, GraphDetailingOptions o, int src, N nodes, SyntaxKind kind, EdgeLabel label, FlowOptions flow) => ccy(w, o, src, nodes, kind, label, flow);
-
     private static readonly GraphDetailingOptions NoFlow = new(false, false, false);
 
     /// <summary>An edge from src to each child node, never a Flow edge.</summary>
-    internal static void ccz(ICodeGraphWriter w, int src, N nodes, SyntaxKind kind, EdgeLabel label) => ccy(w, NoFlow, src, nodes, kind, label, FlowOptions.Skip);
-    internal static void WriteChildEdges(ICodeGraphWriter w, int src, N nodes, SyntaxKind kind, EdgeLabel label) => ccz(w, src, nodes, kind, label);
-    internal static void ConnectEdgesUnrestricted(ICodeGraphWriter w, int src, N nodes, SyntaxKind kind, EdgeLabel label) => ccz(w, src, nodes, kind, label);
-    internal static void list(ICodeGraphWriter w, int src, N nodes, SyntaxKind kind, EdgeLabel label) => ccz(w, src, nodes, kind, label);
-    internal static void addElementary(ICodeGraphWriter w, int src, N nodes, SyntaxKind kind, EdgeLabel label) => ccz(w, src, nodes, kind, label);
+    internal static void WriteChildEdgesNoFlow(ICodeGraphWriter w, int src, N nodes, SyntaxKind kind, EdgeLabel label) => WriteChildEdges(w, NoFlow, src, nodes, kind, label, FlowOptions.Skip);
 
     /// <summary>A Property edge from src to each property node.</summary>
-    internal static void cda(ICodeGraphWriter w, int src, N propertyNodes) => ccz(w, src, propertyNodes, SyntaxKind.Property, EdgeLabel.Property);
-    internal static void WritePropertyEdges(ICodeGraphWriter w, int src, N propertyNodes) => cda(w, src, propertyNodes);
-    internal static void ConnectPropertyEdges(ICodeGraphWriter w, int src, N propertyNodes) => cda(w, src, propertyNodes);
-    internal static void properties(ICodeGraphWriter w, int src, N propertyNodes) => cda(w, src, propertyNodes);
-    internal static void addProperties(ICodeGraphWriter w, int src, N propertyNodes) => cda(w, src, propertyNodes);
+    internal static void WritePropertyEdges(ICodeGraphWriter w, int src, N propertyNodes) => WriteChildEdgesNoFlow(w, src, propertyNodes, SyntaxKind.Property, EdgeLabel.Property);
 
     /// <summary>Registers the node a declaration wrote, under the start of its name: the
     /// declarations by position, and the identifiers by position.</summary>
-    internal static void ccv(Dictionary<int, int> declarationIndex, Dictionary<int, int> identifierIndex, Identifier id, int node, IdentifierIndexing indexing)
+    internal static void IndexDeclaration(Dictionary<int, int> declarationIndex, Dictionary<int, int> identifierIndex, Identifier id, int node, IdentifierIndexing indexing)
     {
         declarationIndex[id.Position.StartIndex] = node;
-        ccs(identifierIndex, id, node);
+        IndexIdentifierUse(identifierIndex, id, node);
     }
 
-    internal static void RecordIdentifier(Dictionary<int, int> d, Dictionary<int, int> i, Identifier id, int node, IdentifierIndexing x) => ccv(d, i, id, node, x);
-    internal static void IndexAndStore(Dictionary<int, int> d, Dictionary<int, int> i, Identifier id, int node, IdentifierIndexing x) => ccv(d, i, id, node, x);
-    internal static void ConcurrentlySaveIdentifierTag(Dictionary<int, int> d, Dictionary<int, int> i, Identifier id, int node, IdentifierIndexing x) => ccv(d, i, id, node, x);
-    internal static void identifierDeclaration(Dictionary<int, int> d, Dictionary<int, int> i, Identifier id, int node, IdentifierIndexing x) => ccv(d, i, id, node, x);
-    internal static void indexIdentifier(Dictionary<int, int> d, Dictionary<int, int> i, Identifier id, int node, IdentifierIndexing x) => ccv(d, i, id, node, x);
-    internal static void updateIndex(Dictionary<int, int> d, Dictionary<int, int> i, Identifier id, int node, IdentifierIndexing x) => ccv(d, i, id, node, x);
-
     /// <summary>Registers the node written for an identifier where it is used.</summary>
-    internal static void ccs(Dictionary<int, int> identifierIndex, Identifier id, int node) => identifierIndex[id.Position.StartIndex] = node;
+    internal static void IndexIdentifierUse(Dictionary<int, int> identifierIndex, Identifier id, int node) => identifierIndex[id.Position.StartIndex] = node;
 
     /// <summary>Adds a node to the flow expressions of an identifier (latest first).</summary>
-    internal static void cct(Dictionary<int, FSharpList<int>> flowExpressionIndex, Identifier id, int node) =>
+    internal static void AddFlowExpression(Dictionary<int, FSharpList<int>> flowExpressionIndex, Identifier id, int node) =>
         flowExpressionIndex[id.Position.StartIndex] = FSharpList<int>.Cons(node,
             flowExpressionIndex.TryGetValue(id.Position.StartIndex, out var l) ? l : FSharpList<int>.Empty);
 
-    internal static void AddFlowExpression(Dictionary<int, FSharpList<int>> f, Identifier id, int node) => cct(f, id, node);
-    internal static void indexFlow(Dictionary<int, FSharpList<int>> f, Identifier id, int node) => cct(f, id, node);
-    internal static void identifierFlow(Dictionary<int, FSharpList<int>> f, Identifier id, int node) => cct(f, id, node);
-
-    internal static void ccu(Dictionary<int, FSharpList<int>> flowExpressionIndex, Identifier id, N nodes)
+    internal static void AddFlowExpressions(Dictionary<int, FSharpList<int>> flowExpressionIndex, Identifier id, N nodes)
     {
-        foreach (var n in nodes) cct(flowExpressionIndex, id, n.Id);
+        foreach (var n in nodes) AddFlowExpression(flowExpressionIndex, id, n.Id);
     }
 
     /// <summary>Calls back with the symbol an object reference names, when the workspace has it. A
     /// query data item or an xmlport instance names a table.</summary>
-    internal static void cde(int currentObject, BuildContext context, ObjectReference reference, FSharpFunc<int, Unit> onSymbol)
+    internal static void ResolveObjectReference(int currentObject, BuildContext context, ObjectReference reference, FSharpFunc<int, Unit> onSymbol)
     {
         var type = reference.Type is ObjectType.DataItem or ObjectType.Instance ? ObjectType.Table : reference.Type;
         var found = reference.Reference switch
@@ -103,19 +78,10 @@ public static partial class WorkspaceCodeGraphTranslations
         if (found is int symbol) onSymbol.Invoke(symbol);
     }
 
-    internal static void ResolveObjectReference(int o, BuildContext c, ObjectReference r, FSharpFunc<int, Unit> k) => cde(o, c, r, k);
-    internal static void playsObjectRole(int o, BuildContext c, ObjectReference r, FSharpFunc<int, Unit> k) => cde(o, c, r, k);
-
     /// <summary>The graph node of the object being translated: its symbol's node, or a new one.</summary>
-    internal static int cdb(ICodeGraphWriter w, BuildContext context, AlObject alObject, int currentObject) =>
+    internal static int ObjectNode(ICodeGraphWriter w, BuildContext context, AlObject alObject, int currentObject) =>
         context.boc.TryGetValue(currentObject, out var node) ? node
             : Typex_CodeGraphWriter.Node(w, NodeLabel.Object, alObject.Name, alObject.Id?.Value.ToString(), Extensions.AlObjectType(alObject).ToString());
-
-    internal static int processAlObject(ICodeGraphWriter w, BuildContext c, AlObject a, int o) => cdb(w, c, a, o);
-    internal static int NumberAlObject(ICodeGraphWriter w, BuildContext c, AlObject a, int o) => cdb(w, c, a, o);
-    internal static int WriteObjectNode(ICodeGraphWriter w, BuildContext c, AlObject a, int o) => cdb(w, c, a, o);
-    internal static int ResolveObjectSymbol(ICodeGraphWriter w, BuildContext c, AlObject a, int o) => cdb(w, c, a, o);
-    internal static int addObjectToGraph(ICodeGraphWriter w, BuildContext c, AlObject a, int o) => cdb(w, c, a, o);
 
     private static void ForEach(IReadOnlyDictionary<int, ImmutableArray<int>> symbols, int currentObject, FSharpFunc<int, Unit> k)
     {
@@ -123,22 +89,17 @@ public static partial class WorkspaceCodeGraphTranslations
     }
 
     /// <summary>Calls back with each object the current one extends or customizes.</summary>
-    internal static void cdf(int currentObject, BuildContext context, FSharpFunc<int, Unit> k) => ForEach(context.BaseObjects, currentObject, k);
-    internal static void ForEachBaseObject(int o, BuildContext c, FSharpFunc<int, Unit> k) => cdf(o, c, k);
-    internal static void ForEachBaseSymbol(int o, BuildContext c, FSharpFunc<int, Unit> k) => cdf(o, c, k);
-    internal static void addObjectReferences(int o, BuildContext c, FSharpFunc<int, Unit> k) => cdf(o, c, k);
-    internal static void WriteObjectToWorkspaceGraph(int o, BuildContext c, FSharpFunc<int, Unit> k) => cdf(o, c, k);
+    internal static void ForEachBaseObject(int currentObject, BuildContext context, FSharpFunc<int, Unit> k) => ForEach(context.BaseObjects, currentObject, k);
 
     /// <summary>Calls back with each interface the current object implements.</summary>
-    internal static void cdg(int currentObject, BuildContext context, FSharpFunc<int, Unit> k) => ForEach(context.Interfaces, currentObject, k);
-    internal static void registerObject(int o, BuildContext c, FSharpFunc<int, Unit> k) => cdg(o, c, k);
+    internal static void ForEachInterface(int currentObject, BuildContext context, FSharpFunc<int, Unit> k) => ForEach(context.Interfaces, currentObject, k);
 
     /// <summary>The Statement edges from a block, a branch or a body to its statements, and a Flow
     /// edge to the first one (the statements flow on from one to the next).</summary>
     internal static void WriteBlockBody(ICodeGraphWriter w, GraphDetailingOptions o, Folded<Statement, N> statements, int node)
     {
-        ccz(w, node, statements.Result, SyntaxKind.Statement, EdgeLabel.Statement);
-        if (o.ExpressionEvaluationOrder) ccz(w, node, statements.Result.Take(1).ToImmutableList(), SyntaxKind.Statement, EdgeLabel.Flow);
+        WriteChildEdgesNoFlow(w, node, statements.Result, SyntaxKind.Statement, EdgeLabel.Statement);
+        if (o.ExpressionEvaluationOrder) WriteChildEdgesNoFlow(w, node, statements.Result.Take(1).ToImmutableList(), SyntaxKind.Statement, EdgeLabel.Flow);
     }
 
     internal static void WriteOptionalStatement(ICodeGraphWriter w, GraphDetailingOptions o, Folded<Statement, N> statement, int node) => WriteBlockBody(w, o, statement, node);
@@ -153,9 +114,9 @@ public static partial class WorkspaceCodeGraphTranslations
 
     /// <summary>The edges from a procedure or trigger to its body: Variable edges to its local
     /// variables, and its statements as a block's.</summary>
-    internal static void cdc(ICodeGraphWriter w, GraphDetailingOptions o, Folded<Body, N> body, int node)
+    internal static void WriteBodyEdges(ICodeGraphWriter w, GraphDetailingOptions o, Folded<Body, N> body, int node)
     {
-        ccz(w, node, body.Result.RemoveAll(n => n.Kind != SyntaxKind.Variable), SyntaxKind.Variable, EdgeLabel.Variable);
+        WriteChildEdgesNoFlow(w, node, body.Result.RemoveAll(n => n.Kind != SyntaxKind.Variable), SyntaxKind.Variable, EdgeLabel.Variable);
         WriteBlockBody(w, o, new(body.Source.Item2, body.Result.RemoveAll(n => n.Kind == SyntaxKind.Variable)), node);
     }
 
@@ -173,7 +134,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
     /// <summary>The Type node of a type by name; an object type gets a Reference edge to the
     /// object when the workspace has it.</summary>
-    internal static N cdj(ICodeGraphWriter w, int currentObject, BuildContext context, TypeDefinition type, Unit unitVar)
+    internal static N WriteTypeNode(ICodeGraphWriter w, int currentObject, BuildContext context, TypeDefinition type, Unit unitVar)
     {
         var (name, reference) = type switch
         {
@@ -184,7 +145,7 @@ public static partial class WorkspaceCodeGraphTranslations
         var node = Typex_CodeGraphWriter.Node(w, NodeLabel.Type, name,
             reference == null ? null : Typex_Reference.TryName(reference.Reference) is { IsSome: true } n ? n.Value : null);
         if (reference != null)
-            cde(currentObject, context, reference, FuncConvert.FromAction<int>(s => Typex_CodeGraphWriter.WriteSymbolEdge(w, node, EdgeLabel.Reference, s, context.boc)));
+            ResolveObjectReference(currentObject, context, reference, FuncConvert.FromAction<int>(s => Typex_CodeGraphWriter.WriteSymbolEdge(w, node, EdgeLabel.Reference, s, context.boc)));
         return N.Empty.Add(new SyntaxNode(node, SyntaxKind.Type));
     }
 }

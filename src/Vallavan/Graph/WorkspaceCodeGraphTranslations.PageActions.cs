@@ -21,7 +21,7 @@ namespace Vallavan.Graph {
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, ObjectReference coref, Folded<Property, ImmutableList<SyntaxNode>> pacc) {
         int currentEdgeSourceNode;
         currentEdgeSourceNode = PageCodeGraphWriter.WriteReferencingPageControlNode(graphWriter, id);
-        WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+        WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         // The object reference is resolved through an edge writer bound to this node, so any edges
         // to the referenced object have this control as their source.
         WorkspaceCodeGraphTranslations.ResolveObjectReference(currentObject, context, coref, new WorkspaceCodeGraphTranslations.CoObjectEdgeWriter(graphWriter, context, currentEdgeSourceNode));
@@ -100,11 +100,11 @@ namespace Vallavan.Graph {
         currentEdgeSourceNode = PageCodeGraphWriter.WritePageGroupNode(parent.graphWriter, id);
         // The declaration is indexed against the new node id right after it is written, so later
         // lookups of this identifier resolve to this group.
-        WorkspaceCodeGraphTranslations.RecordIdentifier(parent.declarationIndex, parent.identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+        WorkspaceCodeGraphTranslations.IndexDeclaration(parent.declarationIndex, parent.identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         // Controls and actions are linked with separate labels so the graph keeps the two child
         // kinds apart; each call filters the folded children to the given syntax kind.
-        WorkspaceCodeGraphTranslations.WriteChildEdges(parent.graphWriter, currentEdgeSourceNode, pcacc.Result, SyntaxKind.PageControl, EdgeLabel.Control);
-        WorkspaceCodeGraphTranslations.WriteChildEdges(parent.graphWriter, currentEdgeSourceNode, paacc.Result, SyntaxKind.PageAction, EdgeLabel.Action);
+        WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(parent.graphWriter, currentEdgeSourceNode, pcacc.Result, SyntaxKind.PageControl, EdgeLabel.Control);
+        WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(parent.graphWriter, currentEdgeSourceNode, paacc.Result, SyntaxKind.PageAction, EdgeLabel.Action);
         WorkspaceCodeGraphTranslations.WritePropertyEdges(parent.graphWriter, currentEdgeSourceNode, pacc.Result);
         // A page group is reported upward as a PageControl, so an enclosing area or group links it
         // through its Control edges like any other control.
@@ -172,8 +172,8 @@ namespace Vallavan.Graph {
         int currentEdgeSourceNode;
         // An area node is written first so its id can be the source of control and property edges.
         currentEdgeSourceNode = PageCodeGraphWriter.WritePageAreaNode(graphWriter, id);
-        WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
-        WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, currentEdgeSourceNode, pcacc.Result, SyntaxKind.PageControl, EdgeLabel.Control);
+        WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+        WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(graphWriter, currentEdgeSourceNode, pcacc.Result, SyntaxKind.PageControl, EdgeLabel.Control);
         WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, currentEdgeSourceNode, pacc.Result);
         // Unlike page groups, an area is reported as PageControlArea, so only merges of areas
         // combine it, not control edges of parents.
@@ -235,7 +235,7 @@ namespace Vallavan.Graph {
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Property, ImmutableList<SyntaxNode>> pacc) {
         int currentEdgeSourceNode;
         currentEdgeSourceNode = PageCodeGraphWriter.WritePropertyActionNode(graphWriter, id);
-        WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+        WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, currentEdgeSourceNode, pacc.Result);
         var node = new SyntaxNode(currentEdgeSourceNode, SyntaxKind.PageAction);
         var nodes = ImmutableList<SyntaxNode>.Empty;
@@ -264,7 +264,7 @@ namespace Vallavan.Graph {
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id) {
         int currentEdgeSourceNode;
         currentEdgeSourceNode = PageCodeGraphWriter.WriteSimpleActionNode(graphWriter, id);
-        WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+        WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         var node = new SyntaxNode(currentEdgeSourceNode, SyntaxKind.PageAction);
         var nodes = ImmutableList<SyntaxNode>.Empty;
         return nodes.Add(node);
@@ -293,8 +293,8 @@ namespace Vallavan.Graph {
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Property, ImmutableList<SyntaxNode>> pacc, Folded<PageAction, ImmutableList<SyntaxNode>> paacc) {
         int currentEdgeSourceNode;
         currentEdgeSourceNode = PageCodeGraphWriter.WriteNestedActionNode(graphWriter, id);
-        WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
-        WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, currentEdgeSourceNode, paacc.Result, SyntaxKind.PageAction, EdgeLabel.Action);
+        WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+        WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(graphWriter, currentEdgeSourceNode, paacc.Result, SyntaxKind.PageAction, EdgeLabel.Action);
         WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, currentEdgeSourceNode, pacc.Result);
         var node = new SyntaxNode(currentEdgeSourceNode, SyntaxKind.PageAction);
         var nodes = ImmutableList<SyntaxNode>.Empty;
@@ -325,7 +325,7 @@ namespace Vallavan.Graph {
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Identifier, ImmutableList<SyntaxNode>> ridacc, Folded<Property, ImmutableList<SyntaxNode>> pacc) {
         int currentEdgeSourceNode;
         currentEdgeSourceNode = PageCodeGraphWriter.WriteReferencingActionNode(graphWriter, id);
-        WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+        WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         // Only when intermediate edges are requested is a Reference edge written from this action
         // to its referenced identifier; otherwise the reference adds nothing to the graph.
         if (detailingOptions.shouldRecordIntermediateEdges) {
@@ -369,7 +369,7 @@ namespace Vallavan.Graph {
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Property, ImmutableList<SyntaxNode>> pacc) {
         int currentEdgeSourceNode;
         currentEdgeSourceNode = PageCodeGraphWriter.WritePlainActionNode(graphWriter, id);
-        WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+        WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, currentEdgeSourceNode, pacc.Result);
         var node = new SyntaxNode(currentEdgeSourceNode, SyntaxKind.PageAction);
         var nodes = ImmutableList<SyntaxNode>.Empty;
@@ -394,7 +394,7 @@ namespace Vallavan.Graph {
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Property, ImmutableList<SyntaxNode>> pacc) {
         int currentEdgeSourceNode;
         currentEdgeSourceNode = PageCodeGraphWriter.WriteDefaultActionNode(graphWriter, id);
-        WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+        WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, currentEdgeSourceNode, pacc.Result);
         var node = new SyntaxNode(currentEdgeSourceNode, SyntaxKind.PageAction);
         var nodes = ImmutableList<SyntaxNode>.Empty;
@@ -419,7 +419,7 @@ namespace Vallavan.Graph {
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Property, ImmutableList<SyntaxNode>> pacc) {
         int currentEdgeSourceNode;
         currentEdgeSourceNode = PageCodeGraphWriter.WriteValueActionNode(graphWriter, id);
-        WorkspaceCodeGraphTranslations.RecordIdentifier(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+        WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, currentEdgeSourceNode, pacc.Result);
         var node = new SyntaxNode(currentEdgeSourceNode, SyntaxKind.PageAction);
         var nodes = ImmutableList<SyntaxNode>.Empty;

@@ -41,7 +41,7 @@ namespace Vallavan.Graph
                     Vallavan.Syntax.QualifiedName tableName = cm.Table(destinationacc.Source);
                     // The table reference is resolved relative to currentObject. The edge writer
                     // receives the resolved symbol id and links it from the calc formula node.
-                    WorkspaceCodeGraphTranslations.cde(currentObject, context, new Vallavan.Syntax.ObjectReference(ObjectType.Table, Vallavan.Syntax.Reference.NewNameReference(tableName)), new TableSymbolEdgeWriter(graphWriter, context, calcFormulaId));
+                    WorkspaceCodeGraphTranslations.ResolveObjectReference(currentObject, context, new Vallavan.Syntax.ObjectReference(ObjectType.Table, Vallavan.Syntax.Reference.NewNameReference(tableName)), new TableSymbolEdgeWriter(graphWriter, context, calcFormulaId));
                     FSharpValueOption<Vallavan.Syntax.Identifier> field = cm.TryField(destinationacc.Source);
                     if (field.Tag == 1)
                     {
@@ -65,11 +65,11 @@ namespace Vallavan.Graph
                         graphWriter.StopWriteEdge();
                         // Records the field id in the shared flow index under the property found
                         // from the surrounding steps.
-                        WorkspaceCodeGraphTranslations.cct(flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
+                        WorkspaceCodeGraphTranslations.AddFlowExpression(flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
                     }
                     // Conditions of a calc formula are linked with the Filter label. A view links
                     // its conditions with Condition instead.
-                    WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, calcFormulaId, conditionsacc.Result, SyntaxKind.Condition, EdgeLabel.Filter, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+                    WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, calcFormulaId, conditionsacc.Result, SyntaxKind.Condition, EdgeLabel.Filter, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
                     SyntaxNode calcFormulaNode = new SyntaxNode(calcFormulaId, SyntaxKind.CalcFormula);
                     return ImmutableList<SyntaxNode>.Empty.Add(calcFormulaNode);
                 }
@@ -127,10 +127,10 @@ namespace Vallavan.Graph
                 if (detailingOptions.bjk)
                 {
                     int orderById = Typex_CodeGraphWriter.WriteSortOrder(graphWriter, sd);
-                    WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, orderById, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+                    WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, orderById, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
                     // The sort fields go into the flow index under the enclosing property, in
                     // addition to the Field edges written above.
-                    WorkspaceCodeGraphTranslations.ccu(flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldsacc.Result);
+                    WorkspaceCodeGraphTranslations.AddFlowExpressions(flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldsacc.Result);
                     SyntaxNode orderByNode = new SyntaxNode(orderById, SyntaxKind.OrderByExpression);
                     return ImmutableList<SyntaxNode>.Empty.Add(orderByNode);
                 }
@@ -167,11 +167,11 @@ namespace Vallavan.Graph
                     // The sort direction is optional here and is passed on as is, so a view
                     // without one still gets a node.
                     int viewId = Typex_CodeGraphWriter.WriteSortOrder(graphWriter, sd);
-                    WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, viewId, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
-                    WorkspaceCodeGraphTranslations.ccu(flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldsacc.Result);
+                    WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, viewId, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+                    WorkspaceCodeGraphTranslations.AddFlowExpressions(flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldsacc.Result);
                     // Fields are linked first and conditions second, each with its own label, so
                     // both kinds hang off the same view node.
-                    WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, viewId, conditionsacc.Result, SyntaxKind.Condition, EdgeLabel.Condition, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+                    WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, viewId, conditionsacc.Result, SyntaxKind.Condition, EdgeLabel.Condition, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
                     SyntaxNode viewNode = new SyntaxNode(viewId, SyntaxKind.ViewExpression);
                     return ImmutableList<SyntaxNode>.Empty.Add(viewNode);
                 }
@@ -290,9 +290,9 @@ namespace Vallavan.Graph
                 int controlId = Typex_CodeGraphWriter.WriteLabelControl(graphWriter, id);
                 // Registers the identifier as a declaration that points at this control node.
                 // Later references can then resolve to it.
-                WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 // Links the control to the nodes its properties translated to.
-                WorkspaceCodeGraphTranslations.cda(graphWriter, controlId, pacc.Result);
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, controlId, pacc.Result);
                 SyntaxNode controlNode = new SyntaxNode(controlId, SyntaxKind.PageControl);
                 return ImmutableList<SyntaxNode>.Empty.Add(controlNode);
             }
@@ -329,7 +329,7 @@ namespace Vallavan.Graph
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Syntax.Identifier id, Folded<Vallavan.Syntax.Expression, ImmutableList<SyntaxNode>> eacc, Folded<Vallavan.Syntax.Property, ImmutableList<SyntaxNode>> pacc, Vallavan.Syntax.Position position)
             {
                 int controlId = Typex_CodeGraphWriter.WriteFieldControl(graphWriter, id);
-                WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 // Only the expression edge depends on bjk. The control node, its declaration and
                 // its property edges are written either way, so page controls are always in the
                 // graph.
@@ -343,9 +343,9 @@ namespace Vallavan.Graph
                     graphWriter.StopWriteEdge();
                     // The flow entry is keyed by the control's own identifier, not by the property
                     // found from the steps as in the other folders.
-                    WorkspaceCodeGraphTranslations.cct(flowExpressionIndex, id, expressionId);
+                    WorkspaceCodeGraphTranslations.AddFlowExpression(flowExpressionIndex, id, expressionId);
                 }
-                WorkspaceCodeGraphTranslations.cda(graphWriter, controlId, pacc.Result);
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, controlId, pacc.Result);
                 SyntaxNode controlNode = new SyntaxNode(controlId, SyntaxKind.PageControl);
                 return ImmutableList<SyntaxNode>.Empty.Add(controlNode);
             }
@@ -373,8 +373,8 @@ namespace Vallavan.Graph
             {
                 // The type identifier is passed to the writer together with the name.
                 int controlId = Typex_CodeGraphWriter.WriteSystemPartControl(graphWriter, id, typ);
-                WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
-                WorkspaceCodeGraphTranslations.cda(graphWriter, controlId, pacc.Result);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, controlId, pacc.Result);
                 SyntaxNode controlNode = new SyntaxNode(controlId, SyntaxKind.PageControl);
                 return ImmutableList<SyntaxNode>.Empty.Add(controlNode);
             }
@@ -403,8 +403,8 @@ namespace Vallavan.Graph
                 // Same steps as TypedPageControlBuilder but written through WriteChartPartControl, so the two
                 // control kinds get separate node writes.
                 int controlId = Typex_CodeGraphWriter.WriteChartPartControl(graphWriter, id, typ);
-                WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
-                WorkspaceCodeGraphTranslations.cda(graphWriter, controlId, pacc.Result);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, controlId, pacc.Result);
                 SyntaxNode controlNode = new SyntaxNode(controlId, SyntaxKind.PageControl);
                 return ImmutableList<SyntaxNode>.Empty.Add(controlNode);
             }
@@ -468,11 +468,11 @@ namespace Vallavan.Graph
                 // The node is written before the object reference is resolved, because the Object
                 // edge needs controlId as its source.
                 int controlId = Typex_CodeGraphWriter.WritePartControl(graphWriter, id);
-                WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 // The reference is resolved relative to currentObject. Each resolved symbol is
                 // linked from the control by ObjectEdgeWriter.
-                WorkspaceCodeGraphTranslations.cde(currentObject, context, poref, new ObjectEdgeWriter(graphWriter, context, controlId));
-                WorkspaceCodeGraphTranslations.cda(graphWriter, controlId, pacc.Result);
+                WorkspaceCodeGraphTranslations.ResolveObjectReference(currentObject, context, poref, new ObjectEdgeWriter(graphWriter, context, controlId));
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, controlId, pacc.Result);
                 SyntaxNode controlNode = new SyntaxNode(controlId, SyntaxKind.PageControl);
                 return ImmutableList<SyntaxNode>.Empty.Add(controlNode);
             }

@@ -178,7 +178,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
             // The results are expected to be PageControl nodes, each linked from the change node
             // with a Control edge.
-            ProcessResultAcc(graphWriter,
+            WriteChildEdges(graphWriter,
                              detailingOptions,
                              pcDbx,
                              pcacc.Result,
@@ -257,7 +257,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 graphWriter.StopWriteEdge();
             }
 
-            ProcessResultAcc(graphWriter,
+            WriteChildEdges(graphWriter,
                              detailingOptions,
                              pcDbx,
                              cidsacc.Result,
@@ -331,7 +331,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
             // Every result must be a PageControlChange. All three control writers above return
             // exactly that kind.
-            ProcessResultAcc(graphWriter,
+            WriteChildEdges(graphWriter,
                              detailingOptions,
                              layoutDbx,
                              ccacc.Result,
@@ -393,7 +393,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 graphWriter.StopWriteEdge();
             }
 
-            ProcessResultAcc(graphWriter,
+            WriteChildEdges(graphWriter,
                              detailingOptions,
                              paDbx,
                              paacc.Result,
@@ -468,7 +468,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 graphWriter.StopWriteEdge();
             }
 
-            ProcessResultAcc(graphWriter,
+            WriteChildEdges(graphWriter,
                              detailingOptions,
                              paDbx,
                              idsacc.Result,

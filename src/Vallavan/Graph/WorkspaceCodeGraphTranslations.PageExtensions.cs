@@ -137,7 +137,7 @@ namespace Vallavan.Graph {
                 WorkspaceCodeGraphTranslations.ObjectEdgesFactory owner = FactoryOwner;
                 // The object node must be written first, because its id is the source of every
                 // edge below.
-                int objectNodeId = WorkspaceCodeGraphTranslations.WriteObjectNode(owner.graphWriter, owner.context, owner.ObjectDefinition, owner.currentObject);
+                int objectNodeId = WorkspaceCodeGraphTranslations.ObjectNode(owner.graphWriter, owner.context, owner.ObjectDefinition, owner.currentObject);
                 // Writes one Extends edge for each base object of the current object, before any
                 // member edges are written.
                 WorkspaceCodeGraphTranslations.ForEachBaseObject(owner.currentObject, owner.context, new WorkspaceCodeGraphTranslations.ExtendsEdgeWriter2(owner.graphWriter, owner.context, objectNodeId));

@@ -76,9 +76,9 @@ namespace Vallavan.Graph
         var nodeId = PageCodeGraphWriter.WriteActionArea(graphWriter, id);
         // Registers the declaration before any edges are written, so the identifier already maps
         // to this node id while its children are linked.
-        WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, nodeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
-        WorkspaceCodeGraphTranslations.ccz(graphWriter, nodeId, paacc.Result, SyntaxKind.PageAction, EdgeLabel.Action);
-        WorkspaceCodeGraphTranslations.cda(graphWriter, nodeId, pacc.Result);
+        WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, nodeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+        WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(graphWriter, nodeId, paacc.Result, SyntaxKind.PageAction, EdgeLabel.Action);
+        WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, nodeId, pacc.Result);
         var node = new SyntaxNode(nodeId, SyntaxKind.PageActionArea);
         return global::System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(node);
       }
@@ -109,7 +109,7 @@ namespace Vallavan.Graph
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Property, ImmutableList<SyntaxNode>> pacc, FSharpOption<Folded<PageExtensionLayout, ImmutableList<SyntaxNode>>> laccOpt, ImmutableArray<Position> positions)
       {
         var nodeId = PageCodeGraphWriter.WriteView(graphWriter, id);
-        WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, nodeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+        WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, nodeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         int layoutId;
         SyntaxNode layoutNode;
         Folded<PageExtensionLayout, ImmutableList<SyntaxNode>> layoutAcc;
@@ -122,7 +122,7 @@ namespace Vallavan.Graph
           graphWriter.StartWriteEdge(nodeId, EdgeLabel.Layout, layoutId);
           graphWriter.StopWriteEdge();
         }
-        WorkspaceCodeGraphTranslations.cda(graphWriter, nodeId, pacc.Result);
+        WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, nodeId, pacc.Result);
         var node = new SyntaxNode(nodeId, SyntaxKind.PageView);
         return global::System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(node);
       }
@@ -179,8 +179,8 @@ namespace Vallavan.Graph
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Property, ImmutableList<SyntaxNode>> pacc, ImmutableArray<Position> positions)
       {
         var nodeId = PageCodeGraphWriter.WriteAnalysisView(graphWriter, id);
-        WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, nodeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
-        WorkspaceCodeGraphTranslations.cda(graphWriter, nodeId, pacc.Result);
+        WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, nodeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+        WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, nodeId, pacc.Result);
         var node = new SyntaxNode(nodeId, SyntaxKind.AnalysisView);
         return global::System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(node);
       }
@@ -232,7 +232,7 @@ namespace Vallavan.Graph
       {
         graphWriter.StartWriteNode(NodeLabel.Actions);
         var nodeId = graphWriter.StopWriteNode();
-        WorkspaceCodeGraphTranslations.ccz(graphWriter, nodeId, paaacc.Result, SyntaxKind.PageActionArea, EdgeLabel.Areas);
+        WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(graphWriter, nodeId, paaacc.Result, SyntaxKind.PageActionArea, EdgeLabel.Areas);
         var node = new SyntaxNode(nodeId, SyntaxKind.PageActions);
         return global::System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(node);
       }
@@ -251,13 +251,13 @@ namespace Vallavan.Graph
 
       /// <summary>
       /// Writes the layout container node and links each control area to it with Area edges. A
-      /// child of a different kind is passed to ccz along with the PageControlArea kind.
+      /// child of a different kind is passed to WriteChildEdgesNoFlow along with the PageControlArea kind.
       /// </summary>
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Folded<PageControlArea, ImmutableList<SyntaxNode>> pcaacc, ImmutableArray<Position> positions)
       {
         graphWriter.StartWriteNode(NodeLabel.Layout);
         var nodeId = graphWriter.StopWriteNode();
-        WorkspaceCodeGraphTranslations.ccz(graphWriter, nodeId, pcaacc.Result, SyntaxKind.PageControlArea, EdgeLabel.Area);
+        WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(graphWriter, nodeId, pcaacc.Result, SyntaxKind.PageControlArea, EdgeLabel.Area);
         var node = new SyntaxNode(nodeId, SyntaxKind.PageLayout);
         return global::System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(node);
       }
@@ -282,7 +282,7 @@ namespace Vallavan.Graph
       {
         graphWriter.StartWriteNode(NodeLabel.Views);
         var nodeId = graphWriter.StopWriteNode();
-        WorkspaceCodeGraphTranslations.ccz(graphWriter, nodeId, pv1acc.Result, SyntaxKind.PageView, EdgeLabel.View);
+        WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(graphWriter, nodeId, pv1acc.Result, SyntaxKind.PageView, EdgeLabel.View);
         var node = new SyntaxNode(nodeId, SyntaxKind.PageViews);
         return global::System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(node);
       }
@@ -307,7 +307,7 @@ namespace Vallavan.Graph
       {
         graphWriter.StartWriteNode(NodeLabel.AnalysisViews);
         var nodeId = graphWriter.StopWriteNode();
-        WorkspaceCodeGraphTranslations.ccz(graphWriter, nodeId, avlacc.Result, SyntaxKind.AnalysisView, EdgeLabel.AnalysisView);
+        WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(graphWriter, nodeId, avlacc.Result, SyntaxKind.AnalysisView, EdgeLabel.AnalysisView);
         var node = new SyntaxNode(nodeId, SyntaxKind.AnalysisViews);
         return global::System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(node);
       }
@@ -399,7 +399,7 @@ namespace Vallavan.Graph
         nodeId = factory.graphWriter.StopWriteNode();
         // Reads the owner's writer rather than this closure's own field; both are given the same
         // writer by RequestPageWriterFactory.
-        WorkspaceCodeGraphTranslations.cda(factory.graphWriter, nodeId, properties.Result);
+        WorkspaceCodeGraphTranslations.WritePropertyEdges(factory.graphWriter, nodeId, properties.Result);
         // A null option means the request page has no layout, and then no Layout edge is written.
         // When present, the folded layout result must hold exactly one node, or exactlyOne fails.
         if ((object)layoutOpt != null)

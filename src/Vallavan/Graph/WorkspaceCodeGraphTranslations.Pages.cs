@@ -17,14 +17,14 @@ public static partial class WorkspaceCodeGraphTranslations
     {
       // The node number must exist before any edge is written, because every edge below and the
       // extends edges use it as their source.
-      int mappedNodeNr = WorkspaceCodeGraphTranslations.NumberAlObject(
+      int mappedNodeNr = WorkspaceCodeGraphTranslations.ObjectNode(
         graphWriter,
         context,
         alo,
         currentObject);
       // Extends edges are written before the child edges. With this writer, the object's own node
       // is their source.
-      WorkspaceCodeGraphTranslations.WriteObjectToWorkspaceGraph(
+      WorkspaceCodeGraphTranslations.ForEachBaseObject(
         currentObject,
         context,
         new WorkspaceCodeGraphTranslations.ExtendsEdgeWriter(
@@ -237,7 +237,7 @@ public static partial class WorkspaceCodeGraphTranslations
     public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg25, int _arg24, string _arg23, Folded<Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, FSharpOption<PageViews>, FSharpOption<AnalysisViews>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>>, ImmutableList<SyntaxNode>> pbacc, ImmutableArray<Position> _arg22)
     {
       // The page node is numbered first, because every edge written below uses it as the source.
-      int mappedNodeNr = WorkspaceCodeGraphTranslations.NumberAlObject(
+      int mappedNodeNr = WorkspaceCodeGraphTranslations.ObjectNode(
         graphWriter,
         context,
         alObject,

@@ -338,7 +338,7 @@ namespace Vallavan.Graph
             {
                 var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
-                WorkspaceCodeGraphTranslations.IndexAndStore(declarationIndex, identifierIndex, id, propId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, propId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
 
                 if (detailingOptions.SearchPositionForPropertyAssignments)
                 {
@@ -536,7 +536,7 @@ namespace Vallavan.Graph
                 WorkspaceCodeGraphTranslations.PropertyExpressionBuilderFactory factory = BuilderFactory;
                 var propId = Typex_CodeGraphWriter.WritePropertyNode(factory.graphWriter, id);
 
-                WorkspaceCodeGraphTranslations.IndexAndStore(factory.declarationIndex, factory.identifierIndex, id, propId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(factory.declarationIndex, factory.identifierIndex, id, propId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
 
                 if (factory.detailingOptions.SearchPositionForPropertyAssignments)
                 {

@@ -36,10 +36,10 @@ public static partial class WorkspaceCodeGraphTranslations
             var factory = OuterState;
             // The node must be added before any edge is written, because every edge below starts
             // at its id.
-            int currentObject_ = WorkspaceCodeGraphTranslations.addObjectToGraph(factory.graphWriter, factory.context, factory.Source, factory.currentObject);
+            int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(factory.graphWriter, factory.context, factory.Source, factory.currentObject);
             // References are looked up by the source object's id, but the Extends edges start from
             // the graph id returned above.
-            WorkspaceCodeGraphTranslations.addObjectReferences(factory.currentObject, factory.context, new ExtendsEdgeWriter5(factory.graphWriter, factory.context, currentObject_));
+            WorkspaceCodeGraphTranslations.ForEachBaseObject(factory.currentObject, factory.context, new ExtendsEdgeWriter5(factory.graphWriter, factory.context, currentObject_));
             ImmutableList<SyntaxNode> flattened = bacc.Result;
 
             foreach (SyntaxNode flattened_ in flattened)
@@ -97,7 +97,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, string objectName, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>> pbacc, ImmutableArray<Syntax.Position> positions)
         {
-            int currentObject_ = WorkspaceCodeGraphTranslations.addObjectToGraph(graphWriter, context, SourceObject, currentObject);
+            int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, SourceObject, currentObject);
             ImmutableList<SyntaxNode> flattened = pbacc.Result;
 
             foreach (SyntaxNode flattened_ in flattened)
@@ -150,10 +150,10 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, string objectName, Syntax.ObjectReference extendedObject, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>> pacc, ImmutableArray<Syntax.Position> positions)
         {
-            int currentObject_ = WorkspaceCodeGraphTranslations.addObjectToGraph(graphWriter, context, SourceObject, currentObject);
+            int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, SourceObject, currentObject);
             // The lookup uses the source id currentObject, while the edges use currentObject_, the
-            // id from addObjectToGraph.
-            WorkspaceCodeGraphTranslations.addObjectReferences(currentObject, context, new BaseSymbolExtendsWriter(graphWriter, context, currentObject_));
+            // id from ObjectNode.
+            WorkspaceCodeGraphTranslations.ForEachBaseObject(currentObject, context, new BaseSymbolExtendsWriter(graphWriter, context, currentObject_));
 
             // Without detailed output the property children are ignored, but the object node and
             // its Extends edges are still written.
@@ -194,7 +194,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, int objectId, string objectName, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>> pacc, ImmutableArray<Syntax.Position> positions)
         {
-            int currentObject_ = WorkspaceCodeGraphTranslations.addObjectToGraph(graphWriter, context, SourceObject, currentObject);
+            int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, SourceObject, currentObject);
 
             if (detailingOptions.IncludeDetails)
             {
@@ -272,10 +272,10 @@ public static partial class WorkspaceCodeGraphTranslations
         public override ImmutableList<SyntaxNode> Invoke(ImmutableArray<Syntax.Position> positions)
         {
             var factory = OuterFactory;
-            int currentObject_ = WorkspaceCodeGraphTranslations.addObjectToGraph(factory.graphWriter, factory.context, factory.SourceObject, factory.currentObject);
+            int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(factory.graphWriter, factory.context, factory.SourceObject, factory.currentObject);
             // Extends edges are written even when details are off. Only the property edges below
             // depend on IncludeDetails.
-            WorkspaceCodeGraphTranslations.addObjectReferences(factory.currentObject, factory.context, new PermissionSetExtendsWriter(factory.graphWriter, factory.context, currentObject_));
+            WorkspaceCodeGraphTranslations.ForEachBaseObject(factory.currentObject, factory.context, new PermissionSetExtendsWriter(factory.graphWriter, factory.context, currentObject_));
 
             if (factory.detailingOptions.IncludeDetails)
             {
@@ -316,7 +316,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, string objectName, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>> pacc, ImmutableArray<Syntax.Position> positions)
         {
-            int currentObject_ = WorkspaceCodeGraphTranslations.addObjectToGraph(graphWriter, context, SourceObject, currentObject);
+            int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, SourceObject, currentObject);
 
             if (detailingOptions.IncludeDetails)
             {
@@ -378,7 +378,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, string objectName, Folder.Folded<Tuple<Syntax.Property, Syntax.DotNetAssembly>, ImmutableList<SyntaxNode>> dnpbacc, ImmutableArray<Syntax.Position> positions)
         {
-            int currentObject_ = WorkspaceCodeGraphTranslations.addObjectToGraph(graphWriter, context, SourceObject, currentObject);
+            int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, SourceObject, currentObject);
 
             if (detailingOptions.IncludeDetails)
             {

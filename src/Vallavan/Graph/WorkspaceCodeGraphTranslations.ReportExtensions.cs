@@ -140,11 +140,11 @@ public static partial class WorkspaceCodeGraphTranslations
             var graphWriter = Parent.graphWriter;
             // The object's definition node must exist before any edge is written, because every
             // edge below starts from it.
-            var definitionNodeId = cdb(graphWriter, Parent.context, Parent.ObjectDefinition, Parent.currentObject);
+            var definitionNodeId = ObjectNode(graphWriter, Parent.context, Parent.ObjectDefinition, Parent.currentObject);
 
             // The extends edge is written only through the callback, so it is emitted only when
-            // cdf supplies a base symbol for the current object.
-            cdf(Parent.currentObject, Parent.context, new ExtendsEdgeWriter3(graphWriter, Parent.context, definitionNodeId));
+            // ForEachBaseObject supplies a base symbol for the current object.
+            ForEachBaseObject(Parent.currentObject, Parent.context, new ExtendsEdgeWriter3(graphWriter, Parent.context, definitionNodeId));
 
             // Each child node carries its kind in boa and its node id in bnz; the kind decides the
             // edge label.

@@ -83,16 +83,16 @@ public static partial class WorkspaceCodeGraphTranslations
             int declId = Typex_CodeGraphWriter.WriteDataItem(owner.graphWriter, id);
 
             // Register with Declaration indexing
-            identifierDeclaration(owner.declarationIndex, owner.identifierIndex, id, declId, IdentifierIndexing.Declaration);
+            IndexDeclaration(owner.declarationIndex, owner.identifierIndex, id, declId, IdentifierIndexing.Declaration);
 
             // Link to the referenced table
-            playsObjectRole(owner.currentObject, owner.context, new ObjectReference(ObjectType.Table, tref.Reference), new TableEdgeWriter2(owner.graphWriter, owner.context, declId));
+            ResolveObjectReference(owner.currentObject, owner.context, new ObjectReference(ObjectType.Table, tref.Reference), new TableEdgeWriter2(owner.graphWriter, owner.context, declId));
 
             // Element nodes:
-            list(owner.graphWriter, declId, eltacc.Result, SyntaxKind.ReportElement, EdgeLabel.Element);
+            WriteChildEdgesNoFlow(owner.graphWriter, declId, eltacc.Result, SyntaxKind.ReportElement, EdgeLabel.Element);
 
             // Properties:
-            properties(owner.graphWriter, declId, pacc.Result);
+            WritePropertyEdges(owner.graphWriter, declId, pacc.Result);
 
             // The caller receives one node of kind ReportElement for this data item; its elements
             // and properties are reached through the edges written above, not through the returned
@@ -206,7 +206,7 @@ public static partial class WorkspaceCodeGraphTranslations
             int declId = Typex_CodeGraphWriter.WriteColumn(owner.graphWriter, id);
 
             // Register with Declaration indexing
-            identifierDeclaration(owner.declarationIndex, owner.identifierIndex, id, declId, IdentifierIndexing.Declaration);
+            IndexDeclaration(owner.declarationIndex, owner.identifierIndex, id, declId, IdentifierIndexing.Declaration);
 
             // Only with expression detailing on is the column linked to its expression and
             // recorded in the flow index; with it off, eacc.Result is never read and the column
@@ -219,17 +219,17 @@ public static partial class WorkspaceCodeGraphTranslations
                 SyntaxNode expNode = ResultCollection.exactlyOne(eacc.Result);
                 int expId = expNode.NodeId;
                 // Every StartWriteEdge is paired with StopWriteEdge before the next write, so the
-                // edge is closed here before identifierFlow and the property edges are written.
+                // edge is closed here before AddFlowExpression and the property edges are written.
                 owner.graphWriter.StartWriteEdge(declId, EdgeLabel.Expression, expId);
                 owner.graphWriter.StopWriteEdge();
 
                 // The flow index maps the column's identifier to its expression node id, so later
                 // passes can follow from a column to the expression that computes it.
-                identifierFlow(owner.flowExpressionIndex, id, expId);
+                AddFlowExpression(owner.flowExpressionIndex, id, expId);
             }
 
             // Properties:
-            properties(owner.graphWriter, declId, pacc.Result);
+            WritePropertyEdges(owner.graphWriter, declId, pacc.Result);
 
             // A report column is returned with kind ReportElement, the same kind as a data item,
             // so parent lists link columns and data items in the same way.
@@ -311,7 +311,7 @@ public static partial class WorkspaceCodeGraphTranslations
             // edges.
             int rendering = graphWriter.StopWriteNode();
 
-            list(graphWriter, rendering, rlacc.Result, SyntaxKind.ReportLayout, EdgeLabel.Layout);
+            WriteChildEdgesNoFlow(graphWriter, rendering, rlacc.Result, SyntaxKind.ReportLayout, EdgeLabel.Layout);
 
             var renderingShape = new SyntaxNode(rendering, SyntaxKind.ReportRendering);
             return ImmutableList<SyntaxNode>.Empty.Add(renderingShape);
@@ -376,10 +376,10 @@ public static partial class WorkspaceCodeGraphTranslations
             int declId = Typex_CodeGraphWriter.WriteReportLayout(graphWriter, id);
 
             // Register with Declaration indexing
-            identifierDeclaration(declarationIndex, identifierIndex, id, declId, IdentifierIndexing.Declaration);
+            IndexDeclaration(declarationIndex, identifierIndex, id, declId, IdentifierIndexing.Declaration);
 
             // Outgoing edges to its properties:
-            properties(graphWriter, declId, pacc.Result);
+            WritePropertyEdges(graphWriter, declId, pacc.Result);
 
             // The node is returned with kind ReportLayout, the kind LayoutNodeBuilder asks for
             // when it links the layouts.
@@ -406,7 +406,7 @@ public static partial class WorkspaceCodeGraphTranslations
             int wrapperId = graphWriter.StopWriteNode();
 
             // ReportLabels → ReportLabel edges
-            list(graphWriter, wrapperId, rlacc.Result, SyntaxKind.ReportLabel, EdgeLabel.Label);
+            WriteChildEdgesNoFlow(graphWriter, wrapperId, rlacc.Result, SyntaxKind.ReportLabel, EdgeLabel.Label);
 
             var wrappedNode = new SyntaxNode(wrapperId, SyntaxKind.ReportLabels);
             return ImmutableList<SyntaxNode>.Empty.Add(wrappedNode);
@@ -471,7 +471,7 @@ public static partial class WorkspaceCodeGraphTranslations
             int declId = Typex_CodeGraphWriter.WriteLabel(graphWriter, id, FSharpValueOption<string>.NewValueSome(str), attrs);
 
             // Register with Declaration indexing
-            identifierDeclaration(declarationIndex, identifierIndex, id, declId, IdentifierIndexing.Declaration);
+            IndexDeclaration(declarationIndex, identifierIndex, id, declId, IdentifierIndexing.Declaration);
 
             // A label writes no child edges; its text and attributes go to the node itself, and
             // the returned node is linked by the enclosing ReportLabels wrapper.

@@ -18,11 +18,11 @@ public static partial class WorkspaceCodeGraphTranslations
         /// </summary>
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> _arg36, string _arg35, ObjectReference _arg34, Folded<System.Tuple<Property, FSharpOption<PageExtensionLayout>, FSharpOption<PageExtensionActions>, FSharpOption<PageExtensionViews>, FSharpOption<PageExtensionAnalysisViews>>, ImmutableList<SyntaxNode>> pcbacc, ImmutableArray<Position> _arg33)
         {
-            int source = WorkspaceCodeGraphTranslations.cdb(graphWriter, context, ObjectDefinition, currentObject);
+            int source = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, ObjectDefinition, currentObject);
             // The customizes edge uses the source id returned just above, so the object node must
             // be written before it. This keeps the extension's link to the object it customizes
             // ahead of its child edges.
-            WorkspaceCodeGraphTranslations.cdf(currentObject, context, new CustomizesEdgeWriter(graphWriter, context, source));
+            WorkspaceCodeGraphTranslations.ForEachBaseObject(currentObject, context, new CustomizesEdgeWriter(graphWriter, context, source));
             ImmutableList<SyntaxNode> result = pcbacc.Result;
             ImmutableList<SyntaxNode>.Enumerator enumerator = result.GetEnumerator();
             SyntaxNode current;
@@ -253,7 +253,7 @@ public static partial class WorkspaceCodeGraphTranslations
         /// </summary>
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> _arg41, int _arg40, string _arg39, Folded<System.Tuple<Property, FSharpOption<DataSet>, FSharpOption<System.Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>>, FSharpOption<Rendering>, FSharpOption<Labels>, System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>>, ImmutableList<SyntaxNode>> rbacc, ImmutableArray<Position> _arg38)
         {
-            int source = WorkspaceCodeGraphTranslations.cdb(graphWriter, context, TargetObject, currentObject);
+            int source = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, TargetObject, currentObject);
             ImmutableList<SyntaxNode> result = rbacc.Result;
             ImmutableList<SyntaxNode>.Enumerator enumerator = result.GetEnumerator();
             SyntaxNode current;

@@ -123,7 +123,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 var targets = new List<int>();
                 if (receiver == null) targets.Add(currentObject);
                 else if (scope.TryGetValue(receiver.Name, out var declared) && TypeObject(declared) is { } reference)
-                    cde(currentObject, context, reference, FuncConvert.FromAction<int>(targets.Add));
+                    ResolveObjectReference(currentObject, context, reference, FuncConvert.FromAction<int>(targets.Add));
                 foreach (var t in targets)
                     if (context.ObjectIdentifiers.TryGetValue(t, out var procedures) && procedures.TryGetValue(name.Name, out var procedure))
                     {

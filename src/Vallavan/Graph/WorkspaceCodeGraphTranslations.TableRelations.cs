@@ -24,10 +24,10 @@ namespace Vallavan.Graph
         var identifier = this.id;
         var parameters = this.paramsacc;
         {
-          // The declaration node is written before the index entry so that ccv can record the id
+          // The declaration node is written before the index entry so that IndexDeclaration can record the id
           // it was given; every edge below hangs off this same id.
           var id = Typex_CodeGraphWriter.WriteTrigger(this.graphWriter, identifier);
-          WorkspaceCodeGraphTranslations.ccv(this.declarationIndex, this.identifierIndex, identifier, id, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+          WorkspaceCodeGraphTranslations.IndexDeclaration(this.declarationIndex, this.identifierIndex, identifier, id, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
           var n = new SyntaxNode(id, SyntaxKind.Trigger);
           // When bjk is false nothing past this point is written, so annotations, parameters,
           // return type and body leave no trace in the graph, although the declaration node and
@@ -36,8 +36,8 @@ namespace Vallavan.Graph
           {
             // Annotations and parameters are linked in source order before the return value;
             // reordering these calls changes the order edges reach the writer.
-            WorkspaceCodeGraphTranslations.ccz(factory.graphWriter, id, annotations.Result, SyntaxKind.Annotation, EdgeLabel.Annotation);
-            WorkspaceCodeGraphTranslations.ccy(factory.graphWriter, factory.detailingOptions, id, parameters.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+            WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(factory.graphWriter, id, annotations.Result, SyntaxKind.Annotation, EdgeLabel.Annotation);
+            WorkspaceCodeGraphTranslations.WriteChildEdges(factory.graphWriter, factory.detailingOptions, id, parameters.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
 
             // The folded return result may hold a Type node, a Variable node, or be empty when the
             // trigger has no return clause; an empty list writes no return edge.
@@ -79,7 +79,7 @@ namespace Vallavan.Graph
             }
             // The body is written last so its edges follow the signature edges for the same
             // trigger id.
-            WorkspaceCodeGraphTranslations.cdc(factory.graphWriter, factory.detailingOptions, pbacc, id);
+            WorkspaceCodeGraphTranslations.WriteBodyEdges(factory.graphWriter, factory.detailingOptions, pbacc, id);
           }
 
           return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(n);
@@ -151,9 +151,9 @@ namespace Vallavan.Graph
           var id = this.graphWriter.StopWriteNode();
           // The related field is linked as an expression; conditions and filters share the
           // Condition kind and are told apart only by the Condition and Filter edge labels.
-          WorkspaceCodeGraphTranslations.ccy(this.graphWriter, this.detailingOptions, id, relatedTableFieldAcc.Result, SyntaxKind.Expression, EdgeLabel.TableRelationIdentifier, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
-          WorkspaceCodeGraphTranslations.ccy(this.graphWriter, this.detailingOptions, id, cacc.Result, SyntaxKind.Condition, EdgeLabel.Condition, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
-          WorkspaceCodeGraphTranslations.ccy(this.graphWriter, this.detailingOptions, id, facc.Result, SyntaxKind.Condition, EdgeLabel.Filter, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+          WorkspaceCodeGraphTranslations.WriteChildEdges(this.graphWriter, this.detailingOptions, id, relatedTableFieldAcc.Result, SyntaxKind.Expression, EdgeLabel.TableRelationIdentifier, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+          WorkspaceCodeGraphTranslations.WriteChildEdges(this.graphWriter, this.detailingOptions, id, cacc.Result, SyntaxKind.Condition, EdgeLabel.Condition, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+          WorkspaceCodeGraphTranslations.WriteChildEdges(this.graphWriter, this.detailingOptions, id, facc.Result, SyntaxKind.Condition, EdgeLabel.Filter, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
           var n = new SyntaxNode(id, SyntaxKind.TableRelation);
           return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(n);
         }
@@ -211,7 +211,7 @@ namespace Vallavan.Graph
             this.graphWriter.StopWriteEdge();
             // Records the field against the property found in the step context, so later flow
             // analysis can tell which property the field reference belongs to.
-            WorkspaceCodeGraphTranslations.cct(this.flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
+            WorkspaceCodeGraphTranslations.AddFlowExpression(this.flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
             var v = ResultCollection.exactlyOne(vacc.Result);
             var valueId = v.bnz;
             {
@@ -414,7 +414,7 @@ namespace Vallavan.Graph
             {
               this.graphWriter.StartWriteEdge(id, EdgeLabel.Field, fieldId);
               this.graphWriter.StopWriteEdge();
-              WorkspaceCodeGraphTranslations.cct(this.flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
+              WorkspaceCodeGraphTranslations.AddFlowExpression(this.flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
               var expr = new SyntaxNode(id, SyntaxKind.Condition);
               return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(expr);
             }
@@ -452,7 +452,7 @@ namespace Vallavan.Graph
             {
               this.graphWriter.StartWriteEdge(id, EdgeLabel.Field, fieldId);
               this.graphWriter.StopWriteEdge();
-              WorkspaceCodeGraphTranslations.cct(this.flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
+              WorkspaceCodeGraphTranslations.AddFlowExpression(this.flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
               var expr = new SyntaxNode(id, SyntaxKind.ConditionDataItemField);
               return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(expr);
             }

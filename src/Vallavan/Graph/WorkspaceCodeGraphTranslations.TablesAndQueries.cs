@@ -181,7 +181,7 @@ public static partial class WorkspaceCodeGraphTranslations
             // The source symbol is resolved on every call, so every edge written below starts from
             // the same symbol.
             int srcSymbol =
-                WorkspaceCodeGraphTranslations.ResolveObjectSymbol(graphWriter, context, alo, currentObject);
+                WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, alo, currentObject);
 
             // Every branch pairs StartWriteEdge with StopWriteEdge right away, so no edge is left
             // open when the next one begins.
@@ -400,11 +400,11 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             // The extension's own symbol is the source for both the Extends edges and the child
             // edges.
-            int srcSymbol = WorkspaceCodeGraphTranslations.ResolveObjectSymbol(graphWriter, context, alo, currentObject);
+            int srcSymbol = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, alo, currentObject);
 
             // Extends edges are written before any child edge. If currentObject has no base
             // symbol, no Extends edge is written and the child edges still follow.
-            WorkspaceCodeGraphTranslations.ForEachBaseSymbol(currentObject, context,
+            WorkspaceCodeGraphTranslations.ForEachBaseObject(currentObject, context,
                 new ExtendsEdgeWriter4(graphWriter, context, srcSymbol));
 
             // Same pairing rule as the table writer: each edge is closed before the next one is
@@ -581,7 +581,7 @@ public static partial class WorkspaceCodeGraphTranslations
             ImmutableArray<Position> positions)
         {
             // The query's object symbol is the source of every edge below.
-            int srcSymbol = WorkspaceCodeGraphTranslations.ResolveObjectSymbol(graphWriter, context, alo, currentObject);
+            int srcSymbol = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, alo, currentObject);
 
             foreach (var node in qbacc.Result)
             {

@@ -50,7 +50,7 @@ internal sealed class FieldAccessTranslation : OptimizedClosures.FSharpFunc<FSha
     }
     // Properties are attached whether or not the detailing flag is set, so a FieldModification
     // node always carries its properties.
-    WorkspaceCodeGraphTranslations.cda(graphWriter, subject, (pacc).Result);
+    WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, subject, (pacc).Result);
     // The result is a one-element list naming the new node, so a parent can link to it by its
     // SyntaxKind.
     return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(subject, SyntaxKind.FieldModification));
@@ -157,11 +157,11 @@ internal sealed class FieldGroupDeclaration : Microsoft.FSharp.Core.FSharpFunc<I
       var declarableEdgeTarget = Typex_CodeGraphWriter.WriteFieldGroup(graphWriter, id, no);
       // The declaration must be recorded right after the node is created, before the children are
       // linked, so that identifierIndex maps id to the node id returned by WriteFieldGroup.
-      WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, declarableEdgeTarget, IdentifierIndexing.Declaration);
+      WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, declarableEdgeTarget, IdentifierIndexing.Declaration);
       // Each field is linked from the group with a Field edge. FlowOptions.Skip is passed so that
       // these field expressions take part in no flow recording.
-      WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, declarableEdgeTarget, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, FlowOptions.Skip);
-      WorkspaceCodeGraphTranslations.cda(graphWriter, declarableEdgeTarget, pacc.Result);
+      WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, declarableEdgeTarget, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, FlowOptions.Skip);
+      WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, declarableEdgeTarget, pacc.Result);
       return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(declarableEdgeTarget, SyntaxKind.FieldGroup));
     }
     else{
@@ -227,8 +227,8 @@ internal sealed class FieldGroupAppend : Microsoft.FSharp.Core.FSharpFunc<Immuta
       var subject_1 = graphWriter.StopWriteNode();
       graphWriter.StartWriteEdge(subject_1, EdgeLabel.Modifies, edgeTarget);
       graphWriter.StopWriteEdge();
-      WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, subject_1, (fieldsacc).Result, SyntaxKind.Expression, EdgeLabel.Field, FlowOptions.Skip);
-      WorkspaceCodeGraphTranslations.cda(graphWriter, subject_1, (pacc).Result);
+      WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, subject_1, (fieldsacc).Result, SyntaxKind.Expression, EdgeLabel.Field, FlowOptions.Skip);
+      WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, subject_1, (pacc).Result);
       return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(subject_1, SyntaxKind.FieldGroupModification));
     }
     else{
@@ -264,7 +264,7 @@ internal sealed class QueryElementsTranslation : OptimizedClosures.FSharpFunc<FS
   public sealed override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Folder.Folded<S.QueryElement, ImmutableList<SyntaxNode>> eacc, ImmutableArray<Position> positions) {
     graphWriter.StartWriteNode(NodeLabel.QueryElements);
     var elementsEdgeSource = graphWriter.StopWriteNode();
-    WorkspaceCodeGraphTranslations.ccz(graphWriter, elementsEdgeSource, (eacc).Result, SyntaxKind.QueryElement, EdgeLabel.Element);
+    WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(graphWriter, elementsEdgeSource, (eacc).Result, SyntaxKind.QueryElement, EdgeLabel.Element);
     return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(elementsEdgeSource, SyntaxKind.QueryElements));
   }
 }
@@ -357,14 +357,14 @@ internal sealed class QueryElementDeclaration : OptimizedClosures.FSharpFunc<FSh
     var dataItemId = Typex_CodeGraphWriter.WriteQueryDataItem(graphWriter, id);
     // The declaration is recorded before the table link and the nested elements are written, so
     // that identifierIndex already maps id to this node when later identifier lookups run.
-    WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, dataItemId, IdentifierIndexing.Declaration);
-    // The table reference is re-tagged as ObjectType.DataItem before cde resolves it. When a
+    WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, dataItemId, IdentifierIndexing.Declaration);
+    // The table reference is re-tagged as ObjectType.DataItem before ResolveObjectReference resolves it. When a
     // symbol is found, TableEdgeWriter3 writes the Table edge from this data item.
-    WorkspaceCodeGraphTranslations.cde(currentObject, context, new ObjectReference(ObjectType.DataItem, (tref).Reference), new TableEdgeWriter3(graphWriter, context, dataItemId));
+    WorkspaceCodeGraphTranslations.ResolveObjectReference(currentObject, context, new ObjectReference(ObjectType.DataItem, (tref).Reference), new TableEdgeWriter3(graphWriter, context, dataItemId));
     // Nested query elements are linked from the data item itself with Element edges, so a nested
     // data item hangs off its parent and not off a QueryElements node.
-    WorkspaceCodeGraphTranslations.ccz(graphWriter, dataItemId, (qeacc).Result, SyntaxKind.QueryElement, EdgeLabel.Element);
-    WorkspaceCodeGraphTranslations.cda(graphWriter, dataItemId, (pacc).Result);
+    WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(graphWriter, dataItemId, (qeacc).Result, SyntaxKind.QueryElement, EdgeLabel.Element);
+    WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, dataItemId, (pacc).Result);
     return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(dataItemId, SyntaxKind.QueryElement));
   }
 }

@@ -125,9 +125,9 @@ namespace Vallavan.Graph {
       }
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, TypeDefinition td) {
         // The type-definition hook writes nodes only under detailed output. The null final
-        // argument is passed through to cdj unchanged.
+        // argument is passed through to WriteTypeNode unchanged.
         if (detailingOptions.bjk) {
-          return WorkspaceCodeGraphTranslations.cdj(graphWriter, currentObject, context, td, null);
+          return WorkspaceCodeGraphTranslations.WriteTypeNode(graphWriter, currentObject, context, td, null);
         } else {
           return ResultCollection.empty;
         }
@@ -149,7 +149,7 @@ namespace Vallavan.Graph {
         if (detailingOptions.bjk) {
           // Argument expressions are linked as actual parameters with flow skipped. This must
           // follow WriteAnnotation, because the edges need the annotation's id.
-          WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, annotation, eacc.Result, SyntaxKind.Expression, EdgeLabel.ActualParameter, FlowOptions.Skip);
+          WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, annotation, eacc.Result, SyntaxKind.Expression, EdgeLabel.ActualParameter, FlowOptions.Skip);
         }
         var output = new SyntaxNode(annotation, SyntaxKind.Annotation);
         return ImmutableList<SyntaxNode>.Empty.Add(output);
@@ -231,7 +231,7 @@ namespace Vallavan.Graph {
           // A null option means the permission names no object. In that case the permission node
           // still exists but has no object edge.
           if (optO != null) {
-            WorkspaceCodeGraphTranslations.cde(currentObject, context, optO.Value, new PermissionObjectLinker(graphWriter, context, permissionId));
+            WorkspaceCodeGraphTranslations.ResolveObjectReference(currentObject, context, optO.Value, new PermissionObjectLinker(graphWriter, context, permissionId));
           }
           var output = new SyntaxNode(permissionId, SyntaxKind.Permission);
           return ImmutableList<SyntaxNode>.Empty.Add(output);

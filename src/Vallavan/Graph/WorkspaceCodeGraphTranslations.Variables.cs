@@ -54,10 +54,10 @@ namespace Vallavan.Graph
                     graphWriter.StartWriteEdge(item, EdgeLabel.Flow, endIndex);
                     graphWriter.StopWriteEdge();
                 }
-                // The second operand's nodes are attached to the In node through ccy with the
-                // ListElement label and the Write flow option. ccy receives the whole list,
+                // The second operand's nodes are attached to the In node through WriteChildEdges with the
+                // ListElement label and the Write flow option. WriteChildEdges receives the whole list,
                 // whatever number of nodes it holds.
-                ccy(graphWriter, detailingOptions, item, e2acc.Result, SyntaxKind.Expression, EdgeLabel.ListElement, WorkspaceCodeGraphTranslations.FlowOptions.Write);
+                WriteChildEdges(graphWriter, detailingOptions, item, e2acc.Result, SyntaxKind.Expression, EdgeLabel.ListElement, WorkspaceCodeGraphTranslations.FlowOptions.Write);
                 // The caller sees only the new In node. The operand nodes are reachable through
                 // the edges, not through the returned list.
                 return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(item, SyntaxKind.Expression));
@@ -200,7 +200,7 @@ namespace Vallavan.Graph
             public ICodeGraphWriter graphWriter;
             public GraphDetailingOptions detailingOptions;
             /// <summary>
-            /// These dictionaries are mutated through ccv during writes. The same instances must be
+            /// These dictionaries are mutated through IndexDeclaration during writes. The same instances must be
             /// passed to every writer so that declarations and uses resolve against one index.
             /// </summary>
             public Dictionary<int, int> declarationIndex;
@@ -291,10 +291,10 @@ namespace Vallavan.Graph
                     // further down only when exactly one came back.
                     FSharpValueOption<SyntaxNode> fSharpValueOption = ResultCollection.tryOneOrNone<SyntaxNode>(folded2.Result);
                     int item = Typex_CodeGraphWriter.WriteVariable(builder.graphWriter, identifier, scope);
-                    // The new node is registered through ccv as a Declaration before any edges are
+                    // The new node is registered through IndexDeclaration as a Declaration before any edges are
                     // written, so the identifier indexes already hold it when annotation and type
                     // edges are added.
-                    ccv(builder.declarationIndex, builder.identifierIndex, identifier, item, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                    IndexDeclaration(builder.declarationIndex, builder.identifierIndex, identifier, item, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                     ImmutableList<SyntaxNode> result = folded.Result;
                     using (global::System.Collections.Immutable.ImmutableList<SyntaxNode>.Enumerator enumerator = result.GetEnumerator())
                     {
@@ -446,9 +446,9 @@ namespace Vallavan.Graph
                     // still written, just without a Reference edge.
                     FSharpValueOption<SyntaxNode> fSharpValueOption = ResultCollection.tryOneOrNone<SyntaxNode>(tdacc.Result);
                     int item = Typex_CodeGraphWriter.WriteParameter(graphWriter, id, pe);
-                    // The parameter node is registered as a Declaration through ccv, so later uses
+                    // The parameter node is registered as a Declaration through IndexDeclaration, so later uses
                     // of the same identifier can be linked to it.
-                    ccv(declarationIndex, identifierIndex, id, item, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                    IndexDeclaration(declarationIndex, identifierIndex, id, item, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                     // Unlike variables, parameters carry no annotations, so the Reference edge is
                     // the only edge written here.
                     if (fSharpValueOption.Tag == 1)

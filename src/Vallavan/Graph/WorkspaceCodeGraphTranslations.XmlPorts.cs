@@ -15,7 +15,7 @@ namespace Vallavan.Graph
                 var qeId = Typex_CodeGraphWriter.WriteQueryColumn(graphWriter, id);
                 // The declaration is indexed immediately after its node is created, so later
                 // identifier lookups can resolve to qeId.
-                WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, qeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, qeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 SyntaxNode item;
                 if (detailingOptions.bjk)
                 {
@@ -33,12 +33,12 @@ namespace Vallavan.Graph
                         // Records the field expression against id for flow analysis. This happens
                         // only on the same path that writes the Field edge, so the flow index and
                         // the edges stay in step.
-                        WorkspaceCodeGraphTranslations.cct(flowExpressionIndex, id, fieldExpressionId);
+                        WorkspaceCodeGraphTranslations.AddFlowExpression(flowExpressionIndex, id, fieldExpressionId);
                     }
                 }
                 // Properties are attached after any Field edge, so the query element is complete
                 // before the single-node list is returned to the fold.
-                WorkspaceCodeGraphTranslations.cda(graphWriter, qeId, pacc.Result);
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, qeId, pacc.Result);
                 var element = new SyntaxNode(qeId, SyntaxKind.QueryElement);
                 return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(element);
             }
@@ -74,7 +74,7 @@ namespace Vallavan.Graph
             public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folder.Folded<Identifier, System.Collections.Immutable.ImmutableList<SyntaxNode>> fieldacc, Folder.Folded<Property, System.Collections.Immutable.ImmutableList<SyntaxNode>> pacc)
             {
                 var qeId = Typex_CodeGraphWriter.WriteQueryFilter(graphWriter, id);
-                WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, qeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, qeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 if (detailingOptions.bjk)
                 {
                     // Unlike the optional variant, this builder assumes the field expression
@@ -83,9 +83,9 @@ namespace Vallavan.Graph
                     var fieldExpressionId = item.bnz;
                     graphWriter.StartWriteEdge(qeId, EdgeLabel.Field, fieldExpressionId);
                     graphWriter.StopWriteEdge();
-                    WorkspaceCodeGraphTranslations.cct(flowExpressionIndex, id, fieldExpressionId);
+                    WorkspaceCodeGraphTranslations.AddFlowExpression(flowExpressionIndex, id, fieldExpressionId);
                 }
-                WorkspaceCodeGraphTranslations.cda(graphWriter, qeId, pacc.Result);
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, qeId, pacc.Result);
                 var element = new SyntaxNode(qeId, SyntaxKind.QueryElement);
                 return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(element);
             }
@@ -112,7 +112,7 @@ namespace Vallavan.Graph
                 graphWriter.StartWriteNode(NodeLabel.Schema);
                 var schemaId = graphWriter.StopWriteNode();
                 // Port nodes are attached with FlowOptions.Skip, so they add no flow entries.
-                WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, schemaId, nacc.Result, SyntaxKind.XmlPortNode, EdgeLabel.Node, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+                WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, schemaId, nacc.Result, SyntaxKind.XmlPortNode, EdgeLabel.Node, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
                 var node = new SyntaxNode(schemaId, SyntaxKind.XmlPortSchema);
                 return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(node);
             }
@@ -254,14 +254,14 @@ namespace Vallavan.Graph
             public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, ObjectReference tref, Folder.Folded<XmlPortNode, System.Collections.Immutable.ImmutableList<SyntaxNode>> nacc, Folder.Folded<Property, System.Collections.Immutable.ImmutableList<SyntaxNode>> pacc)
             {
                 var pnId = Typex_CodeGraphWriter.WriteXmlPortTableElement(graphWriter, id);
-                WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, pnId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, pnId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 // The reference is rebuilt with ObjectType.Instance, which keeps only
                 // tref.Reference and drops tref's own object type. A Table edge from this node is
                 // written through TableEdgeWriter for each int the callback is handed. If the
                 // callback is never invoked, no Table edge exists.
-                WorkspaceCodeGraphTranslations.cde(currentObject, context, new ObjectReference(ObjectType.Instance, tref.Reference), new TableEdgeWriter(graphWriter, context, pnId));
-                WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, pnId, nacc.Result, SyntaxKind.XmlPortNode, EdgeLabel.Node, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
-                WorkspaceCodeGraphTranslations.cda(graphWriter, pnId, pacc.Result);
+                WorkspaceCodeGraphTranslations.ResolveObjectReference(currentObject, context, new ObjectReference(ObjectType.Instance, tref.Reference), new TableEdgeWriter(graphWriter, context, pnId));
+                WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, pnId, nacc.Result, SyntaxKind.XmlPortNode, EdgeLabel.Node, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, pnId, pacc.Result);
                 // The result is a one-element list holding the new node, so a parent fold can
                 // concatenate siblings.
                 var element = new SyntaxNode(pnId, SyntaxKind.XmlPortNode);
@@ -288,8 +288,8 @@ namespace Vallavan.Graph
                 var pnId = Typex_CodeGraphWriter.WriteXmlPortTextElement(graphWriter, id);
                 // Child nodes are attached without flow tracking, and no declaration index entry
                 // is made for this node.
-                WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, pnId, nacc.Result, SyntaxKind.XmlPortNode, EdgeLabel.Node, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
-                WorkspaceCodeGraphTranslations.cda(graphWriter, pnId, pacc.Result);
+                WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, pnId, nacc.Result, SyntaxKind.XmlPortNode, EdgeLabel.Node, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, pnId, pacc.Result);
                 var element = new SyntaxNode(pnId, SyntaxKind.XmlPortNode);
                 return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(element);
             }
@@ -382,8 +382,8 @@ namespace Vallavan.Graph
                 // Each call writes a new graph node. Invoking this closure twice for one position
                 // produces two separate nodes.
                 var pnId = Typex_CodeGraphWriter.WriteXmlPortFieldElement(owner.graphWriter, id);
-                WorkspaceCodeGraphTranslations.ccv(owner.declarationIndex, owner.identifierIndex, id, pnId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
-                WorkspaceCodeGraphTranslations.ccy(owner.graphWriter, owner.detailingOptions, pnId, nacc.Result, SyntaxKind.XmlPortNode, EdgeLabel.Node, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(owner.declarationIndex, owner.identifierIndex, id, pnId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                WorkspaceCodeGraphTranslations.WriteChildEdges(owner.graphWriter, owner.detailingOptions, pnId, nacc.Result, SyntaxKind.XmlPortNode, EdgeLabel.Node, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
                 SyntaxNode item;
                 int expressionId;
                 if (owner.detailingOptions.bjk)
@@ -395,9 +395,9 @@ namespace Vallavan.Graph
                     expressionId = item.bnz;
                     owner.graphWriter.StartWriteEdge(pnId, EdgeLabel.Expression, expressionId);
                     owner.graphWriter.StopWriteEdge();
-                    WorkspaceCodeGraphTranslations.cct(owner.flowExpressionIndex, id, expressionId);
+                    WorkspaceCodeGraphTranslations.AddFlowExpression(owner.flowExpressionIndex, id, expressionId);
                 }
-                WorkspaceCodeGraphTranslations.cda(owner.graphWriter, pnId, pacc.Result);
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(owner.graphWriter, pnId, pacc.Result);
                 var element = new SyntaxNode(pnId, SyntaxKind.XmlPortNode);
                 return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(element);
             }
@@ -417,7 +417,7 @@ namespace Vallavan.Graph
             public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folder.Folded<Property, System.Collections.Immutable.ImmutableList<SyntaxNode>> pacc)
             {
                 var pnId = Typex_CodeGraphWriter.WriteXmlPortTextNode(graphWriter, id);
-                WorkspaceCodeGraphTranslations.cda(graphWriter, pnId, pacc.Result);
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, pnId, pacc.Result);
                 var element = new SyntaxNode(pnId, SyntaxKind.XmlPortNode);
                 return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(element);
             }
@@ -449,7 +449,7 @@ namespace Vallavan.Graph
             public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folder.Folded<Expression, System.Collections.Immutable.ImmutableList<SyntaxNode>> eacc, Folder.Folded<Property, System.Collections.Immutable.ImmutableList<SyntaxNode>> pacc, Position position)
             {
                 var pnId = Typex_CodeGraphWriter.WriteXmlPortFieldNode(graphWriter, id);
-                WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, pnId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, pnId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 SyntaxNode item;
                 int expressionId;
                 if (detailingOptions.bjk)
@@ -460,9 +460,9 @@ namespace Vallavan.Graph
                     expressionId = item.bnz;
                     graphWriter.StartWriteEdge(pnId, EdgeLabel.Expression, expressionId);
                     graphWriter.StopWriteEdge();
-                    WorkspaceCodeGraphTranslations.cct(flowExpressionIndex, id, expressionId);
+                    WorkspaceCodeGraphTranslations.AddFlowExpression(flowExpressionIndex, id, expressionId);
                 }
-                WorkspaceCodeGraphTranslations.cda(graphWriter, pnId, pacc.Result);
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, pnId, pacc.Result);
                 var element = new SyntaxNode(pnId, SyntaxKind.XmlPortNode);
                 return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(element);
             }

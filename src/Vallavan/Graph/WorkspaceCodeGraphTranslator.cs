@@ -108,7 +108,7 @@ public sealed class WorkspaceCodeGraphTranslator
         {
             var interfaces = ImmutableArray.CreateBuilder<int>();
             foreach (var reference in references)
-                WorkspaceCodeGraphTranslations.cde(symbol, context, new ObjectReference(ObjectType.Interface, reference.Reference), FuncConvert.FromAction<int>(interfaces.Add));
+                WorkspaceCodeGraphTranslations.ResolveObjectReference(symbol, context, new ObjectReference(ObjectType.Interface, reference.Reference), FuncConvert.FromAction<int>(interfaces.Add));
             return interfaces.ToImmutable();
         }
         context.BaseObjects = nodes.SelectMany(n => index.FindObjectExtensions(n.Symbol).Select(e => (Extension: e, Base: n.Symbol)))
