@@ -76,22 +76,8 @@ namespace Vallavan.Graph
         PermissionProperty = Permission,
     }
 
-    /// <summary>A node the fold wrote, as its parent sees it. The slices read the id and the kind
-    /// under several names.</summary>
-    public readonly record struct SyntaxNode(int Id, SyntaxKind Kind)
-    {
-        public int Location => Id;
-        public int bnz => Id;
-        public int NodeId => Id;
-        public int nodeIdentifier => Id;
-        public int Dbx => Id;
-        public int Index => Id;
-        public int NodeNumber => Id;
-        public int symbol => Id;
-        public SyntaxKind boa => Kind;
-        public SyntaxKind NodeKind => Kind;
-        public SyntaxKind nodeType => Kind;
-    }
+    /// <summary>A node the fold wrote, as its parent sees it.</summary>
+    public readonly record struct SyntaxNode(int Id, SyntaxKind Kind);
 
     /// <summary>How much the translation writes. Flow: Flow edges in evaluation order beside the
     /// structural edges. Detail: declarations, variables and expression detail. The third flag
@@ -101,23 +87,6 @@ namespace Vallavan.Graph
         public bool Flow { get; } = flow;
         public bool Detail { get; } = detail;
         public bool AccessEdges { get; } = accessEdges;
-        public bool ExpressionEvaluationOrder => Flow;
-        public bool IsDetailed => Flow;
-        public bool bji => Flow;
-        public bool SearchPositionForFlowEdges => Flow;
-        public bool StepFlows => Flow;
-        public bool bjk => Detail;
-        public bool SearchPositionForPropertyAssignments => Detail;
-        public bool EdgeProperty => Detail;
-        public bool shouldRecordIntermediateEdges => Detail;
-        public bool controlAnchors => Detail;
-        public bool detailExpressions => Detail;
-        public bool Declarations => Detail;
-        public bool IncludeProcedureLocalVariables => Detail;
-        public bool IncludeTableVariables => Detail;
-        public bool IncludeVariables => Detail;
-        public bool WantGraphVariableSymbols => Detail;
-        public bool IncludeDetails => Detail;
     }
 
     /// <summary>What the translation of one object looks up in the workspace: the graph node of
@@ -125,17 +94,12 @@ namespace Vallavan.Graph
     /// interfaces, and per object the graph nodes of its named declarations.</summary>
     public sealed class BuildContext
     {
-        public IReadOnlyDictionary<int, int> boc = FrozenDictionary<int, int>.Empty;
+        public IReadOnlyDictionary<int, int> SymbolNodes = FrozenDictionary<int, int>.Empty;
         public IReadOnlyDictionary<ObjectType, IReadOnlyDictionary<string, int>> SymbolsByName = FrozenDictionary<ObjectType, IReadOnlyDictionary<string, int>>.Empty;
         public IReadOnlyDictionary<TypeId, int> SymbolsById = FrozenDictionary<TypeId, int>.Empty;
         public IReadOnlyDictionary<int, ImmutableArray<int>> BaseObjects = FrozenDictionary<int, ImmutableArray<int>>.Empty;
         public IReadOnlyDictionary<int, ImmutableArray<int>> Interfaces = FrozenDictionary<int, ImmutableArray<int>>.Empty;
         public Dictionary<int, FrozenDictionary<string, int>> ObjectIdentifiers = new();
-        public IReadOnlyDictionary<int, int> ObjectSymbolIndex => boc;
-        public IReadOnlyDictionary<int, int> SymbolNodes => boc;
-        public IReadOnlyDictionary<int, int> SymbolCodeGraphIds => boc;
-        public IReadOnlyDictionary<int, int> definitionEdgeMap => boc;
-        public IReadOnlyDictionary<int, int> SymbolRowIndex => boc;
     }
 
     /// <summary>Reads the results of the fold's children.</summary>
@@ -164,8 +128,8 @@ namespace Vallavan.Graph
     public static class Typex_AlSyntax
     {
         public static NodeLabel AssignOperator(Vallavan.Syntax.AssignOperator op) => Enum.Parse<NodeLabel>(op.ToString());
-        public static NodeLabel dhf(UnaryOperator op) => Enum.Parse<NodeLabel>(op.ToString());
-        public static NodeLabel dhg(BinaryOperator op) => Enum.Parse<NodeLabel>(op.ToString());
+        public static NodeLabel UnaryOperatorLabel(UnaryOperator op) => Enum.Parse<NodeLabel>(op.ToString());
+        public static NodeLabel BinaryOperatorLabel(BinaryOperator op) => Enum.Parse<NodeLabel>(op.ToString());
         public static NodeLabel ForDirection(Vallavan.Syntax.ForDirection d) => Enum.Parse<NodeLabel>("For" + d);
     }
 }

@@ -141,13 +141,13 @@ namespace Vallavan.Graph
                 var viewId = Typex_CodeGraphWriter.WriteModifyViewChange(graphWriter, aidacc.Source);
                 // The edge from the view to its identifier is written only when this detailing
                 // option is set. The properties below are written either way.
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
                     // ResultCollection.exactlyOne reduces the identifier's folded result to the
                     // single node the edge points to. That result should hold one node, not zero
                     // or several.
                     var targetNode = ResultCollection.exactlyOne(aidacc.Result);
-                    graphWriter.StartWriteEdge(viewId, EdgeLabel.View, targetNode.bnz);
+                    graphWriter.StartWriteEdge(viewId, EdgeLabel.View, targetNode.Id);
                     // The edge is closed here, before WritePropertyEdges writes properties through the same
                     // writer, so each StartWriteEdge has its StopWriteEdge before the next write
                     // begins.
@@ -291,12 +291,12 @@ namespace Vallavan.Graph
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> ctx, Folder.Folded<Identifier, ImmutableList<SyntaxNode>> idacc, Folder.Folded<Property, ImmutableList<SyntaxNode>> pacc)
             {
                 var viewId = Typex_CodeGraphWriter.WriteModifyAnalysisViewChange(graphWriter, idacc.Source);
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
                     // As with page views, the identifier's result is reduced to its single node,
                     // and the edge is written only under the same detailing option.
                     var targetNode = ResultCollection.exactlyOne(idacc.Result);
-                    graphWriter.StartWriteEdge(viewId, EdgeLabel.AnalysisView, targetNode.bnz);
+                    graphWriter.StartWriteEdge(viewId, EdgeLabel.AnalysisView, targetNode.Id);
                     graphWriter.StopWriteEdge();
                 }
                 WritePropertyEdges(graphWriter, viewId, pacc.Result);
@@ -462,7 +462,7 @@ namespace Vallavan.Graph
             public override Unit Invoke(int tsym)
             {
                 // The context's map is passed as read-only, so this call only reads it.
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, dataItemId, EdgeLabel.Table, tsym, (IReadOnlyDictionary<int, int>)context.boc);
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, dataItemId, EdgeLabel.Table, tsym, (IReadOnlyDictionary<int, int>)context.SymbolNodes);
                 // F# represents its unit value as null, so returning null is the normal result of
                 // a unit-returning function.
                 return null;

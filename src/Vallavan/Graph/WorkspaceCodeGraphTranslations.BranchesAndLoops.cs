@@ -88,13 +88,13 @@ public static partial class WorkspaceCodeGraphTranslations
             // A branch with no statement gets only its value edges and no Then edge.
             if (s.IsSome)
             {
-                graphWriter.StartWriteEdge(caseLabel, EdgeLabel.Then, s.Value.Location);
+                graphWriter.StartWriteEdge(caseLabel, EdgeLabel.Then, s.Value.Id);
                 graphWriter.StopWriteEdge();
                 // Flow edges are added only in detailed mode. Each one points at the same location
                 // as the structural edge written just before it.
-                if (detailingOptions.IsDetailed)
+                if (detailingOptions.Flow)
                 {
-                    graphWriter.StartWriteEdge(caseLabel, EdgeLabel.Flow, s.Value.Location);
+                    graphWriter.StartWriteEdge(caseLabel, EdgeLabel.Flow, s.Value.Id);
                     graphWriter.StopWriteEdge();
                 }
             }
@@ -176,23 +176,23 @@ public static partial class WorkspaceCodeGraphTranslations
             var e = exactlyOne(eacc.Result);
             var s = tryOneOrNone(sacc.Result);
             var whileLabel = graphWriter.FlushWriteNode(NodeLabel.While, startIndex);
-            graphWriter.StartWriteEdge(whileLabel, EdgeLabel.Condition, e.Location);
+            graphWriter.StartWriteEdge(whileLabel, EdgeLabel.Condition, e.Id);
             graphWriter.StopWriteEdge();
             // In detailed mode, control flow runs to the condition first and then to the body,
             // which matches the order in which the edges are written.
-            if (detailingOptions.IsDetailed)
+            if (detailingOptions.Flow)
             {
-                graphWriter.StartWriteEdge(whileLabel, EdgeLabel.Flow, e.Location);
+                graphWriter.StartWriteEdge(whileLabel, EdgeLabel.Flow, e.Id);
                 graphWriter.StopWriteEdge();
             }
 
             if (s.IsSome)
             {
-                graphWriter.StartWriteEdge(whileLabel, EdgeLabel.Statement, s.Value.Location);
+                graphWriter.StartWriteEdge(whileLabel, EdgeLabel.Statement, s.Value.Id);
                 graphWriter.StopWriteEdge();
-                if (detailingOptions.IsDetailed)
+                if (detailingOptions.Flow)
                 {
-                    graphWriter.StartWriteEdge(whileLabel, EdgeLabel.Flow, s.Value.Location);
+                    graphWriter.StartWriteEdge(whileLabel, EdgeLabel.Flow, s.Value.Id);
                     graphWriter.StopWriteEdge();
                 }
             }
@@ -227,11 +227,11 @@ public static partial class WorkspaceCodeGraphTranslations
             // The body edges are written before the condition edge, so in detailed mode the body's
             // Flow edge comes first, matching the body running before the test.
             WriteOptionalStatement(graphWriter, detailingOptions, sacc, repeatLabel);
-            graphWriter.StartWriteEdge(repeatLabel, EdgeLabel.Condition, e.Location);
+            graphWriter.StartWriteEdge(repeatLabel, EdgeLabel.Condition, e.Id);
             graphWriter.StopWriteEdge();
-            if (detailingOptions.IsDetailed)
+            if (detailingOptions.Flow)
             {
-                graphWriter.StartWriteEdge(repeatLabel, EdgeLabel.Flow, e.Location);
+                graphWriter.StartWriteEdge(repeatLabel, EdgeLabel.Flow, e.Id);
                 graphWriter.StopWriteEdge();
             }
 
@@ -317,39 +317,39 @@ public static partial class WorkspaceCodeGraphTranslations
             // The node label comes from the loop direction, not from a fixed NodeLabel, so loops
             // that count up and loops that count down get different labels.
             var repeatLabel = writer.FlushWriteNode(Typex_AlSyntax.ForDirection(Direction), startIndex);
-            writer.StartWriteEdge(repeatLabel, EdgeLabel.Variable, e1.Location);
+            writer.StartWriteEdge(repeatLabel, EdgeLabel.Variable, e1.Id);
             writer.StopWriteEdge();
             // In detailed mode, each Flow edge follows its structural edge, which gives the flow
             // order variable, start, end and then body.
-            if (options.IsDetailed)
+            if (options.Flow)
             {
-                writer.StartWriteEdge(repeatLabel, EdgeLabel.Flow, e1.Location);
+                writer.StartWriteEdge(repeatLabel, EdgeLabel.Flow, e1.Id);
                 writer.StopWriteEdge();
             }
 
-            writer.StartWriteEdge(repeatLabel, EdgeLabel.Start, e2.Location);
+            writer.StartWriteEdge(repeatLabel, EdgeLabel.Start, e2.Id);
             writer.StopWriteEdge();
-            if (options.IsDetailed)
+            if (options.Flow)
             {
-                writer.StartWriteEdge(repeatLabel, EdgeLabel.Flow, e2.Location);
+                writer.StartWriteEdge(repeatLabel, EdgeLabel.Flow, e2.Id);
                 writer.StopWriteEdge();
             }
 
-            writer.StartWriteEdge(repeatLabel, EdgeLabel.End, e3.Location);
+            writer.StartWriteEdge(repeatLabel, EdgeLabel.End, e3.Id);
             writer.StopWriteEdge();
-            if (options.IsDetailed)
+            if (options.Flow)
             {
-                writer.StartWriteEdge(repeatLabel, EdgeLabel.Flow, e3.Location);
+                writer.StartWriteEdge(repeatLabel, EdgeLabel.Flow, e3.Id);
                 writer.StopWriteEdge();
             }
 
             if (s.IsSome)
             {
-                writer.StartWriteEdge(repeatLabel, EdgeLabel.Statement, s.Value.Location);
+                writer.StartWriteEdge(repeatLabel, EdgeLabel.Statement, s.Value.Id);
                 writer.StopWriteEdge();
-                if (options.IsDetailed)
+                if (options.Flow)
                 {
-                    writer.StartWriteEdge(repeatLabel, EdgeLabel.Flow, s.Value.Location);
+                    writer.StartWriteEdge(repeatLabel, EdgeLabel.Flow, s.Value.Id);
                     writer.StopWriteEdge();
                 }
             }
@@ -384,31 +384,31 @@ public static partial class WorkspaceCodeGraphTranslations
             var e2 = exactlyOne(e2acc.Result);
             var s = tryOneOrNone(sacc.Result);
             var forEachLabel = graphWriter.FlushWriteNode(NodeLabel.ForEach, startIndex);
-            graphWriter.StartWriteEdge(forEachLabel, EdgeLabel.Variable, e1.Location);
+            graphWriter.StartWriteEdge(forEachLabel, EdgeLabel.Variable, e1.Id);
             graphWriter.StopWriteEdge();
-            if (detailingOptions.IsDetailed)
+            if (detailingOptions.Flow)
             {
-                graphWriter.StartWriteEdge(forEachLabel, EdgeLabel.Flow, e1.Location);
+                graphWriter.StartWriteEdge(forEachLabel, EdgeLabel.Flow, e1.Id);
                 graphWriter.StopWriteEdge();
             }
 
             // The collection edge is written after the variable edge, so in detailed mode flow
             // reaches the variable before the collection.
-            graphWriter.StartWriteEdge(forEachLabel, EdgeLabel.In, e2.Location);
+            graphWriter.StartWriteEdge(forEachLabel, EdgeLabel.In, e2.Id);
             graphWriter.StopWriteEdge();
-            if (detailingOptions.IsDetailed)
+            if (detailingOptions.Flow)
             {
-                graphWriter.StartWriteEdge(forEachLabel, EdgeLabel.Flow, e2.Location);
+                graphWriter.StartWriteEdge(forEachLabel, EdgeLabel.Flow, e2.Id);
                 graphWriter.StopWriteEdge();
             }
 
             if (s.IsSome)
             {
-                graphWriter.StartWriteEdge(forEachLabel, EdgeLabel.Statement, s.Value.Location);
+                graphWriter.StartWriteEdge(forEachLabel, EdgeLabel.Statement, s.Value.Id);
                 graphWriter.StopWriteEdge();
-                if (detailingOptions.IsDetailed)
+                if (detailingOptions.Flow)
                 {
-                    graphWriter.StartWriteEdge(forEachLabel, EdgeLabel.Flow, s.Value.Location);
+                    graphWriter.StartWriteEdge(forEachLabel, EdgeLabel.Flow, s.Value.Id);
                     graphWriter.StopWriteEdge();
                 }
             }
@@ -441,21 +441,21 @@ public static partial class WorkspaceCodeGraphTranslations
             var e = exactlyOne(eacc.Result);
             var s = tryOneOrNone(sacc.Result);
             var withLabel = graphWriter.FlushWriteNode(NodeLabel.With, startIndex);
-            graphWriter.StartWriteEdge(withLabel, EdgeLabel.Expression, e.Location);
+            graphWriter.StartWriteEdge(withLabel, EdgeLabel.Expression, e.Id);
             graphWriter.StopWriteEdge();
-            if (detailingOptions.IsDetailed)
+            if (detailingOptions.Flow)
             {
-                graphWriter.StartWriteEdge(withLabel, EdgeLabel.Flow, e.Location);
+                graphWriter.StartWriteEdge(withLabel, EdgeLabel.Flow, e.Id);
                 graphWriter.StopWriteEdge();
             }
 
             if (s.IsSome)
             {
-                graphWriter.StartWriteEdge(withLabel, EdgeLabel.Statement, s.Value.Location);
+                graphWriter.StartWriteEdge(withLabel, EdgeLabel.Statement, s.Value.Id);
                 graphWriter.StopWriteEdge();
-                if (detailingOptions.IsDetailed)
+                if (detailingOptions.Flow)
                 {
-                    graphWriter.StartWriteEdge(withLabel, EdgeLabel.Flow, s.Value.Location);
+                    graphWriter.StartWriteEdge(withLabel, EdgeLabel.Flow, s.Value.Id);
                     graphWriter.StopWriteEdge();
                 }
             }
@@ -509,12 +509,12 @@ public static partial class WorkspaceCodeGraphTranslations
             var startIndex = p[0].StartIndex;
             var e = exactlyOne(eacc.Result);
             var exitLabel = graphWriter.FlushWriteNode(NodeLabel.Exit, startIndex);
-            graphWriter.StartWriteEdge(exitLabel, EdgeLabel.Expression, e.Location);
+            graphWriter.StartWriteEdge(exitLabel, EdgeLabel.Expression, e.Id);
             graphWriter.StopWriteEdge();
             // The Flow edge to the value exists only in detailed mode.
-            if (detailingOptions.IsDetailed)
+            if (detailingOptions.Flow)
             {
-                graphWriter.StartWriteEdge(exitLabel, EdgeLabel.Flow, e.Location);
+                graphWriter.StartWriteEdge(exitLabel, EdgeLabel.Flow, e.Id);
                 graphWriter.StopWriteEdge();
             }
 

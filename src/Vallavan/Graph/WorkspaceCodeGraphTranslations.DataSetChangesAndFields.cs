@@ -41,7 +41,7 @@ this.identifierIndex = identifierIndex;
 /// </summary>
 public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg356, Vallavan.Syntax.Identifier id, FSharpList<Vallavan.Syntax.IdentifierEqualsString> idss, ImmutableArray<Vallavan.Syntax.Position> _arg355)
 {
-if (detailingOptions.Declarations)
+if (detailingOptions.Detail)
 {
 int thiz = Typex_CodeGraphWriter.WriteLabel(graphWriter, id, FSharpValueOption<string>.ValueNone, null);
 // Indexing must follow the write, because the tag being saved is the node index the writer just
@@ -93,12 +93,12 @@ public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.St
 {
 graphWriter.StartWriteNode(NodeLabel.ReportAddColumns);
 int rac = graphWriter.StopWriteNode();
-if (detailingOptions.Declarations)
+if (detailingOptions.Detail)
 {
 // With declarations on, the folded identifier must yield exactly one node. Its index becomes the
 // target of the DataItem edge.
 var idx = ResultCollection.exactlyOne(idacc.Result);
-int id = idx.Index;
+int id = idx.Id;
 graphWriter.StartWriteEdge(rac, EdgeLabel.DataItem, id);
 graphWriter.StopWriteEdge();
 }
@@ -127,10 +127,10 @@ this.detailingOptions = detailingOptions;
 public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg358, Vallavan.Syntax.Positioning psng, Folded<Vallavan.Syntax.Identifier, ImmutableList<SyntaxNode>> idacc, Folded<Vallavan.Syntax.ReportDataItems, ImmutableList<SyntaxNode>> rdiacc)
 {
 int tag = Typex_CodeGraphWriter.WritePositioning(graphWriter, psng);
-if (detailingOptions.Declarations)
+if (detailingOptions.Detail)
 {
 var idx = ResultCollection.exactlyOne(idacc.Result);
-int id = idx.Index;
+int id = idx.Id;
 graphWriter.StartWriteEdge(tag, EdgeLabel.Anchor, id);
 graphWriter.StopWriteEdge();
 }
@@ -160,10 +160,10 @@ public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.St
 {
 graphWriter.StartWriteNode(NodeLabel.ModifyDataItem);
 int mdi = graphWriter.StopWriteNode();
-if (detailingOptions.Declarations)
+if (detailingOptions.Detail)
 {
 var idx = ResultCollection.exactlyOne(idacc.Result);
-int id = idx.Index;
+int id = idx.Id;
 graphWriter.StartWriteEdge(mdi, EdgeLabel.DataItem, id);
 graphWriter.StopWriteEdge();
 }
@@ -332,7 +332,7 @@ var declarationIndex = parent.declarationIndex;
 var identifierIndex = parent.identifierIndex;
 // With declarations off, no key node is written, and the fields and properties folded below the
 // key are left unconnected.
-if (detailingOptions.Declarations)
+if (detailingOptions.Detail)
 {
 int thiz = Typex_CodeGraphWriter.WriteKey(graphWriter, id, enabled);
 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, thiz, IdentifierIndexing.Declaration);
@@ -415,12 +415,12 @@ int tag_ = tag;
 var key = IdentifierIndexing.Declaration;
 // The field is indexed as a declaration under the tag returned by WriteField.
 WorkspaceCodeGraphTranslations.IndexDeclaration(declIndex, idIndex, id, tag_, key);
-if (detailingOptions.Declarations)
+if (detailingOptions.Detail)
 {
 if (tdOpt.IsSome)
 {
 // The type edge also takes the source of the folded type definition, not only its node index.
-Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, tag, EdgeLabel.Type, tdacc.Source, tdOpt.Value.Index);
+Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, tag, EdgeLabel.Type, tdacc.Source, tdOpt.Value.Id);
 }
 }
 // Property edges are connected whatever the detailing options are.

@@ -25,11 +25,11 @@ public static partial class WorkspaceCodeGraphTranslations
         public override N Invoke(Steps steps, FSharpOption<Identifier> name, Folded<TypeDefinition, N> tdacc)
         {
             if (name == null) return tdacc.Result;
-            if (!detailingOptions.bjk) return ResultCollection.empty;
+            if (!detailingOptions.Detail) return ResultCollection.empty;
             var type = ResultCollection.tryOneOrNone(tdacc.Result);
             var node = Typex_CodeGraphWriter.WriteVariable(graphWriter, name.Value, VariableScope.Local);
             IndexDeclaration(declarationIndex, identifierIndex, name.Value, node, IdentifierIndexing.Declaration);
-            if (type.IsSome) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, node, EdgeLabel.Reference, tdacc.Source, type.Value.bnz);
+            if (type.IsSome) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, node, EdgeLabel.Reference, tdacc.Source, type.Value.Id);
             return N.Empty.Add(new SyntaxNode(node, SyntaxKind.Variable));
         }
     }
@@ -100,7 +100,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             var node = Typex_CodeGraphWriter.Named(graphWriter, NodeLabel.Procedure, id, type: new[] { "Global", "Local", "Internal", "Protected" }[scope.Tag]);
             IndexDeclaration(declarationIndex, identifierIndex, id, node, IdentifierIndexing.Declaration);
-            if (detailingOptions.bjk)
+            if (detailingOptions.Detail)
             {
                 WriteChildEdgesNoFlow(graphWriter, node, annosacc.Result, SyntaxKind.Annotation, EdgeLabel.Annotation);
                 WriteChildEdges(graphWriter, detailingOptions, node, paramsacc.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, FlowOptions.Skip);
@@ -124,7 +124,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             var node = Typex_CodeGraphWriter.Named(graphWriter, NodeLabel.Event, id);
             IndexDeclaration(declarationIndex, identifierIndex, id, node, IdentifierIndexing.Declaration);
-            if (detailingOptions.bjk)
+            if (detailingOptions.Detail)
             {
                 WriteChildEdgesNoFlow(graphWriter, node, annosacc.Result, SyntaxKind.Annotation, EdgeLabel.Annotation);
                 WriteChildEdges(graphWriter, detailingOptions, node, paramsacc.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, FlowOptions.Skip);

@@ -496,7 +496,7 @@ public static partial class WorkspaceCodeGraphTranslations
 					// with no edge from the object.
 					case var r when r.Kind == SyntaxKind.Variable:
 
-						if (factory.detailingOptions.IncludeProcedureLocalVariables)
+						if (factory.detailingOptions.Detail)
 						{
 							factory.graphWriter.StartWriteEdge(
 								from1: h,

@@ -74,36 +74,36 @@ namespace Vallavan.Graph
                 // returns the object node.
                 foreach (SyntaxNode member in xpbacc.Result)
                 {
-                    switch (member.boa)
+                    switch (member.Kind)
                     {
                         case SyntaxKind.Property:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Property, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Property, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         case SyntaxKind.Trigger:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Trigger, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Trigger, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         case SyntaxKind.Variable:
                             // Variable members are dropped silently unless detailed output is
                             // switched on, so a graph without detail has no Variable edges at all.
-                            if (detailingOptions.bjk)
+                            if (detailingOptions.Detail)
                             {
-                                graphWriter.StartWriteEdge(objectNode, EdgeLabel.Variable, member.bnz);
+                                graphWriter.StartWriteEdge(objectNode, EdgeLabel.Variable, member.Id);
                                 graphWriter.StopWriteEdge();
                             }
 
                             break;
                         case SyntaxKind.Procedure:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Procedure, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Procedure, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         case SyntaxKind.Schema:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Schema, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Schema, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         case SyntaxKind.RequestPage:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.RequestPage, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.RequestPage, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         // Any kind not listed here, including Event or EnumValue, stops the whole
@@ -173,18 +173,18 @@ namespace Vallavan.Graph
                 int objectNode = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, Source, currentObject);
                 foreach (SyntaxNode member in bacc.Result)
                 {
-                    switch (member.boa)
+                    switch (member.Kind)
                     {
                         case SyntaxKind.Property:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Property, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Property, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         case SyntaxKind.Procedure:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Procedure, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Procedure, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         case SyntaxKind.Event:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Event, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Event, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         // Only Property, Procedure and Event kinds are expected here; anything
@@ -242,8 +242,8 @@ namespace Vallavan.Graph
             public override Unit Invoke(int interfaceSymbol)
             {
                 // The enum node is the source and the interface symbol is the target, together
-                // with the context value boc.
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, enumId, EdgeLabel.Implements, interfaceSymbol, context.boc);
+                // with the context value SymbolNodes.
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, enumId, EdgeLabel.Implements, interfaceSymbol, context.SymbolNodes);
                 // Returns null, which stands for F# unit.
                 return null;
             }
@@ -340,18 +340,18 @@ namespace Vallavan.Graph
                 WorkspaceCodeGraphTranslations.ForEachInterface(parent.currentObject, parent.context, new WorkspaceCodeGraphTranslations.ImplementsEdgeWriter2(parent.graphWriter, parent.context, objectNode));
                 foreach (SyntaxNode member in bacc.Result)
                 {
-                    switch (member.boa)
+                    switch (member.Kind)
                     {
                         case SyntaxKind.Property:
-                            parent.graphWriter.StartWriteEdge(objectNode, EdgeLabel.Property, member.bnz);
+                            parent.graphWriter.StartWriteEdge(objectNode, EdgeLabel.Property, member.Id);
                             parent.graphWriter.StopWriteEdge();
                             break;
                         case SyntaxKind.EnumValue:
                             // Enum value edges, like variable edges, appear only with detailed
                             // output switched on.
-                            if (parent.detailingOptions.bjk)
+                            if (parent.detailingOptions.Detail)
                             {
-                                parent.graphWriter.StartWriteEdge(objectNode, EdgeLabel.EnumValue, member.bnz);
+                                parent.graphWriter.StartWriteEdge(objectNode, EdgeLabel.EnumValue, member.Id);
                                 parent.graphWriter.StopWriteEdge();
                             }
 
@@ -400,8 +400,8 @@ namespace Vallavan.Graph
             public override Unit Invoke(int baseSymbol)
             {
                 // The extension node is the source and the base symbol is the target, with the
-                // context value boc.
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, enumExtensionId, EdgeLabel.Extends, baseSymbol, context.boc);
+                // context value SymbolNodes.
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, enumExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
                 return null;
             }
 

@@ -115,28 +115,28 @@ public static partial class WorkspaceCodeGraphTranslations
                 declaration,
                 IdentifierIndexing.Declaration);
 
-            if (context.detailingOptions.EdgeProperty)
+            if (context.detailingOptions.Detail)
             {
                 // Throws unless the folded expression produced exactly one node; a property value
                 // always translates to a single expression node here, so the Value and Flow edges
                 // below share that one target.
                 var expression = ResultCollection.exactlyOne(eacc.Result);
-                context.graphWriter.StartWriteEdge(declaration, EdgeLabel.Value, expression.nodeIdentifier);
+                context.graphWriter.StartWriteEdge(declaration, EdgeLabel.Value, expression.Id);
                 context.graphWriter.StopWriteEdge();
 
                 // The Flow edge repeats the Value edge's endpoints with a different label; it is
-                // written only when both EdgeProperty and StepFlows are on.
-                if (context.detailingOptions.StepFlows)
+                // written only when both Detail and Flow are on.
+                if (context.detailingOptions.Flow)
                 {
-                    context.graphWriter.StartWriteEdge(declaration, EdgeLabel.Flow, expression.nodeIdentifier);
+                    context.graphWriter.StartWriteEdge(declaration, EdgeLabel.Flow, expression.Id);
                     context.graphWriter.StopWriteEdge();
                 }
 
                 // Records the value's node under the property identifier, so later flow analysis
                 // can follow from the property to what it is set to. This runs only when
-                // EdgeProperty is set, so without it the flow index has no entry for this
+                // Detail is set, so without it the flow index has no entry for this
                 // property.
-                AddFlowExpression(context.flowExpressionIndex, id, expression.nodeIdentifier);
+                AddFlowExpression(context.flowExpressionIndex, id, expression.Id);
             }
 
             // One Property node is returned whether or not edges were written, so callers always
@@ -179,7 +179,7 @@ public static partial class WorkspaceCodeGraphTranslations
             Folded<FSharpList<TableRelation>, ImmutableList<SyntaxNode>> trsacc,
             ImmutableArray<Position> positions)
         {
-            // The declaration is reserved even when EdgeProperty is off, unlike the other
+            // The declaration is reserved even when Detail is off, unlike the other
             // builders, so this builder always returns one Property node.
             var declaration = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
@@ -195,7 +195,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 tableRelationIndex[field.Item.Position.StartIndex] = trsacc.Source;
             }
 
-            if (detailingOptions.EdgeProperty)
+            if (detailingOptions.Detail)
             {
                 WriteChildEdges(graphWriter, detailingOptions, declaration, trsacc.Result, SyntaxKind.TableRelation, EdgeLabel.TableRelation, FlowOptions.Skip);
             }
@@ -233,13 +233,13 @@ public static partial class WorkspaceCodeGraphTranslations
             Folded<ViewExpression, ImmutableList<SyntaxNode>> veacc,
             ImmutableArray<Position> positions)
         {
-            // With EdgeProperty off, no declaration is reserved and an empty list is returned, so
+            // With Detail off, no declaration is reserved and an empty list is returned, so
             // the property leaves no node in the graph.
-            if (detailingOptions.EdgeProperty)
+            if (detailingOptions.Detail)
             {
                 var declaration = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
                 // A view expression must fold to exactly one node; exactlyOne throws otherwise.
-                var expressionNode = ResultCollection.exactlyOne(veacc.Result).nodeIdentifier;
+                var expressionNode = ResultCollection.exactlyOne(veacc.Result).Id;
 
                 graphWriter.StartWriteEdge(declaration, EdgeLabel.Value, expressionNode);
                 graphWriter.StopWriteEdge();
@@ -280,7 +280,7 @@ public static partial class WorkspaceCodeGraphTranslations
             Folded<FSharpList<OrderByExpression>, ImmutableList<SyntaxNode>> obesacc,
             ImmutableArray<Position> positions)
         {
-            if (detailingOptions.EdgeProperty)
+            if (detailingOptions.Detail)
             {
                 var declaration = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
@@ -324,7 +324,7 @@ public static partial class WorkspaceCodeGraphTranslations
             Folded<FSharpList<Condition>, ImmutableList<SyntaxNode>> leacc,
             ImmutableArray<Position> positions)
         {
-            if (detailingOptions.EdgeProperty)
+            if (detailingOptions.Detail)
             {
                 var declaration = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
@@ -366,11 +366,11 @@ public static partial class WorkspaceCodeGraphTranslations
             Folded<CalcFormula, ImmutableList<SyntaxNode>> cfacc,
             ImmutableArray<Position> positions)
         {
-            if (detailingOptions.EdgeProperty)
+            if (detailingOptions.Detail)
             {
                 var declaration = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
                 // A calc formula must fold to exactly one node; exactlyOne throws otherwise.
-                var expressionNode = ResultCollection.exactlyOne(cfacc.Result).nodeIdentifier;
+                var expressionNode = ResultCollection.exactlyOne(cfacc.Result).Id;
 
                 graphWriter.StartWriteEdge(declaration, EdgeLabel.Value, expressionNode);
                 graphWriter.StopWriteEdge();
@@ -384,7 +384,7 @@ public static partial class WorkspaceCodeGraphTranslations
     }
 
     /// <summary>
-    /// Connects a property to each field it lists. When EdgeProperty is off it returns an empty
+    /// Connects a property to each field it lists. When Detail is off it returns an empty
     /// list and reserves no declaration.
     /// </summary>
     [Serializable]
@@ -412,7 +412,7 @@ public static partial class WorkspaceCodeGraphTranslations
             Folded<FSharpList<Identifier>, ImmutableList<SyntaxNode>> fieldsacc,
             ImmutableArray<Position> positions)
         {
-            if (detailingOptions.EdgeProperty)
+            if (detailingOptions.Detail)
             {
                 var prop = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, pid);
 
@@ -429,7 +429,7 @@ public static partial class WorkspaceCodeGraphTranslations
     }
 
     /// <summary>
-    /// Connects a property to a single identifier operand. When EdgeProperty is off it returns an
+    /// Connects a property to a single identifier operand. When Detail is off it returns an
     /// empty list and reserves no declaration.
     /// </summary>
     [Serializable]
@@ -457,12 +457,12 @@ public static partial class WorkspaceCodeGraphTranslations
             Folded<Identifier, ImmutableList<SyntaxNode>> idacc,
             ImmutableArray<Position> positions)
         {
-            if (detailingOptions.EdgeProperty)
+            if (detailingOptions.Detail)
             {
                 var paramop = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
                 // The identifier operand must fold to exactly one node; exactlyOne throws
                 // otherwise.
-                var expressionNode = ResultCollection.exactlyOne(idacc.Result).nodeIdentifier;
+                var expressionNode = ResultCollection.exactlyOne(idacc.Result).Id;
 
                 // This links the identifier with a Control edge rather than Value, so
                 // identifier-valued properties show as control dependencies.

@@ -70,18 +70,18 @@ namespace Vallavan.Graph
             int c = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.AssertError,
               a.StartIndex);
             // The Statement edge is written whenever a child node exists. A Flow edge to the same
-            // child follows only when detailingOptions.bji is set.
+            // child follows only when detailingOptions.Flow is set.
             if (b.IsSome)
             {
               SyntaxNode e = b.Value;
-              int d = e.bnz;
+              int d = e.Id;
               // Each StartWriteEdge is closed by StopWriteEdge before the next edge is started.
               // Every edge writer in this file keeps that pairing.
               graphWriter.StartWriteEdge(c, EdgeLabel.Statement, d);
               graphWriter.StopWriteEdge();
               SyntaxNode f = b.Value;
-              d = f.bnz;
-              if (detailingOptions.bji)
+              d = f.Id;
+              if (detailingOptions.Flow)
               {
                 graphWriter.StartWriteEdge(c, EdgeLabel.Flow, d);
                 graphWriter.StopWriteEdge();
@@ -158,7 +158,7 @@ namespace Vallavan.Graph
         }
         /// <summary>
         /// Translates an identifier reference into an Expression node, but only when
-        /// detailingOptions.bjk is set.
+        /// detailingOptions.Detail is set.
         /// </summary>
         [Serializable]
         internal sealed class IdentifierReferenceTranslation : OptimizedClosures.FSharpFunc<
@@ -179,9 +179,9 @@ namespace Vallavan.Graph
           public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg213,
             Vallavan.Syntax.Identifier id)
           {
-            // With bjk unset, an identifier reference writes nothing and returns an empty list, so
+            // With Detail unset, an identifier reference writes nothing and returns an empty list, so
             // it adds no nodes to any list it is concatenated into.
-            if (detailingOptions.bjk)
+            if (detailingOptions.Detail)
             {
               // The node id from WriteIdentifierNode is passed to IndexIdentifierUse together with identifierIndex before the
               // node is returned.
@@ -291,7 +291,7 @@ namespace Vallavan.Graph
             Vallavan.Folder.Folded<Vallavan.Syntax.Expression,ImmutableList<SyntaxNode>> eacc,
             ImmutableArray<Vallavan.Syntax.Position> _arg220)
           {
-            // Unlike an identifier reference, an invocation node is written regardless of bjk. The
+            // Unlike an identifier reference, an invocation node is written regardless of Detail. The
             // position array is never read.
             int a = Typex_CodeGraphWriter.WriteInvocationNode(graphWriter, id);
             WorkspaceCodeGraphTranslations.IndexIdentifierUse(identifierIndex, id, a);
@@ -428,18 +428,18 @@ namespace Vallavan.Graph
           {
             Vallavan.Syntax.Position a = p[0];
             // The operand result passes through ResultCollection.exactlyOne, so a single operand
-            // node is expected. That node is the target of the Expression edge and, with bji set,
+            // node is expected. That node is the target of the Expression edge and, with Flow set,
             // of the Flow edge too.
             SyntaxNode b = ResultCollection.exactlyOne(eacc.Result);
-            // The node label is derived from the operator through Typex_AlSyntax.dhf. No label is
+            // The node label is derived from the operator through Typex_AlSyntax.UnaryOperatorLabel. No label is
             // chosen here.
-            NodeLabel c = Typex_AlSyntax.dhf(op);
+            NodeLabel c = Typex_AlSyntax.UnaryOperatorLabel(op);
             int d = Typex_CodeGraphWriter.CreateNode(graphWriter, c, a.StartIndex);
-            int e = b.bnz;
+            int e = b.Id;
             graphWriter.StartWriteEdge(d, EdgeLabel.Expression, e);
             graphWriter.StopWriteEdge();
-            e = b.bnz;
-            if (detailingOptions.bji)
+            e = b.Id;
+            if (detailingOptions.Flow)
             {
               graphWriter.StartWriteEdge(d, EdgeLabel.Flow, e);
               graphWriter.StopWriteEdge();
@@ -479,25 +479,25 @@ namespace Vallavan.Graph
             // Both operands are narrowed to single nodes before the operator node is written.
             SyntaxNode b = ResultCollection.exactlyOne(e1acc.Result);
             SyntaxNode c = ResultCollection.exactlyOne(e2acc.Result);
-            NodeLabel d = Typex_AlSyntax.dhg(op);
+            NodeLabel d = Typex_AlSyntax.BinaryOperatorLabel(op);
             int e = Typex_CodeGraphWriter.CreateNode(graphWriter, d, a.StartIndex);
-            int f = b.bnz;
+            int f = b.Id;
             // Left is written before Right, so the writer receives operand edges in source order.
             // Each is followed by its optional Flow edge, giving 2 edges per operation, or 4 with
-            // bji set.
+            // Flow set.
             graphWriter.StartWriteEdge(e, EdgeLabel.Left, f);
             graphWriter.StopWriteEdge();
-            f = b.bnz;
-            if (detailingOptions.bji)
+            f = b.Id;
+            if (detailingOptions.Flow)
             {
               graphWriter.StartWriteEdge(e, EdgeLabel.Flow, f);
               graphWriter.StopWriteEdge();
             }
-            f = c.bnz;
+            f = c.Id;
             graphWriter.StartWriteEdge(e, EdgeLabel.Right, f);
             graphWriter.StopWriteEdge();
-            f = c.bnz;
-            if (detailingOptions.bji)
+            f = c.Id;
+            if (detailingOptions.Flow)
             {
               graphWriter.StartWriteEdge(e, EdgeLabel.Flow, f);
               graphWriter.StopWriteEdge();
@@ -540,31 +540,31 @@ namespace Vallavan.Graph
             SyntaxNode d = ResultCollection.exactlyOne(ifFalseAcc.Result);
             int e = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.Conditional,
               a.StartIndex);
-            int f = b.bnz;
+            int f = b.Id;
             // Edges go out in Condition, Then, Else order, each optionally followed by a Flow edge
-            // to the same child. One conditional therefore yields 3 edges, or 6 with bji set.
+            // to the same child. One conditional therefore yields 3 edges, or 6 with Flow set.
             graphWriter.StartWriteEdge(e, EdgeLabel.Condition, f);
             graphWriter.StopWriteEdge();
-            f = b.bnz;
-            if (detailingOptions.bji)
+            f = b.Id;
+            if (detailingOptions.Flow)
             {
               graphWriter.StartWriteEdge(e, EdgeLabel.Flow, f);
               graphWriter.StopWriteEdge();
             }
-            f = c.bnz;
+            f = c.Id;
             graphWriter.StartWriteEdge(e, EdgeLabel.Then, f);
             graphWriter.StopWriteEdge();
-            f = c.bnz;
-            if (detailingOptions.bji)
+            f = c.Id;
+            if (detailingOptions.Flow)
             {
               graphWriter.StartWriteEdge(e, EdgeLabel.Flow, f);
               graphWriter.StopWriteEdge();
             }
-            f = d.bnz;
+            f = d.Id;
             graphWriter.StartWriteEdge(e, EdgeLabel.Else, f);
             graphWriter.StopWriteEdge();
-            f = d.bnz;
-            if (detailingOptions.bji)
+            f = d.Id;
+            if (detailingOptions.Flow)
             {
               graphWriter.StartWriteEdge(e, EdgeLabel.Flow, f);
               graphWriter.StopWriteEdge();
@@ -605,11 +605,11 @@ namespace Vallavan.Graph
               ResultCollection.exactlyOne(e1acc.Result);
             int c = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.ArrayLookup,
               a.StartIndex);
-            int d = b.bnz;
+            int d = b.Id;
             graphWriter.StartWriteEdge(c, EdgeLabel.Array, d);
             graphWriter.StopWriteEdge();
-            d = b.bnz;
-            if (detailingOptions.bji)
+            d = b.Id;
+            if (detailingOptions.Flow)
             {
               graphWriter.StartWriteEdge(c, EdgeLabel.Flow, d);
               graphWriter.StopWriteEdge();

@@ -26,7 +26,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             w.StartWriteEdge(src, label, n.Id);
             w.StopWriteEdge();
-            if (flow.IsWrite && o.ExpressionEvaluationOrder)
+            if (flow.IsWrite && o.Flow)
             {
                 w.StartWriteEdge(src, EdgeLabel.Flow, n.Id);
                 w.StopWriteEdge();
@@ -80,7 +80,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
     /// <summary>The graph node of the object being translated: its symbol's node, or a new one.</summary>
     internal static int ObjectNode(ICodeGraphWriter w, BuildContext context, AlObject alObject, int currentObject) =>
-        context.boc.TryGetValue(currentObject, out var node) ? node
+        context.SymbolNodes.TryGetValue(currentObject, out var node) ? node
             : Typex_CodeGraphWriter.Node(w, NodeLabel.Object, alObject.Name, alObject.Id?.Value.ToString(), Extensions.AlObjectType(alObject).ToString());
 
     private static void ForEach(IReadOnlyDictionary<int, ImmutableArray<int>> symbols, int currentObject, FSharpFunc<int, Unit> k)
@@ -99,7 +99,7 @@ public static partial class WorkspaceCodeGraphTranslations
     internal static void WriteBlockBody(ICodeGraphWriter w, GraphDetailingOptions o, Folded<Statement, N> statements, int node)
     {
         WriteChildEdgesNoFlow(w, node, statements.Result, SyntaxKind.Statement, EdgeLabel.Statement);
-        if (o.ExpressionEvaluationOrder) WriteChildEdgesNoFlow(w, node, statements.Result.Take(1).ToImmutableList(), SyntaxKind.Statement, EdgeLabel.Flow);
+        if (o.Flow) WriteChildEdgesNoFlow(w, node, statements.Result.Take(1).ToImmutableList(), SyntaxKind.Statement, EdgeLabel.Flow);
     }
 
     internal static void WriteOptionalStatement(ICodeGraphWriter w, GraphDetailingOptions o, Folded<Statement, N> statement, int node) => WriteBlockBody(w, o, statement, node);
@@ -107,7 +107,7 @@ public static partial class WorkspaceCodeGraphTranslations
     /// <summary>Control flows on from a statement to the next one, unless it leaves the block.</summary>
     internal static void WriteStatementFlowDetails(ICodeGraphWriter w, GraphDetailingOptions o, Statement previous, int from, int to)
     {
-        if (!o.ExpressionEvaluationOrder || previous is Statement.Exit or Statement.ExitWith or Statement.Break) return;
+        if (!o.Flow || previous is Statement.Exit or Statement.ExitWith or Statement.Break) return;
         w.StartWriteEdge(from, EdgeLabel.Flow, to);
         w.StopWriteEdge();
     }
@@ -145,7 +145,7 @@ public static partial class WorkspaceCodeGraphTranslations
         var node = Typex_CodeGraphWriter.Node(w, NodeLabel.Type, name,
             reference == null ? null : Typex_Reference.TryName(reference.Reference) is { IsSome: true } n ? n.Value : null);
         if (reference != null)
-            ResolveObjectReference(currentObject, context, reference, FuncConvert.FromAction<int>(s => Typex_CodeGraphWriter.WriteSymbolEdge(w, node, EdgeLabel.Reference, s, context.boc)));
+            ResolveObjectReference(currentObject, context, reference, FuncConvert.FromAction<int>(s => Typex_CodeGraphWriter.WriteSymbolEdge(w, node, EdgeLabel.Reference, s, context.SymbolNodes)));
         return N.Empty.Add(new SyntaxNode(node, SyntaxKind.Type));
     }
 }

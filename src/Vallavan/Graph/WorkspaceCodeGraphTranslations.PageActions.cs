@@ -328,7 +328,7 @@ namespace Vallavan.Graph {
         WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, currentEdgeSourceNode, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
         // Only when intermediate edges are requested is a Reference edge written from this action
         // to its referenced identifier; otherwise the reference adds nothing to the graph.
-        if (detailingOptions.shouldRecordIntermediateEdges) {
+        if (detailingOptions.Detail) {
           // The referenced identifier must fold to exactly one node, since only a single Reference
           // edge target is taken from it.
           var it = ResultCollection.exactlyOne(ridacc.Result);

@@ -31,9 +31,9 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> ctx, Vallavan.Syntax.CalcMethod cm, bool neg, Folded<Vallavan.Syntax.QualifiedName, ImmutableList<SyntaxNode>> destinationacc, Folded<FSharpList<Vallavan.Syntax.Condition>, ImmutableList<SyntaxNode>> conditionsacc)
             {
-                // When bjk is false nothing is written and an empty result is returned. Callers
+                // When Detail is false nothing is written and an empty result is returned. Callers
                 // then see no node for the calc formula.
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
                     // The calc formula node is written first, so its id exists as the source of
                     // the table, field and filter edges that follow.
@@ -51,7 +51,7 @@ namespace Vallavan.Graph
                         // Field edge goes to 12.
                         FSharpValueOption<SyntaxNode> lastFieldNode = ResultCollection.tryLastOrNone(destinationacc.Result);
                         FSharpValueOption<int> fieldNodeId = lastFieldNode.Tag == 1
-                            ? FSharpValueOption<int>.NewValueSome(lastFieldNode.Item.bnz)
+                            ? FSharpValueOption<int>.NewValueSome(lastFieldNode.Item.Id)
                             : FSharpValueOption<int>.ValueNone;
                         // A destination that names a field but produced no nodes breaks the
                         // translation contract. It throws rather than writing a calc formula node
@@ -124,7 +124,7 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> ctx, Vallavan.Syntax.SortDirection sd, Folded<FSharpList<Vallavan.Syntax.Identifier>, ImmutableList<SyntaxNode>> fieldsacc)
             {
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
                     int orderById = Typex_CodeGraphWriter.WriteSortOrder(graphWriter, sd);
                     WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, orderById, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
@@ -162,7 +162,7 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> ctx, Folded<FSharpList<Vallavan.Syntax.Identifier>, ImmutableList<SyntaxNode>> fieldsacc, FSharpOption<Vallavan.Syntax.SortDirection> sd, Folded<FSharpList<Vallavan.Syntax.Condition>, ImmutableList<SyntaxNode>> conditionsacc)
             {
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
                     // The sort direction is optional here and is passed on as is, so a view
                     // without one still gets a node.
@@ -330,15 +330,15 @@ namespace Vallavan.Graph
             {
                 int controlId = Typex_CodeGraphWriter.WriteFieldControl(graphWriter, id);
                 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
-                // Only the expression edge depends on bjk. The control node, its declaration and
+                // Only the expression edge depends on Detail. The control node, its declaration and
                 // its property edges are written either way, so page controls are always in the
                 // graph.
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
                     // Relies on the expression translating to exactly one node. That node's id is
                     // the target of the Expression edge and the flow entry.
                     SyntaxNode expressionNode = ResultCollection.exactlyOne(eacc.Result);
-                    int expressionId = expressionNode.bnz;
+                    int expressionId = expressionNode.Id;
                     graphWriter.StartWriteEdge(controlId, EdgeLabel.Expression, expressionId);
                     graphWriter.StopWriteEdge();
                     // The flow entry is keyed by the control's own identifier, not by the property
@@ -430,9 +430,9 @@ namespace Vallavan.Graph
 
             public override Unit Invoke(int posym)
             {
-                // Writes an Object edge from the control to the resolved symbol, with context.boc
+                // Writes an Object edge from the control to the resolved symbol, with context.SymbolNodes
                 // passed along.
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, controlId, EdgeLabel.Object, posym, context.boc);
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, controlId, EdgeLabel.Object, posym, context.SymbolNodes);
                 // Unit is represented by null in .NET, so null is the return value of this F#
                 // function.
                 return null;
@@ -500,7 +500,7 @@ namespace Vallavan.Graph
             {
                 // Same edge as ObjectEdgeWriter writes, with Object label from the control to the
                 // symbol.
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, controlId, EdgeLabel.Object, cosym, context.boc);
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, controlId, EdgeLabel.Object, cosym, context.SymbolNodes);
                 // Unit is represented by null in .NET.
                 return null;
             }

@@ -81,7 +81,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 // The layout fold must yield exactly one node, which PageExtensionLayoutWriter
                 // supplies as its single self node.
                 SyntaxNode pel = ResultCollection.exactlyOne(pelacc_.Result);
-                int pelDbx = pel.Dbx;
+                int pelDbx = pel.Id;
                 writer.StartWriteEdge(requestPageDbx, EdgeLabel.Layout, pelDbx);
                 writer.StopWriteEdge();
             }
@@ -92,7 +92,7 @@ public static partial class WorkspaceCodeGraphTranslations
             {
                 Folded<PageExtensionActions, ImmutableList<SyntaxNode>> peaacc_ = peaacc.Value;
                 SyntaxNode pea = ResultCollection.exactlyOne(peaacc_.Result);
-                int peaDbx = pea.Dbx;
+                int peaDbx = pea.Id;
                 writer.StartWriteEdge(requestPageDbx, EdgeLabel.Actions, peaDbx);
                 writer.StopWriteEdge();
             }
@@ -105,12 +105,12 @@ public static partial class WorkspaceCodeGraphTranslations
                 switch (c.Kind)
                 {
                     case SyntaxKind.VariableDeclaration:
-                        int variableDeclarationsDbx = c.Dbx;
+                        int variableDeclarationsDbx = c.Id;
                         writer.StartWriteEdge(requestPageDbx, EdgeLabel.Variable, variableDeclarationsDbx);
                         writer.StopWriteEdge();
                         break;
                     case SyntaxKind.ProcedureDeclaration:
-                        int procedureDeclarationDbx = c.Dbx;
+                        int procedureDeclarationDbx = c.Id;
                         writer.StartWriteEdge(requestPageDbx, EdgeLabel.Procedure, procedureDeclarationDbx);
                         writer.StopWriteEdge();
                         break;
@@ -166,12 +166,12 @@ public static partial class WorkspaceCodeGraphTranslations
             // anchor and control edges.
             int pcDbx = Typex_CodeGraphWriter.WriteControlChange(graphWriter, positioning, aidacc.Source);
 
-            // Anchor edges are written only when controlAnchors is set. The anchor fold must then
+            // Anchor edges are written only when Detail is set. The anchor fold must then
             // hold exactly one node.
-            if (detailingOptions.controlAnchors)
+            if (detailingOptions.Detail)
             {
                 SyntaxNode aid = ResultCollection.exactlyOne(aidacc.Result);
-                int aidDbx = aid.Dbx;
+                int aidDbx = aid.Id;
                 graphWriter.StartWriteEdge(pcDbx, EdgeLabel.Anchor, aidDbx);
                 graphWriter.StopWriteEdge();
             }
@@ -212,10 +212,10 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             int pcDbx = Typex_CodeGraphWriter.WriteControlPropertyChange(graphWriter, aidacc.Source);
 
-            if (detailingOptions.controlAnchors)
+            if (detailingOptions.Detail)
             {
                 SyntaxNode aid = ResultCollection.exactlyOne(aidacc.Result);
-                int aidDbx = aid.Dbx;
+                int aidDbx = aid.Id;
 
                 // Here the link to the changed control is labelled Control rather than Anchor.
                 graphWriter.StartWriteEdge(pcDbx, EdgeLabel.Control, aidDbx);
@@ -249,10 +249,10 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             int pcDbx = Typex_CodeGraphWriter.WriteControlExpressionChange(graphWriter, psng, aidacc.Source);
 
-            if (detailingOptions.controlAnchors)
+            if (detailingOptions.Detail)
             {
                 SyntaxNode aid = ResultCollection.exactlyOne(aidacc.Result);
-                int aidDbx = aid.Dbx;
+                int aidDbx = aid.Id;
                 graphWriter.StartWriteEdge(pcDbx, EdgeLabel.Anchor, aidDbx);
                 graphWriter.StopWriteEdge();
             }
@@ -383,12 +383,12 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             int paDbx = Typex_CodeGraphWriter.WriteActionChange(graphWriter, psng, aidacc.Source);
 
-            // As with controls, the anchor edge depends on controlAnchors, and the anchor fold
+            // As with controls, the anchor edge depends on Detail, and the anchor fold
             // must then hold exactly one node.
-            if (detailingOptions.controlAnchors)
+            if (detailingOptions.Detail)
             {
                 SyntaxNode aid = ResultCollection.exactlyOne(aidacc.Result);
-                int aidDbx = aid.Dbx;
+                int aidDbx = aid.Id;
                 graphWriter.StartWriteEdge(paDbx, EdgeLabel.Anchor, aidDbx);
                 graphWriter.StopWriteEdge();
             }
@@ -426,10 +426,10 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             int paDbx = Typex_CodeGraphWriter.WriteActionPropertyChange(graphWriter, aidacc.Source);
 
-            if (detailingOptions.controlAnchors)
+            if (detailingOptions.Detail)
             {
                 SyntaxNode aid = ResultCollection.exactlyOne(aidacc.Result);
-                int aidDbx = aid.Dbx;
+                int aidDbx = aid.Id;
                 graphWriter.StartWriteEdge(paDbx, EdgeLabel.Control, aidDbx);
                 graphWriter.StopWriteEdge();
             }
@@ -460,10 +460,10 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             int paDbx = Typex_CodeGraphWriter.WriteActionExpressionChange(graphWriter, psng, aidacc.Source);
 
-            if (detailingOptions.controlAnchors)
+            if (detailingOptions.Detail)
             {
                 SyntaxNode aid = ResultCollection.exactlyOne(aidacc.Result);
-                int aidDbx = aid.Dbx;
+                int aidDbx = aid.Id;
                 graphWriter.StartWriteEdge(paDbx, EdgeLabel.Anchor, aidDbx);
                 graphWriter.StopWriteEdge();
             }

@@ -61,7 +61,7 @@ namespace Vallavan.Graph {
             /// the writer matters.
             /// </summary>
             public override Microsoft.FSharp.Core.Unit Invoke(int baseSymbol) {
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, pageExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolCodeGraphIds);
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, pageExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
                 return null;
             }
         }
@@ -159,7 +159,7 @@ namespace Vallavan.Graph {
                         // detailing options include variables. Otherwise they are skipped without
                         // an error.
                         case SyntaxKind.Variable:
-                            if (owner.detailingOptions.IncludeVariables) {
+                            if (owner.detailingOptions.Detail) {
                                 owner.graphWriter.StartWriteEdge(objectNodeId, EdgeLabel.Variable, node.Id);
                                 owner.graphWriter.StopWriteEdge();
                             }
@@ -287,7 +287,7 @@ namespace Vallavan.Graph {
             /// </summary>
             public override Microsoft.FSharp.Core.Unit Invoke(int baseSymbol) {
                 // The target symbol is mapped to its graph id through the build context.
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, pageCustomizationId, EdgeLabel.Customizes, baseSymbol, context.SymbolCodeGraphIds);
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, pageCustomizationId, EdgeLabel.Customizes, baseSymbol, context.SymbolNodes);
                 return null;
             }
         }

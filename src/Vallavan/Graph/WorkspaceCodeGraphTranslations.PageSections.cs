@@ -118,7 +118,7 @@ namespace Vallavan.Graph
         {
           layoutAcc = laccOpt.Value;
           layoutNode = ResultCollection.exactlyOne(layoutAcc.Result);
-          layoutId = layoutNode.bnz;
+          layoutId = layoutNode.Id;
           graphWriter.StartWriteEdge(nodeId, EdgeLabel.Layout, layoutId);
           graphWriter.StopWriteEdge();
         }
@@ -406,7 +406,7 @@ namespace Vallavan.Graph
         {
           layoutAcc = layoutOpt.Value;
           layoutNode = ResultCollection.exactlyOne(layoutAcc.Result);
-          targetId = layoutNode.bnz;
+          targetId = layoutNode.Id;
           factory.graphWriter.StartWriteEdge(nodeId, EdgeLabel.Layout, targetId);
           factory.graphWriter.StopWriteEdge();
         }
@@ -416,7 +416,7 @@ namespace Vallavan.Graph
         {
           actionsAcc = actionsOpt.Value;
           actionsNode = ResultCollection.exactlyOne(actionsAcc.Result);
-          targetId = actionsNode.bnz;
+          targetId = actionsNode.Id;
           factory.graphWriter.StartWriteEdge(nodeId, EdgeLabel.Actions, targetId);
           factory.graphWriter.StopWriteEdge();
         }
@@ -427,16 +427,16 @@ namespace Vallavan.Graph
           while (enumerator.MoveNext())
           {
             child = enumerator.Current;
-            kind = child.boa;
+            kind = child.Kind;
             switch (kind)
             {
               case SyntaxKind.Variable:
-                targetId = child.bnz;
+                targetId = child.Id;
                 factory.graphWriter.StartWriteEdge(nodeId, EdgeLabel.Variable, targetId);
                 factory.graphWriter.StopWriteEdge();
                 continue;
               case SyntaxKind.Procedure:
-                targetId = child.bnz;
+                targetId = child.Id;
                 factory.graphWriter.StartWriteEdge(nodeId, EdgeLabel.Procedure, targetId);
                 factory.graphWriter.StopWriteEdge();
                 continue;

@@ -52,7 +52,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.Property:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Property, to_);
                   graphWriter.StopWriteEdge();
                   break;
@@ -60,7 +60,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.ProcedureDeclaration:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Procedure, to_);
                   graphWriter.StopWriteEdge();
                   break;
@@ -260,7 +260,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.Property:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Property, to_);
                   graphWriter.StopWriteEdge();
                   break;
@@ -268,20 +268,20 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.Trigger:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Trigger, to_);
                   graphWriter.StopWriteEdge();
                   break;
                 }
               // Variable results are always accepted here, but an edge is written only when
-              // IncludeTableVariables is set. Otherwise they are dropped without error, unlike
+              // Detail is set. Otherwise they are dropped without error, unlike
               // unknown kinds.
               case SyntaxKind.VariableDeclarations:
                 {
-                  if (detailingOptions.IncludeTableVariables)
+                  if (detailingOptions.Detail)
                   {
                     int to_ =
-                      current.NodeNumber;
+                      current.Id;
                     graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Variable, to_);
                     graphWriter.StopWriteEdge();
                   }
@@ -290,7 +290,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.ProcedureDeclaration:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Procedure, to_);
                   graphWriter.StopWriteEdge();
                   break;
@@ -298,7 +298,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.PageLayout:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Layout, to_);
                   graphWriter.StopWriteEdge();
                   break;
@@ -306,7 +306,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.PageActions:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Actions, to_);
                   graphWriter.StopWriteEdge();
                   break;
@@ -314,7 +314,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.PageViews:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Views, to_);
                   graphWriter.StopWriteEdge();
                   break;
@@ -322,7 +322,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.AnalysisViews:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.AnalysisViews, to_);
                   graphWriter.StopWriteEdge();
                   break;

@@ -41,7 +41,7 @@ namespace Vallavan.Graph
                 WorkspaceCodeGraphTranslations.PropertyInvokeState state = InvokeState;
                 // With assignment detailing off nothing is written and an empty result is
                 // returned, so the label leaves no trace in the graph.
-                if (state.detailingOptions.SearchPositionForPropertyAssignments)
+                if (state.detailingOptions.Detail)
                 {
                     var nodeId = Typex_CodeGraphWriter.NewPropertyAssignmentNode(state.graphWriter, id, value, attributes);
 
@@ -71,7 +71,7 @@ namespace Vallavan.Graph
             }
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg124, Property _arg123, Identifier id, Folded<FSharpList<FSharpOption<Identifier>>, ImmutableList<SyntaxNode>> valuesacc, ImmutableArray<Position> _arg122)
             {
-                if (detailingOptions.SearchPositionForPropertyAssignments)
+                if (detailingOptions.Detail)
                 {
                     var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
@@ -106,7 +106,7 @@ namespace Vallavan.Graph
             }
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg127, Property _arg126, Identifier id, FSharpList<IdentifierEqualsString> iess, ImmutableArray<Position> _arg125)
             {
-                if (detailingOptions.SearchPositionForPropertyAssignments)
+                if (detailingOptions.Detail)
                 {
                     var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
@@ -149,7 +149,7 @@ namespace Vallavan.Graph
             }
             public override Unit Invoke(int left)
             {
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, interfaceImplId, EdgeLabel.Interface, left, context.ObjectSymbolIndex);
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, interfaceImplId, EdgeLabel.Interface, left, context.SymbolNodes);
 
                 return null;
             }
@@ -172,7 +172,7 @@ namespace Vallavan.Graph
             }
             public override Unit Invoke(int right)
             {
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, interfaceImplId, EdgeLabel.Implementation, right, context.ObjectSymbolIndex);
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, interfaceImplId, EdgeLabel.Implementation, right, context.SymbolNodes);
 
                 return null;
             }
@@ -193,7 +193,7 @@ namespace Vallavan.Graph
             }
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg130, Property _arg129, Identifier id, FSharpList<QualifiedNameEqualsQualifiedName> impls, ImmutableArray<Position> _arg128)
             {
-                if (detailingOptions.SearchPositionForPropertyAssignments)
+                if (detailingOptions.Detail)
                 {
                     var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
@@ -244,7 +244,7 @@ namespace Vallavan.Graph
             }
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg133, Property _arg132, Identifier id, int value, ImmutableArray<Position> _arg131)
             {
-                if (detailingOptions.SearchPositionForPropertyAssignments)
+                if (detailingOptions.Detail)
                 {
                     var propId = Typex_CodeGraphWriter.NewInt32PropertyAssignmentNode(graphWriter, id, value);
 
@@ -274,7 +274,7 @@ namespace Vallavan.Graph
             }
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg136, Property _arg135, Identifier id, bool value, ImmutableArray<Position> _arg134)
             {
-                if (detailingOptions.SearchPositionForPropertyAssignments)
+                if (detailingOptions.Detail)
                 {
                     var propId = Typex_CodeGraphWriter.NewBooleanPropertyAssignmentNode(graphWriter, id, value);
 
@@ -306,7 +306,7 @@ namespace Vallavan.Graph
             }
             public override Unit Invoke(int osym)
             {
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, propId, EdgeLabel.Object, osym, context.ObjectSymbolIndex);
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, propId, EdgeLabel.Object, osym, context.SymbolNodes);
 
                 return null;
             }
@@ -340,7 +340,7 @@ namespace Vallavan.Graph
 
                 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, propId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
 
-                if (detailingOptions.SearchPositionForPropertyAssignments)
+                if (detailingOptions.Detail)
                 {
                     // Resolution is deferred to a callback: the edge from the property to the
                     // target object is written only if the reference resolves to an object symbol,
@@ -371,7 +371,7 @@ namespace Vallavan.Graph
             }
             public override Unit Invoke(int osym)
             {
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, propId, EdgeLabel.Object, osym, context.ObjectSymbolIndex);
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, propId, EdgeLabel.Object, osym, context.SymbolNodes);
 
                 return null;
             }
@@ -396,7 +396,7 @@ namespace Vallavan.Graph
             }
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg142, Property _arg141, Identifier id, FSharpList<ObjectReference> orefs, ImmutableArray<Position> _arg140)
             {
-                if (detailingOptions.SearchPositionForPropertyAssignments)
+                if (detailingOptions.Detail)
                 {
                     var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
@@ -433,7 +433,7 @@ namespace Vallavan.Graph
             }
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg145, Property _arg144, Identifier id, Folded<Permission, ImmutableList<SyntaxNode>> pacc, ImmutableArray<Position> _arg143)
             {
-                if (detailingOptions.SearchPositionForPropertyAssignments)
+                if (detailingOptions.Detail)
                 {
                     var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
 
@@ -442,11 +442,11 @@ namespace Vallavan.Graph
                     // when new result kinds are added.
                     foreach (var item in pacc.Result)
                     {
-                        switch (item.NodeKind)
+                        switch (item.Kind)
                         {
                             case SyntaxKind.PermissionProperty:
 
-                                var valId = item.NodeId;
+                                var valId = item.Id;
 
                                 graphWriter.StartWriteEdge(propId, EdgeLabel.Permission, valId);
 
@@ -538,25 +538,25 @@ namespace Vallavan.Graph
 
                 WorkspaceCodeGraphTranslations.IndexDeclaration(factory.declarationIndex, factory.identifierIndex, id, propId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
 
-                if (factory.detailingOptions.SearchPositionForPropertyAssignments)
+                if (factory.detailingOptions.Detail)
                 {
                     // The folded expression must yield exactly one node; the expression edge, the
                     // optional flow edge and the flow index entry all point at that single node's
                     // id.
                     var node = ResultCollection.exactlyOne(eacc.Result);
 
-                    var eid = node.NodeId;
+                    var eid = node.Id;
 
                     factory.graphWriter.StartWriteEdge(propId, EdgeLabel.Expression, eid);
 
                     factory.graphWriter.StopWriteEdge();
 
-                    var v = node.NodeId;
+                    var v = node.Id;
 
                     // Flow edges are a second, independent option nested under assignment
                     // detailing: with flow detailing off the expression edge is still written, but
                     // no flow edge, while the flow index entry below is recorded either way.
-                    if (factory.detailingOptions.SearchPositionForFlowEdges)
+                    if (factory.detailingOptions.Flow)
                     {
                         factory.graphWriter.StartWriteEdge(propId, EdgeLabel.Flow, v);
 
@@ -566,7 +566,7 @@ namespace Vallavan.Graph
                     // The flow index maps the property identifier to a list of expression node
                     // ids, so a property assigned several times accumulates one entry per
                     // expression rather than overwriting.
-                    WorkspaceCodeGraphTranslations.AddFlowExpression(factory.flowExpressionIndex, id, node.NodeId);
+                    WorkspaceCodeGraphTranslations.AddFlowExpression(factory.flowExpressionIndex, id, node.Id);
                 }
 
                 var node2 = new SyntaxNode(propId, SyntaxKind.Property);

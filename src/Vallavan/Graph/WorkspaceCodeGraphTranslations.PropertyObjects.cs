@@ -64,7 +64,7 @@ public static partial class WorkspaceCodeGraphTranslations
                         {
                             // Without detailed output, enum value nodes are dropped with no edge
                             // and no error.
-                            if (factory.detailingOptions.IncludeDetails)
+                            if (factory.detailingOptions.Detail)
                             {
                                 int retNodeId = flattened_.Id;
                                 factory.graphWriter.StartWriteEdge(currentObject_, EdgeLabel.EnumValue, retNodeId);
@@ -131,7 +131,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override Unit Invoke(int baseSymbol)
         {
-            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, profileExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolRowIndex);
+            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, profileExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
             // Null is the Unit value expected by the F# function type.
             return null;
         }
@@ -157,7 +157,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
             // Without detailed output the property children are ignored, but the object node and
             // its Extends edges are still written.
-            if (detailingOptions.IncludeDetails)
+            if (detailingOptions.Detail)
             {
                 ImmutableList<SyntaxNode> flattened = pacc.Result;
 
@@ -196,7 +196,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, SourceObject, currentObject);
 
-            if (detailingOptions.IncludeDetails)
+            if (detailingOptions.Detail)
             {
                 ImmutableList<SyntaxNode> flattened = pacc.Result;
 
@@ -231,7 +231,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override Unit Invoke(int baseSymbol)
         {
-            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, permissionSetExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolRowIndex);
+            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, permissionSetExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
             return null;
         }
     }
@@ -274,10 +274,10 @@ public static partial class WorkspaceCodeGraphTranslations
             var factory = OuterFactory;
             int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(factory.graphWriter, factory.context, factory.SourceObject, factory.currentObject);
             // Extends edges are written even when details are off. Only the property edges below
-            // depend on IncludeDetails.
+            // depend on Detail.
             WorkspaceCodeGraphTranslations.ForEachBaseObject(factory.currentObject, factory.context, new PermissionSetExtendsWriter(factory.graphWriter, factory.context, currentObject_));
 
-            if (factory.detailingOptions.IncludeDetails)
+            if (factory.detailingOptions.Detail)
             {
                 // pacc comes from this closure, not from the factory, because each call of the
                 // factory captures its own folded properties.
@@ -318,7 +318,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, SourceObject, currentObject);
 
-            if (detailingOptions.IncludeDetails)
+            if (detailingOptions.Detail)
             {
                 ImmutableList<SyntaxNode> flattened = pacc.Result;
 
@@ -380,7 +380,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, SourceObject, currentObject);
 
-            if (detailingOptions.IncludeDetails)
+            if (detailingOptions.Detail)
             {
                 ImmutableList<SyntaxNode> flattened = dnpbacc.Result;
 

@@ -71,7 +71,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             // Links the report extension node to the base object it extends, using the symbol
             // handed in by the caller.
-            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, reportExtensionId, EdgeLabel.Extends, baseSymbol, context.boc);
+            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, reportExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
             // Null is the F# unit value, so returning it signals completion with no result.
             return null;
         }
@@ -146,41 +146,41 @@ public static partial class WorkspaceCodeGraphTranslations
             // ForEachBaseObject supplies a base symbol for the current object.
             ForEachBaseObject(Parent.currentObject, Parent.context, new ExtendsEdgeWriter3(graphWriter, Parent.context, definitionNodeId));
 
-            // Each child node carries its kind in boa and its node id in bnz; the kind decides the
+            // Each child node carries its kind in Kind and its node id in Id; the kind decides the
             // edge label.
             var rebnodes = rebacc.Result;
             foreach (var element in rebnodes)
             {
-                switch (element.boa)
+                switch (element.Kind)
                 {
                     case SyntaxKind.Property:
                     {
                         // Every edge is opened and closed as a pair; a StartWriteEdge without
                         // StopWriteEdge would leave the writer mid-edge.
-                        graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.Property, element.bnz);
+                        graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.Property, element.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     }
                     case SyntaxKind.Trigger:
                     {
-                        graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.Trigger, element.bnz);
+                        graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.Trigger, element.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     }
                     case SyntaxKind.Variable:
                     {
-                        // Variable edges depend on the bjk detailing option; when it is off, the
+                        // Variable edges depend on the Detail detailing option; when it is off, the
                         // variable node is skipped with no edge.
-                        if (Parent.detailingOptions.bjk)
+                        if (Parent.detailingOptions.Detail)
                         {
-                            graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.Variable, element.bnz);
+                            graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.Variable, element.Id);
                             graphWriter.StopWriteEdge();
                         }
                         break;
                     }
                     case SyntaxKind.Procedure:
                     {
-                        graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.Procedure, element.bnz);
+                        graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.Procedure, element.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     }
@@ -188,28 +188,28 @@ public static partial class WorkspaceCodeGraphTranslations
                     // of its own name.
                     case SyntaxKind.SourceTable:
                     {
-                        graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.DataSet, element.bnz);
+                        graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.DataSet, element.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     }
                     case SyntaxKind.RequestPage:
                     {
-                        graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.RequestPage, element.bnz);
+                        graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.RequestPage, element.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     }
                     case SyntaxKind.Rendering:
                     {
-                        graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.Rendering, element.bnz);
+                        graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.Rendering, element.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     }
                     case SyntaxKind.Labels:
                         {
-                            // Label edges follow the same bjk option as variables.
-                            if (Parent.detailingOptions.bjk)
+                            // Label edges follow the same Detail option as variables.
+                            if (Parent.detailingOptions.Detail)
                             {
-                                graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.Labels, element.bnz);
+                                graphWriter.StartWriteEdge(definitionNodeId, EdgeLabel.Labels, element.Id);
                                 graphWriter.StopWriteEdge();
                             }
                             break;

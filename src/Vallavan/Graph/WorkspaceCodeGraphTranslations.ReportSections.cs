@@ -211,13 +211,13 @@ public static partial class WorkspaceCodeGraphTranslations
             // Only with expression detailing on is the column linked to its expression and
             // recorded in the flow index; with it off, eacc.Result is never read and the column
             // node gets no expression edge.
-            if (owner.detailingOptions.detailExpressions)
+            if (owner.detailingOptions.Detail)
             {
                 // With detailing on, the folded expression must yield exactly one node, since a
                 // column carries a single expression whose node id becomes the target of the
                 // Expression edge.
                 SyntaxNode expNode = ResultCollection.exactlyOne(eacc.Result);
-                int expId = expNode.NodeId;
+                int expId = expNode.Id;
                 // Every StartWriteEdge is paired with StopWriteEdge before the next write, so the
                 // edge is closed here before AddFlowExpression and the property edges are written.
                 owner.graphWriter.StartWriteEdge(declId, EdgeLabel.Expression, expId);

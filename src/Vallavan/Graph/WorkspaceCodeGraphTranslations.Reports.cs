@@ -34,32 +34,32 @@ public static partial class WorkspaceCodeGraphTranslations
                 while (enumerator.MoveNext())
                 {
                     current = enumerator.Current;
-                    SyntaxKind kind = current.boa;
+                    SyntaxKind kind = current.Kind;
                     int num;
                     switch (kind)
                     {
                         case SyntaxKind.Property:
-                            num = current.bnz;
+                            num = current.Id;
                             graphWriter.StartWriteEdge(source, EdgeLabel.Property, num);
                             graphWriter.StopWriteEdge();
                             continue;
                         case SyntaxKind.Layout:
-                            num = current.bnz;
+                            num = current.Id;
                             graphWriter.StartWriteEdge(source, EdgeLabel.Layout, num);
                             graphWriter.StopWriteEdge();
                             continue;
                         case SyntaxKind.Actions:
-                            num = current.bnz;
+                            num = current.Id;
                             graphWriter.StartWriteEdge(source, EdgeLabel.Actions, num);
                             graphWriter.StopWriteEdge();
                             continue;
                         case SyntaxKind.Views:
-                            num = current.bnz;
+                            num = current.Id;
                             graphWriter.StartWriteEdge(source, EdgeLabel.Views, num);
                             graphWriter.StopWriteEdge();
                             continue;
                         case SyntaxKind.AnalysisViews:
-                            num = current.bnz;
+                            num = current.Id;
                             graphWriter.StartWriteEdge(source, EdgeLabel.AnalysisViews, num);
                             graphWriter.StopWriteEdge();
                             continue;
@@ -249,7 +249,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         /// <summary>
         /// Creates the object node first, so every edge written below has a valid source id. Each
-        /// child node's kind picks the edge label, and its bnz value is the edge target.
+        /// child node's kind picks the edge label, and its Id value is the edge target.
         /// </summary>
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> _arg41, int _arg40, string _arg39, Folded<System.Tuple<Property, FSharpOption<DataSet>, FSharpOption<System.Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>>, FSharpOption<Rendering>, FSharpOption<Labels>, System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>>, ImmutableList<SyntaxNode>> rbacc, ImmutableArray<Position> _arg38)
         {
@@ -265,12 +265,12 @@ public static partial class WorkspaceCodeGraphTranslations
                     // Any kind not listed here throws UnmappedResultException rather than being
                     // dropped, so a new child kind emitted by a combiner must get a case here as
                     // well. An empty child list writes no edges and still returns the object node.
-                    SyntaxKind kind = current.boa;
+                    SyntaxKind kind = current.Kind;
                     int num;
                     switch (kind)
                     {
                         case SyntaxKind.Property:
-                            num = current.bnz;
+                            num = current.Id;
                             graphWriter.StartWriteEdge(source, EdgeLabel.Property, num);
                             graphWriter.StopWriteEdge();
                             continue;
@@ -278,48 +278,48 @@ public static partial class WorkspaceCodeGraphTranslations
                         // stays open across iterations, which also holds when an exception is
                         // thrown partway through the list.
                         case SyntaxKind.Trigger:
-                            num = current.bnz;
+                            num = current.Id;
                             graphWriter.StartWriteEdge(source, EdgeLabel.Trigger, num);
                             graphWriter.StopWriteEdge();
                             continue;
                         case SyntaxKind.Variable:
-                            // Variable edges are written only when detailingOptions.bjk is set.
+                            // Variable edges are written only when detailingOptions.Detail is set.
                             // Otherwise the variable node is skipped without an edge and without
                             // an error, unlike an unmapped kind.
-                            if (detailingOptions.bjk)
+                            if (detailingOptions.Detail)
                             {
-                                num = current.bnz;
+                                num = current.Id;
                                 graphWriter.StartWriteEdge(source, EdgeLabel.Variable, num);
                                 graphWriter.StopWriteEdge();
                             }
 
                             continue;
                         case SyntaxKind.Procedure:
-                            num = current.bnz;
+                            num = current.Id;
                             graphWriter.StartWriteEdge(source, EdgeLabel.Procedure, num);
                             graphWriter.StopWriteEdge();
                             continue;
                         case SyntaxKind.DataSet:
-                            num = current.bnz;
+                            num = current.Id;
                             graphWriter.StartWriteEdge(source, EdgeLabel.DataSet, num);
                             graphWriter.StopWriteEdge();
                             continue;
                         case SyntaxKind.RequestPage:
-                            num = current.bnz;
+                            num = current.Id;
                             graphWriter.StartWriteEdge(source, EdgeLabel.RequestPage, num);
                             graphWriter.StopWriteEdge();
                             continue;
                         case SyntaxKind.Rendering:
-                            num = current.bnz;
+                            num = current.Id;
                             graphWriter.StartWriteEdge(source, EdgeLabel.Rendering, num);
                             graphWriter.StopWriteEdge();
                             continue;
                         case SyntaxKind.Labels:
                             // Labels follow the same detailing rule as variables: they are
-                            // silently dropped unless bjk is set.
-                            if (detailingOptions.bjk)
+                            // silently dropped unless Detail is set.
+                            if (detailingOptions.Detail)
                             {
-                                num = current.bnz;
+                                num = current.Id;
                                 graphWriter.StartWriteEdge(source, EdgeLabel.Labels, num);
                                 graphWriter.StopWriteEdge();
                             }

@@ -266,10 +266,10 @@ public static partial class WorkspaceCodeGraphTranslations
                 id);
             graphWriter.StopWriteEdge();
             id = syntaxNode.Id;
-            // With ExpressionEvaluationOrder on, a Flow edge is added after each structural edge;
+            // With Flow on, a Flow edge is added after each structural edge;
             // the left operand's Flow edge is written before the right one's, and that write order
             // is what records evaluation order.
-            if (detailingOptions.ExpressionEvaluationOrder) {
+            if (detailingOptions.Flow) {
                 graphWriter.StartWriteEdge(
                     num,
                     EdgeLabel.Flow,
@@ -284,7 +284,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 id);
             graphWriter.StopWriteEdge();
             id = syntaxNode1.Id;
-            if (detailingOptions.ExpressionEvaluationOrder) {
+            if (detailingOptions.Flow) {
                 graphWriter.StartWriteEdge(
                     num,
                     EdgeLabel.Flow,
@@ -364,7 +364,7 @@ public static partial class WorkspaceCodeGraphTranslations
             id = syntaxNode.Id;
             // Flow edges are written condition first, then the then-branch, then the else-branch,
             // matching the order in which the branches appear.
-            if (detailingOptions.ExpressionEvaluationOrder) {
+            if (detailingOptions.Flow) {
                 graphWriter.StartWriteEdge(
                     num,
                     EdgeLabel.Flow,
@@ -382,7 +382,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 graphWriter.StopWriteEdge();
                 SyntaxNode value1 = result.Value;
                 id = value1.Id;
-                if (detailingOptions.ExpressionEvaluationOrder) {
+                if (detailingOptions.Flow) {
                     graphWriter.StartWriteEdge(
                         num,
                         EdgeLabel.Flow,
@@ -402,7 +402,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 graphWriter.StopWriteEdge();
                 SyntaxNode value3 = result1.Value;
                 id = value3.Id;
-                if (detailingOptions.ExpressionEvaluationOrder) {
+                if (detailingOptions.Flow) {
                     graphWriter.StartWriteEdge(
                         num,
                         EdgeLabel.Flow,
@@ -453,7 +453,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 id);
             graphWriter.StopWriteEdge();
             id = syntaxNode.Id;
-            if (detailingOptions.ExpressionEvaluationOrder) {
+            if (detailingOptions.Flow) {
                 graphWriter.StartWriteEdge(
                     num,
                     EdgeLabel.Flow,
@@ -471,7 +471,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 graphWriter.StopWriteEdge();
                 SyntaxNode value1 = result.Value;
                 id = value1.Id;
-                if (detailingOptions.ExpressionEvaluationOrder) {
+                if (detailingOptions.Flow) {
                     graphWriter.StartWriteEdge(
                         num,
                         EdgeLabel.Flow,
@@ -529,7 +529,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 graphWriter.StopWriteEdge();
                 SyntaxNode value1 = result.Value;
                 int id1 = value1.Id;
-                if (detailingOptions.ExpressionEvaluationOrder) {
+                if (detailingOptions.Flow) {
                     graphWriter.StartWriteEdge(
                         num,
                         EdgeLabel.Flow,
@@ -560,7 +560,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 graphWriter.StopWriteEdge();
                 SyntaxNode value3 = result1.Value;
                 int id3 = value3.Id;
-                if (detailingOptions.ExpressionEvaluationOrder) {
+                if (detailingOptions.Flow) {
                     graphWriter.StartWriteEdge(
                         num,
                         EdgeLabel.Flow,

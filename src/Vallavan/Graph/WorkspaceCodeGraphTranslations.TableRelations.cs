@@ -29,10 +29,10 @@ namespace Vallavan.Graph
           var id = Typex_CodeGraphWriter.WriteTrigger(this.graphWriter, identifier);
           WorkspaceCodeGraphTranslations.IndexDeclaration(this.declarationIndex, this.identifierIndex, identifier, id, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
           var n = new SyntaxNode(id, SyntaxKind.Trigger);
-          // When bjk is false nothing past this point is written, so annotations, parameters,
+          // When Detail is false nothing past this point is written, so annotations, parameters,
           // return type and body leave no trace in the graph, although the declaration node and
           // its index entry still exist.
-          if (factory.detailingOptions.bjk)
+          if (factory.detailingOptions.Detail)
           {
             // Annotations and parameters are linked in source order before the return value;
             // reordering these calls changes the order edges reach the writer.
@@ -43,7 +43,7 @@ namespace Vallavan.Graph
             // trigger has no return clause; an empty list writes no return edge.
             foreach (var node in retOpt.Result)
             {
-              switch (node.boa)
+              switch (node.Kind)
               {
                 case SyntaxKind.Type:
                 {
@@ -54,13 +54,13 @@ namespace Vallavan.Graph
                     throw new Exception("Expected a return type when node is of kind type");
                   else
                   {
-                    Typex_CodeGraphWriter.WriteTypeEdge(factory.graphWriter, id, EdgeLabel.Type, retOpt.Source.Value.Type, node.bnz);
+                    Typex_CodeGraphWriter.WriteTypeEdge(factory.graphWriter, id, EdgeLabel.Type, retOpt.Source.Value.Type, node.Id);
                     break;
                   }
                 }
                 case SyntaxKind.Variable:
                 {
-                  var variableId = node.bnz;
+                  var variableId = node.Id;
                   {
                     // A named return value is linked to its variable node rather than to a type,
                     // so the edge points at the id the fold already wrote.
@@ -143,7 +143,7 @@ namespace Vallavan.Graph
       /// </summary>
       public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg177, Folder.Folded<FSharpList<Vallavan.Syntax.Condition>, System.Collections.Immutable.ImmutableList<SyntaxNode>> cacc, Folder.Folded<Vallavan.Syntax.QualifiedName, System.Collections.Immutable.ImmutableList<SyntaxNode>> relatedTableFieldAcc, Folder.Folded<FSharpList<Vallavan.Syntax.Condition>, System.Collections.Immutable.ImmutableList<SyntaxNode>> facc)
       {
-        if (this.detailingOptions.bjk)
+        if (this.detailingOptions.Detail)
         {
           this.graphWriter.StartWriteNode(NodeLabel.TableRelation);
           // The id comes only from StopWriteNode, so Start and Stop must stay paired with no other
@@ -200,12 +200,12 @@ namespace Vallavan.Graph
       /// </summary>
       public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> ctx, Folder.Folded<Vallavan.Syntax.Identifier, System.Collections.Immutable.ImmutableList<SyntaxNode>> facc, Folder.Folded<Vallavan.Syntax.ConditionExpression, System.Collections.Immutable.ImmutableList<SyntaxNode>> vacc)
       {
-        if (this.detailingOptions.bjk)
+        if (this.detailingOptions.Detail)
         {
           this.graphWriter.StartWriteNode(NodeLabel.Condition);
           var id = this.graphWriter.StopWriteNode();
           var f = ResultCollection.exactlyOne(facc.Result);
-          var fieldId = f.bnz;
+          var fieldId = f.Id;
           {
             this.graphWriter.StartWriteEdge(id, EdgeLabel.Field, fieldId);
             this.graphWriter.StopWriteEdge();
@@ -213,7 +213,7 @@ namespace Vallavan.Graph
             // analysis can tell which property the field reference belongs to.
             WorkspaceCodeGraphTranslations.AddFlowExpression(this.flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
             var v = ResultCollection.exactlyOne(vacc.Result);
-            var valueId = v.bnz;
+            var valueId = v.Id;
             {
               this.graphWriter.StartWriteEdge(id, EdgeLabel.Expression, valueId);
               this.graphWriter.StopWriteEdge();
@@ -244,7 +244,7 @@ namespace Vallavan.Graph
       /// </summary>
       public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg179, Folder.Folded<Vallavan.Syntax.Expression, System.Collections.Immutable.ImmutableList<SyntaxNode>> eacc)
       {
-        if (this.detailingOptions.bjk)
+        if (this.detailingOptions.Detail)
         {
           this.graphWriter.StartWriteNode(NodeLabel.ConditionExpressionConst);
           var id = this.graphWriter.StopWriteNode();
@@ -254,7 +254,7 @@ namespace Vallavan.Graph
             if (single.IsSome)
             {
               var node = single.Value;
-              var e = node.bnz;
+              var e = node.Id;
               {
                 this.graphWriter.StartWriteEdge(id, EdgeLabel.Expression, e);
                 this.graphWriter.StopWriteEdge();
@@ -287,7 +287,7 @@ namespace Vallavan.Graph
       /// </summary>
       public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg180, Folder.Folded<FilterExpression, System.Collections.Immutable.ImmutableList<SyntaxNode>> feacc)
       {
-        if (this.detailingOptions.bjk)
+        if (this.detailingOptions.Detail)
         {
           var id = Typex_CodeGraphWriter.WriteConditionFilter(this.graphWriter, feacc.Source);
           {
@@ -295,7 +295,7 @@ namespace Vallavan.Graph
             if (single.IsSome)
             {
               var node = single.Value;
-              var e = node.bnz;
+              var e = node.Id;
               {
                 this.graphWriter.StartWriteEdge(id, EdgeLabel.Expression, e);
                 this.graphWriter.StopWriteEdge();
@@ -405,12 +405,12 @@ namespace Vallavan.Graph
       /// </summary>
       public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> ctx, Folder.Folded<Vallavan.Syntax.Identifier, System.Collections.Immutable.ImmutableList<SyntaxNode>> fieldacc, FSharpOption<Vallavan.Syntax.FieldFilterExpressionExtra> extraOpt)
       {
-        if (this.detailingOptions.bjk)
+        if (this.detailingOptions.Detail)
         {
           var id = Typex_CodeGraphWriter.WriteConditionField(this.graphWriter, extraOpt);
           {
             var f = ResultCollection.exactlyOne(fieldacc.Result);
-            var fieldId = f.bnz;
+            var fieldId = f.Id;
             {
               this.graphWriter.StartWriteEdge(id, EdgeLabel.Field, fieldId);
               this.graphWriter.StopWriteEdge();
@@ -440,7 +440,7 @@ namespace Vallavan.Graph
       }
       public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> ctx, Folder.Folded<Vallavan.Syntax.Identifier, System.Collections.Immutable.ImmutableList<SyntaxNode>> diacc, Folder.Folded<Vallavan.Syntax.Identifier, System.Collections.Immutable.ImmutableList<SyntaxNode>> fieldacc)
       {
-        if (this.detailingOptions.bjk)
+        if (this.detailingOptions.Detail)
         {
           // The node id is derived from the data item identifier source, while the field must fold
           // to exactly one node; the field is also recorded for flow analysis under the enclosing
@@ -448,7 +448,7 @@ namespace Vallavan.Graph
           var id = Typex_CodeGraphWriter.WriteConditionDataItemField(this.graphWriter, diacc.Source);
           {
             var f = ResultCollection.exactlyOne(fieldacc.Result);
-            var fieldId = f.bnz;
+            var fieldId = f.Id;
             {
               this.graphWriter.StartWriteEdge(id, EdgeLabel.Field, fieldId);
               this.graphWriter.StopWriteEdge();
@@ -465,7 +465,7 @@ namespace Vallavan.Graph
 
 
     /// <summary>
-    /// Callback that links a calc formula node to one table symbol, using the build context's boc
+    /// Callback that links a calc formula node to one table symbol, using the build context's SymbolNodes
     /// value; it returns null because the F# unit value is represented as null.
     /// </summary>
     [Serializable]
@@ -482,7 +482,7 @@ namespace Vallavan.Graph
       }
       public override Microsoft.FSharp.Core.Unit Invoke(int tableSymbol)
       {
-        Typex_CodeGraphWriter.WriteSymbolEdge(this.graphWriter, this.calcFormulaId, EdgeLabel.Table, tableSymbol, this.context.boc);
+        Typex_CodeGraphWriter.WriteSymbolEdge(this.graphWriter, this.calcFormulaId, EdgeLabel.Table, tableSymbol, this.context.SymbolNodes);
         return null;
       }
     }

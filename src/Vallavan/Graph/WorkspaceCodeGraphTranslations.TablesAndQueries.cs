@@ -187,54 +187,54 @@ public static partial class WorkspaceCodeGraphTranslations
             // open when the next one begins.
             foreach (var node in tbacc.Result)
             {
-                switch (node.nodeType)
+                switch (node.Kind)
                 {
                     case SyntaxKind.Property:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Property,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     case SyntaxKind.PropertyTriggerReference:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Trigger,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     // Variable edges are skipped unless variable symbols are requested. The child
                     // node still exists in the fold; only the edge is left out.
                     case SyntaxKind.VariableReference:
-                        if (detailingOptions.WantGraphVariableSymbols)
+                        if (detailingOptions.Detail)
                         {
                             graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Variable,
-                                                       node.symbol);
+                                                       node.Id);
                             graphWriter.StopWriteEdge();
                         }
                         break;
                     case SyntaxKind.ProcedureDeclaration:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Procedure,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     case SyntaxKind.FieldReference:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Field,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
-                    // Key edges depend on the same WantGraphVariableSymbols flag as variables, not
+                    // Key edges depend on the same Detail flag as variables, not
                     // on a flag of their own.
                     case SyntaxKind.KeyReference:
-                        if(detailingOptions.WantGraphVariableSymbols)
+                        if(detailingOptions.Detail)
                         {
                             graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Key,
-                                                       node.symbol);
+                                                       node.Id);
                             graphWriter.StopWriteEdge();
                         }
                         break;
-                    // Field-group edges are also gated by WantGraphVariableSymbols.
+                    // Field-group edges are also gated by Detail.
                     case SyntaxKind.FieldGroupReference:
-                        if(detailingOptions.WantGraphVariableSymbols)
+                        if(detailingOptions.Detail)
                         {
                             graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.FieldGroup,
-                                                       node.symbol);
+                                                       node.Id);
                             graphWriter.StopWriteEdge();
                         }
                         break;
@@ -278,7 +278,7 @@ public static partial class WorkspaceCodeGraphTranslations
         /// </summary>
         public override Unit Invoke(int baseSymbol)
         {
-            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, tableExtensionId, EdgeLabel.Extends, baseSymbol, context.definitionEdgeMap);
+            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, tableExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
             // F# represents unit as null, so returning null satisfies the Unit result type.
             return null!;
         }
@@ -411,44 +411,44 @@ public static partial class WorkspaceCodeGraphTranslations
             // started.
             foreach (var node in tbacc.Result)
             {
-                var nodeKind = node.nodeType;
+                var nodeKind = node.Kind;
                 switch (nodeKind)
                 {
                     case SyntaxKind.Property:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Property,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     case SyntaxKind.PropertyTriggerReference:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Trigger,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     // Written only when variable symbols are requested.
                     case SyntaxKind.VariableReference:
-                        if (detailingOptions.WantGraphVariableSymbols)
+                        if (detailingOptions.Detail)
                         {
                             graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Variable,
-                                                       node.symbol);
+                                                       node.Id);
                             graphWriter.StopWriteEdge();
                         }
                         break;
                     case SyntaxKind.ProcedureDeclaration:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Procedure,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     case SyntaxKind.FieldReference:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Field,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
-                    // Key edges on an extension are also gated by WantGraphVariableSymbols.
+                    // Key edges on an extension are also gated by Detail.
                     case SyntaxKind.KeyReference:
-                        if(detailingOptions.WantGraphVariableSymbols)
+                        if(detailingOptions.Detail)
                         {
                             graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Key,
-                                                       node.symbol);
+                                                       node.Id);
                             graphWriter.StopWriteEdge();
                         }
                         break;
@@ -456,16 +456,16 @@ public static partial class WorkspaceCodeGraphTranslations
                     // Field-group extensions below are not.
                     case SyntaxKind.FieldModificationReference:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.FieldModification,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     // An extension's field-group changes use the FieldGroupModification label and
-                    // are gated by WantGraphVariableSymbols.
+                    // are gated by Detail.
                     case SyntaxKind.FieldGroupExtensionReference:
-                        if(detailingOptions.WantGraphVariableSymbols)
+                        if(detailingOptions.Detail)
                         {
                             graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.FieldGroupModification,
-                                                       node.symbol);
+                                                       node.Id);
                             graphWriter.StopWriteEdge();
                         }
                         break;
@@ -585,35 +585,35 @@ public static partial class WorkspaceCodeGraphTranslations
 
             foreach (var node in qbacc.Result)
             {
-                var nodeKind = node.nodeType;
+                var nodeKind = node.Kind;
                 switch (nodeKind)
                 {
                     case SyntaxKind.Property:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Property,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
 
                     case SyntaxKind.PropertyTriggerReference:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Trigger,
-                                                 node.symbol);
+                                                 node.Id);
                         graphWriter.StopWriteEdge();
                         break;
 
-                    // Variable edges for a query follow the same WantGraphVariableSymbols rule as
+                    // Variable edges for a query follow the same Detail rule as
                     // tables and extensions.
                     case SyntaxKind.VariableReference:
-                        if (detailingOptions.WantGraphVariableSymbols)
+                        if (detailingOptions.Detail)
                         {
                             graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Variable,
-                                                       node.symbol);
+                                                       node.Id);
                             graphWriter.StopWriteEdge();
                         }
                         break;
 
                     case SyntaxKind.ProcedureDeclaration:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Procedure,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
 
@@ -621,7 +621,7 @@ public static partial class WorkspaceCodeGraphTranslations
                     // say.
                     case SyntaxKind.QueryElementReference:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Elements,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
 

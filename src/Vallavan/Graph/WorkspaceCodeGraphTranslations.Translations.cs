@@ -15,7 +15,7 @@ public static partial class WorkspaceCodeGraphTranslations
 {
 /// <summary>
 /// Translates a field modification into one FieldModification node, whose id is written for the
-/// field access source. The Field edge is written only when detailingOptions.bjk is true, while the
+/// field access source. The Field edge is written only when detailingOptions.Detail is true, while the
 /// property children are always attached.
 /// </summary>
 internal sealed class FieldAccessTranslation : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<Identifier, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<Property, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
@@ -29,7 +29,7 @@ internal sealed class FieldAccessTranslation : OptimizedClosures.FSharpFunc<FSha
 
   public sealed override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Folder.Folded<S.Identifier, ImmutableList<SyntaxNode>> fieldacc, Vallavan.Folder.Folded<S.Property, ImmutableList<SyntaxNode>> pacc, ImmutableArray<Position> positions) {
     var subject = Typex_CodeGraphWriter.WriteFieldModification(graphWriter, (fieldacc).Source);
-    var subject_1 = detailingOptions.bjk;
+    var subject_1 = detailingOptions.Detail;
     SyntaxNode subject_2;
     int fieldEdgeTarget;
 
@@ -39,7 +39,7 @@ internal sealed class FieldAccessTranslation : OptimizedClosures.FSharpFunc<FSha
         // exactlyOne means the field-access result must hold exactly one node here. Any other
         // count is left to ResultCollection.exactlyOne and is never checked in this method.
         subject_2 = ResultCollection.exactlyOne<SyntaxNode>((fieldacc).Result);
-        fieldEdgeTarget = subject_2.bnz;
+        fieldEdgeTarget = subject_2.Id;
         // The edge is closed with StopWriteEdge right after it is started, so that no other edge
         // or node is written between the two calls.
         graphWriter.StartWriteEdge(subject, EdgeLabel.Field, fieldEdgeTarget);
@@ -122,7 +122,7 @@ internal sealed class FieldGroupDeclarationBuilder : OptimizedClosures.FSharpFun
 }
   
 /// <summary>
-/// Writes the field-group declaration once positions are supplied. When detailingOptions.bjk is
+/// Writes the field-group declaration once positions are supplied. When detailingOptions.Detail is
 /// false, it writes nothing, records no declaration and returns an empty result, so that identifier
 /// lookup won't find this group.
 /// </summary>
@@ -152,7 +152,7 @@ internal sealed class FieldGroupDeclaration : Microsoft.FSharp.Core.FSharpFunc<I
   }
 
   public sealed override ImmutableList<SyntaxNode> Invoke(ImmutableArray<Position> positions) {
-    var subject = detailingOptions.bjk;
+    var subject = detailingOptions.Detail;
     if (subject == true){
       var declarableEdgeTarget = Typex_CodeGraphWriter.WriteFieldGroup(graphWriter, id, no);
       // The declaration must be recorded right after the node is created, before the children are
@@ -189,7 +189,7 @@ internal sealed class FieldGroupModificationBuilder : OptimizedClosures.FSharpFu
   
 /// <summary>
 /// Writes a FieldGroupModification node with Type "addLast" and a Modifies edge to the targeted
-/// group. The value "addLast" is always written, whatever fgm holds. When detailingOptions.bjk is
+/// group. The value "addLast" is always written, whatever fgm holds. When detailingOptions.Detail is
 /// false, nothing is written and the result is empty.
 /// </summary>
 internal sealed class FieldGroupAppend : Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
@@ -214,12 +214,12 @@ internal sealed class FieldGroupAppend : Microsoft.FSharp.Core.FSharpFunc<Immuta
   }
 
   public sealed override ImmutableList<SyntaxNode> Invoke(ImmutableArray<Position> positions) {
-    var subject = detailingOptions.bjk;
+    var subject = detailingOptions.Detail;
     if (subject == true){
       // The identifier of the modified group must resolve to exactly one node, because its node id
       // becomes the target of the Modifies edge.
       var aid = ResultCollection.exactlyOne<SyntaxNode>((aidacc).Result);
-      var edgeTarget = aid.bnz;
+      var edgeTarget = aid.Id;
       graphWriter.StartWriteNode(NodeLabel.FieldGroupModification);
       graphWriter.WriteProperty(NodePropertyName.Type, "addLast");
       // The node has to be closed before any edge can use it, since StopWriteNode returns the id
@@ -312,7 +312,7 @@ internal sealed class AbstractQueryElementResultSelector : OptimizedClosures.FSh
 }
 /// <summary>
 /// Callback that writes a Table edge from one data item to a resolved table symbol. It is invoked
-/// with that symbol id, and context.boc is passed along with the edge.
+/// with that symbol id, and context.SymbolNodes is passed along with the edge.
 /// </summary>
 internal sealed class TableEdgeWriter3 : Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.Unit> {
   public ICodeGraphWriter graphWriter;
@@ -329,7 +329,7 @@ internal sealed class TableEdgeWriter3 : Microsoft.FSharp.Core.FSharpFunc<int, M
   /// Returning null as Unit is how an F# unit result is expressed from C#.
   /// </summary>
   public sealed override Microsoft.FSharp.Core.Unit Invoke(int tsym) {
-    Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, dataItemId, EdgeLabel.Table, tsym, context.boc);
+    Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, dataItemId, EdgeLabel.Table, tsym, context.SymbolNodes);
     return null;
   }
 }

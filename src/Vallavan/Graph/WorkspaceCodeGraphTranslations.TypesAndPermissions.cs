@@ -60,7 +60,7 @@ namespace Vallavan.Graph {
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, TypeDefinition typeDef, Folded<TypeDefinition, ImmutableList<SyntaxNode>> keyacc, Folded<TypeDefinition, ImmutableList<SyntaxNode>> valueacc, ImmutableArray<Position> positions) {
         // Dictionary nodes are written only when detailing is on. Otherwise no node is written,
         // and the fold returns an empty result that parents treat as "no type node".
-        if (detailingOptions.bjk) {
+        if (detailingOptions.Detail) {
           // Key and value are each linked only when their sub-fold produced exactly one result.
           // For example, a key fold that produced zero nodes or two nodes yields None, so the
           // dictionary node is written without a key edge.
@@ -73,8 +73,8 @@ namespace Vallavan.Graph {
           // The edge target comes from the folded sub-result, and the source positions of that
           // sub-fold are passed along with it, so the key edge points at the key's own syntax
           // rather than the dictionary's.
-          if (key.IsSome) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, nodeId, EdgeLabel.LabelKey, keyacc.Source, key.Value.bnz);
-          if (val.IsSome) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, nodeId, EdgeLabel.LabelValue, valueacc.Source, val.Value.bnz);
+          if (key.IsSome) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, nodeId, EdgeLabel.LabelKey, keyacc.Source, key.Value.Id);
+          if (val.IsSome) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, nodeId, EdgeLabel.LabelValue, valueacc.Source, val.Value.Id);
           // The fold returns only the new dictionary node, not the key or value nodes. Those are
           // reachable through the edges just written.
           var output = new SyntaxNode(nodeId, SyntaxKind.Type);
@@ -96,13 +96,13 @@ namespace Vallavan.Graph {
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, TypeDefinition typeDef, Folded<TypeDefinition, ImmutableList<SyntaxNode>> eacc, ImmutableArray<Position> positions) {
         // Same gate as dictionaries. With detailing off, list types contribute nothing to the
         // graph.
-        if (detailingOptions.bjk) {
+        if (detailingOptions.Detail) {
           // An element fold with zero or several results leaves the list node without an element
           // edge.
           var e = ResultCollection.tryOneOrNone(eacc.Result);
           graphWriter.StartWriteNode(NodeLabel.List);
           var nodeId = graphWriter.StopWriteNode();
-          if (e.IsSome) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, nodeId, EdgeLabel.LabelElement, eacc.Source, e.Value.bnz);
+          if (e.IsSome) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, nodeId, EdgeLabel.LabelElement, eacc.Source, e.Value.Id);
           var output = new SyntaxNode(nodeId, SyntaxKind.Type);
           return ImmutableList<SyntaxNode>.Empty.Add(output);
         } else {
@@ -126,7 +126,7 @@ namespace Vallavan.Graph {
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, TypeDefinition td) {
         // The type-definition hook writes nodes only under detailed output. The null final
         // argument is passed through to WriteTypeNode unchanged.
-        if (detailingOptions.bjk) {
+        if (detailingOptions.Detail) {
           return WorkspaceCodeGraphTranslations.WriteTypeNode(graphWriter, currentObject, context, td, null);
         } else {
           return ResultCollection.empty;
@@ -146,7 +146,7 @@ namespace Vallavan.Graph {
         // The annotation node is written whether or not detailing is on, so annotations always
         // appear in the result. Only their argument edges depend on the option.
         var annotation = Typex_CodeGraphWriter.WriteAnnotation(graphWriter, id);
-        if (detailingOptions.bjk) {
+        if (detailingOptions.Detail) {
           // Argument expressions are linked as actual parameters with flow skipped. This must
           // follow WriteAnnotation, because the edges need the annotation's id.
           WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, annotation, eacc.Result, SyntaxKind.Expression, EdgeLabel.ActualParameter, FlowOptions.Skip);
@@ -202,7 +202,7 @@ namespace Vallavan.Graph {
         this.permissionId = permissionId;
       }
       public override Microsoft.FSharp.Core.Unit Invoke(int osym) {
-        Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, permissionId, EdgeLabel.Object, osym, context.boc);
+        Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, permissionId, EdgeLabel.Object, osym, context.SymbolNodes);
         // Returning null stands for F# unit. The caller uses this callback only for its side
         // effect of writing the edge.
         return null;
@@ -223,7 +223,7 @@ namespace Vallavan.Graph {
       }
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Property property, PermissionInfo pi, ImmutableArray<Position> positions) {
         // Permission nodes and their object edges are both skipped when detailing is off.
-        if (detailingOptions.bjk) {
+        if (detailingOptions.Detail) {
           // The permission node is written before the object lookup so that its id can be captured
           // by the linker callback.
           var permissionId = Typex_CodeGraphWriter.WritePermission(graphWriter, pi);
@@ -283,7 +283,7 @@ namespace Vallavan.Graph {
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Property property, Identifier id, string value, ImmutableArray<Position> positions) {
         // Each property writer emits exactly one property node when detailing is on and nothing
         // otherwise. The writers differ only in which graph-writer call records the value.
-        if (detailingOptions.bjk) {
+        if (detailingOptions.Detail) {
           var propertyNameId = Typex_CodeGraphWriter.WritePropertyValue(graphWriter, id, value);
           var output = new SyntaxNode(propertyNameId, SyntaxKind.Property);
           return ImmutableList<SyntaxNode>.Empty.Add(output);
@@ -302,7 +302,7 @@ namespace Vallavan.Graph {
         this.detailingOptions = detailingOptions;
       }
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Property property, Identifier id, string value, ImmutableArray<Position> positions) {
-        if (detailingOptions.bjk) {
+        if (detailingOptions.Detail) {
           var propertyPropertyId = Typex_CodeGraphWriter.WritePropertyValue(graphWriter, id, value);
           var output = new SyntaxNode(propertyPropertyId, SyntaxKind.Property);
           return ImmutableList<SyntaxNode>.Empty.Add(output);
@@ -321,7 +321,7 @@ namespace Vallavan.Graph {
         this.detailingOptions = detailingOptions;
       }
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Property property, Identifier id, FSharpList<string> value, ImmutableArray<Position> positions) {
-        if (detailingOptions.bjk) {
+        if (detailingOptions.Detail) {
           // The whole string list goes to WritePropertyValues in one call, so a single node represents every
           // value. An empty list still produces a node.
           var propertyPropertyId = Typex_CodeGraphWriter.WritePropertyValues(graphWriter, id, value);

@@ -40,16 +40,16 @@ namespace Vallavan.Graph
                 // The In node is created first because both edges below, and the list elements,
                 // need its index as their source.
                 int item = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.In, fromRange.StartIndex);
-                int endIndex = source.bnz;
+                int endIndex = source.Id;
                 // The Element edge links the new node to the first operand's node.
                 graphWriter.StartWriteEdge(item, EdgeLabel.Element, endIndex);
                 graphWriter.StopWriteEdge();
                 // This reads the same source node again, so the Flow edge targets the same node as
                 // the Element edge.
-                endIndex = source.bnz;
-                // The extra Flow edge is written only when detailingOptions.bji is set. The
+                endIndex = source.Id;
+                // The extra Flow edge is written only when detailingOptions.Flow is set. The
                 // Element edge above is written in either case.
-                if (detailingOptions.bji)
+                if (detailingOptions.Flow)
                 {
                     graphWriter.StartWriteEdge(item, EdgeLabel.Flow, endIndex);
                     graphWriter.StopWriteEdge();
@@ -270,7 +270,7 @@ namespace Vallavan.Graph
             }
 
             /// <summary>
-            /// Nothing is written unless detailingOptions.bjk is set. When it is clear, the
+            /// Nothing is written unless detailingOptions.Detail is set. When it is clear, the
             /// declaration produces no node and this returns the empty result, so callers must
             /// accept an empty list here as well as a one-element one.
             /// </summary>
@@ -284,7 +284,7 @@ namespace Vallavan.Graph
                 global::Vallavan.Syntax.Identifier identifier = id;
                 Folded<global::Vallavan.Syntax.TypeDefinition, ImmutableList<SyntaxNode>> folded2 = tdacc;
                 Vallavan.Syntax.VariableScope scope = this.scope;
-                if (builder.detailingOptions.bjk)
+                if (builder.detailingOptions.Detail)
                 {
                     // This takes the type definition's result before the variable node is written.
                     // The type part must yield zero or one node; the reference edge is added
@@ -304,11 +304,11 @@ namespace Vallavan.Graph
                             // Every annotation result must be of kind Annotation. Any other kind
                             // throws UnmappedResultException, and edges already written for
                             // earlier annotations stay in the graph.
-                            switch (current.boa)
+                            switch (current.Kind)
                             {
                             case SyntaxKind.Annotation:
                                 {
-                                    int num2 = current.bnz;
+                                    int num2 = current.Id;
                                     // There is one Annotation edge per annotation node, written in
                                     // list order from the variable node to each annotation.
                                     builder.graphWriter.StartWriteEdge(item, EdgeLabel.Annotation, num2);
@@ -326,7 +326,7 @@ namespace Vallavan.Graph
                     {
                         // The Reference edge passes folded2.Source along with the node index, so
                         // WriteTypeEdge receives the originating syntax as well as the target.
-                        Typex_CodeGraphWriter.WriteTypeEdge(builder.graphWriter, item, EdgeLabel.Reference, folded2.Source, fSharpValueOption.Value.bnz);
+                        Typex_CodeGraphWriter.WriteTypeEdge(builder.graphWriter, item, EdgeLabel.Reference, folded2.Source, fSharpValueOption.Value.Id);
                     }
                     // The result is tagged Variable, not Expression, so the enclosing merge can
                     // tell declarations apart from expressions.
@@ -438,9 +438,9 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<global::SyntaxTranslation.Step> _arg408, global::Vallavan.Syntax.ParameterEvaluation pe, global::Vallavan.Syntax.Identifier id, Folded<global::Vallavan.Syntax.TypeDefinition, ImmutableList<SyntaxNode>> tdacc, ImmutableArray<global::Vallavan.Syntax.Position> _arg407)
             {
-                // As with variables, parameters produce nodes only when detailingOptions.bjk is
+                // As with variables, parameters produce nodes only when detailingOptions.Detail is
                 // set. Otherwise the result is empty.
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
                     // The type must yield zero or one node. When it yields none, the parameter is
                     // still written, just without a Reference edge.
@@ -453,7 +453,7 @@ namespace Vallavan.Graph
                     // the only edge written here.
                     if (fSharpValueOption.Tag == 1)
                     {
-                        Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, item, EdgeLabel.Reference, tdacc.Source, fSharpValueOption.Value.bnz);
+                        Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, item, EdgeLabel.Reference, tdacc.Source, fSharpValueOption.Value.Id);
                     }
                     // The node is tagged Parameter so that merges and consumers can keep it apart
                     // from Variable nodes.

@@ -17,7 +17,7 @@ namespace Vallavan.Graph
                 // identifier lookups can resolve to qeId.
                 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, qeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 SyntaxNode item;
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
                     // The optional field expression is linked only when it is present. When Source
                     // is null no Field edge and no flow entry are written, but the query element
@@ -27,7 +27,7 @@ namespace Vallavan.Graph
                         // exactlyOne takes the single node that the field expression folded to.
                         // Its id becomes the target of the Field edge.
                         item = ResultCollection.exactlyOne(fieldacc.Result);
-                        var fieldExpressionId = item.bnz;
+                        var fieldExpressionId = item.Id;
                         graphWriter.StartWriteEdge(qeId, EdgeLabel.Field, fieldExpressionId);
                         graphWriter.StopWriteEdge();
                         // Records the field expression against id for flow analysis. This happens
@@ -75,12 +75,12 @@ namespace Vallavan.Graph
             {
                 var qeId = Typex_CodeGraphWriter.WriteQueryFilter(graphWriter, id);
                 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, qeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
                     // Unlike the optional variant, this builder assumes the field expression
                     // always folded to a node. There is no null check before exactlyOne.
                     var item = ResultCollection.exactlyOne(fieldacc.Result);
-                    var fieldExpressionId = item.bnz;
+                    var fieldExpressionId = item.Id;
                     graphWriter.StartWriteEdge(qeId, EdgeLabel.Field, fieldExpressionId);
                     graphWriter.StopWriteEdge();
                     WorkspaceCodeGraphTranslations.AddFlowExpression(flowExpressionIndex, id, fieldExpressionId);
@@ -216,9 +216,9 @@ namespace Vallavan.Graph
 
             public override Unit Invoke(int tsym)
             {
-                // Writes one Table edge from the captured element to tsym, passing context.boc
+                // Writes one Table edge from the captured element to tsym, passing context.SymbolNodes
                 // through.
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, tableElementId, EdgeLabel.Table, tsym, context.boc);
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, tableElementId, EdgeLabel.Table, tsym, context.SymbolNodes);
                 // Unit is represented as null in F# interop, so returning null is the expected
                 // result here.
                 return null;
@@ -386,13 +386,13 @@ namespace Vallavan.Graph
                 WorkspaceCodeGraphTranslations.WriteChildEdges(owner.graphWriter, owner.detailingOptions, pnId, nacc.Result, SyntaxKind.XmlPortNode, EdgeLabel.Node, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
                 SyntaxNode item;
                 int expressionId;
-                if (owner.detailingOptions.bjk)
+                if (owner.detailingOptions.Detail)
                 {
                     // The expression is linked only under the same detailing option as the field
                     // builders. When the option is off, eacc is never read, and the node has no
                     // Expression edge and no flow entry for id.
                     item = ResultCollection.exactlyOne(eacc.Result);
-                    expressionId = item.bnz;
+                    expressionId = item.Id;
                     owner.graphWriter.StartWriteEdge(pnId, EdgeLabel.Expression, expressionId);
                     owner.graphWriter.StopWriteEdge();
                     WorkspaceCodeGraphTranslations.AddFlowExpression(owner.flowExpressionIndex, id, expressionId);
@@ -452,12 +452,12 @@ namespace Vallavan.Graph
                 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, pnId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 SyntaxNode item;
                 int expressionId;
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
                     // Assumes the expression folded to exactly one node whenever the detailing
                     // option is on.
                     item = ResultCollection.exactlyOne(eacc.Result);
-                    expressionId = item.bnz;
+                    expressionId = item.Id;
                     graphWriter.StartWriteEdge(pnId, EdgeLabel.Expression, expressionId);
                     graphWriter.StopWriteEdge();
                     WorkspaceCodeGraphTranslations.AddFlowExpression(flowExpressionIndex, id, expressionId);

@@ -133,7 +133,7 @@ public sealed class WorkspaceCodeGraphTranslator
             foreach (var n in objects)
                 objectNodes[n.Symbol] = Typex_CodeGraphWriter.Node(w, NodeLabel.Object, n.Name, n.Number?.Value.ToString(), n.Type.ToString());
         });
-        context.boc = objectNodes.ToFrozenDictionary();
+        context.SymbolNodes = objectNodes.ToFrozenDictionary();
 
         var translations = new ConcurrentDictionary<int, WorkspaceCodeGraphTranslations.ObjectTranslation>();
         var translated = 0;
@@ -157,7 +157,7 @@ public sealed class WorkspaceCodeGraphTranslator
             Guarded(() => WithWriter(w => WorkspaceCodeGraphTranslations.writeReferenceEdges(w, o, context, index, done, symbol)));
             return ValueTask.CompletedTask;
         });
-        return new WorkspaceCodeGraphIndex(context.boc, objectNodes.ToFrozenDictionary(p => p.Value, p => p.Key),
+        return new WorkspaceCodeGraphIndex(context.SymbolNodes, objectNodes.ToFrozenDictionary(p => p.Value, p => p.Key),
             done.ToFrozenDictionary(t => t.Key, t => (IReadOnlyDictionary<int, int>)t.Value.Declarations),
             done.ToFrozenDictionary(t => t.Key, t => (IReadOnlyDictionary<int, FSharpList<TableRelation>>)t.Value.TableRelations));
     }
