@@ -40,7 +40,7 @@ namespace Vallavan.Graph
     {
         /// <summary>The type names of a writer and the writers it wraps, outermost first
         /// ("CountingCodeGraphWriter > ProceduralGraphWriter").</summary>
-        public static string die(ICodeGraphWriter writer)
+        public static string TypeNameStack(ICodeGraphWriter writer)
         {
             var names = new List<string>();
             for (var w = writer; w != null; w = (w as CountingCodeGraphWriter)?.writer)

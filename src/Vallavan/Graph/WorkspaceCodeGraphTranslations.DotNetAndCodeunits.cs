@@ -267,7 +267,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
 			// Resolution is attempted first so that a reference naming a type already declared for
 			// the current object reuses that node's id instead of creating a duplicate.
-			var gm = Vallavan.Index.DotNetTypeIndexNode<object>.TryReferenceIdentfier(
+			var gm = Vallavan.Index.DotNetTypeIndexNode<object>.TryReferenceIdentifier(
 				id,
 				alias,
 				exp);
@@ -362,20 +362,20 @@ public static partial class WorkspaceCodeGraphTranslations
 	internal sealed class ObjectDetailFactory : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Microsoft.FSharp.Collections.FSharpList<SyntaxTranslation.Step>, int, string, Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.ObjectReference>, Vallavan.Folder.Folded<System.Tuple<Vallavan.Syntax.Property, System.Tuple<Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.VariableDeclarations>, Vallavan.Syntax.ProcedureDeclaration, Vallavan.Syntax.EventDeclaration, System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>>>, System.Collections.Immutable.ImmutableList<SyntaxNode>>, Microsoft.FSharp.Core.FSharpFunc<System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>, System.Collections.Immutable.ImmutableList<SyntaxNode>>>
 	{
 		public int currentObject;
-		public Vallavan.Syntax.AlObject alo;
+		public Vallavan.Syntax.AlObject alObject;
 		public ICodeGraphWriter graphWriter;
 		public BuildContext context;
 		public GraphDetailingOptions detailingOptions;
 
 		internal ObjectDetailFactory(
 			int currentObject,
-			Vallavan.Syntax.AlObject alo,
+			Vallavan.Syntax.AlObject alObject,
 			ICodeGraphWriter graphWriter,
 			BuildContext context,
 			GraphDetailingOptions detailingOptions)
 		{
 			this.currentObject = currentObject;
-			this.alo = alo;
+			this.alObject = alObject;
 			this.graphWriter = graphWriter;
 			this.context = context;
 			this.detailingOptions = detailingOptions;
@@ -395,14 +395,14 @@ public static partial class WorkspaceCodeGraphTranslations
 					Vallavan.Syntax.ProcedureDeclaration, Vallavan.Syntax.EventDeclaration,
 					System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>>>,
 				System.Collections.Immutable.ImmutableList<SyntaxNode>> cbacc) =>
-			new ObjectDetailTranslation(currentObject, alo, graphWriter, context, detailingOptions, this, _arg5, _arg4, _arg3, _arg2, cbacc);
+			new ObjectDetailTranslation(currentObject, alObject, graphWriter, context, detailingOptions, this, _arg5, _arg4, _arg3, _arg2, cbacc);
 	}
 
 	[System.Serializable]
 	internal sealed class ObjectDetailTranslation : Microsoft.FSharp.Core.FSharpFunc<System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>, System.Collections.Immutable.ImmutableList<SyntaxNode>>
 	{
 		public int currentObject;
-		public Vallavan.Syntax.AlObject alo;
+		public Vallavan.Syntax.AlObject alObject;
 		public ICodeGraphWriter graphWriter;
 		public BuildContext context;
 		public GraphDetailingOptions detailingOptions;
@@ -415,7 +415,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
 		internal ObjectDetailTranslation(
 			int currentObject,
-			Vallavan.Syntax.AlObject alo,
+			Vallavan.Syntax.AlObject alObject,
 			ICodeGraphWriter graphWriter,
 			BuildContext context,
 			GraphDetailingOptions detailingOptions,
@@ -427,7 +427,7 @@ public static partial class WorkspaceCodeGraphTranslations
 			Vallavan.Folder.Folded<System.Tuple<Vallavan.Syntax.Property, System.Tuple<Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.VariableDeclarations>, Vallavan.Syntax.ProcedureDeclaration, Vallavan.Syntax.EventDeclaration, System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>>>, System.Collections.Immutable.ImmutableList<SyntaxNode>> cbacc)
 		{
 			this.currentObject = currentObject;
-			this.alo = alo;
+			this.alObject = alObject;
 			this.graphWriter = graphWriter;
 			this.context = context;
 			this.detailingOptions = detailingOptions;
@@ -451,7 +451,7 @@ public static partial class WorkspaceCodeGraphTranslations
 			var h = ObjectNode(
 				factory.graphWriter,
 				factory.context,
-				factory.alo,
+				factory.alObject,
 				factory.currentObject);
 
 			// Registration happens after the object node exists because the edge writer captures
@@ -585,14 +585,14 @@ public static partial class WorkspaceCodeGraphTranslations
 	internal sealed partial class ProcedureTranslationFactory : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Microsoft.FSharp.Collections.FSharpList<SyntaxTranslation.Step>, string, Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.ObjectReference>, Vallavan.Folder.Folded<System.Tuple<Vallavan.Syntax.Property, Vallavan.Syntax.ProcedureDeclaration>, System.Collections.Immutable.ImmutableList<SyntaxNode>>, System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>, System.Collections.Immutable.ImmutableList<SyntaxNode>>
 	{
 		public int currentObject;
-		public Vallavan.Syntax.AlObject alo;
+		public Vallavan.Syntax.AlObject alObject;
 		public ICodeGraphWriter graphWriter;
 		public BuildContext context;
 
-		internal ProcedureTranslationFactory(int currentObject, Vallavan.Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context)
+		internal ProcedureTranslationFactory(int currentObject, Vallavan.Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context)
 		{
 			this.currentObject = currentObject;
-			this.alo = alo;
+			this.alObject = alObject;
 			this.graphWriter = graphWriter;
 			this.context = context;
 		}

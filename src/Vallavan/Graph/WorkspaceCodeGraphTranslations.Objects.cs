@@ -27,7 +27,7 @@ public static partial class WorkspaceCodeGraphTranslations
     }
 
     /// <summary>The fold over one object, its handlers the translation's closures.</summary>
-    internal static ObjectFold<N> objectFold(ICodeGraphWriter w, GraphDetailingOptions o, BuildContext context, int currentObject, AlObject alo,
+    internal static ObjectFold<N> objectFold(ICodeGraphWriter w, GraphDetailingOptions o, BuildContext context, int currentObject, AlObject alObject,
         Dictionary<int, int> declarationIndex, Dictionary<int, int> identifierIndex, Dictionary<int, FSharpList<int>> flowExpressionIndex,
         Dictionary<int, FSharpList<TableRelation>> tableRelationIndex) => new()
     {
@@ -70,17 +70,17 @@ public static partial class WorkspaceCodeGraphTranslations
         FieldGroupSeq = new FieldGroupConcatenation(), FieldGroup = new FieldGroupDeclarationBuilder(w, o, declarationIndex, identifierIndex),
         FieldGroupModification = new FieldGroupModificationBuilder(w, o), SystemField = NoOpSystemFieldTranslator.Instance,
         SystemFieldsCons = SystemFieldListCombiner.Instance, TableBody = SectionFolderFactory.Instance,
-        Table = new ObjectEdgeWriterFactory(currentObject, alo, w, context, o), TableExtension = new ObjectReferenceEdgeWriterFactory(currentObject, alo, w, context, o),
+        Table = new ObjectEdgeWriterFactory(currentObject, alObject, w, context, o), TableExtension = new ObjectReferenceEdgeWriterFactory(currentObject, alObject, w, context, o),
         // Enums.
         EnumValueSeq = EnumValueConcatenator.Instance, EnumValue = new EnumValueFolder(w, declarationIndex, identifierIndex),
-        EnumBody = new EnumMemberCombiner(), Enum = new EnumValueEdgeWriterFactory(currentObject, alo, w, context, o),
-        EnumExtension = new EnumExtensionEdgeWriterFactory(currentObject, alo, w, context, o),
+        EnumBody = new EnumMemberCombiner(), Enum = new EnumValueEdgeWriterFactory(currentObject, alObject, w, context, o),
+        EnumExtension = new EnumExtensionEdgeWriterFactory(currentObject, alObject, w, context, o),
         // Queries.
         QueryElements = new QueryElementsTranslation(w), QueryElementSeq = new QueryElementConcatenation(),
         QueryElement = new AbstractQueryElementResultSelector(), QueryDataItem = new QueryElementDeclaration(currentObject, w, context, declarationIndex, identifierIndex),
         QueryColumn = new FieldDeclarationWithOptionBuilder(w, o, declarationIndex, identifierIndex, flowExpressionIndex),
         QueryFilter = new FieldDeclarationBuilder(w, o, declarationIndex, identifierIndex, flowExpressionIndex),
-        QueryBody = ElementNodeCombiner.Instance, Query = new QueryElementEdgeWriter(currentObject, alo, w, context, o),
+        QueryBody = ElementNodeCombiner.Instance, Query = new QueryElementEdgeWriter(currentObject, alObject, w, context, o),
         // XmlPorts.
         XmlPortSchema = new XmlPortSchemaBuilder(w, o), XmlPortNodeSeq = XmlPortNodeConcatenator.Instance, XmlPortNode = XmlPortNodePassThrough.Instance,
         XmlPortTableElement = new XmlPortObjectBuilder(currentObject, w, context, o, declarationIndex, identifierIndex),
@@ -88,7 +88,7 @@ public static partial class WorkspaceCodeGraphTranslations
         XmlPortFieldElement = new XmlPortExpressionBuilder(w, o, declarationIndex, identifierIndex, flowExpressionIndex),
         XmlPortTextAttribute = new PropertyDeclarationBuilder(w),
         XmlPortFieldAttribute = new ExpressionXmlPortBuilder(w, o, declarationIndex, identifierIndex, flowExpressionIndex),
-        XmlPortBody = new ObjectMembersFolder(), XmlPort = new ObjectEdgeWriter5(currentObject, alo, w, context, o),
+        XmlPortBody = new ObjectMembersFolder(), XmlPort = new ObjectEdgeWriter5(currentObject, alObject, w, context, o),
         // Request pages.
         RequestPage = new RequestPageWriterFactory(w), RequestPageExtension = new RequestPageFactory(w),
         // Pages.
@@ -111,7 +111,7 @@ public static partial class WorkspaceCodeGraphTranslations
         PageViews = new PageViewsNodeWriter(w), PageViewsCons = new ConcatPageViewListsFunction(), PageView = new PageViewWriter(w, declarationIndex, identifierIndex),
         AnalysisViews = new AnalysisViewsNodeWriter(w), AnalysisViewsCons = new ConcatAnalysisViewListsFunction(),
         AnalysisView = new AnalysisViewWriter(w, declarationIndex, identifierIndex),
-        PageBody = PageCombiner.Instance, Page = new PageEdgeWriter(currentObject, alo, w, context, o),
+        PageBody = PageCombiner.Instance, Page = new PageEdgeWriter(currentObject, alObject, w, context, o),
         // Page extensions and customizations.
         ExtensionLayout = new PageExtensionLayoutWriter(w, o), ControlChangeSeq = ControlChangeMerger.Instance, ControlChange = ControlChangeResultSelector.Instance,
         AddControl = new PageControlWriter(w, o), MoveControl = new PageControlExpressionWriter(w, o), ModifyControl = new PageControlPropertyWriter(w, o),
@@ -122,8 +122,8 @@ public static partial class WorkspaceCodeGraphTranslations
         ModifyView = new PageViewPropertyBuilder(w, o), ExtensionAnalysisViews = new AnalysisViewsNodeBuilder(w, o),
         AnalysisViewChangesCons = AnalysisViewChangeListConcatenator.Instance, AddAnalysisViews = new AnalysisViewBuilder(w),
         MoveAnalysisViews = new AnalysisViewExpressionBuilder(w, o), ModifyAnalysisView = new AnalysisViewPropertyBuilder(w, o),
-        PageExtensionBody = ObjectTranslator.Instance, PageExtension = new ObjectEdgesFactory(currentObject, alo, w, context, o),
-        PageCustomizationBody = ExtensionNodesFactory.Instance, PageCustomization = new ObjectTranslationFunction(currentObject, alo, w, context),
+        PageExtensionBody = ObjectTranslator.Instance, PageExtension = new ObjectEdgesFactory(currentObject, alObject, w, context, o),
+        PageCustomizationBody = ExtensionNodesFactory.Instance, PageCustomization = new ObjectTranslationFunction(currentObject, alObject, w, context),
         // Reports and report extensions.
         DataSet = new ReportDataSetBuilder(w), DataItemsSeq = ReportDataItemsListConcatenator.Instance,
         DataItem = new ElementFolder(currentObject, w, context, declarationIndex, identifierIndex), ElementSeq = ElementsMerger.Instance,
@@ -133,26 +133,26 @@ public static partial class WorkspaceCodeGraphTranslations
         Label = new LabelDeclarationBuilder(w, declarationIndex, identifierIndex), MultiLanguageLabel = new IdentifierDeclarationMapper(w, o, declarationIndex, identifierIndex),
         DataSetChangeSeq = DataSetChangeCombiner.Instance, DataSetChange = new ReportDataSetTranslator(w), AddColumns = new AddColumnsTranslator(w, o),
         AddDataItems = new PositionedDataItemTranslator(w, o), ModifyDataItem = new ModifyDataItemTranslator(w, o),
-        ReportBody = PageCombinerFactory.Instance, Report = new PageEdgeWriter2(currentObject, alo, w, context, o),
-        ReportExtensionBody = PageExtensionCombinerFactory.Instance, ReportExtension = new ObjectNodeBuilder(currentObject, alo, w, context, o),
+        ReportBody = PageCombinerFactory.Instance, Report = new PageEdgeWriter2(currentObject, alObject, w, context, o),
+        ReportExtensionBody = PageExtensionCombinerFactory.Instance, ReportExtension = new ObjectNodeBuilder(currentObject, alObject, w, context, o),
         // Codeunits, interfaces, control add-ins, profiles, permission sets, entitlements, dotnet.
-        CodeunitBody = PropertyResultMerger.Instance, Codeunit = new ObjectDetailFactory(currentObject, alo, w, context, o),
-        InterfaceBody = ProcedureResultMerger.Instance, Interface = new ProcedureTranslationFactory(currentObject, alo, w, context),
-        ControlAddInBody = new MemberCombiner(), ControlAddIn = new EventEdgeWriter(currentObject, alo, w, context),
-        Profile = new PropertyEdgeFolder(currentObject, alo, w, context), ProfileExtension = new ConditionalPropertyFolder(currentObject, alo, w, context, o),
-        PermissionSet = new OptionalPropertyFolder(currentObject, alo, w, context, o), PermissionSetExtension = new PropertyFolderFactory(currentObject, alo, w, context, o),
-        Entitlement = new DetailedPropertyFolder(currentObject, alo, w, context, o),
+        CodeunitBody = PropertyResultMerger.Instance, Codeunit = new ObjectDetailFactory(currentObject, alObject, w, context, o),
+        InterfaceBody = ProcedureResultMerger.Instance, Interface = new ProcedureTranslationFactory(currentObject, alObject, w, context),
+        ControlAddInBody = new MemberCombiner(), ControlAddIn = new EventEdgeWriter(currentObject, alObject, w, context),
+        Profile = new PropertyEdgeFolder(currentObject, alObject, w, context), ProfileExtension = new ConditionalPropertyFolder(currentObject, alObject, w, context, o),
+        PermissionSet = new OptionalPropertyFolder(currentObject, alObject, w, context, o), PermissionSetExtension = new PropertyFolderFactory(currentObject, alObject, w, context, o),
+        Entitlement = new DetailedPropertyFolder(currentObject, alObject, w, context, o),
         AssemblySeq = AssemblyResultMerger.Instance, Assembly = new AssemblyNodeBuilder(w), DotNetTypeSeq = TypeResultMerger.Instance,
         DotNetType = new ReferenceTranslationFactory(currentObject, w, context), DotNetBody = ObjectListMerger.Instance,
-        DotNet = new DotNetAssemblyEdgeFolder(currentObject, alo, w, context, o),
+        DotNet = new DotNetAssemblyEdgeFolder(currentObject, alObject, w, context, o),
     };
 
     /// <summary>Translates one object into the graph: its node (with its parts) and the indexes
     /// the second pass reads. currentObject is the object's symbol.</summary>
-    public static ObjectTranslation translateObject(ICodeGraphWriter w, GraphDetailingOptions o, BuildContext context, int currentObject, AlObject alo)
+    public static ObjectTranslation translateObject(ICodeGraphWriter w, GraphDetailingOptions o, BuildContext context, int currentObject, AlObject alObject)
     {
         var result = new ObjectTranslation(default, new(), new(), new(), new());
-        var fold = objectFold(w, o, context, currentObject, alo, result.Declarations, result.Identifiers, result.FlowExpressions, result.TableRelations);
-        return result with { Node = ResultCollection.exactlyOne(fold.Fold(Steps.Empty, alo).Result) };
+        var fold = objectFold(w, o, context, currentObject, alObject, result.Declarations, result.Identifiers, result.FlowExpressions, result.TableRelations);
+        return result with { Node = ResultCollection.exactlyOne(fold.Fold(Steps.Empty, alObject).Result) };
     }
 }

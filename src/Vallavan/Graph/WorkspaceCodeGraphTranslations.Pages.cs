@@ -20,7 +20,7 @@ public static partial class WorkspaceCodeGraphTranslations
       int mappedNodeNr = WorkspaceCodeGraphTranslations.ObjectNode(
         graphWriter,
         context,
-        alo,
+        alObject,
         currentObject);
       // Extends edges are written before the child edges. With this writer, the object's own node
       // is their source.

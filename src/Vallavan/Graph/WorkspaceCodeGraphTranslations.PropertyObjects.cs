@@ -14,10 +14,10 @@ public static partial class WorkspaceCodeGraphTranslations
 {
     internal sealed partial class EnumExtensionEdgeWriter : FSharpFunc<ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
     {
-        internal EnumExtensionEdgeWriter(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions, EnumExtensionEdgeWriterFactory outerState, FSharpList<SyntaxTranslation.Step> steps, int objectId, string objectName, Syntax.ObjectReference extendedObject, Folder.Folded<Tuple<Syntax.Property, Syntax.EnumValue>, ImmutableList<SyntaxNode>> bacc)
+        internal EnumExtensionEdgeWriter(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions, EnumExtensionEdgeWriterFactory outerState, FSharpList<SyntaxTranslation.Step> steps, int objectId, string objectName, Syntax.ObjectReference extendedObject, Folder.Folded<Tuple<Syntax.Property, Syntax.EnumValue>, ImmutableList<SyntaxNode>> bacc)
         {
             this.currentObject = currentObject;
-            Source = alo;
+            Source = alObject;
             this.graphWriter = graphWriter;
             this.context = context;
             this.detailingOptions = detailingOptions;
@@ -88,10 +88,10 @@ public static partial class WorkspaceCodeGraphTranslations
     /// Property-only object. Its property edges are always written, with no check of the detailing
     /// option.
     /// </summary>
-    internal sealed class PropertyEdgeFolder(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
+    internal sealed class PropertyEdgeFolder(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
     {
         public int currentObject = currentObject;
-        public Syntax.AlObject SourceObject = alo;
+        public Syntax.AlObject SourceObject = alObject;
         public ICodeGraphWriter graphWriter = graphWriter;
         public BuildContext context = context;
 
@@ -140,10 +140,10 @@ public static partial class WorkspaceCodeGraphTranslations
     /// Extension object whose Extends edges are always written, while its property edges appear
     /// only with detailed output.
     /// </summary>
-    internal sealed class ConditionalPropertyFolder(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Syntax.ObjectReference, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
+    internal sealed class ConditionalPropertyFolder(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Syntax.ObjectReference, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
     {
         public int currentObject = currentObject;
-        public Syntax.AlObject SourceObject = alo;
+        public Syntax.AlObject SourceObject = alObject;
         public ICodeGraphWriter graphWriter = graphWriter;
         public BuildContext context = context;
         public GraphDetailingOptions detailingOptions = detailingOptions;
@@ -184,10 +184,10 @@ public static partial class WorkspaceCodeGraphTranslations
     /// Object with an id whose properties are linked only with detailed output. No Extends edges
     /// are written here.
     /// </summary>
-    internal sealed class OptionalPropertyFolder(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, int, string, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
+    internal sealed class OptionalPropertyFolder(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, int, string, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
     {
         public int currentObject = currentObject;
-        public Syntax.AlObject SourceObject = alo;
+        public Syntax.AlObject SourceObject = alObject;
         public ICodeGraphWriter graphWriter = graphWriter;
         public BuildContext context = context;
         public GraphDetailingOptions detailingOptions = detailingOptions;
@@ -239,10 +239,10 @@ public static partial class WorkspaceCodeGraphTranslations
     /// Takes every argument except the positions and returns a closure that does the graph work
     /// once the positions are supplied.
     /// </summary>
-    internal sealed class PropertyFolderFactory(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, int, string, Syntax.ObjectReference, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, FSharpFunc<ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>>
+    internal sealed class PropertyFolderFactory(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, int, string, Syntax.ObjectReference, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, FSharpFunc<ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>>
     {
         public int currentObject = currentObject;
-        public Syntax.AlObject SourceObject = alo;
+        public Syntax.AlObject SourceObject = alObject;
         public ICodeGraphWriter graphWriter = graphWriter;
         public BuildContext context = context;
         public GraphDetailingOptions detailingOptions = detailingOptions;
@@ -254,10 +254,10 @@ public static partial class WorkspaceCodeGraphTranslations
             return new ConditionalPropertyEdgeWriter(currentObject, SourceObject, graphWriter, context, detailingOptions, this, steps, objectId, objectName, extendedObject, pacc);
         }
     }
-    internal sealed class ConditionalPropertyEdgeWriter(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions, PropertyFolderFactory outerFactory, FSharpList<SyntaxTranslation.Step> steps, int objectId, string objectName, Syntax.ObjectReference extendedObject, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>> pacc) : FSharpFunc<ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
+    internal sealed class ConditionalPropertyEdgeWriter(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions, PropertyFolderFactory outerFactory, FSharpList<SyntaxTranslation.Step> steps, int objectId, string objectName, Syntax.ObjectReference extendedObject, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>> pacc) : FSharpFunc<ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
     {
         public int currentObject = currentObject;
-        public Syntax.AlObject SourceObject = alo;
+        public Syntax.AlObject SourceObject = alObject;
         public ICodeGraphWriter graphWriter = graphWriter;
         public BuildContext context = context;
         public GraphDetailingOptions detailingOptions = detailingOptions;
@@ -306,10 +306,10 @@ public static partial class WorkspaceCodeGraphTranslations
     /// Same rules as OptionalPropertyFolder for objects without an id. Property edges are written
     /// only with detailed output.
     /// </summary>
-    internal sealed class DetailedPropertyFolder(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
+    internal sealed class DetailedPropertyFolder(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
     {
         public int currentObject = currentObject;
-        public Syntax.AlObject SourceObject = alo;
+        public Syntax.AlObject SourceObject = alObject;
         public ICodeGraphWriter graphWriter = graphWriter;
         public BuildContext context = context;
         public GraphDetailingOptions detailingOptions = detailingOptions;
@@ -368,10 +368,10 @@ public static partial class WorkspaceCodeGraphTranslations
     /// Links an object to its property bags and .NET assemblies. With details off, no child edges
     /// are written at all.
     /// </summary>
-    internal sealed class DotNetAssemblyEdgeFolder(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Folder.Folded<Tuple<Syntax.Property, Syntax.DotNetAssembly>, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
+    internal sealed class DotNetAssemblyEdgeFolder(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Folder.Folded<Tuple<Syntax.Property, Syntax.DotNetAssembly>, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
     {
         public int currentObject = currentObject;
-        public Syntax.AlObject SourceObject = alo;
+        public Syntax.AlObject SourceObject = alObject;
         public ICodeGraphWriter graphWriter = graphWriter;
         public BuildContext context = context;
         public GraphDetailingOptions detailingOptions = detailingOptions;

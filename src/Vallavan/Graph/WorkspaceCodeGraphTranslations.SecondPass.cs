@@ -20,10 +20,10 @@ public static partial class WorkspaceCodeGraphTranslations
 {
     /// <summary>The procedures and triggers of an object with the names in scope in each (the
     /// object's variables, then the member's parameters and locals, later ones shadowing).</summary>
-    private static IEnumerable<(object Body, Dictionary<string, SemanticAnalysis.DeclarationReference> Scope)> CodeScopes(AlObject alo)
+    private static IEnumerable<(object Body, Dictionary<string, SemanticAnalysis.DeclarationReference> Scope)> CodeScopes(AlObject alObject)
     {
-        var globals = Globals(alo);
-        foreach (var member in Nodes(alo).Where(n => n is ProcedureDeclaration.Procedure or Property.TriggerProperty))
+        var globals = Globals(alObject);
+        foreach (var member in Nodes(alObject).Where(n => n is ProcedureDeclaration.Procedure or Property.TriggerProperty))
         {
             var scope = new Dictionary<string, SemanticAnalysis.DeclarationReference>(globals, StringComparer.OrdinalIgnoreCase);
             var (parameters, body) = member switch
@@ -41,10 +41,10 @@ public static partial class WorkspaceCodeGraphTranslations
     }
 
     /// <summary>The variables an object declares, by name.</summary>
-    private static Dictionary<string, SemanticAnalysis.DeclarationReference> Globals(AlObject alo)
+    private static Dictionary<string, SemanticAnalysis.DeclarationReference> Globals(AlObject alObject)
     {
         var globals = new Dictionary<string, SemanticAnalysis.DeclarationReference>(StringComparer.OrdinalIgnoreCase);
-        foreach (var v in Nodes(alo).OfType<VariableDeclarations>().SelectMany(d => Nodes(d).OfType<VariableDeclaration.Variable>()))
+        foreach (var v in Nodes(alObject).OfType<VariableDeclarations>().SelectMany(d => Nodes(d).OfType<VariableDeclaration.Variable>()))
             globals[v.Item2.Name] = new SemanticAnalysis.DeclarationReference.VariableDeclarationReference(new TypedIdentifier(v.Item2, v.Item3), VariableScope.Global);
         return globals;
     }
@@ -80,10 +80,10 @@ public static partial class WorkspaceCodeGraphTranslations
     };
 
     /// <summary>The nodes of the procedures an object declares, by name (the first of a name).</summary>
-    internal static Dictionary<string, int> ProcedureNodes(AlObject alo, ObjectTranslation translation)
+    internal static Dictionary<string, int> ProcedureNodes(AlObject alObject, ObjectTranslation translation)
     {
         var procedures = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
-        foreach (var p in Nodes(alo).OfType<ProcedureDeclaration.Procedure>())
+        foreach (var p in Nodes(alObject).OfType<ProcedureDeclaration.Procedure>())
             if (translation.Declarations.TryGetValue(p.Item3.Position.StartIndex, out var node)) procedures.TryAdd(p.Item3.Name, node);
         return procedures;
     }
@@ -97,7 +97,7 @@ public static partial class WorkspaceCodeGraphTranslations
     /// </summary>
     internal static void writeReferenceEdges(ICodeGraphWriter w, GraphDetailingOptions o, BuildContext context, WorkspaceSymbolIndex symbolIndex, IReadOnlyDictionary<int, ObjectTranslation> translations, int currentObject)
     {
-        var alo = symbolIndex.GetObject(currentObject);
+        var alObject = symbolIndex.GetObject(currentObject);
         var own = translations[currentObject];
         foreach (var (fieldStart, relations) in own.TableRelations)
         {
@@ -109,7 +109,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 if (table is int symbol) Typex_CodeGraphWriter.WriteSymbolEdge(w, field, EdgeLabel.Table, symbol, context.SymbolNodes);
             }
         }
-        foreach (var (body, scope) in CodeScopes(alo))
+        foreach (var (body, scope) in CodeScopes(alObject))
         {
             var calls = Nodes(body).OfType<Expression>().SelectMany(e => e switch
             {
@@ -134,9 +134,9 @@ public static partial class WorkspaceCodeGraphTranslations
         }
         var declarationIndex = translations.ToDictionary(t => t.Key, t => (IReadOnlyDictionary<int, int>)t.Value.Declarations);
         var tableRelationIndex = translations.ToDictionary(t => t.Key, t => (IReadOnlyDictionary<int, FSharpList<TableRelation>>)t.Value.TableRelations);
-        var globals = Globals(alo);
-        var path = SemanticAnalysis.NodePath.NewObjectStep(new SemanticAnalysis.Step<AlObject>(alo, null));
-        foreach (var control in Nodes(alo).OfType<ConcretePageControl.Field>())
+        var globals = Globals(alObject);
+        var path = SemanticAnalysis.NodePath.NewObjectStep(new SemanticAnalysis.Step<AlObject>(alObject, null));
+        foreach (var control in Nodes(alObject).OfType<ConcretePageControl.Field>())
         {
             var resolutions = new Dictionary<int, SemanticAnalysis.DeclarationReference>();
             if (Extensions.TryReceiverName(control.Item2) is { } receiver && globals.TryGetValue(receiver.Value.Name, out var declared))

@@ -79,18 +79,18 @@ public static partial class WorkspaceCodeGraphTranslations
         >
     {
         public int                   currentObject;
-        public AlObject              alo;
+        public AlObject              alObject;
         public ICodeGraphWriter      graphWriter;
         public BuildContext          context;
         public GraphDetailingOptions detailingOptions;
 
         internal ObjectEdgeWriterFactory(
-            int                   currentObject,  AlObject     alo,
+            int                   currentObject,  AlObject     alObject,
             ICodeGraphWriter      graphWriter,    BuildContext context,
             GraphDetailingOptions detailingOptions)
         {
             this.currentObject    = currentObject;
-            this.alo              = alo;
+            this.alObject         = alObject;
             this.graphWriter      = graphWriter;
             this.context          = context;
             this.detailingOptions = detailingOptions;
@@ -112,7 +112,7 @@ public static partial class WorkspaceCodeGraphTranslations
             > tbacc,
             Folded<FSharpList<SystemField>, ImmutableList<SyntaxNode>> sfsacc)
         {
-            return new ObjectEdgeWriter4(currentObject, alo, graphWriter, context, detailingOptions,
+            return new ObjectEdgeWriter4(currentObject, alObject, graphWriter, context, detailingOptions,
                                          this, steps, objectId, objectName, tbacc, sfsacc);
         }
     }
@@ -125,7 +125,7 @@ public static partial class WorkspaceCodeGraphTranslations
         : FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>>
     {
         public int                                currentObject;
-        public AlObject                           alo;
+        public AlObject                           alObject;
         public ICodeGraphWriter                   graphWriter;
         public BuildContext                       context;
         public GraphDetailingOptions              detailingOptions;
@@ -144,7 +144,7 @@ public static partial class WorkspaceCodeGraphTranslations
         public Folded<FSharpList<SystemField>, ImmutableList<SyntaxNode>> SystemFieldNodes;
 
         internal ObjectEdgeWriter4(
-            int                   currentObject,  AlObject     alo,
+            int                   currentObject,  AlObject     alObject,
             ICodeGraphWriter      graphWriter,    BuildContext context,
             GraphDetailingOptions detailingOptions,
             ObjectEdgeWriterFactory parentFactory,
@@ -160,7 +160,7 @@ public static partial class WorkspaceCodeGraphTranslations
             Folded<FSharpList<SystemField>, ImmutableList<SyntaxNode>> systemFieldNodes)
         {
             this.currentObject    = currentObject;
-            this.alo              = alo;
+            this.alObject         = alObject;
             this.graphWriter      = graphWriter;
             this.context          = context;
             this.detailingOptions = detailingOptions;
@@ -181,7 +181,7 @@ public static partial class WorkspaceCodeGraphTranslations
             // The source symbol is resolved on every call, so every edge written below starts from
             // the same symbol.
             int srcSymbol =
-                WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, alo, currentObject);
+                WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, alObject, currentObject);
 
             // Every branch pairs StartWriteEdge with StopWriteEdge right away, so no edge is left
             // open when the next one begins.
@@ -304,18 +304,18 @@ public static partial class WorkspaceCodeGraphTranslations
         >
     {
         public int                   currentObject;
-        public AlObject              alo;
+        public AlObject              alObject;
         public ICodeGraphWriter      graphWriter;
         public BuildContext          context;
         public GraphDetailingOptions detailingOptions;
 
         internal ObjectReferenceEdgeWriterFactory(
-            int                   currentObject,  AlObject     alo,
+            int                   currentObject,  AlObject     alObject,
             ICodeGraphWriter      graphWriter,    BuildContext context,
             GraphDetailingOptions detailingOptions)
         {
             this.currentObject    = currentObject;
-            this.alo              = alo;
+            this.alObject         = alObject;
             this.graphWriter      = graphWriter;
             this.context          = context;
             this.detailingOptions = detailingOptions;
@@ -334,7 +334,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 ImmutableList<SyntaxNode>
             > tbacc)
         {
-            return new ObjectReferenceEdgeWriter(currentObject, alo, graphWriter, context, detailingOptions,
+            return new ObjectReferenceEdgeWriter(currentObject, alObject, graphWriter, context, detailingOptions,
                                                  this, steps, objectId, objectName, extendedObject, tbacc);
         }
     }
@@ -347,7 +347,7 @@ public static partial class WorkspaceCodeGraphTranslations
         : FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>>
     {
         public int                                currentObject;
-        public AlObject                           alo;
+        public AlObject                           alObject;
         public ICodeGraphWriter                   graphWriter;
         public BuildContext                       context;
         public GraphDetailingOptions              detailingOptions;
@@ -367,7 +367,7 @@ public static partial class WorkspaceCodeGraphTranslations
         > tbacc;
 
         internal ObjectReferenceEdgeWriter(
-            int                   currentObject,  AlObject     alo,
+            int                   currentObject,  AlObject     alObject,
             ICodeGraphWriter      graphWriter,    BuildContext context,
             GraphDetailingOptions detailingOptions,
             ObjectReferenceEdgeWriterFactory parentFactory,
@@ -384,7 +384,7 @@ public static partial class WorkspaceCodeGraphTranslations
             > tbacc)
         {
             this.currentObject    = currentObject;
-            this.alo              = alo;
+            this.alObject         = alObject;
             this.graphWriter      = graphWriter;
             this.context          = context;
             this.detailingOptions = detailingOptions;
@@ -400,7 +400,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             // The extension's own symbol is the source for both the Extends edges and the child
             // edges.
-            int srcSymbol = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, alo, currentObject);
+            int srcSymbol = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, alObject, currentObject);
 
             // Extends edges are written before any child edge. If currentObject has no base
             // symbol, no Extends edge is written and the child edges still follow.
@@ -551,18 +551,18 @@ public static partial class WorkspaceCodeGraphTranslations
         >
     {
         public int                   currentObject;
-        public AlObject              alo;
+        public AlObject              alObject;
         public ICodeGraphWriter      graphWriter;
         public BuildContext          context;
         public GraphDetailingOptions detailingOptions;
 
         internal QueryElementEdgeWriter(
-            int                   currentObject,  AlObject     alo,
+            int                   currentObject,  AlObject     alObject,
             ICodeGraphWriter      graphWriter,    BuildContext context,
             GraphDetailingOptions detailingOptions)
         {
             this.currentObject    = currentObject;
-            this.alo              = alo;
+            this.alObject         = alObject;
             this.graphWriter      = graphWriter;
             this.context          = context;
             this.detailingOptions = detailingOptions;
@@ -581,7 +581,7 @@ public static partial class WorkspaceCodeGraphTranslations
             ImmutableArray<Position> positions)
         {
             // The query's object symbol is the source of every edge below.
-            int srcSymbol = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, alo, currentObject);
+            int srcSymbol = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, alObject, currentObject);
 
             foreach (var node in qbacc.Result)
             {

@@ -182,14 +182,14 @@ internal sealed class FieldGroupModificationBuilder : OptimizedClosures.FSharpFu
     this.detailingOptions = detailingOptions;
   }
 
-  public sealed override Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Folder.Folded<S.Identifier, ImmutableList<SyntaxNode>> aidacc, S.FieldGroupModification fgm, Vallavan.Folder.Folded<FSharpList<S.Identifier>, ImmutableList<SyntaxNode>> fieldsacc, Vallavan.Folder.Folded<S.Property, ImmutableList<SyntaxNode>> pacc) {
-    return new FieldGroupAppend(graphWriter, detailingOptions, this, steps, aidacc, fgm, fieldsacc, pacc);
+  public sealed override Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Folder.Folded<S.Identifier, ImmutableList<SyntaxNode>> aidacc, S.FieldGroupModification fieldGroupModification, Vallavan.Folder.Folded<FSharpList<S.Identifier>, ImmutableList<SyntaxNode>> fieldsacc, Vallavan.Folder.Folded<S.Property, ImmutableList<SyntaxNode>> pacc) {
+    return new FieldGroupAppend(graphWriter, detailingOptions, this, steps, aidacc, fieldGroupModification, fieldsacc, pacc);
   }
 }
   
 /// <summary>
 /// Writes a FieldGroupModification node with Type "addLast" and a Modifies edge to the targeted
-/// group. The value "addLast" is always written, whatever fgm holds. When detailingOptions.Detail is
+/// group. The value "addLast" is always written, whatever fieldGroupModification holds. When detailingOptions.Detail is
 /// false, nothing is written and the result is empty.
 /// </summary>
 internal sealed class FieldGroupAppend : Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
@@ -198,17 +198,17 @@ internal sealed class FieldGroupAppend : Microsoft.FSharp.Core.FSharpFunc<Immuta
   public FieldGroupModificationBuilder parentClosure;
   public FSharpList<SyntaxTranslation.Step> steps;
   public Vallavan.Folder.Folded<S.Identifier, ImmutableList<SyntaxNode>> aidacc;
-  public S.FieldGroupModification fgm;
+  public S.FieldGroupModification fieldGroupModification;
   public Vallavan.Folder.Folded<FSharpList<S.Identifier>, ImmutableList<SyntaxNode>> fieldsacc;
   public Vallavan.Folder.Folded<S.Property, ImmutableList<SyntaxNode>> pacc;
 
-  internal FieldGroupAppend(ICodeGraphWriter graphWriter, GraphDetailingOptions detailingOptions, FieldGroupModificationBuilder parentClosure, FSharpList<SyntaxTranslation.Step> steps, Vallavan.Folder.Folded<S.Identifier, ImmutableList<SyntaxNode>> aidacc, S.FieldGroupModification fgm, Vallavan.Folder.Folded<FSharpList<S.Identifier>, ImmutableList<SyntaxNode>> fieldsacc, Vallavan.Folder.Folded<S.Property, ImmutableList<SyntaxNode>> pacc) {
+  internal FieldGroupAppend(ICodeGraphWriter graphWriter, GraphDetailingOptions detailingOptions, FieldGroupModificationBuilder parentClosure, FSharpList<SyntaxTranslation.Step> steps, Vallavan.Folder.Folded<S.Identifier, ImmutableList<SyntaxNode>> aidacc, S.FieldGroupModification fieldGroupModification, Vallavan.Folder.Folded<FSharpList<S.Identifier>, ImmutableList<SyntaxNode>> fieldsacc, Vallavan.Folder.Folded<S.Property, ImmutableList<SyntaxNode>> pacc) {
     this.graphWriter = graphWriter;
     this.detailingOptions = detailingOptions;
     this.parentClosure = parentClosure;
     this.steps = steps;
     this.aidacc = aidacc;
-    this.fgm = fgm;
+    this.fieldGroupModification = fieldGroupModification;
     this.fieldsacc = fieldsacc;
     this.pacc = pacc;
   }

@@ -19,7 +19,7 @@ namespace Vallavan.Index
     {
         /// <summary>The name AL code uses for a declared .NET type: its alias, else the last part
         /// of its full name; none when the full name is not written as a name or text.</summary>
-        public static FSharpOption<Identifier> TryReferenceIdentfier(Identifier name, FSharpOption<Identifier> alias, Expression typeName)
+        public static FSharpOption<Identifier> TryReferenceIdentifier(Identifier name, FSharpOption<Identifier> alias, Expression typeName)
         {
             if (alias != null) return alias;
             var text = typeName switch
