@@ -146,7 +146,7 @@ public static partial class WorkspaceCodeGraphTranslations
         CaseSeq = ConcatResultsFolder.Instance, CaseEmpty = EmptyResultFunction4.Instance, CaseBranch = new CaseFolder(w, o),
         CaseElseEmpty = EmptyResultFallback.Instance, CaseElse = new CaseElseFolder(w, o),
         IdentifierReference = new IdentifierReferenceTranslation(w, o, identifierIndex), ExpressionSeq = new ExpressionListConcatenation(),
-        In = new ElementSequenceWriter(w, o), Parenthesized = new ExpressionResultSelector(), Invocation = new InvocationTranslation(w, o, identifierIndex),
+        In = new InExpressionWriter(w, o), Parenthesized = new ExpressionResultSelector(), Invocation = new InvocationTranslation(w, o, identifierIndex),
         Named = new NamedExpressionTranslation(w), StringLiteral = new StringLiteralTranslation(w), StringConstant = new StringConstantTranslation(w),
         QuotedLiteral = new QuotedLiteralWriter(w), Literal = new StringLiteralWriter(w), Name = new NameWriter(w),
         Integer = new IntegerLiteralTranslation(w), True = new BooleanLiteralWriter(w), False = new FalseLiteralTranslation(w),

@@ -122,7 +122,7 @@ public static partial class WorkspaceCodeGraphTranslations
         ModifyView = new PageViewPropertyBuilder(w, o), ExtensionAnalysisViews = new AnalysisViewsNodeBuilder(w, o),
         AnalysisViewChangesCons = AnalysisViewChangeListConcatenator.Instance, AddAnalysisViews = new AnalysisViewBuilder(w),
         MoveAnalysisViews = new AnalysisViewExpressionBuilder(w, o), ModifyAnalysisView = new AnalysisViewPropertyBuilder(w, o),
-        PageExtensionBody = ObjectTranslator.Instance, PageExtension = new ObjectEdgesFactory(currentObject, alObject, w, context, o),
+        PageExtensionBody = PageExtensionCombiner.Instance, PageExtension = new ObjectEdgesFactory(currentObject, alObject, w, context, o),
         PageCustomizationBody = ExtensionNodesFactory.Instance, PageCustomization = new ObjectTranslationFunction(currentObject, alObject, w, context),
         // Reports and report extensions.
         DataSet = new ReportDataSetBuilder(w), DataItemsSeq = ReportDataItemsListConcatenator.Instance,
@@ -133,8 +133,8 @@ public static partial class WorkspaceCodeGraphTranslations
         Label = new LabelDeclarationBuilder(w, declarationIndex, identifierIndex), MultiLanguageLabel = new IdentifierDeclarationMapper(w, o, declarationIndex, identifierIndex),
         DataSetChangeSeq = DataSetChangeCombiner.Instance, DataSetChange = new ReportDataSetTranslator(w), AddColumns = new AddColumnsTranslator(w, o),
         AddDataItems = new PositionedDataItemTranslator(w, o), ModifyDataItem = new ModifyDataItemTranslator(w, o),
-        ReportBody = PageCombinerFactory.Instance, Report = new PageEdgeWriter2(currentObject, alObject, w, context, o),
-        ReportExtensionBody = PageExtensionCombinerFactory.Instance, ReportExtension = new ObjectNodeBuilder(currentObject, alObject, w, context, o),
+        ReportBody = ReportCombiner.Instance, Report = new ReportEdgeWriter(currentObject, alObject, w, context, o),
+        ReportExtensionBody = ReportExtensionCombiner.Instance, ReportExtension = new ObjectNodeBuilder(currentObject, alObject, w, context, o),
         // Codeunits, interfaces, control add-ins, profiles, permission sets, entitlements, dotnet.
         CodeunitBody = PropertyResultMerger.Instance, Codeunit = new ObjectDetailFactory(currentObject, alObject, w, context, o),
         InterfaceBody = ProcedureResultMerger.Instance, Interface = new ProcedureTranslationFactory(currentObject, alObject, w, context),

@@ -355,16 +355,16 @@ public static partial class WorkspaceCodeGraphTranslations
   /// extension layout, actions, views and analysis views types.
   /// </summary>
   [Serializable]
-  internal sealed class ObjectTranslator : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Folded<Property, ImmutableList<SyntaxNode>>, FSharpOption<Folded<PageExtensionLayout, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<PageExtensionActions, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<PageExtensionViews, ImmutableList<SyntaxNode>>>, FSharpFunc<FSharpOption<Folded<PageExtensionAnalysisViews, ImmutableList<SyntaxNode>>>, FSharpFunc<Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>>>>
+  internal sealed class PageExtensionCombiner : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Folded<Property, ImmutableList<SyntaxNode>>, FSharpOption<Folded<PageExtensionLayout, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<PageExtensionActions, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<PageExtensionViews, ImmutableList<SyntaxNode>>>, FSharpFunc<FSharpOption<Folded<PageExtensionAnalysisViews, ImmutableList<SyntaxNode>>>, FSharpFunc<Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>>>>
   {
     /// <summary>
     /// This is a shared instance with no state of its own.
     /// </summary>
-    internal static readonly ObjectTranslator Instance = new(
+    internal static readonly PageExtensionCombiner Instance = new(
       );
 
     [DebuggerNonUserCode]
-    internal ObjectTranslator()
+    internal PageExtensionCombiner()
     {
     }
 
@@ -386,7 +386,7 @@ public static partial class WorkspaceCodeGraphTranslations
     /// </summary>
     [DebuggerBrowsable(
       DebuggerBrowsableState.Never)]
-    public ObjectTranslator Translator;
+    public PageExtensionCombiner Translator;
 
     public FSharpList<SyntaxTranslation.Step> _arg32;
 
@@ -402,7 +402,7 @@ public static partial class WorkspaceCodeGraphTranslations
     public FSharpOption<Folded<PageExtensionViews, ImmutableList<SyntaxNode>>> pvaccOpt;
 
     [DebuggerNonUserCode]
-    internal PageExtensionCombinerStep(ObjectTranslator translator, FSharpList<SyntaxTranslation.Step> _arg32, Folded<Property, ImmutableList<SyntaxNode>> pacc, FSharpOption<Folded<PageExtensionLayout, ImmutableList<SyntaxNode>>> pelaccOpt, FSharpOption<Folded<PageExtensionActions, ImmutableList<SyntaxNode>>> peaaccOpt, FSharpOption<Folded<PageExtensionViews, ImmutableList<SyntaxNode>>> pvaccOpt)
+    internal PageExtensionCombinerStep(PageExtensionCombiner translator, FSharpList<SyntaxTranslation.Step> _arg32, Folded<Property, ImmutableList<SyntaxNode>> pacc, FSharpOption<Folded<PageExtensionLayout, ImmutableList<SyntaxNode>>> pelaccOpt, FSharpOption<Folded<PageExtensionActions, ImmutableList<SyntaxNode>>> peaaccOpt, FSharpOption<Folded<PageExtensionViews, ImmutableList<SyntaxNode>>> pvaccOpt)
     {
       Translator = translator;
       this._arg32 = _arg32;

@@ -14,16 +14,16 @@ using ReportExtensionParts = Tuple<Property, FSharpOption<DataSetChanges>, FShar
 
 public static partial class WorkspaceCodeGraphTranslations
 {
-    internal sealed class PageExtensionCombiner : OptimizedClosures.FSharpFunc<FSharpOption<Folded<Labels, Nodes>>, Folded<ProcedureMembers, Nodes>, Nodes>
+    internal sealed class ReportExtensionCombinerStep : OptimizedClosures.FSharpFunc<FSharpOption<Folded<Labels, Nodes>>, Folded<ProcedureMembers, Nodes>, Nodes>
     {
-        public PageExtensionCombinerFactory Parent;
+        public ReportExtensionCombiner Parent;
         public FSharpList<SyntaxTranslation.Step> steps;
         public Folded<Property, Nodes> pacc;
         public FSharpOption<Folded<DataSetChanges, Nodes>> dscacc;
         public FSharpOption<Folded<RequestPageExtension, Nodes>> rpeacc;
         public FSharpOption<Folded<Rendering, Nodes>> reacc;
 
-        internal PageExtensionCombiner(PageExtensionCombinerFactory parent, FSharpList<SyntaxTranslation.Step> steps, Folded<Property, Nodes> pacc, FSharpOption<Folded<DataSetChanges, Nodes>> dscacc, FSharpOption<Folded<RequestPageExtension, Nodes>> rpeacc, FSharpOption<Folded<Rendering, Nodes>> reacc)
+        internal ReportExtensionCombinerStep(ReportExtensionCombiner parent, FSharpList<SyntaxTranslation.Step> steps, Folded<Property, Nodes> pacc, FSharpOption<Folded<DataSetChanges, Nodes>> dscacc, FSharpOption<Folded<RequestPageExtension, Nodes>> rpeacc, FSharpOption<Folded<Rendering, Nodes>> reacc)
         {
             Parent = parent;
             this.steps = steps;

@@ -12,7 +12,7 @@ public static partial class WorkspaceCodeGraphTranslations
     internal sealed partial class ObjectTranslationFunction : OptimizedClosures.FSharpFunc<FSharpList<Step>, string, ObjectReference, Folded<System.Tuple<Property, FSharpOption<PageExtensionLayout>, FSharpOption<PageExtensionActions>, FSharpOption<PageExtensionViews>, FSharpOption<PageExtensionAnalysisViews>>, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>>
     {
         /// <summary>
-        /// Page-extension counterpart of PageEdgeWriter2. It writes the object node, then a
+        /// Page-customization counterpart of ReportEdgeWriter. It writes the object node, then a
         /// customizes edge, then one edge from the object to each property, layout, actions, views
         /// or analysis-views child.
         /// </summary>
@@ -74,7 +74,7 @@ public static partial class WorkspaceCodeGraphTranslations
             }
 
             // Collapses the children into a single object node for the parent, the same way
-            // PageEdgeWriter2 does.
+            // ReportEdgeWriter does.
             current = new SyntaxNode(source, SyntaxKind.Object);
             return ImmutableList<SyntaxNode>.Empty.Add(current);
         }
@@ -82,29 +82,29 @@ public static partial class WorkspaceCodeGraphTranslations
 
     /// <summary>
     /// Stateless first stage of the report-body combiner, so one shared Instance serves every call.
-    /// It returns a PageCombiner2 that waits for the labels and code-block results.
+    /// It returns a ReportCombinerStep that waits for the labels and code-block results.
     /// </summary>
     [System.Serializable]
-    internal sealed class PageCombinerFactory : OptimizedClosures.FSharpFunc<FSharpList<Step>, Folded<Property, ImmutableList<SyntaxNode>>, FSharpOption<Folded<DataSet, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<System.Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<Rendering, ImmutableList<SyntaxNode>>>, FSharpFunc<FSharpOption<Folded<Labels, ImmutableList<SyntaxNode>>>, FSharpFunc<Folded<System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>>>>
+    internal sealed class ReportCombiner : OptimizedClosures.FSharpFunc<FSharpList<Step>, Folded<Property, ImmutableList<SyntaxNode>>, FSharpOption<Folded<DataSet, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<System.Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<Rendering, ImmutableList<SyntaxNode>>>, FSharpFunc<FSharpOption<Folded<Labels, ImmutableList<SyntaxNode>>>, FSharpFunc<Folded<System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>>>>
     {
-        internal static readonly PageCombinerFactory Instance = new PageCombinerFactory();
+        internal static readonly ReportCombiner Instance = new ReportCombiner();
 
         public override FSharpFunc<FSharpOption<Folded<Labels, ImmutableList<SyntaxNode>>>, FSharpFunc<Folded<System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>>> Invoke(FSharpList<Step> _arg42, Folded<Property, ImmutableList<SyntaxNode>> pacc, FSharpOption<Folded<DataSet, ImmutableList<SyntaxNode>>> dsacc, FSharpOption<Folded<System.Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>> rpacc, FSharpOption<Folded<Rendering, ImmutableList<SyntaxNode>>> reacc)
         {
-            return new PageCombiner2(this, _arg42, pacc, dsacc, rpacc, reacc);
+            return new ReportCombinerStep(this, _arg42, pacc, dsacc, rpacc, reacc);
         }
     }
 
     /// <summary>
-    /// Curried second stage of PageCombinerFactory: holds the property, data set, request page and
+    /// Curried second stage of ReportCombiner: holds the property, data set, request page and
     /// rendering results until the labels and code-block results arrive, then concatenates all six
     /// into one list.
     /// </summary>
     [System.Serializable]
-    internal sealed class PageCombiner2 : OptimizedClosures.FSharpFunc<FSharpOption<Folded<Labels, ImmutableList<SyntaxNode>>>, Folded<System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>>
+    internal sealed class ReportCombinerStep : OptimizedClosures.FSharpFunc<FSharpOption<Folded<Labels, ImmutableList<SyntaxNode>>>, Folded<System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>>
     {
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        public PageCombinerFactory Factory;
+        public ReportCombiner Factory;
 
         public FSharpList<Step> _arg42;
 
@@ -117,8 +117,8 @@ public static partial class WorkspaceCodeGraphTranslations
         public FSharpOption<Folded<Rendering, ImmutableList<SyntaxNode>>> reacc;
 
         [System.Diagnostics.DebuggerNonUserCode]
-        internal PageCombiner2(
-          PageCombinerFactory factory,
+        internal ReportCombinerStep(
+          ReportCombiner factory,
           FSharpList<Step> _arg42,
           Folded<Property, ImmutableList<SyntaxNode>> pacc,
           FSharpOption<Folded<DataSet, ImmutableList<SyntaxNode>>> dsacc,
@@ -208,7 +208,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
             ImmutableList<SyntaxNode> immutableList7 = immutableList6;
             // The code-block result is required rather than optional, so it is always appended
-            // last; its nodes are the triggers, variables and procedures that PageEdgeWriter2 then
+            // last; its nodes are the triggers, variables and procedures that ReportEdgeWriter then
             // links.
             result4 = cacc.Result;
             return immutableList7.AddRange(result4);
@@ -220,7 +220,7 @@ public static partial class WorkspaceCodeGraphTranslations
     /// reports that object node as its own single result.
     /// </summary>
     [System.Serializable]
-    internal sealed class PageEdgeWriter2 : OptimizedClosures.FSharpFunc<FSharpList<Step>, int, string, Folded<System.Tuple<Property, FSharpOption<DataSet>, FSharpOption<System.Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>>, FSharpOption<Rendering>, FSharpOption<Labels>, System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>>, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>>
+    internal sealed class ReportEdgeWriter : OptimizedClosures.FSharpFunc<FSharpList<Step>, int, string, Folded<System.Tuple<Property, FSharpOption<DataSet>, FSharpOption<System.Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>>, FSharpOption<Rendering>, FSharpOption<Labels>, System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>>, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>>
     {
         public int currentObject;
 
@@ -233,7 +233,7 @@ public static partial class WorkspaceCodeGraphTranslations
         public GraphDetailingOptions detailingOptions;
 
         [System.Diagnostics.DebuggerNonUserCode]
-        internal PageEdgeWriter2(
+        internal ReportEdgeWriter(
           int currentObject,
           AlObject targetObject,
           ICodeGraphWriter graphWriter,
@@ -345,18 +345,18 @@ public static partial class WorkspaceCodeGraphTranslations
     }
 
     /// <summary>
-    /// Page-extension form of PageCombinerFactory. It takes DataSetChanges in place of DataSet and
+    /// Report-extension form of ReportCombiner. It takes DataSetChanges in place of DataSet and
     /// a request page built from extension layout and actions, and is likewise shared through a
     /// single Instance.
     /// </summary>
     [System.Serializable]
-    internal sealed class PageExtensionCombinerFactory : OptimizedClosures.FSharpFunc<FSharpList<Step>, Folded<Property, ImmutableList<SyntaxNode>>, FSharpOption<Folded<DataSetChanges, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<System.Tuple<Property, FSharpOption<PageExtensionLayout>, FSharpOption<PageExtensionActions>, System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<Rendering, ImmutableList<SyntaxNode>>>, FSharpFunc<FSharpOption<Folded<Labels, ImmutableList<SyntaxNode>>>, FSharpFunc<Folded<System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>>>>
+    internal sealed class ReportExtensionCombiner : OptimizedClosures.FSharpFunc<FSharpList<Step>, Folded<Property, ImmutableList<SyntaxNode>>, FSharpOption<Folded<DataSetChanges, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<System.Tuple<Property, FSharpOption<PageExtensionLayout>, FSharpOption<PageExtensionActions>, System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<Rendering, ImmutableList<SyntaxNode>>>, FSharpFunc<FSharpOption<Folded<Labels, ImmutableList<SyntaxNode>>>, FSharpFunc<Folded<System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>>>>
     {
-        internal static readonly PageExtensionCombinerFactory Instance = new PageExtensionCombinerFactory();
+        internal static readonly ReportExtensionCombiner Instance = new ReportExtensionCombiner();
 
         public override FSharpFunc<FSharpOption<Folded<Labels, ImmutableList<SyntaxNode>>>, FSharpFunc<Folded<System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>>> Invoke(FSharpList<Step> _arg48, Folded<Property, ImmutableList<SyntaxNode>> pacc, FSharpOption<Folded<DataSetChanges, ImmutableList<SyntaxNode>>> dscacc, FSharpOption<Folded<System.Tuple<Property, FSharpOption<PageExtensionLayout>, FSharpOption<PageExtensionActions>, System.Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, Identifier, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>> rpeacc, FSharpOption<Folded<Rendering, ImmutableList<SyntaxNode>>> reacc)
         {
-            return new PageExtensionCombiner(this, _arg48, pacc, dscacc, rpeacc, reacc);
+            return new ReportExtensionCombinerStep(this, _arg48, pacc, dscacc, rpeacc, reacc);
         }
     }
 }

@@ -17,13 +17,13 @@ namespace Vallavan.Graph
         /// node of kind Expression.
         /// </summary>
         [Serializable]
-        internal sealed class ElementSequenceWriter : OptimizedClosures.FSharpFunc<FSharpList<global::SyntaxTranslation.Step>, Folded<global::Vallavan.Syntax.Expression, ImmutableList<SyntaxNode>>, Folded<global::Vallavan.Syntax.Expression, ImmutableList<SyntaxNode>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::System.Collections.Immutable.ImmutableList<SyntaxNode>>
+        internal sealed class InExpressionWriter : OptimizedClosures.FSharpFunc<FSharpList<global::SyntaxTranslation.Step>, Folded<global::Vallavan.Syntax.Expression, ImmutableList<SyntaxNode>>, Folded<global::Vallavan.Syntax.Expression, ImmutableList<SyntaxNode>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::System.Collections.Immutable.ImmutableList<SyntaxNode>>
         {
             public ICodeGraphWriter graphWriter;
             public GraphDetailingOptions detailingOptions;
 
             [DebuggerNonUserCode]
-            internal ElementSequenceWriter(global::Vallavan.Graph.ICodeGraphWriter graphWriter, global::Vallavan.Graph.GraphDetailingOptions detailingOptions)
+            internal InExpressionWriter(global::Vallavan.Graph.ICodeGraphWriter graphWriter, global::Vallavan.Graph.GraphDetailingOptions detailingOptions)
             {
                 this.graphWriter = graphWriter;
                 this.detailingOptions = detailingOptions;
