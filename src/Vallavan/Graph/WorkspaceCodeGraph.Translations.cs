@@ -66,9 +66,9 @@ namespace Vallavan.Graph
             {
                 graphWriter.StartWriteNode(NodeLabel.Actions);
                 // The node id exists only once StopWriteNode returns. The Actions node must
-                // therefore be closed before ccy writes edges that start from it.
+                // therefore be closed before WriteChildEdges writes edges that start from it.
                 var aid = graphWriter.StopWriteNode();
-                ccy(graphWriter, detailingOptions, aid, acacc.Result, SyntaxKind.PageActionChange, EdgeLabel.ActionChange, FlowOptions.Skip);
+                WriteChildEdges(graphWriter, detailingOptions, aid, acacc.Result, SyntaxKind.PageActionChange, EdgeLabel.ActionChange, FlowOptions.Skip);
                 var syntaxNode = new SyntaxNode(aid, SyntaxKind.PageExtensionActions);
                 // The parent gets one node for the whole Actions block, however many action
                 // changes it holds. An empty block still yields an Actions node.
@@ -114,8 +114,8 @@ namespace Vallavan.Graph
             {
                 // The identifier is passed as its source option, not as folded nodes. The keyword
                 // id is passed as well.
-                var viewId = Typex_CodeGraphWriter.dck(graphWriter, psng, idOptacc.Source, keywordId);
-                ccz(graphWriter, viewId, viewacc.Result, SyntaxKind.PageView, EdgeLabel.View);
+                var viewId = Typex_CodeGraphWriter.WriteAddViewChange(graphWriter, psng, idOptacc.Source, keywordId);
+                WriteChildEdgesNoFlow(graphWriter, viewId, viewacc.Result, SyntaxKind.PageView, EdgeLabel.View);
                 var syntaxNode = new SyntaxNode(viewId, SyntaxKind.PageViewChange);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
             }
@@ -138,22 +138,22 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> steps, Folder.Folded<Identifier, ImmutableList<SyntaxNode>> aidacc, Folder.Folded<Property, ImmutableList<SyntaxNode>> pacc)
             {
-                var viewId = Typex_CodeGraphWriter.dcm(graphWriter, aidacc.Source);
+                var viewId = Typex_CodeGraphWriter.WriteModifyViewChange(graphWriter, aidacc.Source);
                 // The edge from the view to its identifier is written only when this detailing
                 // option is set. The properties below are written either way.
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
                     // ResultCollection.exactlyOne reduces the identifier's folded result to the
                     // single node the edge points to. That result should hold one node, not zero
                     // or several.
                     var targetNode = ResultCollection.exactlyOne(aidacc.Result);
-                    graphWriter.StartWriteEdge(viewId, EdgeLabel.View, targetNode.bnz);
-                    // The edge is closed here, before cda writes properties through the same
+                    graphWriter.StartWriteEdge(viewId, EdgeLabel.View, targetNode.Id);
+                    // The edge is closed here, before WritePropertyEdges writes properties through the same
                     // writer, so each StartWriteEdge has its StopWriteEdge before the next write
                     // begins.
                     graphWriter.StopWriteEdge();
                 }
-                cda(graphWriter, viewId, pacc.Result);
+                WritePropertyEdges(graphWriter, viewId, pacc.Result);
                 // The result is tagged PageViewChange, the kind PageExtensionViewsNodeBuilder
                 // links under the Views node. This holds no matter which of the three page view
                 // builders made it.
@@ -180,8 +180,8 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> steps, Positioning psng, Folder.Folded<FSharpOption<Identifier>, ImmutableList<SyntaxNode>> idOptacc, Folder.Folded<FSharpList<Identifier>, ImmutableList<SyntaxNode>> viewacc, Identifier keywordId)
             {
-                var viewId = Typex_CodeGraphWriter.dcl(graphWriter, psng, idOptacc.Source, keywordId);
-                ccy(graphWriter, detailingOptions, viewId, viewacc.Result, SyntaxKind.Expression, EdgeLabel.View, FlowOptions.Skip);
+                var viewId = Typex_CodeGraphWriter.WriteMoveViewChange(graphWriter, psng, idOptacc.Source, keywordId);
+                WriteChildEdges(graphWriter, detailingOptions, viewId, viewacc.Result, SyntaxKind.Expression, EdgeLabel.View, FlowOptions.Skip);
                 var syntaxNode = new SyntaxNode(viewId, SyntaxKind.PageViewChange);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
             }
@@ -244,7 +244,7 @@ namespace Vallavan.Graph
             {
                 graphWriter.StartWriteNode(NodeLabel.Views);
                 var aid = graphWriter.StopWriteNode();
-                ccy(graphWriter, detailingOptions, aid, vcacc.Result, SyntaxKind.PageViewChange, EdgeLabel.ViewChange, FlowOptions.Skip);
+                WriteChildEdges(graphWriter, detailingOptions, aid, vcacc.Result, SyntaxKind.PageViewChange, EdgeLabel.ViewChange, FlowOptions.Skip);
                 var syntaxNode = new SyntaxNode(aid, SyntaxKind.PageExtensionViews);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
             }
@@ -266,8 +266,8 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> ctx, Positioning psng, Folder.Folded<FSharpOption<Identifier>, ImmutableList<SyntaxNode>> idOptacc, Folder.Folded<FSharpList<AnalysisView>, ImmutableList<SyntaxNode>> avsacc, Identifier keywordId)
             {
-                var viewId = Typex_CodeGraphWriter.dcn(graphWriter, psng, idOptacc.Source, keywordId);
-                ccz(graphWriter, viewId, avsacc.Result, SyntaxKind.AnalysisView, EdgeLabel.AnalysisView);
+                var viewId = Typex_CodeGraphWriter.WriteAddAnalysisViewChange(graphWriter, psng, idOptacc.Source, keywordId);
+                WriteChildEdgesNoFlow(graphWriter, viewId, avsacc.Result, SyntaxKind.AnalysisView, EdgeLabel.AnalysisView);
                 var syntaxNode = new SyntaxNode(viewId, SyntaxKind.AnalysisViewChange);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
             }
@@ -290,16 +290,16 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> ctx, Folder.Folded<Identifier, ImmutableList<SyntaxNode>> idacc, Folder.Folded<Property, ImmutableList<SyntaxNode>> pacc)
             {
-                var viewId = Typex_CodeGraphWriter.dcp(graphWriter, idacc.Source);
-                if (detailingOptions.bjk)
+                var viewId = Typex_CodeGraphWriter.WriteModifyAnalysisViewChange(graphWriter, idacc.Source);
+                if (detailingOptions.Detail)
                 {
                     // As with page views, the identifier's result is reduced to its single node,
                     // and the edge is written only under the same detailing option.
                     var targetNode = ResultCollection.exactlyOne(idacc.Result);
-                    graphWriter.StartWriteEdge(viewId, EdgeLabel.AnalysisView, targetNode.bnz);
+                    graphWriter.StartWriteEdge(viewId, EdgeLabel.AnalysisView, targetNode.Id);
                     graphWriter.StopWriteEdge();
                 }
-                cda(graphWriter, viewId, pacc.Result);
+                WritePropertyEdges(graphWriter, viewId, pacc.Result);
                 // The result is tagged AnalysisViewChange, the kind AnalysisViewsNodeBuilder
                 // links. All three analysis view builders produce that kind.
                 var syntaxNode = new SyntaxNode(viewId, SyntaxKind.AnalysisViewChange);
@@ -325,8 +325,8 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> ctx, Positioning psng, Folder.Folded<FSharpOption<Identifier>, ImmutableList<SyntaxNode>> idOptacc, Folder.Folded<FSharpList<Identifier>, ImmutableList<SyntaxNode>> avsacc, Identifier keywordId)
             {
-                var viewId = Typex_CodeGraphWriter.dco(graphWriter, psng, idOptacc.Source, keywordId);
-                ccy(graphWriter, detailingOptions, viewId, avsacc.Result, SyntaxKind.Expression, EdgeLabel.AnalysisView, FlowOptions.Skip);
+                var viewId = Typex_CodeGraphWriter.WriteMoveAnalysisViewChange(graphWriter, psng, idOptacc.Source, keywordId);
+                WriteChildEdges(graphWriter, detailingOptions, viewId, avsacc.Result, SyntaxKind.Expression, EdgeLabel.AnalysisView, FlowOptions.Skip);
                 var syntaxNode = new SyntaxNode(viewId, SyntaxKind.AnalysisViewChange);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
             }
@@ -370,7 +370,7 @@ namespace Vallavan.Graph
             {
                 graphWriter.StartWriteNode(NodeLabel.AnalysisViews);
                 var aid = graphWriter.StopWriteNode();
-                ccy(graphWriter, detailingOptions, aid, avcacc.Result, SyntaxKind.AnalysisViewChange, EdgeLabel.AnalysisViewChange, FlowOptions.Skip);
+                WriteChildEdges(graphWriter, detailingOptions, aid, avcacc.Result, SyntaxKind.AnalysisViewChange, EdgeLabel.AnalysisViewChange, FlowOptions.Skip);
                 var syntaxNode = new SyntaxNode(aid, SyntaxKind.PageExtensionAnalysisViews);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
             }
@@ -396,7 +396,7 @@ namespace Vallavan.Graph
                 // The data set node is closed first so its id can serve as the source of the
                 // Element edges.
                 var aid = graphWriter.StopWriteNode();
-                ccz(graphWriter, aid, dsiacc.Result, SyntaxKind.ReportElement, EdgeLabel.Element);
+                WriteChildEdgesNoFlow(graphWriter, aid, dsiacc.Result, SyntaxKind.ReportElement, EdgeLabel.Element);
                 var syntaxNode = new SyntaxNode(aid, SyntaxKind.ReportDataSet);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
             }
@@ -462,7 +462,7 @@ namespace Vallavan.Graph
             public override Unit Invoke(int tsym)
             {
                 // The context's map is passed as read-only, so this call only reads it.
-                Typex_CodeGraphWriter.daq(graphWriter, dataItemId, EdgeLabel.Table, tsym, (IReadOnlyDictionary<int, int>)context.boc);
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, dataItemId, EdgeLabel.Table, tsym, (IReadOnlyDictionary<int, int>)context.SymbolNodes);
                 // F# represents its unit value as null, so returning null is the normal result of
                 // a unit-returning function.
                 return null;

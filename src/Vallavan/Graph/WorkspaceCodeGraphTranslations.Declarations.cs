@@ -25,11 +25,11 @@ public static partial class WorkspaceCodeGraphTranslations
         public override N Invoke(Steps steps, FSharpOption<Identifier> name, Folded<TypeDefinition, N> tdacc)
         {
             if (name == null) return tdacc.Result;
-            if (!detailingOptions.bjk) return ResultCollection.empty;
+            if (!detailingOptions.Detail) return ResultCollection.empty;
             var type = ResultCollection.tryOneOrNone(tdacc.Result);
-            var node = Typex_CodeGraphWriter.daz(graphWriter, name.Value, VariableScope.Local);
-            ccv(declarationIndex, identifierIndex, name.Value, node, IdentifierIndexing.Declaration);
-            if (type.IsSome) Typex_CodeGraphWriter.dar(graphWriter, node, EdgeLabel.Reference, tdacc.Source, type.Value.bnz);
+            var node = Typex_CodeGraphWriter.WriteVariable(graphWriter, name.Value, VariableScope.Local);
+            IndexDeclaration(declarationIndex, identifierIndex, name.Value, node, IdentifierIndexing.Declaration);
+            if (type.IsSome) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, node, EdgeLabel.Reference, tdacc.Source, type.Value.Id);
             return N.Empty.Add(new SyntaxNode(node, SyntaxKind.Variable));
         }
     }
@@ -99,18 +99,18 @@ public static partial class WorkspaceCodeGraphTranslations
         public override N Invoke(Folded<FSharpOption<ReturnType>, N> retOpt, Folded<Body, N> pbacc, Ps positions)
         {
             var node = Typex_CodeGraphWriter.Named(graphWriter, NodeLabel.Procedure, id, type: new[] { "Global", "Local", "Internal", "Protected" }[scope.Tag]);
-            ccv(declarationIndex, identifierIndex, id, node, IdentifierIndexing.Declaration);
-            if (detailingOptions.bjk)
+            IndexDeclaration(declarationIndex, identifierIndex, id, node, IdentifierIndexing.Declaration);
+            if (detailingOptions.Detail)
             {
-                ccz(graphWriter, node, annosacc.Result, SyntaxKind.Annotation, EdgeLabel.Annotation);
-                ccy(graphWriter, detailingOptions, node, paramsacc.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, FlowOptions.Skip);
+                WriteChildEdgesNoFlow(graphWriter, node, annosacc.Result, SyntaxKind.Annotation, EdgeLabel.Annotation);
+                WriteChildEdges(graphWriter, detailingOptions, node, paramsacc.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, FlowOptions.Skip);
                 foreach (var r in retOpt.Result)
                 {
-                    if (r.Kind == SyntaxKind.Type) Typex_CodeGraphWriter.dar(graphWriter, node, EdgeLabel.Type, retOpt.Source.Value.Type, r.Id);
+                    if (r.Kind == SyntaxKind.Type) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, node, EdgeLabel.Type, retOpt.Source.Value.Type, r.Id);
                     else if (r.Kind == SyntaxKind.Variable) { graphWriter.StartWriteEdge(node, EdgeLabel.ReturnVariable, r.Id); graphWriter.StopWriteEdge(); }
                     else throw new UnmappedResultException(r);
                 }
-                cdc(graphWriter, detailingOptions, pbacc, node);
+                WriteBodyEdges(graphWriter, detailingOptions, pbacc, node);
             }
             return N.Empty.Add(new SyntaxNode(node, SyntaxKind.Procedure));
         }
@@ -123,11 +123,11 @@ public static partial class WorkspaceCodeGraphTranslations
         public override N Invoke(Steps steps, Folded<FSharpList<Annotation>, N> annosacc, Identifier id, Folded<ParameterDeclaration, N> paramsacc, Ps positions)
         {
             var node = Typex_CodeGraphWriter.Named(graphWriter, NodeLabel.Event, id);
-            ccv(declarationIndex, identifierIndex, id, node, IdentifierIndexing.Declaration);
-            if (detailingOptions.bjk)
+            IndexDeclaration(declarationIndex, identifierIndex, id, node, IdentifierIndexing.Declaration);
+            if (detailingOptions.Detail)
             {
-                ccz(graphWriter, node, annosacc.Result, SyntaxKind.Annotation, EdgeLabel.Annotation);
-                ccy(graphWriter, detailingOptions, node, paramsacc.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, FlowOptions.Skip);
+                WriteChildEdgesNoFlow(graphWriter, node, annosacc.Result, SyntaxKind.Annotation, EdgeLabel.Annotation);
+                WriteChildEdges(graphWriter, detailingOptions, node, paramsacc.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, FlowOptions.Skip);
             }
             return N.Empty.Add(new SyntaxNode(node, SyntaxKind.Event));
         }
@@ -146,7 +146,7 @@ public static partial class WorkspaceCodeGraphTranslations
         CaseSeq = ConcatResultsFolder.Instance, CaseEmpty = EmptyResultFunction4.Instance, CaseBranch = new CaseFolder(w, o),
         CaseElseEmpty = EmptyResultFallback.Instance, CaseElse = new CaseElseFolder(w, o),
         IdentifierReference = new IdentifierReferenceTranslation(w, o, identifierIndex), ExpressionSeq = new ExpressionListConcatenation(),
-        In = new ElementSequenceWriter(w, o), Parenthesized = new ExpressionResultSelector(), Invocation = new InvocationTranslation(w, o, identifierIndex),
+        In = new InExpressionWriter(w, o), Parenthesized = new ExpressionResultSelector(), Invocation = new InvocationTranslation(w, o, identifierIndex),
         Named = new NamedExpressionTranslation(w), StringLiteral = new StringLiteralTranslation(w), StringConstant = new StringConstantTranslation(w),
         QuotedLiteral = new QuotedLiteralWriter(w), Literal = new StringLiteralWriter(w), Name = new NameWriter(w),
         Integer = new IntegerLiteralTranslation(w), True = new BooleanLiteralWriter(w), False = new FalseLiteralTranslation(w),

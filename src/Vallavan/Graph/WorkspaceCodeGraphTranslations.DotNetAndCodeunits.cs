@@ -38,7 +38,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
 			// Records the declaration so that later lookups by name resolve to this node; this
 			// must follow the write, because it needs the id.
-			updateIndex(
+			IndexDeclaration(
 				declarationIndex,
 				identifierIndex,
 				name,
@@ -46,7 +46,7 @@ public static partial class WorkspaceCodeGraphTranslations
 				IdentifierIndexing.Declaration);
 
 			// Properties attach to the node just written; an empty property result adds nothing.
-			addProperties(
+			WritePropertyEdges(
 				graphWriter,
 				a,
 				pacc.Result);
@@ -130,14 +130,14 @@ public static partial class WorkspaceCodeGraphTranslations
 				graphWriter,
 				id);
 
-			addProperties(
+			WritePropertyEdges(
 				graphWriter,
 				o,
 				pacc.Result);
 
 			// Links each folded type result to the assembly with a DotNetType edge, using the
 			// given kind to select which results take part.
-			addElementary(
+			WriteChildEdgesNoFlow(
 				graphWriter,
 				o,
 				tacc.Result,
@@ -267,7 +267,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
 			// Resolution is attempted first so that a reference naming a type already declared for
 			// the current object reuses that node's id instead of creating a duplicate.
-			var gm = Vallavan.Index.DotNetTypeIndexNode<object>.TryReferenceIdentfier(
+			var gm = Vallavan.Index.DotNetTypeIndexNode<object>.TryReferenceIdentifier(
 				id,
 				alias,
 				exp);
@@ -294,7 +294,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
 			// Properties of the reference attach to whichever node was chosen, whether it was
 			// reused or newly written.
-			addProperties(factory.graphWriter, objectId, pacc.Result);
+			WritePropertyEdges(factory.graphWriter, objectId, pacc.Result);
 
 			// Reused or not, the result is reported as a DotNetType node, so the callers treat
 			// resolved and fresh references alike.
@@ -362,20 +362,20 @@ public static partial class WorkspaceCodeGraphTranslations
 	internal sealed class ObjectDetailFactory : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Microsoft.FSharp.Collections.FSharpList<SyntaxTranslation.Step>, int, string, Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.ObjectReference>, Vallavan.Folder.Folded<System.Tuple<Vallavan.Syntax.Property, System.Tuple<Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.VariableDeclarations>, Vallavan.Syntax.ProcedureDeclaration, Vallavan.Syntax.EventDeclaration, System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>>>, System.Collections.Immutable.ImmutableList<SyntaxNode>>, Microsoft.FSharp.Core.FSharpFunc<System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>, System.Collections.Immutable.ImmutableList<SyntaxNode>>>
 	{
 		public int currentObject;
-		public Vallavan.Syntax.AlObject alo;
+		public Vallavan.Syntax.AlObject alObject;
 		public ICodeGraphWriter graphWriter;
 		public BuildContext context;
 		public GraphDetailingOptions detailingOptions;
 
 		internal ObjectDetailFactory(
 			int currentObject,
-			Vallavan.Syntax.AlObject alo,
+			Vallavan.Syntax.AlObject alObject,
 			ICodeGraphWriter graphWriter,
 			BuildContext context,
 			GraphDetailingOptions detailingOptions)
 		{
 			this.currentObject = currentObject;
-			this.alo = alo;
+			this.alObject = alObject;
 			this.graphWriter = graphWriter;
 			this.context = context;
 			this.detailingOptions = detailingOptions;
@@ -395,14 +395,14 @@ public static partial class WorkspaceCodeGraphTranslations
 					Vallavan.Syntax.ProcedureDeclaration, Vallavan.Syntax.EventDeclaration,
 					System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>>>,
 				System.Collections.Immutable.ImmutableList<SyntaxNode>> cbacc) =>
-			new ObjectDetailTranslation(currentObject, alo, graphWriter, context, detailingOptions, this, _arg5, _arg4, _arg3, _arg2, cbacc);
+			new ObjectDetailTranslation(currentObject, alObject, graphWriter, context, detailingOptions, this, _arg5, _arg4, _arg3, _arg2, cbacc);
 	}
 
 	[System.Serializable]
 	internal sealed class ObjectDetailTranslation : Microsoft.FSharp.Core.FSharpFunc<System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>, System.Collections.Immutable.ImmutableList<SyntaxNode>>
 	{
 		public int currentObject;
-		public Vallavan.Syntax.AlObject alo;
+		public Vallavan.Syntax.AlObject alObject;
 		public ICodeGraphWriter graphWriter;
 		public BuildContext context;
 		public GraphDetailingOptions detailingOptions;
@@ -415,7 +415,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
 		internal ObjectDetailTranslation(
 			int currentObject,
-			Vallavan.Syntax.AlObject alo,
+			Vallavan.Syntax.AlObject alObject,
 			ICodeGraphWriter graphWriter,
 			BuildContext context,
 			GraphDetailingOptions detailingOptions,
@@ -427,7 +427,7 @@ public static partial class WorkspaceCodeGraphTranslations
 			Vallavan.Folder.Folded<System.Tuple<Vallavan.Syntax.Property, System.Tuple<Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.VariableDeclarations>, Vallavan.Syntax.ProcedureDeclaration, Vallavan.Syntax.EventDeclaration, System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>>>, System.Collections.Immutable.ImmutableList<SyntaxNode>> cbacc)
 		{
 			this.currentObject = currentObject;
-			this.alo = alo;
+			this.alObject = alObject;
 			this.graphWriter = graphWriter;
 			this.context = context;
 			this.detailingOptions = detailingOptions;
@@ -448,16 +448,16 @@ public static partial class WorkspaceCodeGraphTranslations
 
 			// The object node is written before any edges, since every edge below starts from its
 			// id.
-			var h = processAlObject(
+			var h = ObjectNode(
 				factory.graphWriter,
 				factory.context,
-				factory.alo,
+				factory.alObject,
 				factory.currentObject);
 
 			// Registration happens after the object node exists because the edge writer captures
 			// its id; each interface symbol later handed to it becomes an Implements edge from
 			// this object.
-			registerObject(factory.currentObject, factory.context, new ImplementsEdgeWriter(factory.graphWriter, factory.context, h));
+			ForEachInterface(factory.currentObject, factory.context, new ImplementsEdgeWriter(factory.graphWriter, factory.context, h));
 
 			var greg =
 				cbacc.Result;
@@ -496,7 +496,7 @@ public static partial class WorkspaceCodeGraphTranslations
 					// with no edge from the object.
 					case var r when r.Kind == SyntaxKind.Variable:
 
-						if (factory.detailingOptions.IncludeProcedureLocalVariables)
+						if (factory.detailingOptions.Detail)
 						{
 							factory.graphWriter.StartWriteEdge(
 								from1: h,
@@ -585,14 +585,14 @@ public static partial class WorkspaceCodeGraphTranslations
 	internal sealed partial class ProcedureTranslationFactory : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<Microsoft.FSharp.Collections.FSharpList<SyntaxTranslation.Step>, string, Microsoft.FSharp.Collections.FSharpList<Vallavan.Syntax.ObjectReference>, Vallavan.Folder.Folded<System.Tuple<Vallavan.Syntax.Property, Vallavan.Syntax.ProcedureDeclaration>, System.Collections.Immutable.ImmutableList<SyntaxNode>>, System.Collections.Immutable.ImmutableArray<Vallavan.Syntax.Position>, System.Collections.Immutable.ImmutableList<SyntaxNode>>
 	{
 		public int currentObject;
-		public Vallavan.Syntax.AlObject alo;
+		public Vallavan.Syntax.AlObject alObject;
 		public ICodeGraphWriter graphWriter;
 		public BuildContext context;
 
-		internal ProcedureTranslationFactory(int currentObject, Vallavan.Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context)
+		internal ProcedureTranslationFactory(int currentObject, Vallavan.Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context)
 		{
 			this.currentObject = currentObject;
-			this.alo = alo;
+			this.alObject = alObject;
 			this.graphWriter = graphWriter;
 			this.context = context;
 		}

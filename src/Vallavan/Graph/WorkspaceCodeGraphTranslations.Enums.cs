@@ -68,42 +68,42 @@ namespace Vallavan.Graph
             {
                 // Obtains the node for the current object first, because every edge below starts
                 // from it.
-                int objectNode = WorkspaceCodeGraphTranslations.cdb(graphWriter, context, Source, currentObject);
+                int objectNode = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, Source, currentObject);
                 // Each member is written as its own edge, opened and closed immediately. Nothing
                 // stays open between iterations, and an empty result writes no edges but still
                 // returns the object node.
                 foreach (SyntaxNode member in xpbacc.Result)
                 {
-                    switch (member.boa)
+                    switch (member.Kind)
                     {
                         case SyntaxKind.Property:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Property, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Property, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         case SyntaxKind.Trigger:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Trigger, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Trigger, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         case SyntaxKind.Variable:
                             // Variable members are dropped silently unless detailed output is
                             // switched on, so a graph without detail has no Variable edges at all.
-                            if (detailingOptions.bjk)
+                            if (detailingOptions.Detail)
                             {
-                                graphWriter.StartWriteEdge(objectNode, EdgeLabel.Variable, member.bnz);
+                                graphWriter.StartWriteEdge(objectNode, EdgeLabel.Variable, member.Id);
                                 graphWriter.StopWriteEdge();
                             }
 
                             break;
                         case SyntaxKind.Procedure:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Procedure, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Procedure, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         case SyntaxKind.Schema:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Schema, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Schema, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         case SyntaxKind.RequestPage:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.RequestPage, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.RequestPage, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         // Any kind not listed here, including Event or EnumValue, stops the whole
@@ -170,21 +170,21 @@ namespace Vallavan.Graph
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, string objectName, Vallavan.Folder.Folded<Tuple<Vallavan.Syntax.Property, Vallavan.Syntax.ProcedureDeclaration, Vallavan.Syntax.EventDeclaration>, ImmutableList<SyntaxNode>> bacc, ImmutableArray<Vallavan.Syntax.Position> positions)
             {
                 // The object node must exist before any member edge can point from it.
-                int objectNode = WorkspaceCodeGraphTranslations.cdb(graphWriter, context, Source, currentObject);
+                int objectNode = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, Source, currentObject);
                 foreach (SyntaxNode member in bacc.Result)
                 {
-                    switch (member.boa)
+                    switch (member.Kind)
                     {
                         case SyntaxKind.Property:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Property, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Property, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         case SyntaxKind.Procedure:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Procedure, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Procedure, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         case SyntaxKind.Event:
-                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Event, member.bnz);
+                            graphWriter.StartWriteEdge(objectNode, EdgeLabel.Event, member.Id);
                             graphWriter.StopWriteEdge();
                             break;
                         // Only Property, Procedure and Event kinds are expected here; anything
@@ -242,8 +242,8 @@ namespace Vallavan.Graph
             public override Unit Invoke(int interfaceSymbol)
             {
                 // The enum node is the source and the interface symbol is the target, together
-                // with the context value boc.
-                Typex_CodeGraphWriter.daq(graphWriter, enumId, EdgeLabel.Implements, interfaceSymbol, context.boc);
+                // with the context value SymbolNodes.
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, enumId, EdgeLabel.Implements, interfaceSymbol, context.SymbolNodes);
                 // Returns null, which stands for F# unit.
                 return null;
             }
@@ -334,24 +334,24 @@ namespace Vallavan.Graph
                 WorkspaceCodeGraphTranslations.EnumValueEdgeWriterFactory parent = Parent;
                 // The enum node is created before the Implements edges, because those edges use it
                 // as their source.
-                int objectNode = WorkspaceCodeGraphTranslations.cdb(parent.graphWriter, parent.context, parent.Source, parent.currentObject);
-                // Implements edges are written before member edges. cdg receives a callback that
+                int objectNode = WorkspaceCodeGraphTranslations.ObjectNode(parent.graphWriter, parent.context, parent.Source, parent.currentObject);
+                // Implements edges are written before member edges. ForEachInterface receives a callback that
                 // adds one Implements edge per symbol it reports.
-                WorkspaceCodeGraphTranslations.cdg(parent.currentObject, parent.context, new WorkspaceCodeGraphTranslations.ImplementsEdgeWriter2(parent.graphWriter, parent.context, objectNode));
+                WorkspaceCodeGraphTranslations.ForEachInterface(parent.currentObject, parent.context, new WorkspaceCodeGraphTranslations.ImplementsEdgeWriter2(parent.graphWriter, parent.context, objectNode));
                 foreach (SyntaxNode member in bacc.Result)
                 {
-                    switch (member.boa)
+                    switch (member.Kind)
                     {
                         case SyntaxKind.Property:
-                            parent.graphWriter.StartWriteEdge(objectNode, EdgeLabel.Property, member.bnz);
+                            parent.graphWriter.StartWriteEdge(objectNode, EdgeLabel.Property, member.Id);
                             parent.graphWriter.StopWriteEdge();
                             break;
                         case SyntaxKind.EnumValue:
                             // Enum value edges, like variable edges, appear only with detailed
                             // output switched on.
-                            if (parent.detailingOptions.bjk)
+                            if (parent.detailingOptions.Detail)
                             {
-                                parent.graphWriter.StartWriteEdge(objectNode, EdgeLabel.EnumValue, member.bnz);
+                                parent.graphWriter.StartWriteEdge(objectNode, EdgeLabel.EnumValue, member.Id);
                                 parent.graphWriter.StopWriteEdge();
                             }
 
@@ -400,8 +400,8 @@ namespace Vallavan.Graph
             public override Unit Invoke(int baseSymbol)
             {
                 // The extension node is the source and the base symbol is the target, with the
-                // context value boc.
-                Typex_CodeGraphWriter.daq(graphWriter, enumExtensionId, EdgeLabel.Extends, baseSymbol, context.boc);
+                // context value SymbolNodes.
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, enumExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
                 return null;
             }
 

@@ -34,7 +34,7 @@ namespace Vallavan.Graph
             // Only the first position is read, and its StartIndex anchors the node. The array must
             // hold at least one entry, because indexing an empty ImmutableArray throws.
             Vallavan.Syntax.Position a = p[0];
-            int b = Typex_CodeGraphWriter.dap(graphWriter, NodeLabel.Break, a.StartIndex);
+            int b = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.Break, a.StartIndex);
             // Statement kind marks this as a statement result, unlike the Expression nodes
             // produced by the other translations.
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Statement);
@@ -67,21 +67,21 @@ namespace Vallavan.Graph
             // The asserted statement may have produced no node. In that case the AssertError node
             // is written with no outgoing edges and is still returned.
             FSharpValueOption<SyntaxNode> b = ResultCollection.tryOneOrNone(sacc.Result);
-            int c = Typex_CodeGraphWriter.dap(graphWriter, NodeLabel.AssertError,
+            int c = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.AssertError,
               a.StartIndex);
             // The Statement edge is written whenever a child node exists. A Flow edge to the same
-            // child follows only when detailingOptions.bji is set.
+            // child follows only when detailingOptions.Flow is set.
             if (b.IsSome)
             {
               SyntaxNode e = b.Value;
-              int d = e.bnz;
+              int d = e.Id;
               // Each StartWriteEdge is closed by StopWriteEdge before the next edge is started.
               // Every edge writer in this file keeps that pairing.
               graphWriter.StartWriteEdge(c, EdgeLabel.Statement, d);
               graphWriter.StopWriteEdge();
               SyntaxNode f = b.Value;
-              d = f.bnz;
-              if (detailingOptions.bji)
+              d = f.Id;
+              if (detailingOptions.Flow)
               {
                 graphWriter.StartWriteEdge(c, EdgeLabel.Flow, d);
                 graphWriter.StopWriteEdge();
@@ -158,7 +158,7 @@ namespace Vallavan.Graph
         }
         /// <summary>
         /// Translates an identifier reference into an Expression node, but only when
-        /// detailingOptions.bjk is set.
+        /// detailingOptions.Detail is set.
         /// </summary>
         [Serializable]
         internal sealed class IdentifierReferenceTranslation : OptimizedClosures.FSharpFunc<
@@ -179,14 +179,14 @@ namespace Vallavan.Graph
           public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg213,
             Vallavan.Syntax.Identifier id)
           {
-            // With bjk unset, an identifier reference writes nothing and returns an empty list, so
+            // With Detail unset, an identifier reference writes nothing and returns an empty list, so
             // it adds no nodes to any list it is concatenated into.
-            if (detailingOptions.bjk)
+            if (detailingOptions.Detail)
             {
-              // The node id from ddr is passed to ccs together with identifierIndex before the
+              // The node id from WriteIdentifierNode is passed to IndexIdentifierUse together with identifierIndex before the
               // node is returned.
-              int a = Typex_CodeGraphWriter.ddr(graphWriter, id);
-              WorkspaceCodeGraphTranslations.ccs(identifierIndex, id, a);
+              int a = Typex_CodeGraphWriter.WriteIdentifierNode(graphWriter, id);
+              WorkspaceCodeGraphTranslations.IndexIdentifierUse(identifierIndex, id, a);
               SyntaxNode b = new SyntaxNode(a, SyntaxKind.Expression);
               return ImmutableList<SyntaxNode>.Empty.Add(b);
             }
@@ -239,7 +239,7 @@ namespace Vallavan.Graph
             ImmutableArray<Vallavan.Syntax.Position> p)
           {
             Vallavan.Syntax.Position a = p[0];
-            int b = Typex_CodeGraphWriter.ddx(graphWriter, n, a.StartIndex);
+            int b = Typex_CodeGraphWriter.WriteNamedNode(graphWriter, n, a.StartIndex);
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Expression);
             return ImmutableList<SyntaxNode>.Empty.Add(c);
           }
@@ -291,13 +291,13 @@ namespace Vallavan.Graph
             Vallavan.Folder.Folded<Vallavan.Syntax.Expression,ImmutableList<SyntaxNode>> eacc,
             ImmutableArray<Vallavan.Syntax.Position> _arg220)
           {
-            // Unlike an identifier reference, an invocation node is written regardless of bjk. The
+            // Unlike an identifier reference, an invocation node is written regardless of Detail. The
             // position array is never read.
-            int a = Typex_CodeGraphWriter.dds(graphWriter, id);
-            WorkspaceCodeGraphTranslations.ccs(identifierIndex, id, a);
-            // The whole argument result list, not a single node, is passed to ccy under the
+            int a = Typex_CodeGraphWriter.WriteInvocationNode(graphWriter, id);
+            WorkspaceCodeGraphTranslations.IndexIdentifierUse(identifierIndex, id, a);
+            // The whole argument result list, not a single node, is passed to WriteChildEdges under the
             // ActualParameter label, with the invocation node as source.
-            WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, a,
+            WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, a,
               eacc.Result, SyntaxKind.Expression,
               EdgeLabel.ActualParameter, WorkspaceCodeGraphTranslations.FlowOptions.Write);
             SyntaxNode b = new SyntaxNode(a, SyntaxKind.Expression);
@@ -306,7 +306,7 @@ namespace Vallavan.Graph
         }
         /// <summary>
         /// Translates a string literal into one node built from its text and start position, using
-        /// ddy.
+        /// WriteStringLiteral.
         /// </summary>
         [Serializable]
         internal sealed class StringLiteralTranslation : OptimizedClosures.FSharpFunc<
@@ -324,13 +324,13 @@ namespace Vallavan.Graph
             ImmutableArray<Vallavan.Syntax.Position> p)
           {
             Vallavan.Syntax.Position a = p[0];
-            int b = Typex_CodeGraphWriter.ddy(graphWriter, d, a.StartIndex);
+            int b = Typex_CodeGraphWriter.WriteStringLiteral(graphWriter, d, a.StartIndex);
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Expression);
             return ImmutableList<SyntaxNode>.Empty.Add(c);
           }
         }
         /// <summary>
-        /// Translates a string constant into one node using dea. It differs from the literal
+        /// Translates a string constant into one node using WriteStringConstant. It differs from the literal
         /// translation only in that call.
         /// </summary>
         [Serializable]
@@ -349,7 +349,7 @@ namespace Vallavan.Graph
             ImmutableArray<Vallavan.Syntax.Position> p)
           {
             Vallavan.Syntax.Position a = p[0];
-            int b = Typex_CodeGraphWriter.dea(graphWriter, d, a.StartIndex);
+            int b = Typex_CodeGraphWriter.WriteStringConstant(graphWriter, d, a.StartIndex);
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Expression);
             return ImmutableList<SyntaxNode>.Empty.Add(c);
           }
@@ -374,7 +374,7 @@ namespace Vallavan.Graph
             Vallavan.Syntax.Position a = p[0];
             // The value is fixed to false rather than read from the input, so this class must only
             // be bound to the false case.
-            int b = Typex_CodeGraphWriter.deb(graphWriter, false, a.StartIndex);
+            int b = Typex_CodeGraphWriter.WriteBoolean(graphWriter, false, a.StartIndex);
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Expression);
             return ImmutableList<SyntaxNode>.Empty.Add(c);
           }
@@ -397,7 +397,7 @@ namespace Vallavan.Graph
             int n, ImmutableArray<Vallavan.Syntax.Position> p)
           {
             Vallavan.Syntax.Position a = p[0];
-            int b = Typex_CodeGraphWriter.dec(graphWriter, n, a.StartIndex);
+            int b = Typex_CodeGraphWriter.WriteInteger(graphWriter, n, a.StartIndex);
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Expression);
             return ImmutableList<SyntaxNode>.Empty.Add(c);
           }
@@ -428,18 +428,18 @@ namespace Vallavan.Graph
           {
             Vallavan.Syntax.Position a = p[0];
             // The operand result passes through ResultCollection.exactlyOne, so a single operand
-            // node is expected. That node is the target of the Expression edge and, with bji set,
+            // node is expected. That node is the target of the Expression edge and, with Flow set,
             // of the Flow edge too.
             SyntaxNode b = ResultCollection.exactlyOne(eacc.Result);
-            // The node label is derived from the operator through Typex_AlSyntax.dhf. No label is
+            // The node label is derived from the operator through Typex_AlSyntax.UnaryOperatorLabel. No label is
             // chosen here.
-            NodeLabel c = Typex_AlSyntax.dhf(op);
-            int d = Typex_CodeGraphWriter.dap(graphWriter, c, a.StartIndex);
-            int e = b.bnz;
+            NodeLabel c = Typex_AlSyntax.UnaryOperatorLabel(op);
+            int d = Typex_CodeGraphWriter.CreateNode(graphWriter, c, a.StartIndex);
+            int e = b.Id;
             graphWriter.StartWriteEdge(d, EdgeLabel.Expression, e);
             graphWriter.StopWriteEdge();
-            e = b.bnz;
-            if (detailingOptions.bji)
+            e = b.Id;
+            if (detailingOptions.Flow)
             {
               graphWriter.StartWriteEdge(d, EdgeLabel.Flow, e);
               graphWriter.StopWriteEdge();
@@ -479,25 +479,25 @@ namespace Vallavan.Graph
             // Both operands are narrowed to single nodes before the operator node is written.
             SyntaxNode b = ResultCollection.exactlyOne(e1acc.Result);
             SyntaxNode c = ResultCollection.exactlyOne(e2acc.Result);
-            NodeLabel d = Typex_AlSyntax.dhg(op);
-            int e = Typex_CodeGraphWriter.dap(graphWriter, d, a.StartIndex);
-            int f = b.bnz;
+            NodeLabel d = Typex_AlSyntax.BinaryOperatorLabel(op);
+            int e = Typex_CodeGraphWriter.CreateNode(graphWriter, d, a.StartIndex);
+            int f = b.Id;
             // Left is written before Right, so the writer receives operand edges in source order.
             // Each is followed by its optional Flow edge, giving 2 edges per operation, or 4 with
-            // bji set.
+            // Flow set.
             graphWriter.StartWriteEdge(e, EdgeLabel.Left, f);
             graphWriter.StopWriteEdge();
-            f = b.bnz;
-            if (detailingOptions.bji)
+            f = b.Id;
+            if (detailingOptions.Flow)
             {
               graphWriter.StartWriteEdge(e, EdgeLabel.Flow, f);
               graphWriter.StopWriteEdge();
             }
-            f = c.bnz;
+            f = c.Id;
             graphWriter.StartWriteEdge(e, EdgeLabel.Right, f);
             graphWriter.StopWriteEdge();
-            f = c.bnz;
-            if (detailingOptions.bji)
+            f = c.Id;
+            if (detailingOptions.Flow)
             {
               graphWriter.StartWriteEdge(e, EdgeLabel.Flow, f);
               graphWriter.StopWriteEdge();
@@ -538,33 +538,33 @@ namespace Vallavan.Graph
               ResultCollection.exactlyOne(conditionAcc.Result);
             SyntaxNode c = ResultCollection.exactlyOne(ifTrueAcc.Result);
             SyntaxNode d = ResultCollection.exactlyOne(ifFalseAcc.Result);
-            int e = Typex_CodeGraphWriter.dap(graphWriter, NodeLabel.Conditional,
+            int e = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.Conditional,
               a.StartIndex);
-            int f = b.bnz;
+            int f = b.Id;
             // Edges go out in Condition, Then, Else order, each optionally followed by a Flow edge
-            // to the same child. One conditional therefore yields 3 edges, or 6 with bji set.
+            // to the same child. One conditional therefore yields 3 edges, or 6 with Flow set.
             graphWriter.StartWriteEdge(e, EdgeLabel.Condition, f);
             graphWriter.StopWriteEdge();
-            f = b.bnz;
-            if (detailingOptions.bji)
+            f = b.Id;
+            if (detailingOptions.Flow)
             {
               graphWriter.StartWriteEdge(e, EdgeLabel.Flow, f);
               graphWriter.StopWriteEdge();
             }
-            f = c.bnz;
+            f = c.Id;
             graphWriter.StartWriteEdge(e, EdgeLabel.Then, f);
             graphWriter.StopWriteEdge();
-            f = c.bnz;
-            if (detailingOptions.bji)
+            f = c.Id;
+            if (detailingOptions.Flow)
             {
               graphWriter.StartWriteEdge(e, EdgeLabel.Flow, f);
               graphWriter.StopWriteEdge();
             }
-            f = d.bnz;
+            f = d.Id;
             graphWriter.StartWriteEdge(e, EdgeLabel.Else, f);
             graphWriter.StopWriteEdge();
-            f = d.bnz;
-            if (detailingOptions.bji)
+            f = d.Id;
+            if (detailingOptions.Flow)
             {
               graphWriter.StartWriteEdge(e, EdgeLabel.Flow, f);
               graphWriter.StopWriteEdge();
@@ -600,23 +600,23 @@ namespace Vallavan.Graph
           {
             Vallavan.Syntax.Position a = p[0];
             // Only the array operand is narrowed to one node. The index result is passed whole to
-            // ccy further down.
+            // WriteChildEdges further down.
             SyntaxNode b =
               ResultCollection.exactlyOne(e1acc.Result);
-            int c = Typex_CodeGraphWriter.dap(graphWriter, NodeLabel.ArrayLookup,
+            int c = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.ArrayLookup,
               a.StartIndex);
-            int d = b.bnz;
+            int d = b.Id;
             graphWriter.StartWriteEdge(c, EdgeLabel.Array, d);
             graphWriter.StopWriteEdge();
-            d = b.bnz;
-            if (detailingOptions.bji)
+            d = b.Id;
+            if (detailingOptions.Flow)
             {
               graphWriter.StartWriteEdge(c, EdgeLabel.Flow, d);
               graphWriter.StopWriteEdge();
             }
-            // The complete index result list goes to ccy under the ArrayIndex label, together with
+            // The complete index result list goes to WriteChildEdges under the ArrayIndex label, together with
             // detailingOptions and FlowOptions.Write.
-            WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, c,
+            WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, c,
               e2acc.Result, SyntaxKind.Expression,
               EdgeLabel.ArrayIndex, WorkspaceCodeGraphTranslations.FlowOptions.Write);
             SyntaxNode e = new SyntaxNode(c, SyntaxKind.Expression);

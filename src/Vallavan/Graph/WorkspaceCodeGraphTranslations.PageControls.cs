@@ -31,17 +31,17 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> ctx, Vallavan.Syntax.CalcMethod cm, bool neg, Folded<Vallavan.Syntax.QualifiedName, ImmutableList<SyntaxNode>> destinationacc, Folded<FSharpList<Vallavan.Syntax.Condition>, ImmutableList<SyntaxNode>> conditionsacc)
             {
-                // When bjk is false nothing is written and an empty result is returned. Callers
+                // When Detail is false nothing is written and an empty result is returned. Callers
                 // then see no node for the calc formula.
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
                     // The calc formula node is written first, so its id exists as the source of
                     // the table, field and filter edges that follow.
-                    int calcFormulaId = Typex_CodeGraphWriter.des(graphWriter, cm, neg);
+                    int calcFormulaId = Typex_CodeGraphWriter.WriteCalcFormula(graphWriter, cm, neg);
                     Vallavan.Syntax.QualifiedName tableName = cm.Table(destinationacc.Source);
                     // The table reference is resolved relative to currentObject. The edge writer
                     // receives the resolved symbol id and links it from the calc formula node.
-                    WorkspaceCodeGraphTranslations.cde(currentObject, context, new Vallavan.Syntax.ObjectReference(ObjectType.Table, Vallavan.Syntax.Reference.NewNameReference(tableName)), new TableSymbolEdgeWriter(graphWriter, context, calcFormulaId));
+                    WorkspaceCodeGraphTranslations.ResolveObjectReference(currentObject, context, new Vallavan.Syntax.ObjectReference(ObjectType.Table, Vallavan.Syntax.Reference.NewNameReference(tableName)), new TableSymbolEdgeWriter(graphWriter, context, calcFormulaId));
                     FSharpValueOption<Vallavan.Syntax.Identifier> field = cm.TryField(destinationacc.Source);
                     if (field.Tag == 1)
                     {
@@ -51,7 +51,7 @@ namespace Vallavan.Graph
                         // Field edge goes to 12.
                         FSharpValueOption<SyntaxNode> lastFieldNode = ResultCollection.tryLastOrNone(destinationacc.Result);
                         FSharpValueOption<int> fieldNodeId = lastFieldNode.Tag == 1
-                            ? FSharpValueOption<int>.NewValueSome(lastFieldNode.Item.bnz)
+                            ? FSharpValueOption<int>.NewValueSome(lastFieldNode.Item.Id)
                             : FSharpValueOption<int>.ValueNone;
                         // A destination that names a field but produced no nodes breaks the
                         // translation contract. It throws rather than writing a calc formula node
@@ -65,11 +65,11 @@ namespace Vallavan.Graph
                         graphWriter.StopWriteEdge();
                         // Records the field id in the shared flow index under the property found
                         // from the surrounding steps.
-                        WorkspaceCodeGraphTranslations.cct(flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
+                        WorkspaceCodeGraphTranslations.AddFlowExpression(flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
                     }
                     // Conditions of a calc formula are linked with the Filter label. A view links
                     // its conditions with Condition instead.
-                    WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, calcFormulaId, conditionsacc.Result, SyntaxKind.Condition, EdgeLabel.Filter, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+                    WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, calcFormulaId, conditionsacc.Result, SyntaxKind.Condition, EdgeLabel.Filter, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
                     SyntaxNode calcFormulaNode = new SyntaxNode(calcFormulaId, SyntaxKind.CalcFormula);
                     return ImmutableList<SyntaxNode>.Empty.Add(calcFormulaNode);
                 }
@@ -124,13 +124,13 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> ctx, Vallavan.Syntax.SortDirection sd, Folded<FSharpList<Vallavan.Syntax.Identifier>, ImmutableList<SyntaxNode>> fieldsacc)
             {
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
-                    int orderById = Typex_CodeGraphWriter.deu(graphWriter, sd);
-                    WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, orderById, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+                    int orderById = Typex_CodeGraphWriter.WriteSortOrder(graphWriter, sd);
+                    WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, orderById, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
                     // The sort fields go into the flow index under the enclosing property, in
                     // addition to the Field edges written above.
-                    WorkspaceCodeGraphTranslations.ccu(flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldsacc.Result);
+                    WorkspaceCodeGraphTranslations.AddFlowExpressions(flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldsacc.Result);
                     SyntaxNode orderByNode = new SyntaxNode(orderById, SyntaxKind.OrderByExpression);
                     return ImmutableList<SyntaxNode>.Empty.Add(orderByNode);
                 }
@@ -162,16 +162,16 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> ctx, Folded<FSharpList<Vallavan.Syntax.Identifier>, ImmutableList<SyntaxNode>> fieldsacc, FSharpOption<Vallavan.Syntax.SortDirection> sd, Folded<FSharpList<Vallavan.Syntax.Condition>, ImmutableList<SyntaxNode>> conditionsacc)
             {
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
                     // The sort direction is optional here and is passed on as is, so a view
                     // without one still gets a node.
-                    int viewId = Typex_CodeGraphWriter.det(graphWriter, sd);
-                    WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, viewId, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
-                    WorkspaceCodeGraphTranslations.ccu(flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldsacc.Result);
+                    int viewId = Typex_CodeGraphWriter.WriteSortOrder(graphWriter, sd);
+                    WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, viewId, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+                    WorkspaceCodeGraphTranslations.AddFlowExpressions(flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldsacc.Result);
                     // Fields are linked first and conditions second, each with its own label, so
                     // both kinds hang off the same view node.
-                    WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, viewId, conditionsacc.Result, SyntaxKind.Condition, EdgeLabel.Condition, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+                    WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, viewId, conditionsacc.Result, SyntaxKind.Condition, EdgeLabel.Condition, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
                     SyntaxNode viewNode = new SyntaxNode(viewId, SyntaxKind.ViewExpression);
                     return ImmutableList<SyntaxNode>.Empty.Add(viewNode);
                 }
@@ -287,12 +287,12 @@ namespace Vallavan.Graph
             {
                 // The control node is written before indexing and property edges, since both need
                 // its id.
-                int controlId = Typex_CodeGraphWriter.dbj(graphWriter, id);
+                int controlId = Typex_CodeGraphWriter.WriteLabelControl(graphWriter, id);
                 // Registers the identifier as a declaration that points at this control node.
                 // Later references can then resolve to it.
-                WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 // Links the control to the nodes its properties translated to.
-                WorkspaceCodeGraphTranslations.cda(graphWriter, controlId, pacc.Result);
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, controlId, pacc.Result);
                 SyntaxNode controlNode = new SyntaxNode(controlId, SyntaxKind.PageControl);
                 return ImmutableList<SyntaxNode>.Empty.Add(controlNode);
             }
@@ -328,24 +328,24 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Syntax.Identifier id, Folded<Vallavan.Syntax.Expression, ImmutableList<SyntaxNode>> eacc, Folded<Vallavan.Syntax.Property, ImmutableList<SyntaxNode>> pacc, Vallavan.Syntax.Position position)
             {
-                int controlId = Typex_CodeGraphWriter.dbi(graphWriter, id);
-                WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
-                // Only the expression edge depends on bjk. The control node, its declaration and
+                int controlId = Typex_CodeGraphWriter.WriteFieldControl(graphWriter, id);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                // Only the expression edge depends on Detail. The control node, its declaration and
                 // its property edges are written either way, so page controls are always in the
                 // graph.
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
                     // Relies on the expression translating to exactly one node. That node's id is
                     // the target of the Expression edge and the flow entry.
                     SyntaxNode expressionNode = ResultCollection.exactlyOne(eacc.Result);
-                    int expressionId = expressionNode.bnz;
+                    int expressionId = expressionNode.Id;
                     graphWriter.StartWriteEdge(controlId, EdgeLabel.Expression, expressionId);
                     graphWriter.StopWriteEdge();
                     // The flow entry is keyed by the control's own identifier, not by the property
                     // found from the steps as in the other folders.
-                    WorkspaceCodeGraphTranslations.cct(flowExpressionIndex, id, expressionId);
+                    WorkspaceCodeGraphTranslations.AddFlowExpression(flowExpressionIndex, id, expressionId);
                 }
-                WorkspaceCodeGraphTranslations.cda(graphWriter, controlId, pacc.Result);
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, controlId, pacc.Result);
                 SyntaxNode controlNode = new SyntaxNode(controlId, SyntaxKind.PageControl);
                 return ImmutableList<SyntaxNode>.Empty.Add(controlNode);
             }
@@ -372,9 +372,9 @@ namespace Vallavan.Graph
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Syntax.Identifier id, Vallavan.Syntax.Identifier typ, Folded<Vallavan.Syntax.Property, ImmutableList<SyntaxNode>> pacc)
             {
                 // The type identifier is passed to the writer together with the name.
-                int controlId = Typex_CodeGraphWriter.dbr(graphWriter, id, typ);
-                WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
-                WorkspaceCodeGraphTranslations.cda(graphWriter, controlId, pacc.Result);
+                int controlId = Typex_CodeGraphWriter.WriteSystemPartControl(graphWriter, id, typ);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, controlId, pacc.Result);
                 SyntaxNode controlNode = new SyntaxNode(controlId, SyntaxKind.PageControl);
                 return ImmutableList<SyntaxNode>.Empty.Add(controlNode);
             }
@@ -400,11 +400,11 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Syntax.Identifier id, Vallavan.Syntax.Identifier typ, Folded<Vallavan.Syntax.Property, ImmutableList<SyntaxNode>> pacc)
             {
-                // Same steps as TypedPageControlBuilder but written through dbs, so the two
+                // Same steps as TypedPageControlBuilder but written through WriteChartPartControl, so the two
                 // control kinds get separate node writes.
-                int controlId = Typex_CodeGraphWriter.dbs(graphWriter, id, typ);
-                WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
-                WorkspaceCodeGraphTranslations.cda(graphWriter, controlId, pacc.Result);
+                int controlId = Typex_CodeGraphWriter.WriteChartPartControl(graphWriter, id, typ);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, controlId, pacc.Result);
                 SyntaxNode controlNode = new SyntaxNode(controlId, SyntaxKind.PageControl);
                 return ImmutableList<SyntaxNode>.Empty.Add(controlNode);
             }
@@ -430,9 +430,9 @@ namespace Vallavan.Graph
 
             public override Unit Invoke(int posym)
             {
-                // Writes an Object edge from the control to the resolved symbol, with context.boc
+                // Writes an Object edge from the control to the resolved symbol, with context.SymbolNodes
                 // passed along.
-                Typex_CodeGraphWriter.daq(graphWriter, controlId, EdgeLabel.Object, posym, context.boc);
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, controlId, EdgeLabel.Object, posym, context.SymbolNodes);
                 // Unit is represented by null in .NET, so null is the return value of this F#
                 // function.
                 return null;
@@ -467,12 +467,12 @@ namespace Vallavan.Graph
             {
                 // The node is written before the object reference is resolved, because the Object
                 // edge needs controlId as its source.
-                int controlId = Typex_CodeGraphWriter.dbk(graphWriter, id);
-                WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                int controlId = Typex_CodeGraphWriter.WritePartControl(graphWriter, id);
+                WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 // The reference is resolved relative to currentObject. Each resolved symbol is
                 // linked from the control by ObjectEdgeWriter.
-                WorkspaceCodeGraphTranslations.cde(currentObject, context, poref, new ObjectEdgeWriter(graphWriter, context, controlId));
-                WorkspaceCodeGraphTranslations.cda(graphWriter, controlId, pacc.Result);
+                WorkspaceCodeGraphTranslations.ResolveObjectReference(currentObject, context, poref, new ObjectEdgeWriter(graphWriter, context, controlId));
+                WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, controlId, pacc.Result);
                 SyntaxNode controlNode = new SyntaxNode(controlId, SyntaxKind.PageControl);
                 return ImmutableList<SyntaxNode>.Empty.Add(controlNode);
             }
@@ -500,7 +500,7 @@ namespace Vallavan.Graph
             {
                 // Same edge as ObjectEdgeWriter writes, with Object label from the control to the
                 // symbol.
-                Typex_CodeGraphWriter.daq(graphWriter, controlId, EdgeLabel.Object, cosym, context.boc);
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, controlId, EdgeLabel.Object, cosym, context.SymbolNodes);
                 // Unit is represented by null in .NET.
                 return null;
             }

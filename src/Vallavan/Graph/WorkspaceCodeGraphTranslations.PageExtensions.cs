@@ -61,7 +61,7 @@ namespace Vallavan.Graph {
             /// the writer matters.
             /// </summary>
             public override Microsoft.FSharp.Core.Unit Invoke(int baseSymbol) {
-                Typex_CodeGraphWriter.WriteEdge(graphWriter, pageExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolCodeGraphIds);
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, pageExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
                 return null;
             }
         }
@@ -137,7 +137,7 @@ namespace Vallavan.Graph {
                 WorkspaceCodeGraphTranslations.ObjectEdgesFactory owner = FactoryOwner;
                 // The object node must be written first, because its id is the source of every
                 // edge below.
-                int objectNodeId = WorkspaceCodeGraphTranslations.WriteObjectNode(owner.graphWriter, owner.context, owner.ObjectDefinition, owner.currentObject);
+                int objectNodeId = WorkspaceCodeGraphTranslations.ObjectNode(owner.graphWriter, owner.context, owner.ObjectDefinition, owner.currentObject);
                 // Writes one Extends edge for each base object of the current object, before any
                 // member edges are written.
                 WorkspaceCodeGraphTranslations.ForEachBaseObject(owner.currentObject, owner.context, new WorkspaceCodeGraphTranslations.ExtendsEdgeWriter2(owner.graphWriter, owner.context, objectNodeId));
@@ -159,7 +159,7 @@ namespace Vallavan.Graph {
                         // detailing options include variables. Otherwise they are skipped without
                         // an error.
                         case SyntaxKind.Variable:
-                            if (owner.detailingOptions.IncludeVariables) {
+                            if (owner.detailingOptions.Detail) {
                                 owner.graphWriter.StartWriteEdge(objectNodeId, EdgeLabel.Variable, node.Id);
                                 owner.graphWriter.StopWriteEdge();
                             }
@@ -287,7 +287,7 @@ namespace Vallavan.Graph {
             /// </summary>
             public override Microsoft.FSharp.Core.Unit Invoke(int baseSymbol) {
                 // The target symbol is mapped to its graph id through the build context.
-                Typex_CodeGraphWriter.WriteEdge(graphWriter, pageCustomizationId, EdgeLabel.Customizes, baseSymbol, context.SymbolCodeGraphIds);
+                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, pageCustomizationId, EdgeLabel.Customizes, baseSymbol, context.SymbolNodes);
                 return null;
             }
         }

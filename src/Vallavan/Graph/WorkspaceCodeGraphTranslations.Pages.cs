@@ -17,14 +17,14 @@ public static partial class WorkspaceCodeGraphTranslations
     {
       // The node number must exist before any edge is written, because every edge below and the
       // extends edges use it as their source.
-      int mappedNodeNr = WorkspaceCodeGraphTranslations.NumberAlObject(
+      int mappedNodeNr = WorkspaceCodeGraphTranslations.ObjectNode(
         graphWriter,
         context,
-        alo,
+        alObject,
         currentObject);
       // Extends edges are written before the child edges. With this writer, the object's own node
       // is their source.
-      WorkspaceCodeGraphTranslations.WriteObjectToWorkspaceGraph(
+      WorkspaceCodeGraphTranslations.ForEachBaseObject(
         currentObject,
         context,
         new WorkspaceCodeGraphTranslations.ExtendsEdgeWriter(
@@ -52,7 +52,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.Property:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Property, to_);
                   graphWriter.StopWriteEdge();
                   break;
@@ -60,7 +60,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.ProcedureDeclaration:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Procedure, to_);
                   graphWriter.StopWriteEdge();
                   break;
@@ -237,7 +237,7 @@ public static partial class WorkspaceCodeGraphTranslations
     public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg25, int _arg24, string _arg23, Folded<Tuple<Property, FSharpOption<PageLayout>, FSharpOption<PageActions>, FSharpOption<PageViews>, FSharpOption<AnalysisViews>, Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>>, ImmutableList<SyntaxNode>> pbacc, ImmutableArray<Position> _arg22)
     {
       // The page node is numbered first, because every edge written below uses it as the source.
-      int mappedNodeNr = WorkspaceCodeGraphTranslations.NumberAlObject(
+      int mappedNodeNr = WorkspaceCodeGraphTranslations.ObjectNode(
         graphWriter,
         context,
         alObject,
@@ -260,7 +260,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.Property:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Property, to_);
                   graphWriter.StopWriteEdge();
                   break;
@@ -268,20 +268,20 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.Trigger:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Trigger, to_);
                   graphWriter.StopWriteEdge();
                   break;
                 }
               // Variable results are always accepted here, but an edge is written only when
-              // IncludeTableVariables is set. Otherwise they are dropped without error, unlike
+              // Detail is set. Otherwise they are dropped without error, unlike
               // unknown kinds.
               case SyntaxKind.VariableDeclarations:
                 {
-                  if (detailingOptions.IncludeTableVariables)
+                  if (detailingOptions.Detail)
                   {
                     int to_ =
-                      current.NodeNumber;
+                      current.Id;
                     graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Variable, to_);
                     graphWriter.StopWriteEdge();
                   }
@@ -290,7 +290,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.ProcedureDeclaration:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Procedure, to_);
                   graphWriter.StopWriteEdge();
                   break;
@@ -298,7 +298,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.PageLayout:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Layout, to_);
                   graphWriter.StopWriteEdge();
                   break;
@@ -306,7 +306,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.PageActions:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Actions, to_);
                   graphWriter.StopWriteEdge();
                   break;
@@ -314,7 +314,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.PageViews:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.Views, to_);
                   graphWriter.StopWriteEdge();
                   break;
@@ -322,7 +322,7 @@ public static partial class WorkspaceCodeGraphTranslations
               case SyntaxKind.AnalysisViews:
                 {
                   int to_ =
-                    current.NodeNumber;
+                    current.Id;
                   graphWriter.StartWriteEdge(mappedNodeNr, EdgeLabel.AnalysisViews, to_);
                   graphWriter.StopWriteEdge();
                   break;
@@ -355,16 +355,16 @@ public static partial class WorkspaceCodeGraphTranslations
   /// extension layout, actions, views and analysis views types.
   /// </summary>
   [Serializable]
-  internal sealed class ObjectTranslator : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Folded<Property, ImmutableList<SyntaxNode>>, FSharpOption<Folded<PageExtensionLayout, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<PageExtensionActions, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<PageExtensionViews, ImmutableList<SyntaxNode>>>, FSharpFunc<FSharpOption<Folded<PageExtensionAnalysisViews, ImmutableList<SyntaxNode>>>, FSharpFunc<Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>>>>
+  internal sealed class PageExtensionCombiner : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Folded<Property, ImmutableList<SyntaxNode>>, FSharpOption<Folded<PageExtensionLayout, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<PageExtensionActions, ImmutableList<SyntaxNode>>>, FSharpOption<Folded<PageExtensionViews, ImmutableList<SyntaxNode>>>, FSharpFunc<FSharpOption<Folded<PageExtensionAnalysisViews, ImmutableList<SyntaxNode>>>, FSharpFunc<Folded<Tuple<FSharpList<VariableDeclarations>, ProcedureDeclaration, EventDeclaration, ImmutableArray<Position>>, ImmutableList<SyntaxNode>>, ImmutableList<SyntaxNode>>>>
   {
     /// <summary>
     /// This is a shared instance with no state of its own.
     /// </summary>
-    internal static readonly ObjectTranslator Instance = new(
+    internal static readonly PageExtensionCombiner Instance = new(
       );
 
     [DebuggerNonUserCode]
-    internal ObjectTranslator()
+    internal PageExtensionCombiner()
     {
     }
 
@@ -386,7 +386,7 @@ public static partial class WorkspaceCodeGraphTranslations
     /// </summary>
     [DebuggerBrowsable(
       DebuggerBrowsableState.Never)]
-    public ObjectTranslator Translator;
+    public PageExtensionCombiner Translator;
 
     public FSharpList<SyntaxTranslation.Step> _arg32;
 
@@ -402,7 +402,7 @@ public static partial class WorkspaceCodeGraphTranslations
     public FSharpOption<Folded<PageExtensionViews, ImmutableList<SyntaxNode>>> pvaccOpt;
 
     [DebuggerNonUserCode]
-    internal PageExtensionCombinerStep(ObjectTranslator translator, FSharpList<SyntaxTranslation.Step> _arg32, Folded<Property, ImmutableList<SyntaxNode>> pacc, FSharpOption<Folded<PageExtensionLayout, ImmutableList<SyntaxNode>>> pelaccOpt, FSharpOption<Folded<PageExtensionActions, ImmutableList<SyntaxNode>>> peaaccOpt, FSharpOption<Folded<PageExtensionViews, ImmutableList<SyntaxNode>>> pvaccOpt)
+    internal PageExtensionCombinerStep(PageExtensionCombiner translator, FSharpList<SyntaxTranslation.Step> _arg32, Folded<Property, ImmutableList<SyntaxNode>> pacc, FSharpOption<Folded<PageExtensionLayout, ImmutableList<SyntaxNode>>> pelaccOpt, FSharpOption<Folded<PageExtensionActions, ImmutableList<SyntaxNode>>> peaaccOpt, FSharpOption<Folded<PageExtensionViews, ImmutableList<SyntaxNode>>> pvaccOpt)
     {
       Translator = translator;
       this._arg32 = _arg32;

@@ -14,10 +14,10 @@ public static partial class WorkspaceCodeGraphTranslations
 {
     internal sealed partial class EnumExtensionEdgeWriter : FSharpFunc<ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
     {
-        internal EnumExtensionEdgeWriter(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions, EnumExtensionEdgeWriterFactory outerState, FSharpList<SyntaxTranslation.Step> steps, int objectId, string objectName, Syntax.ObjectReference extendedObject, Folder.Folded<Tuple<Syntax.Property, Syntax.EnumValue>, ImmutableList<SyntaxNode>> bacc)
+        internal EnumExtensionEdgeWriter(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions, EnumExtensionEdgeWriterFactory outerState, FSharpList<SyntaxTranslation.Step> steps, int objectId, string objectName, Syntax.ObjectReference extendedObject, Folder.Folded<Tuple<Syntax.Property, Syntax.EnumValue>, ImmutableList<SyntaxNode>> bacc)
         {
             this.currentObject = currentObject;
-            Source = alo;
+            Source = alObject;
             this.graphWriter = graphWriter;
             this.context = context;
             this.detailingOptions = detailingOptions;
@@ -36,10 +36,10 @@ public static partial class WorkspaceCodeGraphTranslations
             var factory = OuterState;
             // The node must be added before any edge is written, because every edge below starts
             // at its id.
-            int currentObject_ = WorkspaceCodeGraphTranslations.addObjectToGraph(factory.graphWriter, factory.context, factory.Source, factory.currentObject);
+            int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(factory.graphWriter, factory.context, factory.Source, factory.currentObject);
             // References are looked up by the source object's id, but the Extends edges start from
             // the graph id returned above.
-            WorkspaceCodeGraphTranslations.addObjectReferences(factory.currentObject, factory.context, new ExtendsEdgeWriter5(factory.graphWriter, factory.context, currentObject_));
+            WorkspaceCodeGraphTranslations.ForEachBaseObject(factory.currentObject, factory.context, new ExtendsEdgeWriter5(factory.graphWriter, factory.context, currentObject_));
             ImmutableList<SyntaxNode> flattened = bacc.Result;
 
             foreach (SyntaxNode flattened_ in flattened)
@@ -64,7 +64,7 @@ public static partial class WorkspaceCodeGraphTranslations
                         {
                             // Without detailed output, enum value nodes are dropped with no edge
                             // and no error.
-                            if (factory.detailingOptions.IncludeDetails)
+                            if (factory.detailingOptions.Detail)
                             {
                                 int retNodeId = flattened_.Id;
                                 factory.graphWriter.StartWriteEdge(currentObject_, EdgeLabel.EnumValue, retNodeId);
@@ -88,16 +88,16 @@ public static partial class WorkspaceCodeGraphTranslations
     /// Property-only object. Its property edges are always written, with no check of the detailing
     /// option.
     /// </summary>
-    internal sealed class PropertyEdgeFolder(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
+    internal sealed class PropertyEdgeFolder(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
     {
         public int currentObject = currentObject;
-        public Syntax.AlObject SourceObject = alo;
+        public Syntax.AlObject SourceObject = alObject;
         public ICodeGraphWriter graphWriter = graphWriter;
         public BuildContext context = context;
 
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, string objectName, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>> pbacc, ImmutableArray<Syntax.Position> positions)
         {
-            int currentObject_ = WorkspaceCodeGraphTranslations.addObjectToGraph(graphWriter, context, SourceObject, currentObject);
+            int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, SourceObject, currentObject);
             ImmutableList<SyntaxNode> flattened = pbacc.Result;
 
             foreach (SyntaxNode flattened_ in flattened)
@@ -131,7 +131,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override Unit Invoke(int baseSymbol)
         {
-            Typex_CodeGraphWriter.addEdgeToBaseSymbol(graphWriter, profileExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolRowIndex);
+            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, profileExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
             // Null is the Unit value expected by the F# function type.
             return null;
         }
@@ -140,24 +140,24 @@ public static partial class WorkspaceCodeGraphTranslations
     /// Extension object whose Extends edges are always written, while its property edges appear
     /// only with detailed output.
     /// </summary>
-    internal sealed class ConditionalPropertyFolder(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Syntax.ObjectReference, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
+    internal sealed class ConditionalPropertyFolder(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Syntax.ObjectReference, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
     {
         public int currentObject = currentObject;
-        public Syntax.AlObject SourceObject = alo;
+        public Syntax.AlObject SourceObject = alObject;
         public ICodeGraphWriter graphWriter = graphWriter;
         public BuildContext context = context;
         public GraphDetailingOptions detailingOptions = detailingOptions;
 
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, string objectName, Syntax.ObjectReference extendedObject, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>> pacc, ImmutableArray<Syntax.Position> positions)
         {
-            int currentObject_ = WorkspaceCodeGraphTranslations.addObjectToGraph(graphWriter, context, SourceObject, currentObject);
+            int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, SourceObject, currentObject);
             // The lookup uses the source id currentObject, while the edges use currentObject_, the
-            // id from addObjectToGraph.
-            WorkspaceCodeGraphTranslations.addObjectReferences(currentObject, context, new BaseSymbolExtendsWriter(graphWriter, context, currentObject_));
+            // id from ObjectNode.
+            WorkspaceCodeGraphTranslations.ForEachBaseObject(currentObject, context, new BaseSymbolExtendsWriter(graphWriter, context, currentObject_));
 
             // Without detailed output the property children are ignored, but the object node and
             // its Extends edges are still written.
-            if (detailingOptions.IncludeDetails)
+            if (detailingOptions.Detail)
             {
                 ImmutableList<SyntaxNode> flattened = pacc.Result;
 
@@ -184,19 +184,19 @@ public static partial class WorkspaceCodeGraphTranslations
     /// Object with an id whose properties are linked only with detailed output. No Extends edges
     /// are written here.
     /// </summary>
-    internal sealed class OptionalPropertyFolder(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, int, string, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
+    internal sealed class OptionalPropertyFolder(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, int, string, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
     {
         public int currentObject = currentObject;
-        public Syntax.AlObject SourceObject = alo;
+        public Syntax.AlObject SourceObject = alObject;
         public ICodeGraphWriter graphWriter = graphWriter;
         public BuildContext context = context;
         public GraphDetailingOptions detailingOptions = detailingOptions;
 
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, int objectId, string objectName, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>> pacc, ImmutableArray<Syntax.Position> positions)
         {
-            int currentObject_ = WorkspaceCodeGraphTranslations.addObjectToGraph(graphWriter, context, SourceObject, currentObject);
+            int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, SourceObject, currentObject);
 
-            if (detailingOptions.IncludeDetails)
+            if (detailingOptions.Detail)
             {
                 ImmutableList<SyntaxNode> flattened = pacc.Result;
 
@@ -231,7 +231,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override Unit Invoke(int baseSymbol)
         {
-            Typex_CodeGraphWriter.addEdgeToBaseSymbol(graphWriter, permissionSetExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolRowIndex);
+            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, permissionSetExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
             return null;
         }
     }
@@ -239,10 +239,10 @@ public static partial class WorkspaceCodeGraphTranslations
     /// Takes every argument except the positions and returns a closure that does the graph work
     /// once the positions are supplied.
     /// </summary>
-    internal sealed class PropertyFolderFactory(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, int, string, Syntax.ObjectReference, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, FSharpFunc<ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>>
+    internal sealed class PropertyFolderFactory(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, int, string, Syntax.ObjectReference, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, FSharpFunc<ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>>
     {
         public int currentObject = currentObject;
-        public Syntax.AlObject SourceObject = alo;
+        public Syntax.AlObject SourceObject = alObject;
         public ICodeGraphWriter graphWriter = graphWriter;
         public BuildContext context = context;
         public GraphDetailingOptions detailingOptions = detailingOptions;
@@ -254,10 +254,10 @@ public static partial class WorkspaceCodeGraphTranslations
             return new ConditionalPropertyEdgeWriter(currentObject, SourceObject, graphWriter, context, detailingOptions, this, steps, objectId, objectName, extendedObject, pacc);
         }
     }
-    internal sealed class ConditionalPropertyEdgeWriter(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions, PropertyFolderFactory outerFactory, FSharpList<SyntaxTranslation.Step> steps, int objectId, string objectName, Syntax.ObjectReference extendedObject, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>> pacc) : FSharpFunc<ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
+    internal sealed class ConditionalPropertyEdgeWriter(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions, PropertyFolderFactory outerFactory, FSharpList<SyntaxTranslation.Step> steps, int objectId, string objectName, Syntax.ObjectReference extendedObject, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>> pacc) : FSharpFunc<ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
     {
         public int currentObject = currentObject;
-        public Syntax.AlObject SourceObject = alo;
+        public Syntax.AlObject SourceObject = alObject;
         public ICodeGraphWriter graphWriter = graphWriter;
         public BuildContext context = context;
         public GraphDetailingOptions detailingOptions = detailingOptions;
@@ -272,12 +272,12 @@ public static partial class WorkspaceCodeGraphTranslations
         public override ImmutableList<SyntaxNode> Invoke(ImmutableArray<Syntax.Position> positions)
         {
             var factory = OuterFactory;
-            int currentObject_ = WorkspaceCodeGraphTranslations.addObjectToGraph(factory.graphWriter, factory.context, factory.SourceObject, factory.currentObject);
+            int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(factory.graphWriter, factory.context, factory.SourceObject, factory.currentObject);
             // Extends edges are written even when details are off. Only the property edges below
-            // depend on IncludeDetails.
-            WorkspaceCodeGraphTranslations.addObjectReferences(factory.currentObject, factory.context, new PermissionSetExtendsWriter(factory.graphWriter, factory.context, currentObject_));
+            // depend on Detail.
+            WorkspaceCodeGraphTranslations.ForEachBaseObject(factory.currentObject, factory.context, new PermissionSetExtendsWriter(factory.graphWriter, factory.context, currentObject_));
 
-            if (factory.detailingOptions.IncludeDetails)
+            if (factory.detailingOptions.Detail)
             {
                 // pacc comes from this closure, not from the factory, because each call of the
                 // factory captures its own folded properties.
@@ -306,19 +306,19 @@ public static partial class WorkspaceCodeGraphTranslations
     /// Same rules as OptionalPropertyFolder for objects without an id. Property edges are written
     /// only with detailed output.
     /// </summary>
-    internal sealed class DetailedPropertyFolder(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
+    internal sealed class DetailedPropertyFolder(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
     {
         public int currentObject = currentObject;
-        public Syntax.AlObject SourceObject = alo;
+        public Syntax.AlObject SourceObject = alObject;
         public ICodeGraphWriter graphWriter = graphWriter;
         public BuildContext context = context;
         public GraphDetailingOptions detailingOptions = detailingOptions;
 
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, string objectName, Folder.Folded<Syntax.Property, ImmutableList<SyntaxNode>> pacc, ImmutableArray<Syntax.Position> positions)
         {
-            int currentObject_ = WorkspaceCodeGraphTranslations.addObjectToGraph(graphWriter, context, SourceObject, currentObject);
+            int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, SourceObject, currentObject);
 
-            if (detailingOptions.IncludeDetails)
+            if (detailingOptions.Detail)
             {
                 ImmutableList<SyntaxNode> flattened = pacc.Result;
 
@@ -368,19 +368,19 @@ public static partial class WorkspaceCodeGraphTranslations
     /// Links an object to its property bags and .NET assemblies. With details off, no child edges
     /// are written at all.
     /// </summary>
-    internal sealed class DotNetAssemblyEdgeFolder(int currentObject, Syntax.AlObject alo, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Folder.Folded<Tuple<Syntax.Property, Syntax.DotNetAssembly>, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
+    internal sealed class DotNetAssemblyEdgeFolder(int currentObject, Syntax.AlObject alObject, ICodeGraphWriter graphWriter, BuildContext context, GraphDetailingOptions detailingOptions) : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, string, Folder.Folded<Tuple<Syntax.Property, Syntax.DotNetAssembly>, ImmutableList<SyntaxNode>>, ImmutableArray<Syntax.Position>, ImmutableList<SyntaxNode>>
     {
         public int currentObject = currentObject;
-        public Syntax.AlObject SourceObject = alo;
+        public Syntax.AlObject SourceObject = alObject;
         public ICodeGraphWriter graphWriter = graphWriter;
         public BuildContext context = context;
         public GraphDetailingOptions detailingOptions = detailingOptions;
 
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, string objectName, Folder.Folded<Tuple<Syntax.Property, Syntax.DotNetAssembly>, ImmutableList<SyntaxNode>> dnpbacc, ImmutableArray<Syntax.Position> positions)
         {
-            int currentObject_ = WorkspaceCodeGraphTranslations.addObjectToGraph(graphWriter, context, SourceObject, currentObject);
+            int currentObject_ = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, SourceObject, currentObject);
 
-            if (detailingOptions.IncludeDetails)
+            if (detailingOptions.Detail)
             {
                 ImmutableList<SyntaxNode> flattened = dnpbacc.Result;
 

@@ -24,26 +24,26 @@ namespace Vallavan.Graph
         var identifier = this.id;
         var parameters = this.paramsacc;
         {
-          // The declaration node is written before the index entry so that ccv can record the id
+          // The declaration node is written before the index entry so that IndexDeclaration can record the id
           // it was given; every edge below hangs off this same id.
-          var id = Typex_CodeGraphWriter.dau(this.graphWriter, identifier);
-          WorkspaceCodeGraphTranslations.ccv(this.declarationIndex, this.identifierIndex, identifier, id, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+          var id = Typex_CodeGraphWriter.WriteTrigger(this.graphWriter, identifier);
+          WorkspaceCodeGraphTranslations.IndexDeclaration(this.declarationIndex, this.identifierIndex, identifier, id, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
           var n = new SyntaxNode(id, SyntaxKind.Trigger);
-          // When bjk is false nothing past this point is written, so annotations, parameters,
+          // When Detail is false nothing past this point is written, so annotations, parameters,
           // return type and body leave no trace in the graph, although the declaration node and
           // its index entry still exist.
-          if (factory.detailingOptions.bjk)
+          if (factory.detailingOptions.Detail)
           {
             // Annotations and parameters are linked in source order before the return value;
             // reordering these calls changes the order edges reach the writer.
-            WorkspaceCodeGraphTranslations.ccz(factory.graphWriter, id, annotations.Result, SyntaxKind.Annotation, EdgeLabel.Annotation);
-            WorkspaceCodeGraphTranslations.ccy(factory.graphWriter, factory.detailingOptions, id, parameters.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+            WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(factory.graphWriter, id, annotations.Result, SyntaxKind.Annotation, EdgeLabel.Annotation);
+            WorkspaceCodeGraphTranslations.WriteChildEdges(factory.graphWriter, factory.detailingOptions, id, parameters.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
 
             // The folded return result may hold a Type node, a Variable node, or be empty when the
             // trigger has no return clause; an empty list writes no return edge.
             foreach (var node in retOpt.Result)
             {
-              switch (node.boa)
+              switch (node.Kind)
               {
                 case SyntaxKind.Type:
                 {
@@ -54,13 +54,13 @@ namespace Vallavan.Graph
                     throw new Exception("Expected a return type when node is of kind type");
                   else
                   {
-                    Typex_CodeGraphWriter.dar(factory.graphWriter, id, EdgeLabel.Type, retOpt.Source.Value.Type, node.bnz);
+                    Typex_CodeGraphWriter.WriteTypeEdge(factory.graphWriter, id, EdgeLabel.Type, retOpt.Source.Value.Type, node.Id);
                     break;
                   }
                 }
                 case SyntaxKind.Variable:
                 {
-                  var variableId = node.bnz;
+                  var variableId = node.Id;
                   {
                     // A named return value is linked to its variable node rather than to a type,
                     // so the edge points at the id the fold already wrote.
@@ -79,7 +79,7 @@ namespace Vallavan.Graph
             }
             // The body is written last so its edges follow the signature edges for the same
             // trigger id.
-            WorkspaceCodeGraphTranslations.cdc(factory.graphWriter, factory.detailingOptions, pbacc, id);
+            WorkspaceCodeGraphTranslations.WriteBodyEdges(factory.graphWriter, factory.detailingOptions, pbacc, id);
           }
 
           return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(n);
@@ -143,7 +143,7 @@ namespace Vallavan.Graph
       /// </summary>
       public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg177, Folder.Folded<FSharpList<Vallavan.Syntax.Condition>, System.Collections.Immutable.ImmutableList<SyntaxNode>> cacc, Folder.Folded<Vallavan.Syntax.QualifiedName, System.Collections.Immutable.ImmutableList<SyntaxNode>> relatedTableFieldAcc, Folder.Folded<FSharpList<Vallavan.Syntax.Condition>, System.Collections.Immutable.ImmutableList<SyntaxNode>> facc)
       {
-        if (this.detailingOptions.bjk)
+        if (this.detailingOptions.Detail)
         {
           this.graphWriter.StartWriteNode(NodeLabel.TableRelation);
           // The id comes only from StopWriteNode, so Start and Stop must stay paired with no other
@@ -151,9 +151,9 @@ namespace Vallavan.Graph
           var id = this.graphWriter.StopWriteNode();
           // The related field is linked as an expression; conditions and filters share the
           // Condition kind and are told apart only by the Condition and Filter edge labels.
-          WorkspaceCodeGraphTranslations.ccy(this.graphWriter, this.detailingOptions, id, relatedTableFieldAcc.Result, SyntaxKind.Expression, EdgeLabel.TableRelationIdentifier, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
-          WorkspaceCodeGraphTranslations.ccy(this.graphWriter, this.detailingOptions, id, cacc.Result, SyntaxKind.Condition, EdgeLabel.Condition, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
-          WorkspaceCodeGraphTranslations.ccy(this.graphWriter, this.detailingOptions, id, facc.Result, SyntaxKind.Condition, EdgeLabel.Filter, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+          WorkspaceCodeGraphTranslations.WriteChildEdges(this.graphWriter, this.detailingOptions, id, relatedTableFieldAcc.Result, SyntaxKind.Expression, EdgeLabel.TableRelationIdentifier, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+          WorkspaceCodeGraphTranslations.WriteChildEdges(this.graphWriter, this.detailingOptions, id, cacc.Result, SyntaxKind.Condition, EdgeLabel.Condition, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
+          WorkspaceCodeGraphTranslations.WriteChildEdges(this.graphWriter, this.detailingOptions, id, facc.Result, SyntaxKind.Condition, EdgeLabel.Filter, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
           var n = new SyntaxNode(id, SyntaxKind.TableRelation);
           return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(n);
         }
@@ -200,20 +200,20 @@ namespace Vallavan.Graph
       /// </summary>
       public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> ctx, Folder.Folded<Vallavan.Syntax.Identifier, System.Collections.Immutable.ImmutableList<SyntaxNode>> facc, Folder.Folded<Vallavan.Syntax.ConditionExpression, System.Collections.Immutable.ImmutableList<SyntaxNode>> vacc)
       {
-        if (this.detailingOptions.bjk)
+        if (this.detailingOptions.Detail)
         {
           this.graphWriter.StartWriteNode(NodeLabel.Condition);
           var id = this.graphWriter.StopWriteNode();
           var f = ResultCollection.exactlyOne(facc.Result);
-          var fieldId = f.bnz;
+          var fieldId = f.Id;
           {
             this.graphWriter.StartWriteEdge(id, EdgeLabel.Field, fieldId);
             this.graphWriter.StopWriteEdge();
             // Records the field against the property found in the step context, so later flow
             // analysis can tell which property the field reference belongs to.
-            WorkspaceCodeGraphTranslations.cct(this.flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
+            WorkspaceCodeGraphTranslations.AddFlowExpression(this.flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
             var v = ResultCollection.exactlyOne(vacc.Result);
-            var valueId = v.bnz;
+            var valueId = v.Id;
             {
               this.graphWriter.StartWriteEdge(id, EdgeLabel.Expression, valueId);
               this.graphWriter.StopWriteEdge();
@@ -244,7 +244,7 @@ namespace Vallavan.Graph
       /// </summary>
       public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg179, Folder.Folded<Vallavan.Syntax.Expression, System.Collections.Immutable.ImmutableList<SyntaxNode>> eacc)
       {
-        if (this.detailingOptions.bjk)
+        if (this.detailingOptions.Detail)
         {
           this.graphWriter.StartWriteNode(NodeLabel.ConditionExpressionConst);
           var id = this.graphWriter.StopWriteNode();
@@ -254,7 +254,7 @@ namespace Vallavan.Graph
             if (single.IsSome)
             {
               var node = single.Value;
-              var e = node.bnz;
+              var e = node.Id;
               {
                 this.graphWriter.StartWriteEdge(id, EdgeLabel.Expression, e);
                 this.graphWriter.StopWriteEdge();
@@ -282,20 +282,20 @@ namespace Vallavan.Graph
         this.detailingOptions = detailingOptions;
       }
       /// <summary>
-      /// Filter conditions get their node id from der over the source filter expression rather than
+      /// Filter conditions get their node id from WriteConditionFilter over the source filter expression rather than
       /// a plain start/stop pair; the expression edge is optional as for constants.
       /// </summary>
       public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg180, Folder.Folded<FilterExpression, System.Collections.Immutable.ImmutableList<SyntaxNode>> feacc)
       {
-        if (this.detailingOptions.bjk)
+        if (this.detailingOptions.Detail)
         {
-          var id = Typex_CodeGraphWriter.der(this.graphWriter, feacc.Source);
+          var id = Typex_CodeGraphWriter.WriteConditionFilter(this.graphWriter, feacc.Source);
           {
             var single = ResultCollection.tryOneOrNone(feacc.Result);
             if (single.IsSome)
             {
               var node = single.Value;
-              var e = node.bnz;
+              var e = node.Id;
               {
                 this.graphWriter.StartWriteEdge(id, EdgeLabel.Expression, e);
                 this.graphWriter.StopWriteEdge();
@@ -399,22 +399,22 @@ namespace Vallavan.Graph
         this.flowExpressionIndex = flowExpressionIndex;
       }
       /// <summary>
-      /// Writes a field-filter condition whose node id comes from dep over the optional extra data,
+      /// Writes a field-filter condition whose node id comes from WriteConditionField over the optional extra data,
       /// then links the single field and records it against the enclosing property. The returned
       /// kind is Condition, the same as ConditionWriter's.
       /// </summary>
       public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> ctx, Folder.Folded<Vallavan.Syntax.Identifier, System.Collections.Immutable.ImmutableList<SyntaxNode>> fieldacc, FSharpOption<Vallavan.Syntax.FieldFilterExpressionExtra> extraOpt)
       {
-        if (this.detailingOptions.bjk)
+        if (this.detailingOptions.Detail)
         {
-          var id = Typex_CodeGraphWriter.dep(this.graphWriter, extraOpt);
+          var id = Typex_CodeGraphWriter.WriteConditionField(this.graphWriter, extraOpt);
           {
             var f = ResultCollection.exactlyOne(fieldacc.Result);
-            var fieldId = f.bnz;
+            var fieldId = f.Id;
             {
               this.graphWriter.StartWriteEdge(id, EdgeLabel.Field, fieldId);
               this.graphWriter.StopWriteEdge();
-              WorkspaceCodeGraphTranslations.cct(this.flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
+              WorkspaceCodeGraphTranslations.AddFlowExpression(this.flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
               var expr = new SyntaxNode(id, SyntaxKind.Condition);
               return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(expr);
             }
@@ -440,19 +440,19 @@ namespace Vallavan.Graph
       }
       public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> ctx, Folder.Folded<Vallavan.Syntax.Identifier, System.Collections.Immutable.ImmutableList<SyntaxNode>> diacc, Folder.Folded<Vallavan.Syntax.Identifier, System.Collections.Immutable.ImmutableList<SyntaxNode>> fieldacc)
       {
-        if (this.detailingOptions.bjk)
+        if (this.detailingOptions.Detail)
         {
           // The node id is derived from the data item identifier source, while the field must fold
           // to exactly one node; the field is also recorded for flow analysis under the enclosing
           // property.
-          var id = Typex_CodeGraphWriter.deq(this.graphWriter, diacc.Source);
+          var id = Typex_CodeGraphWriter.WriteConditionDataItemField(this.graphWriter, diacc.Source);
           {
             var f = ResultCollection.exactlyOne(fieldacc.Result);
-            var fieldId = f.bnz;
+            var fieldId = f.Id;
             {
               this.graphWriter.StartWriteEdge(id, EdgeLabel.Field, fieldId);
               this.graphWriter.StopWriteEdge();
-              WorkspaceCodeGraphTranslations.cct(this.flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
+              WorkspaceCodeGraphTranslations.AddFlowExpression(this.flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldId);
               var expr = new SyntaxNode(id, SyntaxKind.ConditionDataItemField);
               return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(expr);
             }
@@ -465,7 +465,7 @@ namespace Vallavan.Graph
 
 
     /// <summary>
-    /// Callback that links a calc formula node to one table symbol, using the build context's boc
+    /// Callback that links a calc formula node to one table symbol, using the build context's SymbolNodes
     /// value; it returns null because the F# unit value is represented as null.
     /// </summary>
     [Serializable]
@@ -482,7 +482,7 @@ namespace Vallavan.Graph
       }
       public override Microsoft.FSharp.Core.Unit Invoke(int tableSymbol)
       {
-        Typex_CodeGraphWriter.daq(this.graphWriter, this.calcFormulaId, EdgeLabel.Table, tableSymbol, this.context.boc);
+        Typex_CodeGraphWriter.WriteSymbolEdge(this.graphWriter, this.calcFormulaId, EdgeLabel.Table, tableSymbol, this.context.SymbolNodes);
         return null;
       }
     }

@@ -79,18 +79,18 @@ public static partial class WorkspaceCodeGraphTranslations
         >
     {
         public int                   currentObject;
-        public AlObject              alo;
+        public AlObject              alObject;
         public ICodeGraphWriter      graphWriter;
         public BuildContext          context;
         public GraphDetailingOptions detailingOptions;
 
         internal ObjectEdgeWriterFactory(
-            int                   currentObject,  AlObject     alo,
+            int                   currentObject,  AlObject     alObject,
             ICodeGraphWriter      graphWriter,    BuildContext context,
             GraphDetailingOptions detailingOptions)
         {
             this.currentObject    = currentObject;
-            this.alo              = alo;
+            this.alObject         = alObject;
             this.graphWriter      = graphWriter;
             this.context          = context;
             this.detailingOptions = detailingOptions;
@@ -112,7 +112,7 @@ public static partial class WorkspaceCodeGraphTranslations
             > tbacc,
             Folded<FSharpList<SystemField>, ImmutableList<SyntaxNode>> sfsacc)
         {
-            return new ObjectEdgeWriter4(currentObject, alo, graphWriter, context, detailingOptions,
+            return new ObjectEdgeWriter4(currentObject, alObject, graphWriter, context, detailingOptions,
                                          this, steps, objectId, objectName, tbacc, sfsacc);
         }
     }
@@ -125,7 +125,7 @@ public static partial class WorkspaceCodeGraphTranslations
         : FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>>
     {
         public int                                currentObject;
-        public AlObject                           alo;
+        public AlObject                           alObject;
         public ICodeGraphWriter                   graphWriter;
         public BuildContext                       context;
         public GraphDetailingOptions              detailingOptions;
@@ -144,7 +144,7 @@ public static partial class WorkspaceCodeGraphTranslations
         public Folded<FSharpList<SystemField>, ImmutableList<SyntaxNode>> SystemFieldNodes;
 
         internal ObjectEdgeWriter4(
-            int                   currentObject,  AlObject     alo,
+            int                   currentObject,  AlObject     alObject,
             ICodeGraphWriter      graphWriter,    BuildContext context,
             GraphDetailingOptions detailingOptions,
             ObjectEdgeWriterFactory parentFactory,
@@ -160,7 +160,7 @@ public static partial class WorkspaceCodeGraphTranslations
             Folded<FSharpList<SystemField>, ImmutableList<SyntaxNode>> systemFieldNodes)
         {
             this.currentObject    = currentObject;
-            this.alo              = alo;
+            this.alObject         = alObject;
             this.graphWriter      = graphWriter;
             this.context          = context;
             this.detailingOptions = detailingOptions;
@@ -181,60 +181,60 @@ public static partial class WorkspaceCodeGraphTranslations
             // The source symbol is resolved on every call, so every edge written below starts from
             // the same symbol.
             int srcSymbol =
-                WorkspaceCodeGraphTranslations.ResolveObjectSymbol(graphWriter, context, alo, currentObject);
+                WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, alObject, currentObject);
 
             // Every branch pairs StartWriteEdge with StopWriteEdge right away, so no edge is left
             // open when the next one begins.
             foreach (var node in tbacc.Result)
             {
-                switch (node.nodeType)
+                switch (node.Kind)
                 {
                     case SyntaxKind.Property:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Property,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     case SyntaxKind.PropertyTriggerReference:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Trigger,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     // Variable edges are skipped unless variable symbols are requested. The child
                     // node still exists in the fold; only the edge is left out.
                     case SyntaxKind.VariableReference:
-                        if (detailingOptions.WantGraphVariableSymbols)
+                        if (detailingOptions.Detail)
                         {
                             graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Variable,
-                                                       node.symbol);
+                                                       node.Id);
                             graphWriter.StopWriteEdge();
                         }
                         break;
                     case SyntaxKind.ProcedureDeclaration:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Procedure,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     case SyntaxKind.FieldReference:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Field,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
-                    // Key edges depend on the same WantGraphVariableSymbols flag as variables, not
+                    // Key edges depend on the same Detail flag as variables, not
                     // on a flag of their own.
                     case SyntaxKind.KeyReference:
-                        if(detailingOptions.WantGraphVariableSymbols)
+                        if(detailingOptions.Detail)
                         {
                             graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Key,
-                                                       node.symbol);
+                                                       node.Id);
                             graphWriter.StopWriteEdge();
                         }
                         break;
-                    // Field-group edges are also gated by WantGraphVariableSymbols.
+                    // Field-group edges are also gated by Detail.
                     case SyntaxKind.FieldGroupReference:
-                        if(detailingOptions.WantGraphVariableSymbols)
+                        if(detailingOptions.Detail)
                         {
                             graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.FieldGroup,
-                                                       node.symbol);
+                                                       node.Id);
                             graphWriter.StopWriteEdge();
                         }
                         break;
@@ -273,12 +273,12 @@ public static partial class WorkspaceCodeGraphTranslations
         }
 
         /// <summary>
-        /// Writes the edge through asymmetricEdge with the definition edge map taken from the build
+        /// Writes the edge through WriteSymbolEdge with the definition edge map taken from the build
         /// context.
         /// </summary>
         public override Unit Invoke(int baseSymbol)
         {
-            Typex_CodeGraphWriter.asymmetricEdge(graphWriter, tableExtensionId, EdgeLabel.Extends, baseSymbol, context.definitionEdgeMap);
+            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, tableExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
             // F# represents unit as null, so returning null satisfies the Unit result type.
             return null!;
         }
@@ -304,18 +304,18 @@ public static partial class WorkspaceCodeGraphTranslations
         >
     {
         public int                   currentObject;
-        public AlObject              alo;
+        public AlObject              alObject;
         public ICodeGraphWriter      graphWriter;
         public BuildContext          context;
         public GraphDetailingOptions detailingOptions;
 
         internal ObjectReferenceEdgeWriterFactory(
-            int                   currentObject,  AlObject     alo,
+            int                   currentObject,  AlObject     alObject,
             ICodeGraphWriter      graphWriter,    BuildContext context,
             GraphDetailingOptions detailingOptions)
         {
             this.currentObject    = currentObject;
-            this.alo              = alo;
+            this.alObject         = alObject;
             this.graphWriter      = graphWriter;
             this.context          = context;
             this.detailingOptions = detailingOptions;
@@ -334,7 +334,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 ImmutableList<SyntaxNode>
             > tbacc)
         {
-            return new ObjectReferenceEdgeWriter(currentObject, alo, graphWriter, context, detailingOptions,
+            return new ObjectReferenceEdgeWriter(currentObject, alObject, graphWriter, context, detailingOptions,
                                                  this, steps, objectId, objectName, extendedObject, tbacc);
         }
     }
@@ -347,7 +347,7 @@ public static partial class WorkspaceCodeGraphTranslations
         : FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>>
     {
         public int                                currentObject;
-        public AlObject                           alo;
+        public AlObject                           alObject;
         public ICodeGraphWriter                   graphWriter;
         public BuildContext                       context;
         public GraphDetailingOptions              detailingOptions;
@@ -367,7 +367,7 @@ public static partial class WorkspaceCodeGraphTranslations
         > tbacc;
 
         internal ObjectReferenceEdgeWriter(
-            int                   currentObject,  AlObject     alo,
+            int                   currentObject,  AlObject     alObject,
             ICodeGraphWriter      graphWriter,    BuildContext context,
             GraphDetailingOptions detailingOptions,
             ObjectReferenceEdgeWriterFactory parentFactory,
@@ -384,7 +384,7 @@ public static partial class WorkspaceCodeGraphTranslations
             > tbacc)
         {
             this.currentObject    = currentObject;
-            this.alo              = alo;
+            this.alObject         = alObject;
             this.graphWriter      = graphWriter;
             this.context          = context;
             this.detailingOptions = detailingOptions;
@@ -400,55 +400,55 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             // The extension's own symbol is the source for both the Extends edges and the child
             // edges.
-            int srcSymbol = WorkspaceCodeGraphTranslations.ResolveObjectSymbol(graphWriter, context, alo, currentObject);
+            int srcSymbol = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, alObject, currentObject);
 
             // Extends edges are written before any child edge. If currentObject has no base
             // symbol, no Extends edge is written and the child edges still follow.
-            WorkspaceCodeGraphTranslations.ForEachBaseSymbol(currentObject, context,
+            WorkspaceCodeGraphTranslations.ForEachBaseObject(currentObject, context,
                 new ExtendsEdgeWriter4(graphWriter, context, srcSymbol));
 
             // Same pairing rule as the table writer: each edge is closed before the next one is
             // started.
             foreach (var node in tbacc.Result)
             {
-                var nodeKind = node.nodeType;
+                var nodeKind = node.Kind;
                 switch (nodeKind)
                 {
                     case SyntaxKind.Property:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Property,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     case SyntaxKind.PropertyTriggerReference:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Trigger,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     // Written only when variable symbols are requested.
                     case SyntaxKind.VariableReference:
-                        if (detailingOptions.WantGraphVariableSymbols)
+                        if (detailingOptions.Detail)
                         {
                             graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Variable,
-                                                       node.symbol);
+                                                       node.Id);
                             graphWriter.StopWriteEdge();
                         }
                         break;
                     case SyntaxKind.ProcedureDeclaration:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Procedure,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     case SyntaxKind.FieldReference:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Field,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
-                    // Key edges on an extension are also gated by WantGraphVariableSymbols.
+                    // Key edges on an extension are also gated by Detail.
                     case SyntaxKind.KeyReference:
-                        if(detailingOptions.WantGraphVariableSymbols)
+                        if(detailingOptions.Detail)
                         {
                             graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Key,
-                                                       node.symbol);
+                                                       node.Id);
                             graphWriter.StopWriteEdge();
                         }
                         break;
@@ -456,16 +456,16 @@ public static partial class WorkspaceCodeGraphTranslations
                     // Field-group extensions below are not.
                     case SyntaxKind.FieldModificationReference:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.FieldModification,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
                     // An extension's field-group changes use the FieldGroupModification label and
-                    // are gated by WantGraphVariableSymbols.
+                    // are gated by Detail.
                     case SyntaxKind.FieldGroupExtensionReference:
-                        if(detailingOptions.WantGraphVariableSymbols)
+                        if(detailingOptions.Detail)
                         {
                             graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.FieldGroupModification,
-                                                       node.symbol);
+                                                       node.Id);
                             graphWriter.StopWriteEdge();
                         }
                         break;
@@ -551,18 +551,18 @@ public static partial class WorkspaceCodeGraphTranslations
         >
     {
         public int                   currentObject;
-        public AlObject              alo;
+        public AlObject              alObject;
         public ICodeGraphWriter      graphWriter;
         public BuildContext          context;
         public GraphDetailingOptions detailingOptions;
 
         internal QueryElementEdgeWriter(
-            int                   currentObject,  AlObject     alo,
+            int                   currentObject,  AlObject     alObject,
             ICodeGraphWriter      graphWriter,    BuildContext context,
             GraphDetailingOptions detailingOptions)
         {
             this.currentObject    = currentObject;
-            this.alo              = alo;
+            this.alObject         = alObject;
             this.graphWriter      = graphWriter;
             this.context          = context;
             this.detailingOptions = detailingOptions;
@@ -581,39 +581,39 @@ public static partial class WorkspaceCodeGraphTranslations
             ImmutableArray<Position> positions)
         {
             // The query's object symbol is the source of every edge below.
-            int srcSymbol = WorkspaceCodeGraphTranslations.ResolveObjectSymbol(graphWriter, context, alo, currentObject);
+            int srcSymbol = WorkspaceCodeGraphTranslations.ObjectNode(graphWriter, context, alObject, currentObject);
 
             foreach (var node in qbacc.Result)
             {
-                var nodeKind = node.nodeType;
+                var nodeKind = node.Kind;
                 switch (nodeKind)
                 {
                     case SyntaxKind.Property:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Property,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
 
                     case SyntaxKind.PropertyTriggerReference:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Trigger,
-                                                 node.symbol);
+                                                 node.Id);
                         graphWriter.StopWriteEdge();
                         break;
 
-                    // Variable edges for a query follow the same WantGraphVariableSymbols rule as
+                    // Variable edges for a query follow the same Detail rule as
                     // tables and extensions.
                     case SyntaxKind.VariableReference:
-                        if (detailingOptions.WantGraphVariableSymbols)
+                        if (detailingOptions.Detail)
                         {
                             graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Variable,
-                                                       node.symbol);
+                                                       node.Id);
                             graphWriter.StopWriteEdge();
                         }
                         break;
 
                     case SyntaxKind.ProcedureDeclaration:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Procedure,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
 
@@ -621,7 +621,7 @@ public static partial class WorkspaceCodeGraphTranslations
                     // say.
                     case SyntaxKind.QueryElementReference:
                         graphWriter.StartWriteEdge(srcSymbol,EdgeLabel.Elements,
-                                                   node.symbol);
+                                                   node.Id);
                         graphWriter.StopWriteEdge();
                         break;
 

@@ -15,7 +15,7 @@ public static partial class WorkspaceCodeGraphTranslations
 {
 /// <summary>
 /// Translates a field modification into one FieldModification node, whose id is written for the
-/// field access source. The Field edge is written only when detailingOptions.bjk is true, while the
+/// field access source. The Field edge is written only when detailingOptions.Detail is true, while the
 /// property children are always attached.
 /// </summary>
 internal sealed class FieldAccessTranslation : OptimizedClosures.FSharpFunc<FSharpList<SyntaxTranslation.Step>, Vallavan.Folder.Folded<Identifier, ImmutableList<SyntaxNode>>, Vallavan.Folder.Folded<Property, ImmutableList<SyntaxNode>>, ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
@@ -28,8 +28,8 @@ internal sealed class FieldAccessTranslation : OptimizedClosures.FSharpFunc<FSha
   }
 
   public sealed override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Folder.Folded<S.Identifier, ImmutableList<SyntaxNode>> fieldacc, Vallavan.Folder.Folded<S.Property, ImmutableList<SyntaxNode>> pacc, ImmutableArray<Position> positions) {
-    var subject = Typex_CodeGraphWriter.dbe(graphWriter, (fieldacc).Source);
-    var subject_1 = detailingOptions.bjk;
+    var subject = Typex_CodeGraphWriter.WriteFieldModification(graphWriter, (fieldacc).Source);
+    var subject_1 = detailingOptions.Detail;
     SyntaxNode subject_2;
     int fieldEdgeTarget;
 
@@ -39,7 +39,7 @@ internal sealed class FieldAccessTranslation : OptimizedClosures.FSharpFunc<FSha
         // exactlyOne means the field-access result must hold exactly one node here. Any other
         // count is left to ResultCollection.exactlyOne and is never checked in this method.
         subject_2 = ResultCollection.exactlyOne<SyntaxNode>((fieldacc).Result);
-        fieldEdgeTarget = subject_2.bnz;
+        fieldEdgeTarget = subject_2.Id;
         // The edge is closed with StopWriteEdge right after it is started, so that no other edge
         // or node is written between the two calls.
         graphWriter.StartWriteEdge(subject, EdgeLabel.Field, fieldEdgeTarget);
@@ -50,7 +50,7 @@ internal sealed class FieldAccessTranslation : OptimizedClosures.FSharpFunc<FSha
     }
     // Properties are attached whether or not the detailing flag is set, so a FieldModification
     // node always carries its properties.
-    WorkspaceCodeGraphTranslations.cda(graphWriter, subject, (pacc).Result);
+    WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, subject, (pacc).Result);
     // The result is a one-element list naming the new node, so a parent can link to it by its
     // SyntaxKind.
     return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(subject, SyntaxKind.FieldModification));
@@ -122,7 +122,7 @@ internal sealed class FieldGroupDeclarationBuilder : OptimizedClosures.FSharpFun
 }
   
 /// <summary>
-/// Writes the field-group declaration once positions are supplied. When detailingOptions.bjk is
+/// Writes the field-group declaration once positions are supplied. When detailingOptions.Detail is
 /// false, it writes nothing, records no declaration and returns an empty result, so that identifier
 /// lookup won't find this group.
 /// </summary>
@@ -152,16 +152,16 @@ internal sealed class FieldGroupDeclaration : Microsoft.FSharp.Core.FSharpFunc<I
   }
 
   public sealed override ImmutableList<SyntaxNode> Invoke(ImmutableArray<Position> positions) {
-    var subject = detailingOptions.bjk;
+    var subject = detailingOptions.Detail;
     if (subject == true){
-      var declarableEdgeTarget = Typex_CodeGraphWriter.dbg(graphWriter, id, no);
+      var declarableEdgeTarget = Typex_CodeGraphWriter.WriteFieldGroup(graphWriter, id, no);
       // The declaration must be recorded right after the node is created, before the children are
-      // linked, so that identifierIndex maps id to the node id returned by dbg.
-      WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, declarableEdgeTarget, IdentifierIndexing.Declaration);
+      // linked, so that identifierIndex maps id to the node id returned by WriteFieldGroup.
+      WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, declarableEdgeTarget, IdentifierIndexing.Declaration);
       // Each field is linked from the group with a Field edge. FlowOptions.Skip is passed so that
       // these field expressions take part in no flow recording.
-      WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, declarableEdgeTarget, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, FlowOptions.Skip);
-      WorkspaceCodeGraphTranslations.cda(graphWriter, declarableEdgeTarget, pacc.Result);
+      WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, declarableEdgeTarget, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, FlowOptions.Skip);
+      WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, declarableEdgeTarget, pacc.Result);
       return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(declarableEdgeTarget, SyntaxKind.FieldGroup));
     }
     else{
@@ -182,14 +182,14 @@ internal sealed class FieldGroupModificationBuilder : OptimizedClosures.FSharpFu
     this.detailingOptions = detailingOptions;
   }
 
-  public sealed override Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Folder.Folded<S.Identifier, ImmutableList<SyntaxNode>> aidacc, S.FieldGroupModification fgm, Vallavan.Folder.Folded<FSharpList<S.Identifier>, ImmutableList<SyntaxNode>> fieldsacc, Vallavan.Folder.Folded<S.Property, ImmutableList<SyntaxNode>> pacc) {
-    return new FieldGroupAppend(graphWriter, detailingOptions, this, steps, aidacc, fgm, fieldsacc, pacc);
+  public sealed override Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Folder.Folded<S.Identifier, ImmutableList<SyntaxNode>> aidacc, S.FieldGroupModification fieldGroupModification, Vallavan.Folder.Folded<FSharpList<S.Identifier>, ImmutableList<SyntaxNode>> fieldsacc, Vallavan.Folder.Folded<S.Property, ImmutableList<SyntaxNode>> pacc) {
+    return new FieldGroupAppend(graphWriter, detailingOptions, this, steps, aidacc, fieldGroupModification, fieldsacc, pacc);
   }
 }
   
 /// <summary>
 /// Writes a FieldGroupModification node with Type "addLast" and a Modifies edge to the targeted
-/// group. The value "addLast" is always written, whatever fgm holds. When detailingOptions.bjk is
+/// group. The value "addLast" is always written, whatever fieldGroupModification holds. When detailingOptions.Detail is
 /// false, nothing is written and the result is empty.
 /// </summary>
 internal sealed class FieldGroupAppend : Microsoft.FSharp.Core.FSharpFunc<ImmutableArray<Position>, ImmutableList<SyntaxNode>> {
@@ -198,28 +198,28 @@ internal sealed class FieldGroupAppend : Microsoft.FSharp.Core.FSharpFunc<Immuta
   public FieldGroupModificationBuilder parentClosure;
   public FSharpList<SyntaxTranslation.Step> steps;
   public Vallavan.Folder.Folded<S.Identifier, ImmutableList<SyntaxNode>> aidacc;
-  public S.FieldGroupModification fgm;
+  public S.FieldGroupModification fieldGroupModification;
   public Vallavan.Folder.Folded<FSharpList<S.Identifier>, ImmutableList<SyntaxNode>> fieldsacc;
   public Vallavan.Folder.Folded<S.Property, ImmutableList<SyntaxNode>> pacc;
 
-  internal FieldGroupAppend(ICodeGraphWriter graphWriter, GraphDetailingOptions detailingOptions, FieldGroupModificationBuilder parentClosure, FSharpList<SyntaxTranslation.Step> steps, Vallavan.Folder.Folded<S.Identifier, ImmutableList<SyntaxNode>> aidacc, S.FieldGroupModification fgm, Vallavan.Folder.Folded<FSharpList<S.Identifier>, ImmutableList<SyntaxNode>> fieldsacc, Vallavan.Folder.Folded<S.Property, ImmutableList<SyntaxNode>> pacc) {
+  internal FieldGroupAppend(ICodeGraphWriter graphWriter, GraphDetailingOptions detailingOptions, FieldGroupModificationBuilder parentClosure, FSharpList<SyntaxTranslation.Step> steps, Vallavan.Folder.Folded<S.Identifier, ImmutableList<SyntaxNode>> aidacc, S.FieldGroupModification fieldGroupModification, Vallavan.Folder.Folded<FSharpList<S.Identifier>, ImmutableList<SyntaxNode>> fieldsacc, Vallavan.Folder.Folded<S.Property, ImmutableList<SyntaxNode>> pacc) {
     this.graphWriter = graphWriter;
     this.detailingOptions = detailingOptions;
     this.parentClosure = parentClosure;
     this.steps = steps;
     this.aidacc = aidacc;
-    this.fgm = fgm;
+    this.fieldGroupModification = fieldGroupModification;
     this.fieldsacc = fieldsacc;
     this.pacc = pacc;
   }
 
   public sealed override ImmutableList<SyntaxNode> Invoke(ImmutableArray<Position> positions) {
-    var subject = detailingOptions.bjk;
+    var subject = detailingOptions.Detail;
     if (subject == true){
       // The identifier of the modified group must resolve to exactly one node, because its node id
       // becomes the target of the Modifies edge.
       var aid = ResultCollection.exactlyOne<SyntaxNode>((aidacc).Result);
-      var edgeTarget = aid.bnz;
+      var edgeTarget = aid.Id;
       graphWriter.StartWriteNode(NodeLabel.FieldGroupModification);
       graphWriter.WriteProperty(NodePropertyName.Type, "addLast");
       // The node has to be closed before any edge can use it, since StopWriteNode returns the id
@@ -227,8 +227,8 @@ internal sealed class FieldGroupAppend : Microsoft.FSharp.Core.FSharpFunc<Immuta
       var subject_1 = graphWriter.StopWriteNode();
       graphWriter.StartWriteEdge(subject_1, EdgeLabel.Modifies, edgeTarget);
       graphWriter.StopWriteEdge();
-      WorkspaceCodeGraphTranslations.ccy(graphWriter, detailingOptions, subject_1, (fieldsacc).Result, SyntaxKind.Expression, EdgeLabel.Field, FlowOptions.Skip);
-      WorkspaceCodeGraphTranslations.cda(graphWriter, subject_1, (pacc).Result);
+      WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, subject_1, (fieldsacc).Result, SyntaxKind.Expression, EdgeLabel.Field, FlowOptions.Skip);
+      WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, subject_1, (pacc).Result);
       return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(subject_1, SyntaxKind.FieldGroupModification));
     }
     else{
@@ -264,7 +264,7 @@ internal sealed class QueryElementsTranslation : OptimizedClosures.FSharpFunc<FS
   public sealed override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Folder.Folded<S.QueryElement, ImmutableList<SyntaxNode>> eacc, ImmutableArray<Position> positions) {
     graphWriter.StartWriteNode(NodeLabel.QueryElements);
     var elementsEdgeSource = graphWriter.StopWriteNode();
-    WorkspaceCodeGraphTranslations.ccz(graphWriter, elementsEdgeSource, (eacc).Result, SyntaxKind.QueryElement, EdgeLabel.Element);
+    WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(graphWriter, elementsEdgeSource, (eacc).Result, SyntaxKind.QueryElement, EdgeLabel.Element);
     return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(elementsEdgeSource, SyntaxKind.QueryElements));
   }
 }
@@ -312,7 +312,7 @@ internal sealed class AbstractQueryElementResultSelector : OptimizedClosures.FSh
 }
 /// <summary>
 /// Callback that writes a Table edge from one data item to a resolved table symbol. It is invoked
-/// with that symbol id, and context.boc is passed along with the edge.
+/// with that symbol id, and context.SymbolNodes is passed along with the edge.
 /// </summary>
 internal sealed class TableEdgeWriter3 : Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.Unit> {
   public ICodeGraphWriter graphWriter;
@@ -329,7 +329,7 @@ internal sealed class TableEdgeWriter3 : Microsoft.FSharp.Core.FSharpFunc<int, M
   /// Returning null as Unit is how an F# unit result is expressed from C#.
   /// </summary>
   public sealed override Microsoft.FSharp.Core.Unit Invoke(int tsym) {
-    Typex_CodeGraphWriter.daq(graphWriter, dataItemId, EdgeLabel.Table, tsym, context.boc);
+    Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, dataItemId, EdgeLabel.Table, tsym, context.SymbolNodes);
     return null;
   }
 }
@@ -354,17 +354,17 @@ internal sealed class QueryElementDeclaration : OptimizedClosures.FSharpFunc<FSh
   }
 
   public sealed override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Syntax.Identifier id, Vallavan.Syntax.ObjectReference tref, Vallavan.Folder.Folded<S.QueryElement, ImmutableList<SyntaxNode>> qeacc, Vallavan.Folder.Folded<S.Property, ImmutableList<SyntaxNode>> pacc) {
-    var dataItemId = Typex_CodeGraphWriter.ddf(graphWriter, id);
+    var dataItemId = Typex_CodeGraphWriter.WriteQueryDataItem(graphWriter, id);
     // The declaration is recorded before the table link and the nested elements are written, so
     // that identifierIndex already maps id to this node when later identifier lookups run.
-    WorkspaceCodeGraphTranslations.ccv(declarationIndex, identifierIndex, id, dataItemId, IdentifierIndexing.Declaration);
-    // The table reference is re-tagged as ObjectType.DataItem before cde resolves it. When a
+    WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, dataItemId, IdentifierIndexing.Declaration);
+    // The table reference is re-tagged as ObjectType.DataItem before ResolveObjectReference resolves it. When a
     // symbol is found, TableEdgeWriter3 writes the Table edge from this data item.
-    WorkspaceCodeGraphTranslations.cde(currentObject, context, new ObjectReference(ObjectType.DataItem, (tref).Reference), new TableEdgeWriter3(graphWriter, context, dataItemId));
+    WorkspaceCodeGraphTranslations.ResolveObjectReference(currentObject, context, new ObjectReference(ObjectType.DataItem, (tref).Reference), new TableEdgeWriter3(graphWriter, context, dataItemId));
     // Nested query elements are linked from the data item itself with Element edges, so a nested
     // data item hangs off its parent and not off a QueryElements node.
-    WorkspaceCodeGraphTranslations.ccz(graphWriter, dataItemId, (qeacc).Result, SyntaxKind.QueryElement, EdgeLabel.Element);
-    WorkspaceCodeGraphTranslations.cda(graphWriter, dataItemId, (pacc).Result);
+    WorkspaceCodeGraphTranslations.WriteChildEdgesNoFlow(graphWriter, dataItemId, (qeacc).Result, SyntaxKind.QueryElement, EdgeLabel.Element);
+    WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, dataItemId, (pacc).Result);
     return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(dataItemId, SyntaxKind.QueryElement));
   }
 }

@@ -17,13 +17,13 @@ namespace Vallavan.Graph
         /// node of kind Expression.
         /// </summary>
         [Serializable]
-        internal sealed class ElementSequenceWriter : OptimizedClosures.FSharpFunc<FSharpList<global::SyntaxTranslation.Step>, Folded<global::Vallavan.Syntax.Expression, ImmutableList<SyntaxNode>>, Folded<global::Vallavan.Syntax.Expression, ImmutableList<SyntaxNode>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::System.Collections.Immutable.ImmutableList<SyntaxNode>>
+        internal sealed class InExpressionWriter : OptimizedClosures.FSharpFunc<FSharpList<global::SyntaxTranslation.Step>, Folded<global::Vallavan.Syntax.Expression, ImmutableList<SyntaxNode>>, Folded<global::Vallavan.Syntax.Expression, ImmutableList<SyntaxNode>>, global::System.Collections.Immutable.ImmutableArray<global::Vallavan.Syntax.Position>, global::System.Collections.Immutable.ImmutableList<SyntaxNode>>
         {
             public ICodeGraphWriter graphWriter;
             public GraphDetailingOptions detailingOptions;
 
             [DebuggerNonUserCode]
-            internal ElementSequenceWriter(global::Vallavan.Graph.ICodeGraphWriter graphWriter, global::Vallavan.Graph.GraphDetailingOptions detailingOptions)
+            internal InExpressionWriter(global::Vallavan.Graph.ICodeGraphWriter graphWriter, global::Vallavan.Graph.GraphDetailingOptions detailingOptions)
             {
                 this.graphWriter = graphWriter;
                 this.detailingOptions = detailingOptions;
@@ -39,25 +39,25 @@ namespace Vallavan.Graph
                 SyntaxNode source = ResultCollection.exactlyOne<SyntaxNode>(e1acc.Result);
                 // The In node is created first because both edges below, and the list elements,
                 // need its index as their source.
-                int item = Typex_CodeGraphWriter.dap(graphWriter, NodeLabel.In, fromRange.StartIndex);
-                int endIndex = source.bnz;
+                int item = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.In, fromRange.StartIndex);
+                int endIndex = source.Id;
                 // The Element edge links the new node to the first operand's node.
                 graphWriter.StartWriteEdge(item, EdgeLabel.Element, endIndex);
                 graphWriter.StopWriteEdge();
                 // This reads the same source node again, so the Flow edge targets the same node as
                 // the Element edge.
-                endIndex = source.bnz;
-                // The extra Flow edge is written only when detailingOptions.bji is set. The
+                endIndex = source.Id;
+                // The extra Flow edge is written only when detailingOptions.Flow is set. The
                 // Element edge above is written in either case.
-                if (detailingOptions.bji)
+                if (detailingOptions.Flow)
                 {
                     graphWriter.StartWriteEdge(item, EdgeLabel.Flow, endIndex);
                     graphWriter.StopWriteEdge();
                 }
-                // The second operand's nodes are attached to the In node through ccy with the
-                // ListElement label and the Write flow option. ccy receives the whole list,
+                // The second operand's nodes are attached to the In node through WriteChildEdges with the
+                // ListElement label and the Write flow option. WriteChildEdges receives the whole list,
                 // whatever number of nodes it holds.
-                ccy(graphWriter, detailingOptions, item, e2acc.Result, SyntaxKind.Expression, EdgeLabel.ListElement, WorkspaceCodeGraphTranslations.FlowOptions.Write);
+                WriteChildEdges(graphWriter, detailingOptions, item, e2acc.Result, SyntaxKind.Expression, EdgeLabel.ListElement, WorkspaceCodeGraphTranslations.FlowOptions.Write);
                 // The caller sees only the new In node. The operand nodes are reachable through
                 // the edges, not through the returned list.
                 return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(item, SyntaxKind.Expression));
@@ -78,9 +78,9 @@ namespace Vallavan.Graph
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<global::SyntaxTranslation.Step> _arg228, string s, ImmutableArray<global::Vallavan.Syntax.Position> p)
             {
                 Position fromRange = p[0];
-                // The string goes to ded unchanged, with no quote trimming, unlike the
+                // The string goes to WriteLiteral unchanged, with no quote trimming, unlike the
                 // quoted-literal writer.
-                int item = Typex_CodeGraphWriter.ded(graphWriter, s, fromRange.StartIndex);
+                int item = Typex_CodeGraphWriter.WriteLiteral(graphWriter, s, fromRange.StartIndex);
                 return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(item, SyntaxKind.Expression));
             }
         }
@@ -101,7 +101,7 @@ namespace Vallavan.Graph
                 Position fromRange = p[0];
                 // Trim removes every leading and trailing single quote, not just one pair. For
                 // example, "'abc'" becomes "abc", and "'''x'''" becomes "x".
-                int item = Typex_CodeGraphWriter.dee(graphWriter, s.Trim('\''), fromRange.StartIndex);
+                int item = Typex_CodeGraphWriter.WriteQuotedLiteral(graphWriter, s.Trim('\''), fromRange.StartIndex);
                 return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(item, SyntaxKind.Expression));
             }
         }
@@ -122,7 +122,7 @@ namespace Vallavan.Graph
                 Position fromRange = p[0];
                 // The name text is passed through as written and tagged as an Expression node,
                 // like the literals.
-                int item = Typex_CodeGraphWriter.ddz(graphWriter, s, fromRange.StartIndex);
+                int item = Typex_CodeGraphWriter.WriteName(graphWriter, s, fromRange.StartIndex);
                 return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(item, SyntaxKind.Expression));
             }
         }
@@ -143,7 +143,7 @@ namespace Vallavan.Graph
                 Position fromRange = p[0];
                 // The value passed is always true. No literal text reaches this writer, so the
                 // source form cannot change it.
-                int item = Typex_CodeGraphWriter.deb(graphWriter, true, fromRange.StartIndex);
+                int item = Typex_CodeGraphWriter.WriteBoolean(graphWriter, true, fromRange.StartIndex);
                 return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(item, SyntaxKind.Expression));
             }
         }
@@ -200,7 +200,7 @@ namespace Vallavan.Graph
             public ICodeGraphWriter graphWriter;
             public GraphDetailingOptions detailingOptions;
             /// <summary>
-            /// These dictionaries are mutated through ccv during writes. The same instances must be
+            /// These dictionaries are mutated through IndexDeclaration during writes. The same instances must be
             /// passed to every writer so that declarations and uses resolve against one index.
             /// </summary>
             public Dictionary<int, int> declarationIndex;
@@ -270,7 +270,7 @@ namespace Vallavan.Graph
             }
 
             /// <summary>
-            /// Nothing is written unless detailingOptions.bjk is set. When it is clear, the
+            /// Nothing is written unless detailingOptions.Detail is set. When it is clear, the
             /// declaration produces no node and this returns the empty result, so callers must
             /// accept an empty list here as well as a one-element one.
             /// </summary>
@@ -284,17 +284,17 @@ namespace Vallavan.Graph
                 global::Vallavan.Syntax.Identifier identifier = id;
                 Folded<global::Vallavan.Syntax.TypeDefinition, ImmutableList<SyntaxNode>> folded2 = tdacc;
                 Vallavan.Syntax.VariableScope scope = this.scope;
-                if (builder.detailingOptions.bjk)
+                if (builder.detailingOptions.Detail)
                 {
                     // This takes the type definition's result before the variable node is written.
                     // The type part must yield zero or one node; the reference edge is added
                     // further down only when exactly one came back.
                     FSharpValueOption<SyntaxNode> fSharpValueOption = ResultCollection.tryOneOrNone<SyntaxNode>(folded2.Result);
-                    int item = Typex_CodeGraphWriter.daz(builder.graphWriter, identifier, scope);
-                    // The new node is registered through ccv as a Declaration before any edges are
+                    int item = Typex_CodeGraphWriter.WriteVariable(builder.graphWriter, identifier, scope);
+                    // The new node is registered through IndexDeclaration as a Declaration before any edges are
                     // written, so the identifier indexes already hold it when annotation and type
                     // edges are added.
-                    ccv(builder.declarationIndex, builder.identifierIndex, identifier, item, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                    IndexDeclaration(builder.declarationIndex, builder.identifierIndex, identifier, item, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                     ImmutableList<SyntaxNode> result = folded.Result;
                     using (global::System.Collections.Immutable.ImmutableList<SyntaxNode>.Enumerator enumerator = result.GetEnumerator())
                     {
@@ -304,11 +304,11 @@ namespace Vallavan.Graph
                             // Every annotation result must be of kind Annotation. Any other kind
                             // throws UnmappedResultException, and edges already written for
                             // earlier annotations stay in the graph.
-                            switch (current.boa)
+                            switch (current.Kind)
                             {
                             case SyntaxKind.Annotation:
                                 {
-                                    int num2 = current.bnz;
+                                    int num2 = current.Id;
                                     // There is one Annotation edge per annotation node, written in
                                     // list order from the variable node to each annotation.
                                     builder.graphWriter.StartWriteEdge(item, EdgeLabel.Annotation, num2);
@@ -325,8 +325,8 @@ namespace Vallavan.Graph
                     if (fSharpValueOption.Tag == 1)
                     {
                         // The Reference edge passes folded2.Source along with the node index, so
-                        // dar receives the originating syntax as well as the target.
-                        Typex_CodeGraphWriter.dar(builder.graphWriter, item, EdgeLabel.Reference, folded2.Source, fSharpValueOption.Value.bnz);
+                        // WriteTypeEdge receives the originating syntax as well as the target.
+                        Typex_CodeGraphWriter.WriteTypeEdge(builder.graphWriter, item, EdgeLabel.Reference, folded2.Source, fSharpValueOption.Value.Id);
                     }
                     // The result is tagged Variable, not Expression, so the enclosing merge can
                     // tell declarations apart from expressions.
@@ -438,22 +438,22 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<global::SyntaxTranslation.Step> _arg408, global::Vallavan.Syntax.ParameterEvaluation pe, global::Vallavan.Syntax.Identifier id, Folded<global::Vallavan.Syntax.TypeDefinition, ImmutableList<SyntaxNode>> tdacc, ImmutableArray<global::Vallavan.Syntax.Position> _arg407)
             {
-                // As with variables, parameters produce nodes only when detailingOptions.bjk is
+                // As with variables, parameters produce nodes only when detailingOptions.Detail is
                 // set. Otherwise the result is empty.
-                if (detailingOptions.bjk)
+                if (detailingOptions.Detail)
                 {
                     // The type must yield zero or one node. When it yields none, the parameter is
                     // still written, just without a Reference edge.
                     FSharpValueOption<SyntaxNode> fSharpValueOption = ResultCollection.tryOneOrNone<SyntaxNode>(tdacc.Result);
-                    int item = Typex_CodeGraphWriter.dbb(graphWriter, id, pe);
-                    // The parameter node is registered as a Declaration through ccv, so later uses
+                    int item = Typex_CodeGraphWriter.WriteParameter(graphWriter, id, pe);
+                    // The parameter node is registered as a Declaration through IndexDeclaration, so later uses
                     // of the same identifier can be linked to it.
-                    ccv(declarationIndex, identifierIndex, id, item, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
+                    IndexDeclaration(declarationIndex, identifierIndex, id, item, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                     // Unlike variables, parameters carry no annotations, so the Reference edge is
                     // the only edge written here.
                     if (fSharpValueOption.Tag == 1)
                     {
-                        Typex_CodeGraphWriter.dar(graphWriter, item, EdgeLabel.Reference, tdacc.Source, fSharpValueOption.Value.bnz);
+                        Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, item, EdgeLabel.Reference, tdacc.Source, fSharpValueOption.Value.Id);
                     }
                     // The node is tagged Parameter so that merges and consumers can keep it apart
                     // from Variable nodes.
