@@ -56,7 +56,7 @@ internal static partial class AsyncClosures {
 
     public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex) {
       // The error is logged and swallowed, so disposal goes on as if the step had succeeded.
-      Typex_ILogger.logError(@this.logger, ex, "Error disposing background commit analysis", Array.Empty<object>());
+      ILoggerExtensions.logError(@this.logger, ex, "Error disposing background commit analysis", Array.Empty<object>());
       return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
     }
   }
@@ -182,7 +182,7 @@ internal static partial class AsyncClosures {
 
     public override FSharpAsync<Unit> Invoke(FSharpAsync<Unit> firstJob) {
       string dataPath = GraphServerEnv.resolveServiceDataPath(@this.serviceId);
-      var deletion = Typex_IO_Types.deleteDirectoryAsync(dataPath, true, 5u, null, null);
+      var deletion = IOExtensions.deleteDirectoryAsync(dataPath, true, 5u, null, null);
       // This starts before the triples child is awaited, so the parent directory and its triples
       // subdirectory are deleted concurrently.
       var child = FSharpAsync.StartChild<Unit>(deletion, null);
@@ -208,7 +208,7 @@ internal static partial class AsyncClosures {
       // This is the triples subdirectory under the same service data path that
       // DeleteDataDirectoryAsync removes as a whole.
       string path2 = Path.Combine(GraphServerEnv.resolveServiceDataPath(@this.serviceId), "triples");
-      var deletion = Typex_IO_Types.deleteDirectoryAsync(path2, true, 5u, null, null);
+      var deletion = IOExtensions.deleteDirectoryAsync(path2, true, 5u, null, null);
       var child = FSharpAsync.StartChild<Unit>(deletion, null);
       return AsyncPrimitives.MakeAsync<Unit>(new StartDataDirectoryCleanup(@this, child));
     }
@@ -221,7 +221,7 @@ internal static partial class AsyncClosures {
     public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex) {
       // Returning Some marks the exception as handled, so the counter reset that follows still
       // runs after a failed removal.
-      Typex_ILogger.logError(@this.logger, ex, "Error removing temp graph database files", Array.Empty<object>());
+      ILoggerExtensions.logError(@this.logger, ex, "Error removing temp graph database files", Array.Empty<object>());
       return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
     }
   }

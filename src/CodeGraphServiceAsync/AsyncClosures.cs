@@ -145,7 +145,7 @@ static partial class AsyncClosures
     {
       if (!_arg4.IsKilled)
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
-      Typex_OTel.AddEvent(this.span, "GraphServerProcessKilled");
+      OTelExtensions.AddEvent(this.span, "GraphServerProcessKilled");
       this.@this.logger.Warning("Graph server process was killed");
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
     }
@@ -201,7 +201,7 @@ static partial class AsyncClosures
       FSharpAsync<Unit> fsharpAsync;
       if (x is System.ObjectDisposedException odex)
       {
-        Typex_OTel.RecordException(this.span, (Exception) odex);
+        OTelExtensions.RecordException(this.span, (Exception) odex);
         fsharpAsync = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       else
@@ -288,7 +288,7 @@ static partial class AsyncClosures
     /// </summary>
     public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
     {
-      Typex_ILogger.LogError(this.@this.logger, ex, "Error canceling or disposing graph server process token", new object[0]);
+      ILoggerExtensions.LogError(this.@this.logger, ex, "Error canceling or disposing graph server process token", new object[0]);
       return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
     }
   }
@@ -339,7 +339,7 @@ static partial class AsyncClosures
     /// </summary>
     public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
     {
-      Typex_ILogger.LogError(this.@this.logger, ex, "Error disposing SPARQL client", new object[0]);
+      ILoggerExtensions.LogError(this.@this.logger, ex, "Error disposing SPARQL client", new object[0]);
       return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
     }
   }
@@ -390,7 +390,7 @@ static partial class AsyncClosures
     /// </summary>
     public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
     {
-      Typex_ILogger.LogError(this.@this.logger, ex, "Error disposing graph client", new object[0]);
+      ILoggerExtensions.LogError(this.@this.logger, ex, "Error disposing graph client", new object[0]);
       return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
     }
   }

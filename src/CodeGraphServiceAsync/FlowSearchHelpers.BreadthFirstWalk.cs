@@ -104,9 +104,9 @@ internal static partial class FlowSearchHelpers
                 ProceduralGraphClient.trace.Info("FindProceduralGraphAsync"),
                 FuncConvert.FromFunc<Activity, GraphSteps>(span =>
                 {
-                    Typex_OTel.SetTag(span, "origin.id", originNode);
-                    Typex_OTel.SetTag(span, "direction", direction);
-                    Typex_OTel.SetTagOption(span, "limit", limit);
+                    OTelExtensions.SetTag(span, "origin.id", originNode);
+                    OTelExtensions.SetTag(span, "direction", direction);
+                    OTelExtensions.SetTagOption(span, "limit", limit);
                     var bfs = new BreadthFirstSearch(client.model);
                     var flow = bfs.Iterate(originNode, direction).GetEnumerator();
                     var resultCounter = 0;

@@ -28,7 +28,7 @@ static partial class GraphClientFunctions
             // number of ids sent in the request body. The set is also handed to the response
             // reader.
             System.Collections.Generic.HashSet<int> item = new(nodeIds);
-            Typex_OTel.SetTag(span, "node_ids_set.count", item.Count);
+            OTelExtensions.SetTag(span, "node_ids_set.count", item.Count);
             DataStream<int> nodeIds_1 = DataStream<int>.NewBlock(nodeIds);
             HttpContent httpContent;
             // A non-block stream is written to the request body as it is read, so no byte array is
@@ -123,7 +123,7 @@ static partial class GraphClientFunctions
             else
             {
                 ImmutableArray<int> nodeIds_1 = ((DataStream<int>.Block)nodeIds)._block;
-                Typex_OTel.SetTag(span, "node_ids.count", nodeIds_1.Length);
+                OTelExtensions.SetTag(span, "node_ids.count", nodeIds_1.Length);
                 // Both branches give an empty sequence. It only serves as the first part of the
                 // Combine, so the delayed request follows the tagging step.
                 asyncSeq1 = FSharp.Control.AsyncSeq.empty<GraphNodePath>();
@@ -220,7 +220,7 @@ static partial class GraphClientFunctions
         /// Each edge label of the chosen detail adds one predicateUri query parameter, so the
         /// server sees only those edge kinds.
         /// </summary>
-        public override FSharp.Control.IAsyncEnumerable<int> Invoke(CancellationToken cancellationToken) => AsyncSeqExtensions.asyncSeq.Bind(client.httpGetAsync((UrisModule.op_AmpAmpEquals((UrisModule.op_AmpEquals(UrisModule.op_AmpEquals(new Uri(client.serverInfo.BaseUri, Path.Combine(client.serverInfo.BasePath, "shortestPath")), "startNodeId", sourceId), "endNodeId", targetId)), "predicateUri", (ListModule.Map(EdgeLabelToUri.Instance, Typex_CodeGraphDetail.edgeLabels(detail)))))), new ResponseStreamToInts(cancellationToken));
+        public override FSharp.Control.IAsyncEnumerable<int> Invoke(CancellationToken cancellationToken) => AsyncSeqExtensions.asyncSeq.Bind(client.httpGetAsync((UrisModule.op_AmpAmpEquals((UrisModule.op_AmpEquals(UrisModule.op_AmpEquals(new Uri(client.serverInfo.BaseUri, Path.Combine(client.serverInfo.BasePath, "shortestPath")), "startNodeId", sourceId), "endNodeId", targetId)), "predicateUri", (ListModule.Map(EdgeLabelToUri.Instance, CodeGraphDetailExtensions.edgeLabels(detail)))))), new ResponseStreamToInts(cancellationToken));
     }
 
     [Serializable]
@@ -243,10 +243,10 @@ static partial class GraphClientFunctions
         public override FSharp.Control.IAsyncEnumerable<int> Invoke(System.Diagnostics.Activity span)
         {
             client.addServerInfoTags(span);
-            Typex_OTel.SetTag(span, "source.id", sourceId);
-            Typex_OTel.SetTag(span, "target.id", targetId);
+            OTelExtensions.SetTag(span, "source.id", sourceId);
+            OTelExtensions.SetTag(span, "target.id", targetId);
             // Tags are set before the request so they are present even if the request fails.
-            Typex_OTel.SetTag(span, "graph_detail", detail);
+            OTelExtensions.SetTag(span, "graph_detail", detail);
             return AsyncSeqExtensions.asyncSeq.Bind(FSharpAsync.CancellationToken, new ShortestPathRequest(client, sourceId, targetId, detail));
         }
     }
@@ -329,7 +329,7 @@ static partial class GraphClientFunctions
             }
             // An element of unknown shape is recorded on the span and dropped, and the stream goes
             // on. It does not fail.
-            Typex_OTel.AddEvent(span, "UnknownJsonShape");
+            OTelExtensions.AddEvent(span, "UnknownJsonShape");
             return FSharp.Control.AsyncSeq.empty<GraphSearchStep>();
         }
     }
@@ -395,7 +395,7 @@ static partial class GraphClientFunctions
             // With no limit given, the request still sends a limit of 100000000, so the server is
             // always asked with an explicit limit value.
             int num = (limit) == null ? 100000000 : limit.Value;
-            return AsyncSeqExtensions.asyncSeq.Bind(client.httpGetAsync((UrisModule.op_AmpAmpEquals((UrisModule.op_AmpEquals(UrisModule.op_AmpEquals(UrisModule.op_AmpEquals(new Uri(client.serverInfo.BaseUri, Path.Combine(client.serverInfo.BasePath, "explore")), "startNodeId", originNode), "direction", item), "limit", num)), "predicateUri", (ListModule.Map(ExploreEdgeLabelToUri.Instance, Typex_CodeGraphDetail.edgeLabels(procedural)))))), new SearchStepResponseReader(span, cancellationToken));
+            return AsyncSeqExtensions.asyncSeq.Bind(client.httpGetAsync((UrisModule.op_AmpAmpEquals((UrisModule.op_AmpEquals(UrisModule.op_AmpEquals(UrisModule.op_AmpEquals(new Uri(client.serverInfo.BaseUri, Path.Combine(client.serverInfo.BasePath, "explore")), "startNodeId", originNode), "direction", item), "limit", num)), "predicateUri", (ListModule.Map(ExploreEdgeLabelToUri.Instance, CodeGraphDetailExtensions.edgeLabels(procedural)))))), new SearchStepResponseReader(span, cancellationToken));
         }
     }
 
@@ -419,11 +419,11 @@ static partial class GraphClientFunctions
         public override FSharp.Control.IAsyncEnumerable<GraphSearchStep> Invoke(System.Diagnostics.Activity span)
         {
             client.addServerInfoTags(span);
-            Typex_OTel.SetTag(span, "origin.id", originNode);
-            Typex_OTel.SetTag(span, "direction", direction);
+            OTelExtensions.SetTag(span, "origin.id", originNode);
+            OTelExtensions.SetTag(span, "direction", direction);
             // The limit tag is set only when a limit was given. The default value sent to the
             // server is not tagged.
-            Typex_OTel.SetTagOption(span, "limit", limit);
+            OTelExtensions.SetTagOption(span, "limit", limit);
             return AsyncSeqExtensions.asyncSeq.Bind(FSharpAsync.CancellationToken, new ExploreRequest(client, originNode, direction, limit, span));
         }
     }

@@ -33,7 +33,7 @@ internal static class PoolPolicyLogging
                 logger.Debug<string, string>(
                     "{policy} create: {writerTypeNameStack}",
                     "ProceduralGraphWriterPoolPolicy",
-                    Vallavan.Graph.Typex_ICodeGraphWriterStack.TypeNameStack(result.contents)
+                    Vallavan.Graph.ICodeGraphWriterStackExtensions.TypeNameStack(result.contents)
                 );
                 // Both branches return null, which stands for F# unit; callers ignore the value.
                 return null;

@@ -206,7 +206,7 @@ namespace CodeGraphServiceAsync
 				@this.status.Set(CodeGraphStatus.Provisioning, null, null);
 				var nodeIdGenerator = new NodeIdGenerator(null);
 				var builder = new ProceduralModelBuilder(nodeIdGenerator);
-				ObjectPool<ICodeGraphWriter> codeGraphWriterPool = Typex_ProceduralGraphWriter.GetBuilder(builder, FSharpOption<CodeGraphCounter>.Some(@this.counter), FSharpOption<Serilog.ILogger>.Some(@this.options.Logger));
+				ObjectPool<ICodeGraphWriter> codeGraphWriterPool = ProceduralGraphWriterExtensions.GetBuilder(builder, FSharpOption<CodeGraphCounter>.Some(@this.counter), FSharpOption<Serilog.ILogger>.Some(@this.options.Logger));
 				var translatorProgress = new Progress<WorkspaceCodeGraphTranslatorProgress>(new ProvisioningProgressForwarder(progress).Invoke);
 				// The Semantic detail turns on all three detailing flags. Every other detail turns
 				// on only the middle one.

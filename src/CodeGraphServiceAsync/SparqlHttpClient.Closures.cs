@@ -27,7 +27,7 @@ namespace CodeGraphServiceAsync {
       internal RaiseFailedResponse(Activity span, HttpResponseMessage responseMessage, FSharpAsync<string> computation) { this.span = span; this.responseMessage = responseMessage; this.computation = computation; }
       public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
         return AsyncPrimitives.Bind<Unit, string>(ctxt, computation, FuncConvert.FromFunc<string, FSharpAsync<Unit>>(text => {
-          Vallavan.Basis.Typex_OTel.SetTag(span, "response.error", text);
+          Vallavan.Basis.OTelExtensions.SetTag(span, "response.error", text);
           throw new HttpRequestException($"SPARQL query failed with {(int)responseMessage.StatusCode} {responseMessage.ReasonPhrase}: {text}", null, responseMessage.StatusCode);
         }));
       }

@@ -44,7 +44,7 @@ namespace CodeGraphServiceAsync {
       public override FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream> Invoke(HttpResponseMessage responseMessage) {
         // The status is tagged before the success check, so every response, failed or not, records
         // its code on the span.
-        Vallavan.Basis.Typex_OTel.AddTag(span, 
+        Vallavan.Basis.OTelExtensions.AddTag(span, 
                                          "response.status.code", 
                                          responseMessage.StatusCode);
         FSharpAsync<Microsoft.FSharp.Core.Unit> computation1;
@@ -217,10 +217,10 @@ namespace CodeGraphServiceAsync {
       public override FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream> Invoke(Activity span) {
         // The query text and the accepted formats are tagged before anything is sent, so a request
         // that fails or is cancelled still shows what was asked.
-        Vallavan.Basis.Typex_OTel.AddTag(span, 
+        Vallavan.Basis.OTelExtensions.AddTag(span, 
                                          "query.sparql", 
                                          query);
-        Vallavan.Basis.Typex_OTel.AddTag(span, 
+        Vallavan.Basis.OTelExtensions.AddTag(span, 
                                          "response.accepts", 
                                          accepts);
         // The token comes from the running async workflow rather than a parameter, so cancelling

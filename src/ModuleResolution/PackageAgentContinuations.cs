@@ -158,7 +158,7 @@ internal static partial class PackageAgentContinuations
       i[m] = b != null ? b.Value : ((object)"<not-applicable>");
       i[3] = searchPattern;
       e.Information("{agent:l} zero compilation unit files at {path} which corresponds to physical path {physPath}.", i);
-      Vallavan.FileSystem.Typex_IFileProvider.LogSummary(packageCacheModuleFileProvider, options.logger, Serilog.Events.LogEventLevel.Verbose, FSharpOption<string>.Some(@this.agentDescriptor));
+      Vallavan.FileSystem.IFileProviderExtensions.LogSummary(packageCacheModuleFileProvider, options.logger, Serilog.Events.LogEventLevel.Verbose, FSharpOption<string>.Some(@this.agentDescriptor));
       // Completed is set before the completion source is resolved, so anything woken by the
       // completion sees the final state.
       @this.state = WorkspacePackageModuleAgentState.Completed;
@@ -319,7 +319,7 @@ internal static partial class PackageAgentContinuations
     {
       // The module file is wrapped with a successful resolution result, the same Module the rest of
       // the agent uses.
-      WorkspaceFile a = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.Typex_IFileProvider.GetFileStamp(packageCacheModuleFileProvider, path), FSharpResult<Module, Exception>.NewOk(@this.resolution.Module)));
+      WorkspaceFile a = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.IFileProviderExtensions.GetFileStamp(packageCacheModuleFileProvider, path), FSharpResult<Module, Exception>.NewOk(@this.resolution.Module)));
       // Files are prepended, so the list runs newest first.
       @this.files = FSharpList<WorkspaceFile>.Cons(a, @this.files);
       // The module file counts as the first completed item, before the total is even known.
@@ -330,11 +330,11 @@ internal static partial class PackageAgentContinuations
       FilePathPattern b = @this.resolution.Module.ShowMyCode ? WorkspaceFilePatterns.ALFilePathPattern : WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern;
       WorkspacePackageModuleAgentOptions c = @this.Options;
       FilePath d = c.packageCacheScopePath;
-      FSharpOption<FileName> e = Vallavan.FileSystem.Typex_IFileProvider.TryResolve(packageCacheModuleFileProvider, FileName.NewDirectory(d));
+      FSharpOption<FileName> e = Vallavan.FileSystem.IFileProviderExtensions.TryResolve(packageCacheModuleFileProvider, FileName.NewDirectory(d));
       c.logger.Debug<string, string, FilePathPattern>("{agent:l} searching {searchPath} recursively using {searchPattern}.", @this.agentDescriptor, d.Name, b);
       // The search runs to the bottom of the directory tree. The result is materialised once, so
       // its count and the later loop see the same files.
-      FSharpList<FilePath> f = SeqModule.ToList<FilePath>(Vallavan.Workspace.Typex_IFileProvider.GetFilesWithPattern(packageCacheModuleFileProvider, d, PathRecursionDepth.Bottom, b));
+      FSharpList<FilePath> f = SeqModule.ToList<FilePath>(Vallavan.Workspace.IFileProviderExtensions.GetFilesWithPattern(packageCacheModuleFileProvider, d, PathRecursionDepth.Bottom, b));
       // The total is the compilation units plus one for the module file already counted. For
       // example, 4 units give a total of 5. Progress is already at 1, and each parse result adds
       // one until it reaches 5.
@@ -549,7 +549,7 @@ internal static partial class PackageAgentContinuations
     public override FSharpAsync<Unit> Invoke(Unit _arg8)
     {
       @this.state = WorkspacePackageModuleAgentState.NewError(ex);
-      Vallavan.Basis.Typex_ILogger.LogException(@this.Options.logger, ex, "{agent:l} start error.", new object[1] { @this.agentDescriptor });
+      Vallavan.Basis.ILoggerExtensions.LogException(@this.Options.logger, ex, "{agent:l} start error.", new object[1] { @this.agentDescriptor });
       // TrySetException is used because the file count may already have been set before the
       // failure. A second SetException would throw.
       bool flag = @this.fileTally.TrySetException(ex);
@@ -591,7 +591,7 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
     {
-      Vallavan.Basis.Typex_OTel.RecordException(handleSpan, ex);
+      Vallavan.Basis.OTelExtensions.RecordException(handleSpan, ex);
       // Events already triggered for scanned files are delivered before waiters are faulted.
       FSharpAsync<Unit> a = @this.fileUpdated.FlushAsync;
       return FSharpOption<FSharpAsync<Unit>>.Some(AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
@@ -676,7 +676,7 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
     {
-      Vallavan.Basis.Typex_OTel.RecordException(handleSpan, ex);
+      Vallavan.Basis.OTelExtensions.RecordException(handleSpan, ex);
       reply.Fail(ex);
       return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
     }
@@ -801,7 +801,7 @@ internal static partial class PackageAgentContinuations
       WorkspaceFile a = WorkspaceFile.NewCompilationUnitFile(file);
       // Unless objects are kept in memory, the stored copy passes through WithoutContents, while subscribers
       // still receive the unmodified file.
-      WorkspaceFile b = @this.Options.keepObjectsInMemory ? a : Vallavan.Workspace.Typex_WorkspaceFile.WithoutContents(a);
+      WorkspaceFile b = @this.Options.keepObjectsInMemory ? a : Vallavan.Workspace.WorkspaceFileExtensions.WithoutContents(a);
       @this.files = FSharpList<WorkspaceFile>.Cons(b, @this.files);
       @this.progress = @this.progress.Increment;
       @this.fileUpdated.Trigger(a, null);

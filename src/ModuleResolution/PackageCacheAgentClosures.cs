@@ -89,7 +89,7 @@ internal static partial class PackageCacheAgentClosures
          // Providers without a physical path are logged as not applicable.
          FSharpOption< string > physicalName = physicalSearchPath != null ? FSharpOption< string >.Some(physicalSearchPath.Value.Name) : null;
          this.@this.options.Logger.Information< string, FilePath, string >("{agent:l} zero compilation unit files at {path} which corresponds to the physical path {physPath}.", this.@this.agentDescriptor, searchPath, physicalName != null ? physicalName.Value : "<not-applicable>");
-         Vallavan.FileSystem.Typex_IFileProvider.LogSummary(this.@this.options.PackageCacheModule.FileProvider, this.@this.options.Logger, Serilog.Events.LogEventLevel.Verbose, FSharpOption< string >.Some(this.@this.agentDescriptor));
+         Vallavan.FileSystem.IFileProviderExtensions.LogSummary(this.@this.options.PackageCacheModule.FileProvider, this.@this.options.Logger, Serilog.Events.LogEventLevel.Verbose, FSharpOption< string >.Some(this.@this.agentDescriptor));
          this.@this.state = WorkspacePackageCacheModuleAgentState.Completed;
          // SetResult throws if completion was already set, so this path must run at most once per
          // agent.
@@ -201,7 +201,7 @@ internal static partial class PackageCacheAgentClosures
       public FilePath path;
       public override FSharpAsync< Microsoft.FSharp.Core.Unit > Invoke(Microsoft.FSharp.Core.Unit unitVar)
       {
-         WorkspaceFile arg00 = WorkspaceFile.NewModuleFile( new ModuleFile( Vallavan.Workspace.Typex_IFileProvider.GetFileStamp( this.@this.options.PackageCacheModule.FileProvider, path ), FSharpResult< Module, Exception >.NewOk( this.@this.resolution.Module ) ) );
+         WorkspaceFile arg00 = WorkspaceFile.NewModuleFile( new ModuleFile( Vallavan.Workspace.IFileProviderExtensions.GetFileStamp( this.@this.options.PackageCacheModule.FileProvider, path ), FSharpResult< Module, Exception >.NewOk( this.@this.resolution.Module ) ) );
          this.@this.files = FSharpList< WorkspaceFile >.Cons(arg00, this.@this.files);
          // This increment counts the manifest entry, so progress starts at 1 before the total is
          // known; the plus one in the total below relies on it.
@@ -213,9 +213,9 @@ internal static partial class PackageCacheAgentClosures
          objectArg = this.@this.resolution.Module.ShowMyCode ? WorkspaceFilePatterns.ALFilePathPattern : WorkspaceFilePatterns.MountableSymbolReferenceFilePathPattern;
          FilePathPattern searchPattern = objectArg;
          FilePath pathLocal = this.@this.options.PackageCacheModule.LocalPath;
-         FSharpOption< FileName > physicalPath = Vallavan.FileSystem.Typex_IFileProvider.TryResolve( this.@this.options.PackageCacheModule.FileProvider, FileName.NewDirectory( pathLocal ) );
+         FSharpOption< FileName > physicalPath = Vallavan.FileSystem.IFileProviderExtensions.TryResolve( this.@this.options.PackageCacheModule.FileProvider, FileName.NewDirectory( pathLocal ) );
          this.@this.options.Logger.Debug< string, string, FilePathPattern >("{agent:l} searching {searchPath} recursively using {searchPattern}.", this.@this.agentDescriptor, pathLocal.Name, searchPattern);
-         FSharpList< FilePath > compilationUnitPaths = SeqModule.ToList< FilePath >( Vallavan.Workspace.Typex_IFileProvider.GetFilesWithPattern( this.@this.options.PackageCacheModule.FileProvider, pathLocal, PathRecursionDepth.Bottom, searchPattern ));
+         FSharpList< FilePath > compilationUnitPaths = SeqModule.ToList< FilePath >( Vallavan.Workspace.IFileProviderExtensions.GetFilesWithPattern( this.@this.options.PackageCacheModule.FileProvider, pathLocal, PathRecursionDepth.Bottom, searchPattern ));
          // The total is the number of discovered compilation units plus one, because the manifest
          // file was already counted by the Increment above. Example: 3 source files gives a total
          // of 4, and progress is already at 1.
@@ -325,7 +325,7 @@ internal static partial class PackageCacheAgentClosures
          // On a start failure the state becomes Error, the file tally is faulted if still unset,
          // and completion is faulted; SetException on completion throws if completion was already
          // set.
-         Vallavan.Basis.Typex_ILogger.LogException(this.@this.options.Logger, ex, "{agent:l} start error.", new object[]{ this.@this.agentDescriptor });
+         Vallavan.Basis.ILoggerExtensions.LogException(this.@this.options.Logger, ex, "{agent:l} start error.", new object[]{ this.@this.agentDescriptor });
          bool tallyFaulted = this.@this.fileTally.TrySetException( ex );
          this.@this.completion.SetException( ex );
          return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -506,7 +506,7 @@ internal static partial class PackageCacheAgentClosures
          WorkspaceFile file = WorkspaceFile.NewCompilationUnitFile(this.file);
          // When KeepObjectsInMemory is false the file is passed through a conversion before being stored; when it
          // is true it is stored as received.
-         WorkspaceFile arg00 = this.@this.options.KeepObjectsInMemory ? file : Vallavan.Workspace.Typex_WorkspaceFile.WithoutContents( file );
+         WorkspaceFile arg00 = this.@this.options.KeepObjectsInMemory ? file : Vallavan.Workspace.WorkspaceFileExtensions.WithoutContents( file );
          this.@this.files = FSharpList< WorkspaceFile >.Cons(arg00, this.@this.files);
          this.@this.progress = this.@this.progress.Increment;
          // The event carries the unconverted file even when the stored entry was converted by the

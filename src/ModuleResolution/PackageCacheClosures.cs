@@ -399,9 +399,9 @@ namespace ModuleResolution
                 // The exception is recorded on the handle span first, then logged, and only then
                 // is the reply failed. Keep this order so the trace and the log are complete
                 // before the caller is released.
-                Vallavan.Basis.Typex_OTel.RecordException(this.handleSpan, ex);
+                Vallavan.Basis.OTelExtensions.RecordException(this.handleSpan, ex);
 
-                Vallavan.Basis.Typex_ILogger.LogException(this.@this.env.Log, ex, "{agent:l} failed processing.", new object[] { this.@this.agentDescriptor });
+                Vallavan.Basis.ILoggerExtensions.LogException(this.@this.env.Log, ex, "{agent:l} failed processing.", new object[] { this.@this.agentDescriptor });
                 // The reply is failed here so the caller learns of the error even though the
                 // exception itself is swallowed.
                 reply.Fail(ex);

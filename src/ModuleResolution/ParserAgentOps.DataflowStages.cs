@@ -18,7 +18,7 @@ internal static partial class ParserAgentOps
         CompilationUnitParseRequest request = message.Request;
         try
         {
-            SourceFileInfo info = await FSharpAsync.StartAsTask(Vallavan.Workspace.Typex_IFileProvider.ReadSourceFileInfoAsync(request.FileProvider, request.Path, request.Id, FSharpOption<bool>.Some(true)), null, agent.cts.Token);
+            SourceFileInfo info = await FSharpAsync.StartAsTask(Vallavan.Workspace.IFileProviderExtensions.ReadSourceFileInfoAsync(request.FileProvider, request.Path, request.Id, FSharpOption<bool>.Some(true)), null, agent.cts.Token);
             return new CompilationUnitParseMessage<FSharpResult<SourceFileInfo, Exception>>(FSharpResult<SourceFileInfo, Exception>.NewOk(info), request);
         }
         catch (Exception caught)

@@ -19,7 +19,7 @@ namespace ModuleResolution
             // current time for both timestamps.
             FileStamp stamp = new FileStamp(message.Request.Path, null, DateTimeOffset.Now, -1L, DateTimeOffset.Now);
             Guid id = message.Request.Id;
-            FSharpValueOption<CompilationUnitType> detected = Typex_WorkspaceFile.TryGetCompilationUnitType(message.Request.Path, message.Request.FileProvider.Comparison);
+            FSharpValueOption<CompilationUnitType> detected = WorkspaceFileExtensions.TryGetCompilationUnitType(message.Request.Path, message.Request.FileProvider.Comparison);
             // Falls back to Al when the path gives no recognised unit type, so a failed read still
             // yields an entry with a type.
             CompilationUnitType unitType = detected.Tag == FSharpValueOption<CompilationUnitType>.Tags.ValueSome

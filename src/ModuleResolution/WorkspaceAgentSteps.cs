@@ -74,7 +74,7 @@ namespace ModuleResolution
 			{
 				// A failure to stop one agent is logged and treated as success, so that Parallel
 				// does not cancel the stops of the other agents.
-				global::Vallavan.Basis.Typex_ILogger.LogException(this.@this.workspaceOptions.logSink, ex, "{agent:l} could not stop module agent {moduleAgent}.", new object[]
+				global::Vallavan.Basis.ILoggerExtensions.LogException(this.@this.workspaceOptions.logSink, ex, "{agent:l} could not stop module agent {moduleAgent}.", new object[]
 				{
 					this.@this.agentDescriptor,
 					((global::Vallavan.Workspace.IProcessAgent<Unit>)agent).Descriptor
@@ -277,7 +277,7 @@ namespace ModuleResolution
 					// Any other fault is logged and swallowed. The sequence then still waits and
 					// posts ModuleCompletion, so a failed module does not stall overall progress.
 					global::Vallavan.FileSystem.FilePath path = ((global::Vallavan.Workspace.IWorkspaceFileScope)agent).Path;
-					global::Vallavan.Basis.Typex_ILogger.LogException(this.@this.workspaceOptions.logSink, ex, "{agent:l} observed exceptional completion of module agent {moduleAgent}.", new object[]
+					global::Vallavan.Basis.ILoggerExtensions.LogException(this.@this.workspaceOptions.logSink, ex, "{agent:l} observed exceptional completion of module agent {moduleAgent}.", new object[]
 					{
 						this.@this.agentDescriptor,
 						path.Name
@@ -910,7 +910,7 @@ namespace ModuleResolution
 				// `scanningCompletion` resolves only after every module agent has been registered
 				// and started.
 				this.@this.scanningCompletion.SetResult(null);
-				global::Vallavan.FileSystem.Typex_IFileProvider.LogSummary(this.@this.fileProvider, this.@this.workspaceOptions.logSink, Serilog.Events.LogEventLevel.Verbose, FSharpOption<string>.Some(this.@this.agentDescriptor));
+				global::Vallavan.FileSystem.IFileProviderExtensions.LogSummary(this.@this.fileProvider, this.@this.workspaceOptions.logSink, Serilog.Events.LogEventLevel.Verbose, FSharpOption<string>.Some(this.@this.agentDescriptor));
 				// With no module agents, no module completes or reports its files: the workspace
 				// is complete at once, with no files.
 				if (this.@this.progress.HasCompleted)
@@ -983,11 +983,11 @@ namespace ModuleResolution
 			public Activity handleStartSpan;
 			public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
 			{
-				global::Vallavan.Basis.Typex_OTel.RecordException(this.handleStartSpan, ex);
+				global::Vallavan.Basis.OTelExtensions.RecordException(this.handleStartSpan, ex);
 				// The agent is marked Stopped before the waiters are released, so later Complete
 				// calls skip the Complete message.
 				this.@this.state = global::Vallavan.Workspace.WorkspaceAgentState.Stopped;
-				global::Vallavan.Basis.Typex_ILogger.LogException(this.@this.workspaceOptions.logSink, ex, "{agent:l} start error.", new object[]
+				global::Vallavan.Basis.ILoggerExtensions.LogException(this.@this.workspaceOptions.logSink, ex, "{agent:l} start error.", new object[]
 				{
 					this.@this.agentDescriptor
 				});
@@ -1249,8 +1249,8 @@ namespace ModuleResolution
 			public Activity handleModuleCompletedSpan;
 			public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
 			{
-				global::Vallavan.Basis.Typex_OTel.RecordException(this.handleModuleCompletedSpan, ex);
-				global::Vallavan.Basis.Typex_ILogger.LogException(this.@this.workspaceOptions.logSink, ex, "{agent:l} stopping due to {agent2:l} faulty completion.", new object[]
+				global::Vallavan.Basis.OTelExtensions.RecordException(this.handleModuleCompletedSpan, ex);
+				global::Vallavan.Basis.ILoggerExtensions.LogException(this.@this.workspaceOptions.logSink, ex, "{agent:l} stopping due to {agent2:l} faulty completion.", new object[]
 				{
 					this.@this.agentDescriptor,
 					((global::Vallavan.Workspace.IProcessAgent<Unit>)completedModuleAgent).Descriptor,
@@ -1397,11 +1397,11 @@ namespace ModuleResolution
 				// original.
 				global::Vallavan.Workspace.WorkspaceFile storedFile = this.@this.workspaceOptions.keepInMemory
 					? this.workspaceFile
-					: global::Vallavan.Workspace.Typex_WorkspaceFile.WithoutContents(this.workspaceFile);
+					: global::Vallavan.Workspace.WorkspaceFileExtensions.WithoutContents(this.workspaceFile);
 				this.@this.files = FSharpList<global::Vallavan.Workspace.WorkspaceFile>.Cons(storedFile, this.@this.files);
 				// A file is keyed by its path, so a later update to the same path replaces the
 				// entry in `fileMap`. The `files` list keeps both updates.
-				this.@this.fileMap = this.@this.fileMap.SetItem(global::Vallavan.Workspace.Typex_WorkspaceFile.FileRef(this.workspaceFile).Path, storedFile);
+				this.@this.fileMap = this.@this.fileMap.SetItem(global::Vallavan.Workspace.WorkspaceFileExtensions.FileRef(this.workspaceFile).Path, storedFile);
 				FSharpAsync<Unit> firstAsync;
 				// Only compilation units register their objects. A file that failed to parse is
 				// still stored, but it adds no object entries.

@@ -101,7 +101,7 @@ internal static partial class WorkspaceAgentWorkflows
             this.@this.Options.Logger.Information<string, FilePath, string>("{agent:l} zero compilation unit files at {path} which corresponds to the physical path {physPath}.", this.@this.agentDescriptor, searchPath, physicalSearchPath == null ? "<not-applicable>" : physicalSearchPath.Value.Name);
             // Writes the file provider's state to the log at Verbose level, so an empty search can
             // be diagnosed.
-            Vallavan.FileSystem.Typex_IFileProvider.LogSummary(this.@this.Options.FileProvider, (ILogger) this.@this.Options.Logger, LogEventLevel.Verbose, FSharpOption<string>.Some(this.@this.agentDescriptor));
+            Vallavan.FileSystem.IFileProviderExtensions.LogSummary(this.@this.Options.FileProvider, (ILogger) this.@this.Options.Logger, LogEventLevel.Verbose, FSharpOption<string>.Some(this.@this.agentDescriptor));
             this.@this.state = WorkspaceSourceModuleAgentState.Completed;
             this.@this.completion.SetResult((Unit) null);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -209,16 +209,16 @@ internal static partial class WorkspaceAgentWorkflows
 
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
-            WorkspaceFile moduleFile = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.Typex_IFileProvider.GetFileStamp(this.@this.Options.FileProvider, this.path), FSharpResult<Module, Exception>.NewOk(this.@this.resolution.Module)));
+            WorkspaceFile moduleFile = WorkspaceFile.NewModuleFile(new ModuleFile(Vallavan.Workspace.IFileProviderExtensions.GetFileStamp(this.@this.Options.FileProvider, this.path), FSharpResult<Module, Exception>.NewOk(this.@this.resolution.Module)));
             // The module file is prepended to the file list and announced before any compilation
             // unit, so listeners always see it first.
             this.@this.files = FSharpList<WorkspaceFile>.Cons(moduleFile, this.@this.files);
             this.@this.progress = this.@this.progress.Increment;
             this.@this.fileUpdated.Trigger(moduleFile, (FSharpOption<TimeSpan>) null);
             FilePath path = this.@this.Options.ScopePath;
-            FSharpOption<FileName> directory = Vallavan.FileSystem.Typex_IFileProvider.TryResolve(this.@this.Options.FileProvider, FileName.NewDirectory(path));
+            FSharpOption<FileName> directory = Vallavan.FileSystem.IFileProviderExtensions.TryResolve(this.@this.Options.FileProvider, FileName.NewDirectory(path));
             this.@this.Options.Logger.Debug<string, string, FilePathPattern>("{agent:l} searching {searchPath} recursively using {searchPattern}.", this.@this.agentDescriptor, path.Name, WorkspaceFilePatterns.CompilationUnitFilePathPattern);
-            FSharpList<FilePath> list = SeqModule.ToList<FilePath>(Vallavan.Workspace.Typex_IFileProvider.GetFilesWithPattern(this.@this.Options.FileProvider, path, PathRecursionDepth.Bottom, WorkspaceFilePatterns.CompilationUnitFilePathPattern));
+            FSharpList<FilePath> list = SeqModule.ToList<FilePath>(Vallavan.Workspace.IFileProviderExtensions.GetFilesWithPattern(this.@this.Options.FileProvider, path, PathRecursionDepth.Bottom, WorkspaceFilePatterns.CompilationUnitFilePathPattern));
             // The total counts the module file itself plus every compilation unit found; the
             // module file was already counted by the increment above, so with 4 units the total is
             // 5 and completion comes after four parse results.
@@ -323,7 +323,7 @@ internal static partial class WorkspaceAgentWorkflows
         public override FSharpAsync<Unit> Invoke(Unit _arg7)
         {
             this.@this.state = WorkspaceSourceModuleAgentState.NewError(this.ex);
-            Vallavan.Basis.Typex_ILogger.LogException(this.@this.Options.Logger, this.ex, "{agent:l} start error.", new object[1]
+            Vallavan.Basis.ILoggerExtensions.LogException(this.@this.Options.Logger, this.ex, "{agent:l} start error.", new object[1]
             {
                 (object) this.@this.agentDescriptor
             });
@@ -358,7 +358,7 @@ internal static partial class WorkspaceAgentWorkflows
         {
             // The exception is attached to the start activity before recovery runs, because the
             // activity is disposed when the Using scope ends.
-            Vallavan.Basis.Typex_OTel.RecordException(this.handleStartSpan, ex);
+            Vallavan.Basis.OTelExtensions.RecordException(this.handleStartSpan, ex);
             var fileUpdated = this.@this.fileUpdated;
             FSharpAsync<Unit> flushAsync = fileUpdated.FlushAsync;
             // On a start failure, pending file update notifications are flushed first, then the
@@ -426,7 +426,7 @@ internal static partial class WorkspaceAgentWorkflows
 
         public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
         {
-            Vallavan.Basis.Typex_OTel.RecordException(this.handleStopSpan, ex);
+            Vallavan.Basis.OTelExtensions.RecordException(this.handleStopSpan, ex);
             // Stop failures are reported to the caller through the reply and then swallowed, so
             // the agent's message loop keeps running.
             this.reply.Fail(ex);
@@ -525,7 +525,7 @@ internal static partial class WorkspaceAgentWorkflows
             // The stored entry and the announced entry can differ: when the KeepObjectsInMemory option is off, the
             // list receives the transformed file while the event still carries the untransformed
             // one.
-            WorkspaceFile workspaceFile = !this.@this.Options.KeepObjectsInMemory ? Vallavan.Workspace.Typex_WorkspaceFile.WithoutContents(fileInput) : fileInput;
+            WorkspaceFile workspaceFile = !this.@this.Options.KeepObjectsInMemory ? Vallavan.Workspace.WorkspaceFileExtensions.WithoutContents(fileInput) : fileInput;
             this.@this.files = FSharpList<WorkspaceFile>.Cons(workspaceFile, this.@this.files);
             this.@this.progress = this.@this.progress.Increment;
             this.@this.fileUpdated.Trigger(fileInput, (FSharpOption<TimeSpan>) null);

@@ -28,7 +28,7 @@ namespace ModuleResolution {
                     {
                         // Logs the rejected candidates so it is visible why none of the partial or
                         // identity matches was accepted.
-                        Typex_Serilog.Write(this.@this.Options.Logger, Serilog.Events.LogEventLevel.Debug, new LogUnresolvedCandidates(this.@this, requiredModuleRef, requiredModuleStatus, availableSorted));
+                        SerilogExtensions.Write(this.@this.Options.Logger, Serilog.Events.LogEventLevel.Debug, new LogUnresolvedCandidates(this.@this, requiredModuleRef, requiredModuleStatus, availableSorted));
                         return FSharp.Control.AsyncSeq.empty<ResolvedModule>();
                     }
                     else
@@ -174,7 +174,7 @@ namespace ModuleResolution {
             {
                 // A constraint with no source module can never count as coming from a
                 // workspace-constrained module.
-                if (Typex_Module.IsSome(tvc.SourceModule))
+                if (ModuleExtensions.IsSome(tvc.SourceModule))
                 {
                     // The constraint's source module must also be registered as a required module,
                     // otherwise this lookup throws.

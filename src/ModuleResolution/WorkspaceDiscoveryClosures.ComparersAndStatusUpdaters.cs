@@ -189,9 +189,9 @@ namespace ModuleResolution
                 FSharpOption<Module> fsOption1 = x.TryGetModule;
                 if (fsOption1 != null) {
                     FSharpOption<Module> fsOption2 = fsOption1;
-                    if (Typex_Module.MatchesModuleRef(fsOption2.Value, this.moduleRef)) {
+                    if (ModuleExtensions.MatchesModuleRef(fsOption2.Value, this.moduleRef)) {
                         Module module = fsOption2.Value;
-                        return Typex_Module.hasPropagatedDependencies(module);
+                        return ModuleExtensions.hasPropagatedDependencies(module);
                     }
                 }
                 return false;
@@ -392,7 +392,7 @@ namespace ModuleResolution
             {
                 // A dependency that MinimumVersionConstraint gives no version constraint for counts as satisfied
                 // without checking the required modules.
-                FSharpOption<VersionConstraint> fsOption1 = Typex_Module.MinimumVersionConstraint(dep);
+                FSharpOption<VersionConstraint> fsOption1 = ModuleExtensions.MinimumVersionConstraint(dep);
                 if (fsOption1 == null)
                     return true;
                 FSharpOption<VersionConstraint> fsOption2 = fsOption1;

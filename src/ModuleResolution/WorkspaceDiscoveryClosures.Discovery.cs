@@ -76,7 +76,7 @@ namespace ModuleResolution
         internal static void DiscoverWorkspacePath(WorkspaceDiscoveryAgent @this, FilePath path, FSharpList<PackagePathSettingResolution> settingResolution)
         {
             using System.Diagnostics.Activity span = WorkspaceDiscoveryAgent.trace.Debug("DiscoverWorkspacePath");
-            Typex_OTel.SetTag(span, "file.name", path.Name);
+            OTelExtensions.SetTag(span, "file.name", path.Name);
             try
             {
                 FSharpAsync.RunSynchronously(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new DiscoverWorkspaceFile(path, settingResolution, @this, span)), null, FSharpOption<CancellationToken>.Some(@this.cts.Token));
@@ -84,7 +84,7 @@ namespace ModuleResolution
             catch (Exception ex)
             {
                 @this.handleMemoryIssue(ex);
-                Typex_ILogger.LogError(@this.Options.Logger, ex, "{agent:l} failed reading workspace module file: {path}.", new object[] { @this.agentDescriptor, path.Name });
+                ILoggerExtensions.LogError(@this.Options.Logger, ex, "{agent:l} failed reading workspace module file: {path}.", new object[] { @this.agentDescriptor, path.Name });
                 WorkspaceDiscovery discovery = WorkspaceDiscovery.NewWorkspaceModule(path, -2L, DateTimeOffset.Now, settingResolution, FSharpResult<Module, Exception>.NewError(ex));
                 @this.@this.contents.Post(WorkspaceDiscoveryAgentMessage.NewOnDiscovery(path, discovery), null);
             }
@@ -100,7 +100,7 @@ namespace ModuleResolution
             catch (Exception ex)
             {
                 @this.handleMemoryIssue(ex);
-                Typex_ILogger.LogError(@this.Options.Logger, ex, "{agent:l} failed processing package file: {path}.", new object[] { @this.agentDescriptor, path.Name });
+                ILoggerExtensions.LogError(@this.Options.Logger, ex, "{agent:l} failed processing package file: {path}.", new object[] { @this.agentDescriptor, path.Name });
             }
         }
 
@@ -238,7 +238,7 @@ namespace ModuleResolution
         /// </summary>
         internal static void PropagateMagicDependencies(WorkspaceDiscoveryAgent @this, FSharpList<ResolvedModule> resolutions)
         {
-            foreach (ResolvedModule resolution in resolutions.Where(r => Typex_Module.hasPropagatedDependencies(r.Module)))
+            foreach (ResolvedModule resolution in resolutions.Where(r => ModuleExtensions.hasPropagatedDependencies(r.Module)))
             {
                 foreach (Tuple<ModuleRef, ModuleDependency> propagated in GetPropagatedDependencies(@this, resolution.Module).ToList())
                 {
@@ -293,7 +293,7 @@ namespace ModuleResolution
         {
             foreach (var (path, module, _) in WorkspaceModules(@this))
             {
-                FSharpOption<VersionConstraint> platform = Typex_Module.getMicrosoftSystemDependency(module);
+                FSharpOption<VersionConstraint> platform = ModuleExtensions.getMicrosoftSystemDependency(module);
                 if (platform != null)
                 {
                     ModuleDependency system = new ModuleDependency(Vallavan.Syntax.KnownModules.Microsoft.System.Id, "System", "Microsoft", platform.Value.Version, null);
@@ -335,7 +335,7 @@ namespace ModuleResolution
             }
             foreach (CriticalModuleError error in @this.criticalModuleErrors)
             {
-                Typex_ILogger.LogError(@this.Options.Logger, error.Error, "{agent:l} could not read module definition {path}.", new object[] { @this.agentDescriptor, error.Path.Name });
+                ILoggerExtensions.LogError(@this.Options.Logger, error.Error, "{agent:l} could not read module definition {path}.", new object[] { @this.agentDescriptor, error.Path.Name });
             }
         }
 

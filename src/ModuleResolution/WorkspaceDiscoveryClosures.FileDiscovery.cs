@@ -39,7 +39,7 @@ namespace ModuleResolution {
       public override FSharpAsync<Unit> Invoke(Unit unitVar) {
         long len;
         try {
-          FSharpOption<long> fSharpOption = Vallavan.FileSystem.Typex_IFileProvider.FileLength(this.@this.Options.fileProvider, this.path);
+          FSharpOption<long> fSharpOption = Vallavan.FileSystem.IFileProviderExtensions.FileLength(this.@this.Options.fileProvider, this.path);
           if (fSharpOption != null) {
             len = fSharpOption.Value;
           } else {
@@ -48,7 +48,7 @@ namespace ModuleResolution {
             len = -1L;
           }
         } catch (Exception exn) {
-          Typex_ILogger.LogException(this.@this.Options.logger, exn, "{agent:l} could not get file length during workspace discovery for file: {path}.", new object[]
+          ILoggerExtensions.LogException(this.@this.Options.logger, exn, "{agent:l} could not get file length during workspace discovery for file: {path}.", new object[]
           {
             this.@this.agentDescriptor,
             this.path.Name
@@ -60,7 +60,7 @@ namespace ModuleResolution {
         long len2 = len;
         // The span records the length even when it is -1 or -2, so traces show why a file had no
         // real size.
-        Typex_OTel.SetTag(this.span, "file.length", len2);
+        OTelExtensions.SetTag(this.span, "file.length", len2);
         // A path not yet in discoveryMap is always parsed. The length is passed along but plays no
         // part in this check; only the presence of the key is tested.
         if (!this.@this.discoveryMap.ContainsKey(this.path)) {
@@ -156,7 +156,7 @@ namespace ModuleResolution {
         // The failure is checked for memory trouble before logging and posting, the same order
         // used for a stored parse error in DiscoverWorkspaceFile.
         this.@this.handleMemoryIssue(errorValue);
-        Typex_ILogger.LogException(this.@this.Options.logger, errorValue, "{agent:l} package manifest extraction failed from package file: {path}.", new object[]
+        ILoggerExtensions.LogException(this.@this.Options.logger, errorValue, "{agent:l} package manifest extraction failed from package file: {path}.", new object[]
         {
           this.@this.agentDescriptor,
           this.path.Name

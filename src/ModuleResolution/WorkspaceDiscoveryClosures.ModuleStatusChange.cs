@@ -55,7 +55,7 @@ namespace ModuleResolution
             }
             catch (Exception e)
             {
-                Vallavan.Basis.Typex_OTel.RecordException<ChangeModuleStatus>
+                Vallavan.Basis.OTelExtensions.RecordException<ChangeModuleStatus>
                 (
                     span,
                     e,
@@ -64,7 +64,7 @@ namespace ModuleResolution
                         Tuple.Create("status_change", statusChange)
                     }
                 );
-                Vallavan.Basis.Typex_ILogger.LogException
+                Vallavan.Basis.ILoggerExtensions.LogException
                 (
                     @this.Options.Logger,
                     e,
@@ -194,7 +194,7 @@ namespace ModuleResolution
                         }
                     }
 
-                    Vallavan.Basis.Typex_OTel.AddEvent<object>
+                    Vallavan.Basis.OTelExtensions.AddEvent<object>
                     (
                         span,
                         "TopMinVersionChanged",
@@ -208,7 +208,7 @@ namespace ModuleResolution
                         moduleRefUpdated.Resolution.Value
                     ;
 
-                    Vallavan.Basis.Typex_OTel.AddEvent<object>
+                    Vallavan.Basis.OTelExtensions.AddEvent<object>
                     (
                         span,
                         "ModuleResolved",
@@ -303,7 +303,7 @@ namespace ModuleResolution
             FSharpFunc<RequiredModuleStatus, RequiredModuleStatus> update
         )
         {
-            Vallavan.Basis.Typex_OTel.SetTag(span, "module.ref", (object)moduleRef.Name);
+            Vallavan.Basis.OTelExtensions.SetTag(span, "module.ref", (object)moduleRef.Name);
             ApplyModuleStatusUpdate
             (
                 @this,
@@ -553,7 +553,7 @@ namespace ModuleResolution
             public override FSharpAsync<MU> Invoke(MU unitVar)
             {
                 var reading =
-                    Vallavan.Workspace.Typex_IFileProvider.ReadSourceFileInfoAsync(@this.Options.FileProvider, path, Guid.Empty, FSharpOption<bool>.Some(true))
+                    Vallavan.Workspace.IFileProviderExtensions.ReadSourceFileInfoAsync(@this.Options.FileProvider, path, Guid.Empty, FSharpOption<bool>.Some(true))
                 ;
                 return AsyncPrimitives.MakeAsync<MU>
                 (

@@ -32,7 +32,7 @@ namespace ModuleResolution
                 Exception error;
                 try
                 {
-                    length = Vallavan.FileSystem.Typex_IFileProvider.FileLength(@this.Options.FileProvider, path);
+                    length = Vallavan.FileSystem.IFileProviderExtensions.FileLength(@this.Options.FileProvider, path);
                     // A missing length becomes -1 and a thrown lookup becomes -2, so later
                     // comparisons can tell "provider had no length" from "provider failed" without
                     // either matching a real non-negative size.
@@ -41,7 +41,7 @@ namespace ModuleResolution
                 catch (Exception ex)
                 {
                     error = ex;
-                    Vallavan.Basis.Typex_ILogger.LogException(@this.Options.Logger, error, "{agent:l} could not get file length during workspace package discovery for file: {path}.", new object[] {@this.agentDescriptor, path.Name});
+                    Vallavan.Basis.ILoggerExtensions.LogException(@this.Options.Logger, error, "{agent:l} could not get file length during workspace package discovery for file: {path}.", new object[] {@this.agentDescriptor, path.Name});
                     // Failure here is logged and absorbed so one unreadable file does not stop
                     // discovery; -2 marks the failed read.
                     fileLength = -2L;
@@ -51,7 +51,7 @@ namespace ModuleResolution
                 DateTimeOffset today;
                 try
                 {
-                    writeTime = Vallavan.FileSystem.Typex_IFileProvider.LastWriteTime(@this.Options.FileProvider, path);
+                    writeTime = Vallavan.FileSystem.IFileProviderExtensions.LastWriteTime(@this.Options.FileProvider, path);
                     today = new DateTimeOffset(DateTime.Today);
                     // A missing write time falls back to midnight of the local current day, the
                     // same value the catch below uses, so both cases look identical downstream.
@@ -60,7 +60,7 @@ namespace ModuleResolution
                 catch (Exception ex)
                 {
                     error = ex;
-                    Vallavan.Basis.Typex_ILogger.LogException(@this.Options.Logger, error, "{agent:l} could not get file last write during workspace package discovery for file: {path}.", new object[] {@this.agentDescriptor, path.Name});
+                    Vallavan.Basis.ILoggerExtensions.LogException(@this.Options.Logger, error, "{agent:l} could not get file last write during workspace package discovery for file: {path}.", new object[] {@this.agentDescriptor, path.Name});
                     // Same fallback as a missing value; the exception is logged but processing
                     // continues with today's date.
                     lastWrite = new DateTimeOffset(DateTime.Today);
@@ -376,7 +376,7 @@ namespace ModuleResolution
             /// </summary>
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Activity _arg19)
             {
-                Vallavan.Basis.Typex_ILogger.LogException(@this.Options.Logger, ex, "{agent:l} completion with critical dataflow error.", new object[] {@this.agentDescriptor});
+                Vallavan.Basis.ILoggerExtensions.LogException(@this.Options.Logger, ex, "{agent:l} completion with critical dataflow error.", new object[] {@this.agentDescriptor});
                 // Unlike a normal stop, no reply is sent here; callers learn of the failure
                 // through the faulted completion.
                 @this.updateState(WorkspaceDiscoveryAgentState.Stopped);

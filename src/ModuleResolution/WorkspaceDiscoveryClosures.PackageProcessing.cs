@@ -259,7 +259,7 @@ namespace ModuleResolution
                     // Memory handling runs before logging and posting, so it is reached even if a
                     // later step throws.
                     this.@this.handleMemoryIssue(ex);
-                    global::Vallavan.Basis.Typex_ILogger.LogError(this.@this.Options.Logger, ex, "{agent:l} failed processing package file: {path}.", new object[] { this.@this.agentDescriptor, this.path.Name });
+                    global::Vallavan.Basis.ILoggerExtensions.LogError(this.@this.Options.Logger, ex, "{agent:l} failed processing package file: {path}.", new object[] { this.@this.agentDescriptor, this.path.Name });
                     // The failed discovery keeps the path, length and timestamp of the file and
                     // carries the exception as an Error result, which lets the agent tell a failed
                     // package apart from one that has not been seen yet.

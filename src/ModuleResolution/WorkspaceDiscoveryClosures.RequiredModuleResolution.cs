@@ -4,8 +4,8 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Linq;
-using static Vallavan.Basis.Typex_OTel;
-using static Vallavan.Workspace.Typex_Module;
+using static Vallavan.Basis.OTelExtensions;
+using static Vallavan.Workspace.ModuleExtensions;
 using Activity = System.Diagnostics.Activity;
 using ActivitySource = System.Diagnostics.ActivitySource;
 namespace ModuleResolution

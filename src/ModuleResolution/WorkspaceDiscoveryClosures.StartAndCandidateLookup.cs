@@ -78,8 +78,8 @@ namespace ModuleResolution
             /// </summary>
             public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex)
             {
-                Typex_OTel.RecordException(handleStartSpan, ex);
-                Typex_ILogger.LogError(@this.Options.Logger, ex, "{agent:l} completion with exception.", new object[1] { @this.agentDescriptor });
+                OTelExtensions.RecordException(handleStartSpan, ex);
+                ILoggerExtensions.LogError(@this.Options.Logger, ex, "{agent:l} completion with exception.", new object[1] { @this.agentDescriptor });
                 @this.updateState(global::Vallavan.Workspace.WorkspaceDiscoveryAgentState.Stopped);
                 @this.completion.SetException(ex);
                 _ = @this.cancelCts.Value;
@@ -194,7 +194,7 @@ namespace ModuleResolution
 
             public override FSharpAsync<Unit> Invoke(Activity handleDiscoverySpan)
             {
-                Typex_OTel.SetTag(handleDiscoverySpan, "file.name", key.Name);
+                OTelExtensions.SetTag(handleDiscoverySpan, "file.name", key.Name);
                 FSharpAsync<Unit> handleDiscoverySpanAdd;
                 FSharpOption<global::Vallavan.FileSystem.FilePath> discoveryPath = discovery.Path;
                 // A discovery without a path gets no discovery.file.name tag. Only file.name is
@@ -207,7 +207,7 @@ namespace ModuleResolution
                 {
                     FSharpOption<global::Vallavan.FileSystem.FilePath> someDiscoveryPath = discoveryPath;
                     global::Vallavan.FileSystem.FilePath path = someDiscoveryPath.Value;
-                    Typex_OTel.SetTag(handleDiscoverySpan, "discovery.file.name", path.Name);
+                    OTelExtensions.SetTag(handleDiscoverySpan, "discovery.file.name", path.Name);
                     handleDiscoverySpanAdd = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
                 FSharpAsync<Unit> cases = handleDiscoverySpanAdd;
@@ -406,7 +406,7 @@ namespace ModuleResolution
             {
                 // The arguments are swapped (b before a), so sorting with this comparer puts the
                 // highest version first. For example, versions 2.0 and 1.5 sort as 2.0, 1.5.
-                return LanguagePrimitives.HashCompare.GenericComparisonIntrinsic(global::Vallavan.Workspace.Typex_Module.GetVersion(b.Module), global::Vallavan.Workspace.Typex_Module.GetVersion(a.Module));
+                return LanguagePrimitives.HashCompare.GenericComparisonIntrinsic(global::Vallavan.Workspace.ModuleExtensions.GetVersion(b.Module), global::Vallavan.Workspace.ModuleExtensions.GetVersion(a.Module));
             }
         }
 
@@ -443,13 +443,13 @@ namespace ModuleResolution
             {
                 // This is written only when no cached candidate passed both checks. It lists what
                 // was considered, highest version first.
-                Typex_ILogWriter.WriteLine(writer, new LogInstr[] {
+                ILogWriterExtensions.WriteLine(writer, new LogInstr[] {
                     LogVar.Of("agent:l", ((object)@this.agentDescriptor)),
                     LogInstr.NewText(" could not resolve "),
                     LogVar.Of("requiredModuleRef", ((object)requiredModuleRef)),
                     LogInstr.NewText("from package cache: zero full matches:")
                 });
-                Typex_ILogWriter.WriteLine(writer, new LogInstr[] {
+                ILogWriterExtensions.WriteLine(writer, new LogInstr[] {
                     LogInstr.NewText("Version constraints: "),
                     LogVar.Of("versionConstraints", ((object)requiredModuleStatus.VersionConstraints.Resolve))
                 });
@@ -485,11 +485,11 @@ namespace ModuleResolution
 
             public override global::FSharp.Control.IAsyncEnumerable<global::Vallavan.Workspace.ResolvedModule> Invoke(global::Vallavan.Workspace.PackageCommit commit)
             {
-                System.Version moduleVersion = global::Vallavan.Workspace.Typex_Module.GetVersion(agent.Module);
+                System.Version moduleVersion = global::Vallavan.Workspace.ModuleExtensions.GetVersion(agent.Module);
                 global::Vallavan.FileSystem.FilePath localPath = agent.LocalPath;
                 // When the provider cannot resolve the agent's local directory, the resolved
                 // module carries no package path.
-                FSharpOption<FileName> packageFile = Vallavan.FileSystem.Typex_IFileProvider.TryResolve(agent.FileProvider, FileName.NewDirectory(agent.LocalPath));
+                FSharpOption<FileName> packageFile = Vallavan.FileSystem.IFileProviderExtensions.TryResolve(agent.FileProvider, FileName.NewDirectory(agent.LocalPath));
                 FSharpOption<global::Vallavan.FileSystem.FilePath> packagePath;
                 if (packageFile == null)
                 {

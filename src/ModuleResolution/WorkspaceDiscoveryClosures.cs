@@ -325,7 +325,7 @@ namespace ModuleResolution
 				// The second flag is true only when Publisher equals "Microsoft" and Name equals
 				// "Application", both ignoring case. For example, "microsoft"/"APPLICATION" gives
 				// true, and "Microsoft"/"Other" gives false.
-				return new System.Tuple<bool, bool, int>(Vallavan.Workspace.Typex_Module.hasPropagatedDependencies(moduleValue), System.String.Equals(("Microsoft"), moduleValue.Publisher, System.StringComparison.OrdinalIgnoreCase) ? System.String.Equals(("Application"), moduleValue.Name, System.StringComparison.OrdinalIgnoreCase) : false, seed);
+				return new System.Tuple<bool, bool, int>(Vallavan.Workspace.ModuleExtensions.hasPropagatedDependencies(moduleValue), System.String.Equals(("Microsoft"), moduleValue.Publisher, System.StringComparison.OrdinalIgnoreCase) ? System.String.Equals(("Application"), moduleValue.Name, System.StringComparison.OrdinalIgnoreCase) : false, seed);
 			}
 			else
 			{
@@ -344,7 +344,7 @@ namespace ModuleResolution
 			var matchValue = x.Value.Resolution;
 			if (matchValue.IsSome)
 			{
-				return Vallavan.Workspace.Typex_Module.hasPropagatedDependencies(matchValue.Item.Module);
+				return Vallavan.Workspace.ModuleExtensions.hasPropagatedDependencies(matchValue.Item.Module);
 			}
 			else
 			{

@@ -471,7 +471,7 @@ internal static partial class StartupAgentFactory
             // Lists the whole folder eagerly, starting from the empty path with the Bottom
             // recursion depth. ToList forces the enumeration now, so any file system error
             // surfaces here and not later.
-            FSharpList<Vallavan.FileSystem.FilePath> list = SeqModule.ToList(Vallavan.Workspace.Typex_IFileProvider.GetFilesWithPattern(fileProvider, Vallavan.FileSystem.FilePath.Empty, Vallavan.FileSystem.PathRecursionDepth.Bottom, modulePattern));
+            FSharpList<Vallavan.FileSystem.FilePath> list = SeqModule.ToList(Vallavan.Workspace.IFileProviderExtensions.GetFilesWithPattern(fileProvider, Vallavan.FileSystem.FilePath.Empty, Vallavan.FileSystem.PathRecursionDepth.Bottom, modulePattern));
             // A single matching module file is enough to choose the regular path. An empty result
             // is the only case that leads to the generated manifest.
             if (list.Length > 0)
@@ -579,7 +579,7 @@ internal static partial class StartupAgentFactory
                     // The provider opened here is used only to probe for modules. It is either
                     // disposed (modules found) or reused as the artificial agent's base (none
                     // found).
-                    FSharpAsync<Vallavan.FileSystem.IFileProvider> computation = Vallavan.Workspace.Typex_WorkspaceSourceRef.CreateDefaultFileProviderAsync(this.sourceRef, this.logger, this.loading, this.memoryCacheFiles, null);
+                    FSharpAsync<Vallavan.FileSystem.IFileProvider> computation = Vallavan.Workspace.WorkspaceSourceRefExtensions.CreateDefaultFileProviderAsync(this.sourceRef, this.logger, this.loading, this.memoryCacheFiles, null);
                     return AsyncPrimitives
                         .MakeAsync(new ModuleFileBindFunction(this.sourceRef, this.packageCache, this.logger, this.loading, this.onObject, this.isResolvingModulesUsingPackageCache, this.acceptedModuleFormats, regularAsync, computation));
                 default:
@@ -732,7 +732,7 @@ internal static partial class StartupAgentFactory
         public Vallavan.Index.WorkspaceStartupAgent @this;
         public override FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit _arg9)
         {
-            Vallavan.Workspace.Typex_IWorkspaceDiscoveryAgent.IndexWorkspaceAsync(this.@this.workspaceDiscoveryAgent.Value, this.@this.options.logger);
+            Vallavan.Workspace.IWorkspaceDiscoveryAgentExtensions.IndexWorkspaceAsync(this.@this.workspaceDiscoveryAgent.Value, this.@this.options.logger);
             // StartIndexing is posted to this same agent, so indexing is started by the message
             // loop, in order with any other pending messages.
             this.@this.Post(Vallavan.Index.WorkspaceStartupAgentMessage.StartIndexing, null);
@@ -1006,7 +1006,7 @@ internal static partial class StartupAgentFactory
             // artifact discovery is started on the workspace agent, and only then is the symbol
             // agent's completion awaited for the finished index.
             this.@this.workspaceSymbolsAgent.Value.HandleFileUpdatesCompleted();
-            Vallavan.Workspace.Typex_IWorkspaceAgent.DiscoverArtifactFiles(this.@this.workspaceAgent.Value, this.@this.options.logger);
+            Vallavan.Workspace.IWorkspaceAgentExtensions.DiscoverArtifactFiles(this.@this.workspaceAgent.Value, this.@this.options.logger);
             FSharpAsync<Vallavan.Basis.ResetRef<Vallavan.Index.WorkspaceSymbolIndex>> computation = FSharpAsync.AwaitTask<Vallavan.Basis.ResetRef<Vallavan.Index.WorkspaceSymbolIndex>>(this.@this.workspaceSymbolsAgent.Value.Completion);
             return AsyncPrimitives.MakeAsync(new CompletionBindFunction(this.@this, computation));
         }

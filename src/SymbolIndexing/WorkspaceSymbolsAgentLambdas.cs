@@ -247,7 +247,7 @@ internal static partial class WorkspaceSymbolsAgentLambdas {
         this.@this.options.Logger.Warning(
           parseException,
           "{agent:l} experienced error in compilation unit {fileUri}: {message}\n\nPosition = {pos}",
-          this.@this.agentDescriptor, Typex_WorkspaceFile.Document(workspaceFile).Path.FileUri, message, pos);
+          this.@this.agentDescriptor, WorkspaceFileExtensions.Document(workspaceFile).Path.FileUri, message, pos);
         result = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       else {
@@ -358,18 +358,18 @@ internal static partial class WorkspaceSymbolsAgentLambdas {
     /// so it does not escape into the message loop.
     /// </summary>
     public override FSharpOption<FSharpAsync<Unit>> Invoke(Exception ex) {
-      Typex_OTel.SetError(handleFileUpdatedSpan, ex);
+      OTelExtensions.SetError(handleFileUpdatedSpan, ex);
       this.@this.state = WorkspaceSymbolsAgentState.Stopped;
       this.@this.completion.SetException(ex);
       FSharpAsync<Unit> result;
       // SymbolIndexingException is logged as a critical file error without the file name. Other
       // exceptions name the file being processed.
       if (ex is SymbolIndexingException symbolIndexingException) {
-        Typex_Serilog.Write(this.@this.options.Logger, LogEventLevel.Error, symbolIndexingException, new CriticalErrorWriter(this.@this));
+        SerilogExtensions.Write(this.@this.options.Logger, LogEventLevel.Error, symbolIndexingException, new CriticalErrorWriter(this.@this));
         result = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       else {
-        Typex_ILogger.Error(this.@this.options.Logger, ex, "{agent:l} experienced error processing file {file}.", new object[] { this.@this.agentDescriptor, Typex_WorkspaceFile.Document(workspaceFile).Path.Name });
+        ILoggerExtensions.Error(this.@this.options.Logger, ex, "{agent:l} experienced error processing file {file}.", new object[] { this.@this.agentDescriptor, WorkspaceFileExtensions.Document(workspaceFile).Path.Name });
         result = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       return FSharpOption<FSharpAsync<Unit>>.Some(result);

@@ -54,7 +54,7 @@ internal static partial class AgentClosures
                         map.Add(unit.Id, unit);
                 }
             }
-            agent.index = Typex_Map_FCollection.ToMultiValueDictionary(map);
+            agent.index = MapExtensions.ToMultiValueDictionary(map);
             agent.status = ObjectLanguageTranslationIndexAgentStatus.Ready;
             reply.Ok(null);
         }

@@ -128,7 +128,7 @@ public class AlParserCodeTests
         var unit = ParseFile(text);
         Assert.Equal(CompilationUnitType.Al, unit.Type);
         Assert.Equal(["Codeunit First 0 (1,1) 23 (3,1)", "Table Second Table 26 (5,1) 70 (8,1)"], unit.Info.ResultValue.Objects.Select(o =>
-            $"{o.Object.Type} {Typex_Reference.TryName(o.Object.Reference).Item} {o.Start.StartIndex} ({o.Start.Line},{o.Start.Column}) {o.Stop.StopIndex} ({o.Stop.Line},{o.Stop.Column})"));
+            $"{o.Object.Type} {ReferenceExtensions.TryName(o.Object.Reference).Item} {o.Start.StartIndex} ({o.Start.Line},{o.Start.Column}) {o.Stop.StopIndex} ({o.Stop.Line},{o.Stop.Column})"));
     }
 
     [Fact]

@@ -75,7 +75,7 @@ public class AlParserObjectTests
         Assert.Equal("DropDown", Assert.IsType<FieldGroup._FieldGroup>(table.Item3.Item4.Value.Item1).Name.Name);
 
         var extension = Assert.IsType<AlObject.TableExtension>(objects[1]);
-        Assert.Equal((ObjectType.Table, "Customer"), (extension.Item3.Type, Typex_Reference.TryName(extension.Item3.Reference).Value));
+        Assert.Equal((ObjectType.Table, "Customer"), (extension.Item3.Type, ReferenceExtensions.TryName(extension.Item3.Reference).Value));
         Assert.Equal("Name", Assert.IsType<Field.FieldModification>(extension.Item4.Item2.Item1).Item.Item1.Name);
         Assert.Equal("Brick", Assert.IsType<FieldGroup.FieldGroupModification>(extension.Item4.Item4.Value.Item1).Anchor.Name);
     }
@@ -128,7 +128,7 @@ public class AlParserObjectTests
             """);
         var page = Assert.IsType<AlObject.Page>(objects[0]);
         Assert.Equal((ObjectType.Table, "Sales Doc"), (Prop<Property.ObjectReferenceProperty>(page.Item3.Item1, "SourceTable").Item2.Type,
-            Typex_Reference.TryName(Prop<Property.ObjectReferenceProperty>(page.Item3.Item1, "SourceTable").Item2.Reference).Value));
+            ReferenceExtensions.TryName(Prop<Property.ObjectReferenceProperty>(page.Item3.Item1, "SourceTable").Item2.Reference).Value));
         Assert.Equal(SortDirection.Descending, Prop<Property.ViewProperty>(page.Item3.Item1, "SourceTableView").Item2.Order.Value);
 
         var area = Assert.IsType<PageControlArea.Area>(page.Item3.Item2.Value.Item1);
@@ -197,7 +197,7 @@ public class AlParserObjectTests
             """);
         var report = Assert.IsType<AlObject.Report>(objects[0]);
         var doc = Assert.IsType<ReportDataItems.DataItem>(report.Item3.Item2.Value.Item1).Item;
-        Assert.Equal(("Doc", "Sales Doc"), (doc.Name.Name, Typex_Reference.TryName(doc.Table.Reference).Value));
+        Assert.Equal(("Doc", "Sales Doc"), (doc.Name.Name, ReferenceExtensions.TryName(doc.Table.Reference).Value));
         var elements = Leaves(doc.Elements).Cast<ReportDataItemElement.Element>().Select(e => e.Item).ToList();
         var column = Assert.IsType<ReportElement.Column>(elements[0]).Item;
         Assert.Equal(("No", "No."), (column.Name.Name, Assert.IsType<Expression.IdentifierReference>(column.Expression).Item.Name));

@@ -117,7 +117,7 @@ public class PackageCacheTests
 
         helper.AccessControl.Grant(FSharpList<AccessControl>.Cons(AccessControl.Write, FSharpList<AccessControl>.Empty));
         Assert.True(Run(helper.Agent.GetOrAddAsync(Accessor(app), null, null)).Completion.Wait(30000));
-        Typex_AccessControlTokenSource.Release(helper.AccessControl);
+        AccessControlTokenSourceExtensions.Release(helper.AccessControl);
         Assert.Throws<UnauthorizedAccessException>(() => Run(helper.Agent.GetOrAddAsync(Accessor(other), null, null)));
 
         helper.DisposeAsync().AsTask().Wait();

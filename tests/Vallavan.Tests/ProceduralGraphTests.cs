@@ -74,7 +74,7 @@ public class ProceduralGraphTests
         var model = ((ProceduralGraphServer)service).proceduralModel.Value;
         int Method(string name) => Enumerable.Range(0, model.nodes.Length).Single(i => model.nodes[i].label == NodeLabel.Procedure && model.nodes[i].Name == name);
         List<string> Reached(string origin, FlowDirection direction) =>
-            Run(Typex_Channel.ToBlock(Run(service.FindGraphAsync(Method(origin), direction, null, null))))
+            Run(ChannelExtensions.ToBlock(Run(service.FindGraphAsync(Method(origin), direction, null, null))))
                 .Cast<GraphSearchStep.Traversal>().Select(t => direction == FlowDirection.Out ? t.Target : t.Source)
                 .Where(n => model.nodes[n].label == NodeLabel.Procedure).Select(n => model.nodes[n].Name).ToList();
         Assert.Contains("WriteLog", Reached("PostCustomer", FlowDirection.Out));

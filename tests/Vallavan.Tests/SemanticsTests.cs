@@ -106,11 +106,11 @@ public class SemanticsTests
         var actionPath = NodePath.NewPageActionStep(new SemanticAnalysis.Step<SemanticAnalysis.PageActionStep>(new SemanticAnalysis.PageActionStep(action), ObjectPath(page)));
 
         var fieldId = new TranslationIdBuilder();
-        Typex_Xliff_Semantics.appendToTranslationId(fieldId, PropertyPath(field.Item.Item2, fieldPath));
+        XliffSemanticsExtensions.appendToTranslationId(fieldId, PropertyPath(field.Item.Item2, fieldPath));
         var actionId = new TranslationIdBuilder();
-        Typex_Xliff_Semantics.appendToTranslationId(actionId, PropertyPath(action.Item2, actionPath));
+        XliffSemanticsExtensions.appendToTranslationId(actionId, PropertyPath(action.Item2, actionPath));
         var ownSegment = new TranslationIdBuilder();
-        Typex_Xliff_Semantics.appendToTranslationId(ownSegment, PropertyPath(action.Item2, actionPath), FSharpOption<bool>.Some(false));
+        XliffSemanticsExtensions.appendToTranslationId(ownSegment, PropertyPath(action.Item2, actionPath), FSharpOption<bool>.Some(false));
 
         Assert.Equal("Table MyTable - Field MyField - Property Caption", fieldId.ToString());
         Assert.Equal("Page MyPage - Action MyAction - Property Caption", actionId.ToString());

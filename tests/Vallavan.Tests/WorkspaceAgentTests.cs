@@ -25,7 +25,7 @@ public class WorkspaceAgentTests
             PackageResolutionDepth.Transitive, true, WorkspacePriority.Any, log, log, PrismReactors.Noop));
         Run(((IProcessAgent<Unit>)discovery).StartAsync());
 
-        IWorkspaceAgent workspace = Typex_IWorkspaceDiscoveryAgent.IndexWorkspaceAsync(discovery, log).Result;
+        IWorkspaceAgent workspace = IWorkspaceDiscoveryAgentExtensions.IndexWorkspaceAsync(discovery, log).Result;
         var scope = (IIndexedWorkspaceFileScope)workspace;
         var delivered = new ConcurrentBag<WorkspaceFile>();
         using (Run(scope.FileUpdated.SubscribeAsync(FuncConvert.FromAction<WorkspaceFile>(delivered.Add))))

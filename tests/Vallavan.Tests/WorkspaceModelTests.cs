@@ -4,7 +4,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.FileSystem;
 using Vallavan.Workspace;
 using Xunit;
-using WorkspaceTypex = Vallavan.Workspace.Typex_IFileProvider;
+using WorkspaceFileProvider = Vallavan.Workspace.IFileProviderExtensions;
 
 namespace Vallavan.Tests;
 
@@ -29,13 +29,13 @@ public class WorkspaceModelTests
     {
         var provider = new PhysicalFileProvider(new FilePath(TempFolder("a.al", "x.txt", "sub/b.al", "sub/deep/c.al")));
         string[] List(IFileProvider p, PathRecursionDepth depth) =>
-            WorkspaceTypex.GetFilesWithPattern(p, FilePath.Empty, depth, WorkspaceFilePatterns.ALFilePathPattern).Select(f => f.Name.Replace('\\', '/')).OrderBy(n => n).ToArray();
+            WorkspaceFileProvider.GetFilesWithPattern(p, FilePath.Empty, depth, WorkspaceFilePatterns.ALFilePathPattern).Select(f => f.Name.Replace('\\', '/')).OrderBy(n => n).ToArray();
 
         Assert.Equal(new[] { "a.al", "sub/b.al", "sub/deep/c.al" }, List(provider, PathRecursionDepth.Bottom));
         Assert.Equal(new[] { "a.al" }, List(provider, PathRecursionDepth.NewLevels(0)));
         Assert.Equal(new[] { "a.al", "sub/b.al" }, List(provider, PathRecursionDepth.NewLevels(1)));
         Assert.Equal(new[] { "sub/b.al", "sub/deep/c.al" }, List(new PathRestrictedFileProvider(provider, FilePath.New("sub")), PathRecursionDepth.Bottom));
-        Assert.Equal("sub/b.al", Run(WorkspaceTypex.ReadSourceFileInfoAsync(provider, FilePath.New("sub", "b.al"), Guid.Empty, null)).Text);
+        Assert.Equal("sub/b.al", Run(WorkspaceFileProvider.ReadSourceFileInfoAsync(provider, FilePath.New("sub", "b.al"), Guid.Empty, null)).Text);
     }
 
     [Fact]
@@ -90,7 +90,7 @@ public class WorkspaceModelTests
     public void EventAgentDeliversEachEventToItsSubscriber()
     {
         var agent = new EventAgent<int>();
-        using var collected = Run(Typex_IEventAgent.CollectEventsAsync(agent));
+        using var collected = Run(IEventAgentExtensions.CollectEventsAsync(agent));
         agent.Trigger(1, null);
         agent.Trigger(2, null);
         Run(agent.TriggerAsync(3, null));

@@ -37,7 +37,7 @@ public class XliffIndexTests
     static TranslationId IdOf(NodePath path)
     {
         var id = new TranslationIdBuilder();
-        Typex_Xliff_Semantics.appendToTranslationId(id, path);
+        XliffSemanticsExtensions.appendToTranslationId(id, path);
         return id.ToTranslationId();
     }
 
@@ -49,7 +49,7 @@ public class XliffIndexTests
         var discovery = WorkspaceDiscoveryAgent.New(new WorkspaceDiscoveryOptions(new WorkspaceSourceRef.AlProject(new FilePath(root)), new PhysicalFileProvider(new FilePath(root)), cache,
             PackageResolutionDepth.Transitive, true, WorkspacePriority.Any, log, log, PrismReactors.Noop));
         Run(((IProcessAgent<Unit>)discovery).StartAsync());
-        IWorkspaceAgent workspace = Typex_IWorkspaceDiscoveryAgent.IndexWorkspaceAsync(discovery, log).Result;
+        IWorkspaceAgent workspace = IWorkspaceDiscoveryAgentExtensions.IndexWorkspaceAsync(discovery, log).Result;
         var delivered = new ConcurrentQueue<WorkspaceFile>();
         using (Run(((IWorkspaceFileScope)workspace).FileUpdated.SubscribeAsync(FuncConvert.FromAction<WorkspaceFile>(delivered.Enqueue))))
         {

@@ -57,7 +57,7 @@ namespace App.Lookup
             public override bool Invoke(AlObjectInfo o) =>
                   o.Object.Type == objType
                   && o.Object.Reference is var tupledArg
-                  && (Vallavan.Syntax.Typex_Reference.TryName(tupledArg) is var matchValue
+                  && (Vallavan.Syntax.ReferenceExtensions.TryName(tupledArg) is var matchValue
                   && matchValue.Equals(FSharpValueOption<string>.NewValueSome(name), global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer));
         }
     }

@@ -296,7 +296,7 @@ public static class ChannelWriter {
     }
 }
 
-public static class Typex_Channel {
+public static class ChannelExtensions {
     public static FSharpAsync<ImmutableArray<T>> ToBlock<T>(ChannelReader<T> reader) {
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(FSharpAsync.CancellationToken,
             FuncConvert.FromFunc<CancellationToken, FSharpAsync<ImmutableArray<T>>>(token =>

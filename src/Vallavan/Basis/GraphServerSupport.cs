@@ -32,7 +32,7 @@ namespace Vallavan.Basis
         public FSharpList<string> JvmArguments { get; }
     }
 
-    public static class Typex_IO_Types
+    public static class IOExtensions
     {
         /// <summary>Deletes a folder (a missing one is fine), retrying while files in it are still
         /// held (a process that just ended), waiting retryDelay (200 ms) between tries.</summary>

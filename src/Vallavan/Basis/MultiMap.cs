@@ -56,7 +56,7 @@ public sealed class FMultiValueDictionary<K, V> : IEnumerable<KeyValuePair<K, Im
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 }
 
-public static class Typex_Map_FCollection {
+public static class MapExtensions {
     public static FMultiValueDictionary<K, V> ToMultiValueDictionary<K, V>(IMultiMap<K, V> multiMap) =>
         new FMultiValueDictionary<K, V>(ImmutableDictionary.CreateRange(multiMap.Comparer, multiMap));
 }

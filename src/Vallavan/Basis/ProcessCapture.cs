@@ -80,11 +80,11 @@ namespace Vallavan.Basis {
     /// this method is called.
     /// </summary>
     public static FSharpAsync<ImmutableArray<ProcessDataLine>> StartToBlockAsync(ProcessStartInfo processStartInfo, CancellationToken cancellationToken, ILogger logger) {
-      return Typex_Channel.ToBlock<ProcessDataLine>(StartToChannel(processStartInfo, cancellationToken, logger));
+      return ChannelExtensions.ToBlock<ProcessDataLine>(StartToChannel(processStartInfo, cancellationToken, logger));
     }
 
     public static Task<ImmutableArray<ProcessDataLine>> StartToBlockTaskAsync(ProcessStartInfo processStartInfo, CancellationToken cancellationToken, ILogger logger) {
-      return Typex_Channel.ToBlockTask<ProcessDataLine>(StartToChannel(processStartInfo, cancellationToken, logger), FSharpOption<CancellationToken>.Some(cancellationToken));
+      return ChannelExtensions.ToBlockTask<ProcessDataLine>(StartToChannel(processStartInfo, cancellationToken, logger), FSharpOption<CancellationToken>.Some(cancellationToken));
     }
   }
 }

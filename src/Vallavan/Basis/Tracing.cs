@@ -57,7 +57,7 @@ public static class Tracers {
 }
 
 /// <summary>Helpers on activities that may be null (nobody listening).</summary>
-public static class Typex_OTel {
+public static class OTelExtensions {
     public static void SetTag(Activity span, string key, object value) => span?.SetTag(key, value);
 
     public static void AddTag(Activity span, string key, object value) => span?.AddTag(key, value);
@@ -116,7 +116,7 @@ public static class Typex_OTel {
     }
 }
 
-public static class Typex_ILogger {
+public static class ILoggerExtensions {
     public static void LogException(ILogger logger, Exception ex, string messageTemplate, object[] propertyValues) =>
         logger?.Error(ex, messageTemplate, propertyValues);
 
@@ -172,7 +172,7 @@ public static class LogVar {
     public static LogInstr Of(string name, object value) => LogInstr.NewVar(name, value);
 }
 
-public static class Typex_ILogWriter {
+public static class ILogWriterExtensions {
     public static void WriteLine(ILogCommitter writer, LogInstr[] line) {
         foreach (LogInstr instr in line) {
             instr.WriteTo(writer);
@@ -181,7 +181,7 @@ public static class Typex_ILogWriter {
     }
 }
 
-public static class Typex_Serilog {
+public static class SerilogExtensions {
     /// <summary>
     /// Lets the writer build the message template and its values, then writes one event; nothing
     /// is built when the level is off.

@@ -219,7 +219,7 @@ public sealed class MemoryCachedFileProvider : IFileProvider {
 }
 
 [CompilationMapping(SourceConstructFlags.Module)]
-public static class Typex_IFileProvider {
+public static class IFileProviderExtensions {
     public static void LogSummary(IFileProvider provider, ILogger logger, LogEventLevel level, FSharpOption<string> descriptor) =>
         logger.Write(level, "{agent:l} file provider: {provider:l}", descriptor == null ? "" : descriptor.Value, provider.ToString());
 

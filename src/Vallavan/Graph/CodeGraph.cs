@@ -125,7 +125,7 @@ namespace Vallavan.Graph
     }
 
     /// <summary>The labels of the AL operators: each operator's label has its name.</summary>
-    public static class Typex_AlSyntax
+    public static class AlSyntaxExtensions
     {
         public static NodeLabel AssignOperator(Vallavan.Syntax.AssignOperator op) => Enum.Parse<NodeLabel>(op.ToString());
         public static NodeLabel UnaryOperatorLabel(UnaryOperator op) => Enum.Parse<NodeLabel>(op.ToString());

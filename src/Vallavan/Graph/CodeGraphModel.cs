@@ -184,7 +184,7 @@ namespace Vallavan.Graph
         public override string ToString() => IsProcedural ? "Procedural" : "Semantic";
     }
 
-    public static class Typex_CodeGraphDetail
+    public static class CodeGraphDetailExtensions
     {
         private static readonly FSharpList<EdgeLabel> proceduralLabels =
             ListModule.OfArray(new[] { EdgeLabel.Procedure, EdgeLabel.Trigger, EdgeLabel.Statement, EdgeLabel.Flow, EdgeLabel.Reference,
@@ -344,7 +344,7 @@ namespace Vallavan.Graph
         public static FSharpAsync<ImmutableArray<T>> toBlockAsync<T>(DataStream<T> stream) => stream switch
         {
             DataStream<T>.Block b => ExtraTopLevelOperators.DefaultAsyncBuilder.Return(b._block),
-            DataStream<T>.Stream s => Typex_Channel.ToBlock(s._reader),
+            DataStream<T>.Stream s => ChannelExtensions.ToBlock(s._reader),
             _ => throw new ArgumentException("Unknown data stream", nameof(stream)),
         };
     }

@@ -36,7 +36,7 @@ namespace Vallavan.Graph
         }
     }
 
-    public static class Typex_ICodeGraphWriterStack
+    public static class ICodeGraphWriterStackExtensions
     {
         /// <summary>The type names of a writer and the writers it wraps, outermost first
         /// ("CountingCodeGraphWriter > ProceduralGraphWriter").</summary>

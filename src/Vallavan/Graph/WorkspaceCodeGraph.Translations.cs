@@ -114,7 +114,7 @@ namespace Vallavan.Graph
             {
                 // The identifier is passed as its source option, not as folded nodes. The keyword
                 // id is passed as well.
-                var viewId = Typex_CodeGraphWriter.WriteAddViewChange(graphWriter, psng, idOptacc.Source, keywordId);
+                var viewId = CodeGraphWriterExtensions.WriteAddViewChange(graphWriter, psng, idOptacc.Source, keywordId);
                 WriteChildEdgesNoFlow(graphWriter, viewId, viewacc.Result, SyntaxKind.PageView, EdgeLabel.View);
                 var syntaxNode = new SyntaxNode(viewId, SyntaxKind.PageViewChange);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
@@ -138,7 +138,7 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> steps, Folder.Folded<Identifier, ImmutableList<SyntaxNode>> aidacc, Folder.Folded<Property, ImmutableList<SyntaxNode>> pacc)
             {
-                var viewId = Typex_CodeGraphWriter.WriteModifyViewChange(graphWriter, aidacc.Source);
+                var viewId = CodeGraphWriterExtensions.WriteModifyViewChange(graphWriter, aidacc.Source);
                 // The edge from the view to its identifier is written only when this detailing
                 // option is set. The properties below are written either way.
                 if (detailingOptions.Detail)
@@ -180,7 +180,7 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> steps, Positioning psng, Folder.Folded<FSharpOption<Identifier>, ImmutableList<SyntaxNode>> idOptacc, Folder.Folded<FSharpList<Identifier>, ImmutableList<SyntaxNode>> viewacc, Identifier keywordId)
             {
-                var viewId = Typex_CodeGraphWriter.WriteMoveViewChange(graphWriter, psng, idOptacc.Source, keywordId);
+                var viewId = CodeGraphWriterExtensions.WriteMoveViewChange(graphWriter, psng, idOptacc.Source, keywordId);
                 WriteChildEdges(graphWriter, detailingOptions, viewId, viewacc.Result, SyntaxKind.Expression, EdgeLabel.View, FlowOptions.Skip);
                 var syntaxNode = new SyntaxNode(viewId, SyntaxKind.PageViewChange);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
@@ -266,7 +266,7 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> ctx, Positioning psng, Folder.Folded<FSharpOption<Identifier>, ImmutableList<SyntaxNode>> idOptacc, Folder.Folded<FSharpList<AnalysisView>, ImmutableList<SyntaxNode>> avsacc, Identifier keywordId)
             {
-                var viewId = Typex_CodeGraphWriter.WriteAddAnalysisViewChange(graphWriter, psng, idOptacc.Source, keywordId);
+                var viewId = CodeGraphWriterExtensions.WriteAddAnalysisViewChange(graphWriter, psng, idOptacc.Source, keywordId);
                 WriteChildEdgesNoFlow(graphWriter, viewId, avsacc.Result, SyntaxKind.AnalysisView, EdgeLabel.AnalysisView);
                 var syntaxNode = new SyntaxNode(viewId, SyntaxKind.AnalysisViewChange);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
@@ -290,7 +290,7 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> ctx, Folder.Folded<Identifier, ImmutableList<SyntaxNode>> idacc, Folder.Folded<Property, ImmutableList<SyntaxNode>> pacc)
             {
-                var viewId = Typex_CodeGraphWriter.WriteModifyAnalysisViewChange(graphWriter, idacc.Source);
+                var viewId = CodeGraphWriterExtensions.WriteModifyAnalysisViewChange(graphWriter, idacc.Source);
                 if (detailingOptions.Detail)
                 {
                     // As with page views, the identifier's result is reduced to its single node,
@@ -325,7 +325,7 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<Step> ctx, Positioning psng, Folder.Folded<FSharpOption<Identifier>, ImmutableList<SyntaxNode>> idOptacc, Folder.Folded<FSharpList<Identifier>, ImmutableList<SyntaxNode>> avsacc, Identifier keywordId)
             {
-                var viewId = Typex_CodeGraphWriter.WriteMoveAnalysisViewChange(graphWriter, psng, idOptacc.Source, keywordId);
+                var viewId = CodeGraphWriterExtensions.WriteMoveAnalysisViewChange(graphWriter, psng, idOptacc.Source, keywordId);
                 WriteChildEdges(graphWriter, detailingOptions, viewId, avsacc.Result, SyntaxKind.Expression, EdgeLabel.AnalysisView, FlowOptions.Skip);
                 var syntaxNode = new SyntaxNode(viewId, SyntaxKind.AnalysisViewChange);
                 return ImmutableList<SyntaxNode>.Empty.Add(syntaxNode);
@@ -462,7 +462,7 @@ namespace Vallavan.Graph
             public override Unit Invoke(int tsym)
             {
                 // The context's map is passed as read-only, so this call only reads it.
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, dataItemId, EdgeLabel.Table, tsym, (IReadOnlyDictionary<int, int>)context.SymbolNodes);
+                CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, dataItemId, EdgeLabel.Table, tsym, (IReadOnlyDictionary<int, int>)context.SymbolNodes);
                 // F# represents its unit value as null, so returning null is the normal result of
                 // a unit-returning function.
                 return null;

@@ -316,7 +316,7 @@ public static partial class WorkspaceCodeGraphTranslations
             var s = tryOneOrNone(sacc.Result);
             // The node label comes from the loop direction, not from a fixed NodeLabel, so loops
             // that count up and loops that count down get different labels.
-            var repeatLabel = writer.FlushWriteNode(Typex_AlSyntax.ForDirection(Direction), startIndex);
+            var repeatLabel = writer.FlushWriteNode(AlSyntaxExtensions.ForDirection(Direction), startIndex);
             writer.StartWriteEdge(repeatLabel, EdgeLabel.Variable, e1.Id);
             writer.StopWriteEdge();
             // In detailed mode, each Flow edge follows its structural edge, which gives the flow

@@ -43,7 +43,7 @@ public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.St
 {
 if (detailingOptions.Detail)
 {
-int thiz = Typex_CodeGraphWriter.WriteLabel(graphWriter, id, FSharpValueOption<string>.ValueNone, null);
+int thiz = CodeGraphWriterExtensions.WriteLabel(graphWriter, id, FSharpValueOption<string>.ValueNone, null);
 // Indexing must follow the write, because the tag being saved is the node index the writer just
 // returned.
 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, thiz, IdentifierIndexing.Declaration);
@@ -54,7 +54,7 @@ FSharpList<Vallavan.Syntax.IdentifierEqualsString> ys = xs.TailOrNull;
 while (ys != null)
 {
 var x = xs.HeadOrDefault;
-int ix = Typex_CodeGraphWriter.WriteIdentifierEqualsString(graphWriter, x);
+int ix = CodeGraphWriterExtensions.WriteIdentifierEqualsString(graphWriter, x);
 graphWriter.StartWriteEdge(thiz, EdgeLabel.MultiLanguage, ix);
 graphWriter.StopWriteEdge();
 
@@ -126,7 +126,7 @@ this.detailingOptions = detailingOptions;
 
 public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg358, Vallavan.Syntax.Positioning psng, Folded<Vallavan.Syntax.Identifier, ImmutableList<SyntaxNode>> idacc, Folded<Vallavan.Syntax.ReportDataItems, ImmutableList<SyntaxNode>> rdiacc)
 {
-int tag = Typex_CodeGraphWriter.WritePositioning(graphWriter, psng);
+int tag = CodeGraphWriterExtensions.WritePositioning(graphWriter, psng);
 if (detailingOptions.Detail)
 {
 var idx = ResultCollection.exactlyOne(idacc.Result);
@@ -334,7 +334,7 @@ var identifierIndex = parent.identifierIndex;
 // key are left unconnected.
 if (detailingOptions.Detail)
 {
-int thiz = Typex_CodeGraphWriter.WriteKey(graphWriter, id, enabled);
+int thiz = CodeGraphWriterExtensions.WriteKey(graphWriter, id, enabled);
 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, thiz, IdentifierIndexing.Declaration);
 var fs = fsacc.Result;
 // Field expressions are linked with flow skipped, so the key's field references add Field edges
@@ -408,7 +408,7 @@ var id = fh.Item3;
 // The type definition is optional, so at most one node is expected. With no type, no type edge is
 // written.
 var tdOpt = ResultCollection.tryOneOrNone(tdacc.Result);
-int tag = Typex_CodeGraphWriter.WriteField(graphWriter, id, sign);
+int tag = CodeGraphWriterExtensions.WriteField(graphWriter, id, sign);
 var declIndex = declarationIndex;
 var idIndex = identifierIndex;
 int tag_ = tag;
@@ -420,7 +420,7 @@ if (detailingOptions.Detail)
 if (tdOpt.IsSome)
 {
 // The type edge also takes the source of the folded type definition, not only its node index.
-Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, tag, EdgeLabel.Type, tdacc.Source, tdOpt.Value.Id);
+CodeGraphWriterExtensions.WriteTypeEdge(graphWriter, tag, EdgeLabel.Type, tdacc.Source, tdOpt.Value.Id);
 }
 }
 // Property edges are connected whatever the detailing options are.

@@ -27,9 +27,9 @@ public static partial class WorkspaceCodeGraphTranslations
             if (name == null) return tdacc.Result;
             if (!detailingOptions.Detail) return ResultCollection.empty;
             var type = ResultCollection.tryOneOrNone(tdacc.Result);
-            var node = Typex_CodeGraphWriter.WriteVariable(graphWriter, name.Value, VariableScope.Local);
+            var node = CodeGraphWriterExtensions.WriteVariable(graphWriter, name.Value, VariableScope.Local);
             IndexDeclaration(declarationIndex, identifierIndex, name.Value, node, IdentifierIndexing.Declaration);
-            if (type.IsSome) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, node, EdgeLabel.Reference, tdacc.Source, type.Value.Id);
+            if (type.IsSome) CodeGraphWriterExtensions.WriteTypeEdge(graphWriter, node, EdgeLabel.Reference, tdacc.Source, type.Value.Id);
             return N.Empty.Add(new SyntaxNode(node, SyntaxKind.Variable));
         }
     }
@@ -98,7 +98,7 @@ public static partial class WorkspaceCodeGraphTranslations
     {
         public override N Invoke(Folded<FSharpOption<ReturnType>, N> retOpt, Folded<Body, N> pbacc, Ps positions)
         {
-            var node = Typex_CodeGraphWriter.Named(graphWriter, NodeLabel.Procedure, id, type: new[] { "Global", "Local", "Internal", "Protected" }[scope.Tag]);
+            var node = CodeGraphWriterExtensions.Named(graphWriter, NodeLabel.Procedure, id, type: new[] { "Global", "Local", "Internal", "Protected" }[scope.Tag]);
             IndexDeclaration(declarationIndex, identifierIndex, id, node, IdentifierIndexing.Declaration);
             if (detailingOptions.Detail)
             {
@@ -106,7 +106,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 WriteChildEdges(graphWriter, detailingOptions, node, paramsacc.Result, SyntaxKind.Parameter, EdgeLabel.FormalParameter, FlowOptions.Skip);
                 foreach (var r in retOpt.Result)
                 {
-                    if (r.Kind == SyntaxKind.Type) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, node, EdgeLabel.Type, retOpt.Source.Value.Type, r.Id);
+                    if (r.Kind == SyntaxKind.Type) CodeGraphWriterExtensions.WriteTypeEdge(graphWriter, node, EdgeLabel.Type, retOpt.Source.Value.Type, r.Id);
                     else if (r.Kind == SyntaxKind.Variable) { graphWriter.StartWriteEdge(node, EdgeLabel.ReturnVariable, r.Id); graphWriter.StopWriteEdge(); }
                     else throw new UnmappedResultException(r);
                 }
@@ -122,7 +122,7 @@ public static partial class WorkspaceCodeGraphTranslations
     {
         public override N Invoke(Steps steps, Folded<FSharpList<Annotation>, N> annosacc, Identifier id, Folded<ParameterDeclaration, N> paramsacc, Ps positions)
         {
-            var node = Typex_CodeGraphWriter.Named(graphWriter, NodeLabel.Event, id);
+            var node = CodeGraphWriterExtensions.Named(graphWriter, NodeLabel.Event, id);
             IndexDeclaration(declarationIndex, identifierIndex, id, node, IdentifierIndexing.Declaration);
             if (detailingOptions.Detail)
             {

@@ -31,7 +31,7 @@ public static partial class WorkspaceCodeGraphTranslations
 		{
 			// The enum value node is written first so its id can be indexed and can receive
 			// properties.
-			var a = Typex_CodeGraphWriter.WriteEnumValue(
+			var a = CodeGraphWriterExtensions.WriteEnumValue(
 				graphWriter,
 				name,
 				value);
@@ -126,7 +126,7 @@ public static partial class WorkspaceCodeGraphTranslations
 		{
 			// The assembly node is written before its properties and types so both can be linked
 			// to its id.
-			var o = Typex_CodeGraphWriter.WriteDotNetAssembly(
+			var o = CodeGraphWriterExtensions.WriteDotNetAssembly(
 				graphWriter,
 				id);
 
@@ -277,7 +277,7 @@ public static partial class WorkspaceCodeGraphTranslations
 			// the resolved name. All three cases yield a new node rather than a lookup failure, so
 			// an unresolved reference never aborts the translation.
 			int objectId = gm is null ?
-				Typex_CodeGraphWriter.WriteDotNetType(factory.graphWriter, id, alias)
+				CodeGraphWriterExtensions.WriteDotNetType(factory.graphWriter, id, alias)
 				: gm.Value switch
 				{
 					var refIdent =>
@@ -288,8 +288,8 @@ public static partial class WorkspaceCodeGraphTranslations
 						refIdent.Name,
 						out var targetId) ?
 					targetId
-					: Typex_CodeGraphWriter.WriteDotNetType(factory.graphWriter, id, alias)
-					: Typex_CodeGraphWriter.WriteDotNetType(factory.graphWriter, id, alias)
+					: CodeGraphWriterExtensions.WriteDotNetType(factory.graphWriter, id, alias)
+					: CodeGraphWriterExtensions.WriteDotNetType(factory.graphWriter, id, alias)
 				};
 
 			// Properties of the reference attach to whichever node was chosen, whether it was
@@ -352,7 +352,7 @@ public static partial class WorkspaceCodeGraphTranslations
 		{
 			// Writes an Implements edge from the codeunit to the interface symbol through the
 			// shared symbol-node map in the build context.
-			Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, codeunitId, EdgeLabel.Implements, interfaceSymbol, context.SymbolNodes);
+			CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, codeunitId, EdgeLabel.Implements, interfaceSymbol, context.SymbolNodes);
 			// F# unit is represented as null in compiled code.
 			return null;
 		}
@@ -576,7 +576,7 @@ public static partial class WorkspaceCodeGraphTranslations
 		{
 			// Writes an Extends edge from this interface to another interface symbol, using the
 			// same symbol-node map as the Implements edges.
-			Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, interfaceId, EdgeLabel.Extends, interfaceSymbol, context.SymbolNodes);
+			CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, interfaceId, EdgeLabel.Extends, interfaceSymbol, context.SymbolNodes);
 			return null;
 		}
 	}

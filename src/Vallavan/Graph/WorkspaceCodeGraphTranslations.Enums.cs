@@ -243,7 +243,7 @@ namespace Vallavan.Graph
             {
                 // The enum node is the source and the interface symbol is the target, together
                 // with the context value SymbolNodes.
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, enumId, EdgeLabel.Implements, interfaceSymbol, context.SymbolNodes);
+                CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, enumId, EdgeLabel.Implements, interfaceSymbol, context.SymbolNodes);
                 // Returns null, which stands for F# unit.
                 return null;
             }
@@ -401,7 +401,7 @@ namespace Vallavan.Graph
             {
                 // The extension node is the source and the base symbol is the target, with the
                 // context value SymbolNodes.
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, enumExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
+                CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, enumExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
                 return null;
             }
 

@@ -105,7 +105,7 @@ public static partial class WorkspaceCodeGraphTranslations
             var context = factory;
 
             // Reserve an expression space for the declaration to resolve to.
-            var declaration = Typex_CodeGraphWriter.WritePropertyNode(context.graphWriter, id);
+            var declaration = CodeGraphWriterExtensions.WritePropertyNode(context.graphWriter, id);
 
             // Insight for the declared expression, so that it links to this declaration of the property.
             IndexDeclaration(
@@ -181,7 +181,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             // The declaration is reserved even when Detail is off, unlike the other
             // builders, so this builder always returns one Property node.
-            var declaration = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
+            var declaration = CodeGraphWriterExtensions.WritePropertyNode(graphWriter, id);
 
             // A table relation property may sit outside a table field, in which case nothing is
             // indexed.
@@ -237,7 +237,7 @@ public static partial class WorkspaceCodeGraphTranslations
             // the property leaves no node in the graph.
             if (detailingOptions.Detail)
             {
-                var declaration = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
+                var declaration = CodeGraphWriterExtensions.WritePropertyNode(graphWriter, id);
                 // A view expression must fold to exactly one node; exactlyOne throws otherwise.
                 var expressionNode = ResultCollection.exactlyOne(veacc.Result).Id;
 
@@ -282,7 +282,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             if (detailingOptions.Detail)
             {
-                var declaration = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
+                var declaration = CodeGraphWriterExtensions.WritePropertyNode(graphWriter, id);
 
                 // Order-by expressions are attached with the Value label, not a dedicated label,
                 // and flows are skipped.
@@ -326,7 +326,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             if (detailingOptions.Detail)
             {
-                var declaration = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
+                var declaration = CodeGraphWriterExtensions.WritePropertyNode(graphWriter, id);
 
                 WriteChildEdges(graphWriter, detailingOptions, declaration, leacc.Result, SyntaxKind.Condition, EdgeLabel.Condition, FlowOptions.Skip);
 
@@ -368,7 +368,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             if (detailingOptions.Detail)
             {
-                var declaration = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
+                var declaration = CodeGraphWriterExtensions.WritePropertyNode(graphWriter, id);
                 // A calc formula must fold to exactly one node; exactlyOne throws otherwise.
                 var expressionNode = ResultCollection.exactlyOne(cfacc.Result).Id;
 
@@ -414,7 +414,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             if (detailingOptions.Detail)
             {
-                var prop = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, pid);
+                var prop = CodeGraphWriterExtensions.WritePropertyNode(graphWriter, pid);
 
                 // Each listed field is followed as a plain Expression node under the Field label;
                 // flows are skipped.
@@ -459,7 +459,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             if (detailingOptions.Detail)
             {
-                var paramop = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
+                var paramop = CodeGraphWriterExtensions.WritePropertyNode(graphWriter, id);
                 // The identifier operand must fold to exactly one node; exactlyOne throws
                 // otherwise.
                 var expressionNode = ResultCollection.exactlyOne(idacc.Result).Id;

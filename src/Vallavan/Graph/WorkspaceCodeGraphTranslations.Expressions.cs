@@ -34,7 +34,7 @@ namespace Vallavan.Graph
             // Only the first position is read, and its StartIndex anchors the node. The array must
             // hold at least one entry, because indexing an empty ImmutableArray throws.
             Vallavan.Syntax.Position a = p[0];
-            int b = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.Break, a.StartIndex);
+            int b = CodeGraphWriterExtensions.CreateNode(graphWriter, NodeLabel.Break, a.StartIndex);
             // Statement kind marks this as a statement result, unlike the Expression nodes
             // produced by the other translations.
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Statement);
@@ -67,7 +67,7 @@ namespace Vallavan.Graph
             // The asserted statement may have produced no node. In that case the AssertError node
             // is written with no outgoing edges and is still returned.
             FSharpValueOption<SyntaxNode> b = ResultCollection.tryOneOrNone(sacc.Result);
-            int c = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.AssertError,
+            int c = CodeGraphWriterExtensions.CreateNode(graphWriter, NodeLabel.AssertError,
               a.StartIndex);
             // The Statement edge is written whenever a child node exists. A Flow edge to the same
             // child follows only when detailingOptions.Flow is set.
@@ -185,7 +185,7 @@ namespace Vallavan.Graph
             {
               // The node id from WriteIdentifierNode is passed to IndexIdentifierUse together with identifierIndex before the
               // node is returned.
-              int a = Typex_CodeGraphWriter.WriteIdentifierNode(graphWriter, id);
+              int a = CodeGraphWriterExtensions.WriteIdentifierNode(graphWriter, id);
               WorkspaceCodeGraphTranslations.IndexIdentifierUse(identifierIndex, id, a);
               SyntaxNode b = new SyntaxNode(a, SyntaxKind.Expression);
               return ImmutableList<SyntaxNode>.Empty.Add(b);
@@ -239,7 +239,7 @@ namespace Vallavan.Graph
             ImmutableArray<Vallavan.Syntax.Position> p)
           {
             Vallavan.Syntax.Position a = p[0];
-            int b = Typex_CodeGraphWriter.WriteNamedNode(graphWriter, n, a.StartIndex);
+            int b = CodeGraphWriterExtensions.WriteNamedNode(graphWriter, n, a.StartIndex);
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Expression);
             return ImmutableList<SyntaxNode>.Empty.Add(c);
           }
@@ -293,7 +293,7 @@ namespace Vallavan.Graph
           {
             // Unlike an identifier reference, an invocation node is written regardless of Detail. The
             // position array is never read.
-            int a = Typex_CodeGraphWriter.WriteInvocationNode(graphWriter, id);
+            int a = CodeGraphWriterExtensions.WriteInvocationNode(graphWriter, id);
             WorkspaceCodeGraphTranslations.IndexIdentifierUse(identifierIndex, id, a);
             // The whole argument result list, not a single node, is passed to WriteChildEdges under the
             // ActualParameter label, with the invocation node as source.
@@ -324,7 +324,7 @@ namespace Vallavan.Graph
             ImmutableArray<Vallavan.Syntax.Position> p)
           {
             Vallavan.Syntax.Position a = p[0];
-            int b = Typex_CodeGraphWriter.WriteStringLiteral(graphWriter, d, a.StartIndex);
+            int b = CodeGraphWriterExtensions.WriteStringLiteral(graphWriter, d, a.StartIndex);
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Expression);
             return ImmutableList<SyntaxNode>.Empty.Add(c);
           }
@@ -349,7 +349,7 @@ namespace Vallavan.Graph
             ImmutableArray<Vallavan.Syntax.Position> p)
           {
             Vallavan.Syntax.Position a = p[0];
-            int b = Typex_CodeGraphWriter.WriteStringConstant(graphWriter, d, a.StartIndex);
+            int b = CodeGraphWriterExtensions.WriteStringConstant(graphWriter, d, a.StartIndex);
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Expression);
             return ImmutableList<SyntaxNode>.Empty.Add(c);
           }
@@ -374,7 +374,7 @@ namespace Vallavan.Graph
             Vallavan.Syntax.Position a = p[0];
             // The value is fixed to false rather than read from the input, so this class must only
             // be bound to the false case.
-            int b = Typex_CodeGraphWriter.WriteBoolean(graphWriter, false, a.StartIndex);
+            int b = CodeGraphWriterExtensions.WriteBoolean(graphWriter, false, a.StartIndex);
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Expression);
             return ImmutableList<SyntaxNode>.Empty.Add(c);
           }
@@ -397,7 +397,7 @@ namespace Vallavan.Graph
             int n, ImmutableArray<Vallavan.Syntax.Position> p)
           {
             Vallavan.Syntax.Position a = p[0];
-            int b = Typex_CodeGraphWriter.WriteInteger(graphWriter, n, a.StartIndex);
+            int b = CodeGraphWriterExtensions.WriteInteger(graphWriter, n, a.StartIndex);
             SyntaxNode c = new SyntaxNode(b, SyntaxKind.Expression);
             return ImmutableList<SyntaxNode>.Empty.Add(c);
           }
@@ -431,10 +431,10 @@ namespace Vallavan.Graph
             // node is expected. That node is the target of the Expression edge and, with Flow set,
             // of the Flow edge too.
             SyntaxNode b = ResultCollection.exactlyOne(eacc.Result);
-            // The node label is derived from the operator through Typex_AlSyntax.UnaryOperatorLabel. No label is
+            // The node label is derived from the operator through AlSyntaxExtensions.UnaryOperatorLabel. No label is
             // chosen here.
-            NodeLabel c = Typex_AlSyntax.UnaryOperatorLabel(op);
-            int d = Typex_CodeGraphWriter.CreateNode(graphWriter, c, a.StartIndex);
+            NodeLabel c = AlSyntaxExtensions.UnaryOperatorLabel(op);
+            int d = CodeGraphWriterExtensions.CreateNode(graphWriter, c, a.StartIndex);
             int e = b.Id;
             graphWriter.StartWriteEdge(d, EdgeLabel.Expression, e);
             graphWriter.StopWriteEdge();
@@ -479,8 +479,8 @@ namespace Vallavan.Graph
             // Both operands are narrowed to single nodes before the operator node is written.
             SyntaxNode b = ResultCollection.exactlyOne(e1acc.Result);
             SyntaxNode c = ResultCollection.exactlyOne(e2acc.Result);
-            NodeLabel d = Typex_AlSyntax.BinaryOperatorLabel(op);
-            int e = Typex_CodeGraphWriter.CreateNode(graphWriter, d, a.StartIndex);
+            NodeLabel d = AlSyntaxExtensions.BinaryOperatorLabel(op);
+            int e = CodeGraphWriterExtensions.CreateNode(graphWriter, d, a.StartIndex);
             int f = b.Id;
             // Left is written before Right, so the writer receives operand edges in source order.
             // Each is followed by its optional Flow edge, giving 2 edges per operation, or 4 with
@@ -538,7 +538,7 @@ namespace Vallavan.Graph
               ResultCollection.exactlyOne(conditionAcc.Result);
             SyntaxNode c = ResultCollection.exactlyOne(ifTrueAcc.Result);
             SyntaxNode d = ResultCollection.exactlyOne(ifFalseAcc.Result);
-            int e = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.Conditional,
+            int e = CodeGraphWriterExtensions.CreateNode(graphWriter, NodeLabel.Conditional,
               a.StartIndex);
             int f = b.Id;
             // Edges go out in Condition, Then, Else order, each optionally followed by a Flow edge
@@ -603,7 +603,7 @@ namespace Vallavan.Graph
             // WriteChildEdges further down.
             SyntaxNode b =
               ResultCollection.exactlyOne(e1acc.Result);
-            int c = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.ArrayLookup,
+            int c = CodeGraphWriterExtensions.CreateNode(graphWriter, NodeLabel.ArrayLookup,
               a.StartIndex);
             int d = b.Id;
             graphWriter.StartWriteEdge(c, EdgeLabel.Array, d);

@@ -81,7 +81,7 @@ public static partial class WorkspaceCodeGraphTranslations
     /// <summary>The graph node of the object being translated: its symbol's node, or a new one.</summary>
     internal static int ObjectNode(ICodeGraphWriter w, BuildContext context, AlObject alObject, int currentObject) =>
         context.SymbolNodes.TryGetValue(currentObject, out var node) ? node
-            : Typex_CodeGraphWriter.Node(w, NodeLabel.Object, alObject.Name, alObject.Id?.Value.ToString(), Extensions.AlObjectType(alObject).ToString());
+            : CodeGraphWriterExtensions.Node(w, NodeLabel.Object, alObject.Name, alObject.Id?.Value.ToString(), Extensions.AlObjectType(alObject).ToString());
 
     private static void ForEach(IReadOnlyDictionary<int, ImmutableArray<int>> symbols, int currentObject, FSharpFunc<int, Unit> k)
     {
@@ -126,7 +126,7 @@ public static partial class WorkspaceCodeGraphTranslations
         foreach (var v in values)
         {
             if (v == null) continue;
-            var value = Typex_CodeGraphWriter.Named(w, NodeLabel.OptionValue, v.Value);
+            var value = CodeGraphWriterExtensions.Named(w, NodeLabel.OptionValue, v.Value);
             w.StartWriteEdge(node, EdgeLabel.Value, value);
             w.StopWriteEdge();
         }
@@ -142,10 +142,10 @@ public static partial class WorkspaceCodeGraphTranslations
             TypeDefinition.Object o => (o.Item1.Type.ToString(), o.Item1),
             _ => (type.GetType().Name, (ObjectReference)null),
         };
-        var node = Typex_CodeGraphWriter.Node(w, NodeLabel.Type, name,
-            reference == null ? null : Typex_Reference.TryName(reference.Reference) is { IsSome: true } n ? n.Value : null);
+        var node = CodeGraphWriterExtensions.Node(w, NodeLabel.Type, name,
+            reference == null ? null : ReferenceExtensions.TryName(reference.Reference) is { IsSome: true } n ? n.Value : null);
         if (reference != null)
-            ResolveObjectReference(currentObject, context, reference, FuncConvert.FromAction<int>(s => Typex_CodeGraphWriter.WriteSymbolEdge(w, node, EdgeLabel.Reference, s, context.SymbolNodes)));
+            ResolveObjectReference(currentObject, context, reference, FuncConvert.FromAction<int>(s => CodeGraphWriterExtensions.WriteSymbolEdge(w, node, EdgeLabel.Reference, s, context.SymbolNodes)));
         return N.Empty.Add(new SyntaxNode(node, SyntaxKind.Type));
     }
 }

@@ -37,7 +37,7 @@ namespace Vallavan.Graph
                 {
                     // The calc formula node is written first, so its id exists as the source of
                     // the table, field and filter edges that follow.
-                    int calcFormulaId = Typex_CodeGraphWriter.WriteCalcFormula(graphWriter, cm, neg);
+                    int calcFormulaId = CodeGraphWriterExtensions.WriteCalcFormula(graphWriter, cm, neg);
                     Vallavan.Syntax.QualifiedName tableName = cm.Table(destinationacc.Source);
                     // The table reference is resolved relative to currentObject. The edge writer
                     // receives the resolved symbol id and links it from the calc formula node.
@@ -126,7 +126,7 @@ namespace Vallavan.Graph
             {
                 if (detailingOptions.Detail)
                 {
-                    int orderById = Typex_CodeGraphWriter.WriteSortOrder(graphWriter, sd);
+                    int orderById = CodeGraphWriterExtensions.WriteSortOrder(graphWriter, sd);
                     WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, orderById, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
                     // The sort fields go into the flow index under the enclosing property, in
                     // addition to the Field edges written above.
@@ -166,7 +166,7 @@ namespace Vallavan.Graph
                 {
                     // The sort direction is optional here and is passed on as is, so a view
                     // without one still gets a node.
-                    int viewId = Typex_CodeGraphWriter.WriteSortOrder(graphWriter, sd);
+                    int viewId = CodeGraphWriterExtensions.WriteSortOrder(graphWriter, sd);
                     WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, viewId, fieldsacc.Result, SyntaxKind.Expression, EdgeLabel.Field, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
                     WorkspaceCodeGraphTranslations.AddFlowExpressions(flowExpressionIndex, SyntaxTranslation.findProperty(ctx), fieldsacc.Result);
                     // Fields are linked first and conditions second, each with its own label, so
@@ -287,7 +287,7 @@ namespace Vallavan.Graph
             {
                 // The control node is written before indexing and property edges, since both need
                 // its id.
-                int controlId = Typex_CodeGraphWriter.WriteLabelControl(graphWriter, id);
+                int controlId = CodeGraphWriterExtensions.WriteLabelControl(graphWriter, id);
                 // Registers the identifier as a declaration that points at this control node.
                 // Later references can then resolve to it.
                 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
@@ -328,7 +328,7 @@ namespace Vallavan.Graph
 
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Syntax.Identifier id, Folded<Vallavan.Syntax.Expression, ImmutableList<SyntaxNode>> eacc, Folded<Vallavan.Syntax.Property, ImmutableList<SyntaxNode>> pacc, Vallavan.Syntax.Position position)
             {
-                int controlId = Typex_CodeGraphWriter.WriteFieldControl(graphWriter, id);
+                int controlId = CodeGraphWriterExtensions.WriteFieldControl(graphWriter, id);
                 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 // Only the expression edge depends on Detail. The control node, its declaration and
                 // its property edges are written either way, so page controls are always in the
@@ -372,7 +372,7 @@ namespace Vallavan.Graph
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Syntax.Identifier id, Vallavan.Syntax.Identifier typ, Folded<Vallavan.Syntax.Property, ImmutableList<SyntaxNode>> pacc)
             {
                 // The type identifier is passed to the writer together with the name.
-                int controlId = Typex_CodeGraphWriter.WriteSystemPartControl(graphWriter, id, typ);
+                int controlId = CodeGraphWriterExtensions.WriteSystemPartControl(graphWriter, id, typ);
                 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, controlId, pacc.Result);
                 SyntaxNode controlNode = new SyntaxNode(controlId, SyntaxKind.PageControl);
@@ -402,7 +402,7 @@ namespace Vallavan.Graph
             {
                 // Same steps as TypedPageControlBuilder but written through WriteChartPartControl, so the two
                 // control kinds get separate node writes.
-                int controlId = Typex_CodeGraphWriter.WriteChartPartControl(graphWriter, id, typ);
+                int controlId = CodeGraphWriterExtensions.WriteChartPartControl(graphWriter, id, typ);
                 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, controlId, pacc.Result);
                 SyntaxNode controlNode = new SyntaxNode(controlId, SyntaxKind.PageControl);
@@ -432,7 +432,7 @@ namespace Vallavan.Graph
             {
                 // Writes an Object edge from the control to the resolved symbol, with context.SymbolNodes
                 // passed along.
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, controlId, EdgeLabel.Object, posym, context.SymbolNodes);
+                CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, controlId, EdgeLabel.Object, posym, context.SymbolNodes);
                 // Unit is represented by null in .NET, so null is the return value of this F#
                 // function.
                 return null;
@@ -467,7 +467,7 @@ namespace Vallavan.Graph
             {
                 // The node is written before the object reference is resolved, because the Object
                 // edge needs controlId as its source.
-                int controlId = Typex_CodeGraphWriter.WritePartControl(graphWriter, id);
+                int controlId = CodeGraphWriterExtensions.WritePartControl(graphWriter, id);
                 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, controlId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 // The reference is resolved relative to currentObject. Each resolved symbol is
                 // linked from the control by ObjectEdgeWriter.
@@ -500,7 +500,7 @@ namespace Vallavan.Graph
             {
                 // Same edge as ObjectEdgeWriter writes, with Object label from the control to the
                 // symbol.
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, controlId, EdgeLabel.Object, cosym, context.SymbolNodes);
+                CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, controlId, EdgeLabel.Object, cosym, context.SymbolNodes);
                 // Unit is represented by null in .NET.
                 return null;
             }

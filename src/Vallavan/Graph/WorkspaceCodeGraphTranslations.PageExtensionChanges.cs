@@ -164,7 +164,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             // The change node is written before any edge so its id can serve as the source of the
             // anchor and control edges.
-            int pcDbx = Typex_CodeGraphWriter.WriteControlChange(graphWriter, positioning, aidacc.Source);
+            int pcDbx = CodeGraphWriterExtensions.WriteControlChange(graphWriter, positioning, aidacc.Source);
 
             // Anchor edges are written only when Detail is set. The anchor fold must then
             // hold exactly one node.
@@ -210,7 +210,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Folded<Identifier, ImmutableList<SyntaxNode>> aidacc, Folded<Property, ImmutableList<SyntaxNode>> pacc)
         {
-            int pcDbx = Typex_CodeGraphWriter.WriteControlPropertyChange(graphWriter, aidacc.Source);
+            int pcDbx = CodeGraphWriterExtensions.WriteControlPropertyChange(graphWriter, aidacc.Source);
 
             if (detailingOptions.Detail)
             {
@@ -247,7 +247,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Positioning psng, Folded<Identifier, ImmutableList<SyntaxNode>> aidacc, Folded<FSharpList<Identifier>, ImmutableList<SyntaxNode>> cidsacc)
         {
-            int pcDbx = Typex_CodeGraphWriter.WriteControlExpressionChange(graphWriter, psng, aidacc.Source);
+            int pcDbx = CodeGraphWriterExtensions.WriteControlExpressionChange(graphWriter, psng, aidacc.Source);
 
             if (detailingOptions.Detail)
             {
@@ -381,7 +381,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Positioning psng, Folded<Identifier, ImmutableList<SyntaxNode>> aidacc, Folded<PageAction, ImmutableList<SyntaxNode>> paacc)
         {
-            int paDbx = Typex_CodeGraphWriter.WriteActionChange(graphWriter, psng, aidacc.Source);
+            int paDbx = CodeGraphWriterExtensions.WriteActionChange(graphWriter, psng, aidacc.Source);
 
             // As with controls, the anchor edge depends on Detail, and the anchor fold
             // must then hold exactly one node.
@@ -424,7 +424,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Folded<Identifier, ImmutableList<SyntaxNode>> aidacc, Folded<Property, ImmutableList<SyntaxNode>> pacc)
         {
-            int paDbx = Typex_CodeGraphWriter.WriteActionPropertyChange(graphWriter, aidacc.Source);
+            int paDbx = CodeGraphWriterExtensions.WriteActionPropertyChange(graphWriter, aidacc.Source);
 
             if (detailingOptions.Detail)
             {
@@ -458,7 +458,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Positioning psng, Folded<Identifier, ImmutableList<SyntaxNode>> aidacc, Folded<FSharpList<Identifier>, ImmutableList<SyntaxNode>> idsacc)
         {
-            int paDbx = Typex_CodeGraphWriter.WriteActionExpressionChange(graphWriter, psng, aidacc.Source);
+            int paDbx = CodeGraphWriterExtensions.WriteActionExpressionChange(graphWriter, psng, aidacc.Source);
 
             if (detailingOptions.Detail)
             {

@@ -61,7 +61,7 @@ namespace Vallavan.Graph {
             /// the writer matters.
             /// </summary>
             public override Microsoft.FSharp.Core.Unit Invoke(int baseSymbol) {
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, pageExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
+                CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, pageExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
                 return null;
             }
         }
@@ -287,7 +287,7 @@ namespace Vallavan.Graph {
             /// </summary>
             public override Microsoft.FSharp.Core.Unit Invoke(int baseSymbol) {
                 // The target symbol is mapped to its graph id through the build context.
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, pageCustomizationId, EdgeLabel.Customizes, baseSymbol, context.SymbolNodes);
+                CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, pageCustomizationId, EdgeLabel.Customizes, baseSymbol, context.SymbolNodes);
                 return null;
             }
         }

@@ -43,7 +43,7 @@ namespace Vallavan.Graph
                 // returned, so the label leaves no trace in the graph.
                 if (state.detailingOptions.Detail)
                 {
-                    var nodeId = Typex_CodeGraphWriter.NewPropertyAssignmentNode(state.graphWriter, id, value, attributes);
+                    var nodeId = CodeGraphWriterExtensions.NewPropertyAssignmentNode(state.graphWriter, id, value, attributes);
 
                     var node = new SyntaxNode(nodeId, SyntaxKind.Property);
 
@@ -73,7 +73,7 @@ namespace Vallavan.Graph
             {
                 if (detailingOptions.Detail)
                 {
-                    var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
+                    var propId = CodeGraphWriterExtensions.WritePropertyNode(graphWriter, id);
 
                     // Uses the folded source list, not the folded result, so the values are
                     // written from the parsed identifiers themselves.
@@ -108,11 +108,11 @@ namespace Vallavan.Graph
             {
                 if (detailingOptions.Detail)
                 {
-                    var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
+                    var propId = CodeGraphWriterExtensions.WritePropertyNode(graphWriter, id);
 
                     foreach (var item in iess)
                     {
-                        var language = Typex_CodeGraphWriter.NewIdentifierEqualsStringNode(graphWriter, item);
+                        var language = CodeGraphWriterExtensions.NewIdentifierEqualsStringNode(graphWriter, item);
 
                         // Each edge is started and stopped before the next node is written, since
                         // the writer handles one open node or edge at a time.
@@ -149,7 +149,7 @@ namespace Vallavan.Graph
             }
             public override Unit Invoke(int left)
             {
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, interfaceImplId, EdgeLabel.Interface, left, context.SymbolNodes);
+                CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, interfaceImplId, EdgeLabel.Interface, left, context.SymbolNodes);
 
                 return null;
             }
@@ -172,7 +172,7 @@ namespace Vallavan.Graph
             }
             public override Unit Invoke(int right)
             {
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, interfaceImplId, EdgeLabel.Implementation, right, context.SymbolNodes);
+                CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, interfaceImplId, EdgeLabel.Implementation, right, context.SymbolNodes);
 
                 return null;
             }
@@ -195,7 +195,7 @@ namespace Vallavan.Graph
             {
                 if (detailingOptions.Detail)
                 {
-                    var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
+                    var propId = CodeGraphWriterExtensions.WritePropertyNode(graphWriter, id);
 
                     foreach (var item in impls)
                     {
@@ -246,7 +246,7 @@ namespace Vallavan.Graph
             {
                 if (detailingOptions.Detail)
                 {
-                    var propId = Typex_CodeGraphWriter.NewInt32PropertyAssignmentNode(graphWriter, id, value);
+                    var propId = CodeGraphWriterExtensions.NewInt32PropertyAssignmentNode(graphWriter, id, value);
 
                     var node = new SyntaxNode(propId, SyntaxKind.Property);
 
@@ -276,7 +276,7 @@ namespace Vallavan.Graph
             {
                 if (detailingOptions.Detail)
                 {
-                    var propId = Typex_CodeGraphWriter.NewBooleanPropertyAssignmentNode(graphWriter, id, value);
+                    var propId = CodeGraphWriterExtensions.NewBooleanPropertyAssignmentNode(graphWriter, id, value);
 
                     var node = new SyntaxNode(propId, SyntaxKind.Property);
 
@@ -306,7 +306,7 @@ namespace Vallavan.Graph
             }
             public override Unit Invoke(int osym)
             {
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, propId, EdgeLabel.Object, osym, context.SymbolNodes);
+                CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, propId, EdgeLabel.Object, osym, context.SymbolNodes);
 
                 return null;
             }
@@ -336,7 +336,7 @@ namespace Vallavan.Graph
             /// </summary>
             public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> _arg139, Property _arg138, Identifier id, ObjectReference oref, ImmutableArray<Position> _arg137)
             {
-                var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
+                var propId = CodeGraphWriterExtensions.WritePropertyNode(graphWriter, id);
 
                 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, propId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
 
@@ -371,7 +371,7 @@ namespace Vallavan.Graph
             }
             public override Unit Invoke(int osym)
             {
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, propId, EdgeLabel.Object, osym, context.SymbolNodes);
+                CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, propId, EdgeLabel.Object, osym, context.SymbolNodes);
 
                 return null;
             }
@@ -398,7 +398,7 @@ namespace Vallavan.Graph
             {
                 if (detailingOptions.Detail)
                 {
-                    var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
+                    var propId = CodeGraphWriterExtensions.WritePropertyNode(graphWriter, id);
 
                     // Each reference resolves independently; those that fail to resolve are simply
                     // missing, and duplicates in the list may produce repeated edges.
@@ -435,7 +435,7 @@ namespace Vallavan.Graph
             {
                 if (detailingOptions.Detail)
                 {
-                    var propId = Typex_CodeGraphWriter.WritePropertyNode(graphWriter, id);
+                    var propId = CodeGraphWriterExtensions.WritePropertyNode(graphWriter, id);
 
                     // Every folded permission result must be a permission property node; any other
                     // kind throws, so the permission fold and this mapping have to stay in step
@@ -534,7 +534,7 @@ namespace Vallavan.Graph
                 // this builder, not through the copies held in this object's own fields; both hold
                 // the same references passed at construction.
                 WorkspaceCodeGraphTranslations.PropertyExpressionBuilderFactory factory = BuilderFactory;
-                var propId = Typex_CodeGraphWriter.WritePropertyNode(factory.graphWriter, id);
+                var propId = CodeGraphWriterExtensions.WritePropertyNode(factory.graphWriter, id);
 
                 WorkspaceCodeGraphTranslations.IndexDeclaration(factory.declarationIndex, factory.identifierIndex, id, propId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
 

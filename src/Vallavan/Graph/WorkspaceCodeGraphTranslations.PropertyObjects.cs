@@ -131,7 +131,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override Unit Invoke(int baseSymbol)
         {
-            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, profileExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
+            CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, profileExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
             // Null is the Unit value expected by the F# function type.
             return null;
         }
@@ -231,7 +231,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
         public override Unit Invoke(int baseSymbol)
         {
-            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, permissionSetExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
+            CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, permissionSetExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
             return null;
         }
     }

@@ -71,7 +71,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             // Links the report extension node to the base object it extends, using the symbol
             // handed in by the caller.
-            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, reportExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
+            CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, reportExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
             // Null is the F# unit value, so returning it signals completion with no result.
             return null;
         }

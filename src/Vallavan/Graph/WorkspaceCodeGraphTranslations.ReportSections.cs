@@ -80,7 +80,7 @@ public static partial class WorkspaceCodeGraphTranslations
             // The declaration node is written first because its id is needed by every later step:
             // the index entries, the table link, the element edges and the property edges all hang
             // off declId.
-            int declId = Typex_CodeGraphWriter.WriteDataItem(owner.graphWriter, id);
+            int declId = CodeGraphWriterExtensions.WriteDataItem(owner.graphWriter, id);
 
             // Register with Declaration indexing
             IndexDeclaration(owner.declarationIndex, owner.identifierIndex, id, declId, IdentifierIndexing.Declaration);
@@ -203,7 +203,7 @@ public static partial class WorkspaceCodeGraphTranslations
             ExpressionFolder owner = Owner;
             // The column's declaration node comes first, since both the expression edge and the
             // property edges start from declId.
-            int declId = Typex_CodeGraphWriter.WriteColumn(owner.graphWriter, id);
+            int declId = CodeGraphWriterExtensions.WriteColumn(owner.graphWriter, id);
 
             // Register with Declaration indexing
             IndexDeclaration(owner.declarationIndex, owner.identifierIndex, id, declId, IdentifierIndexing.Declaration);
@@ -373,7 +373,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             // Each layout is a declaration of its own and is registered in the shared indexes like
             // data items and columns.
-            int declId = Typex_CodeGraphWriter.WriteReportLayout(graphWriter, id);
+            int declId = CodeGraphWriterExtensions.WriteReportLayout(graphWriter, id);
 
             // Register with Declaration indexing
             IndexDeclaration(declarationIndex, identifierIndex, id, declId, IdentifierIndexing.Declaration);
@@ -468,7 +468,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             // The label text is passed as ValueSome and always present; only the attributes are
             // optional, and they are forwarded unchanged.
-            int declId = Typex_CodeGraphWriter.WriteLabel(graphWriter, id, FSharpValueOption<string>.NewValueSome(str), attrs);
+            int declId = CodeGraphWriterExtensions.WriteLabel(graphWriter, id, FSharpValueOption<string>.NewValueSome(str), attrs);
 
             // Register with Declaration indexing
             IndexDeclaration(declarationIndex, identifierIndex, id, declId, IdentifierIndexing.Declaration);

@@ -106,7 +106,7 @@ public static partial class WorkspaceCodeGraphTranslations
             {
                 var table = relation.Target.Identifiers.Reverse().Select(id => context.SymbolsByName.TryGetValue(ObjectType.Table, out var tables) && tables.TryGetValue(id.Name, out var s) ? s : (int?)null)
                     .FirstOrDefault(s => s != null);
-                if (table is int symbol) Typex_CodeGraphWriter.WriteSymbolEdge(w, field, EdgeLabel.Table, symbol, context.SymbolNodes);
+                if (table is int symbol) CodeGraphWriterExtensions.WriteSymbolEdge(w, field, EdgeLabel.Table, symbol, context.SymbolNodes);
             }
         }
         foreach (var (body, scope) in CodeScopes(alObject))

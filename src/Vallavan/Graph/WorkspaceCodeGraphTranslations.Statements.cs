@@ -214,7 +214,7 @@ public static partial class WorkspaceCodeGraphTranslations
             // The first position is the block's own span; its start index becomes the node's
             // source offset.
             Position position = p[0];
-            int num = Typex_CodeGraphWriter.CreateNode(graphWriter,
+            int num = CodeGraphWriterExtensions.CreateNode(graphWriter,
                 NodeLabel.Block,
                 position.StartIndex);
             WriteBlockBody(graphWriter, detailingOptions, sacc, num);
@@ -256,8 +256,8 @@ public static partial class WorkspaceCodeGraphTranslations
                 ResultCollection.exactlyOne<SyntaxNode>(e2acc.Result);
             // The node label comes from the assignment operator, so plain and compound assignments
             // get distinct labels.
-            int num = Typex_CodeGraphWriter.CreateNode(graphWriter,
-                Typex_AlSyntax.AssignOperator(op),
+            int num = CodeGraphWriterExtensions.CreateNode(graphWriter,
+                AlSyntaxExtensions.AssignOperator(op),
                 position.StartIndex);
             int id = syntaxNode.Id;
             graphWriter.StartWriteEdge(
@@ -352,7 +352,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 ResultCollection.tryOneOrNone<SyntaxNode>(s1acc.Result);
             FSharpValueOption<SyntaxNode> result1 =
                 ResultCollection.tryOneOrNone<SyntaxNode>(s2acc.Result);
-            int num = Typex_CodeGraphWriter.CreateNode(graphWriter,
+            int num = CodeGraphWriterExtensions.CreateNode(graphWriter,
                 NodeLabel.If,
                 position.StartIndex);
             int id = syntaxNode.Id;
@@ -443,7 +443,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 ResultCollection.exactlyOne<SyntaxNode>(eacc.Result);
             FSharpValueOption<SyntaxNode> result =
                 ResultCollection.tryOneOrNone<SyntaxNode>(sacc.Result);
-            int num = Typex_CodeGraphWriter.CreateNode(graphWriter,
+            int num = CodeGraphWriterExtensions.CreateNode(graphWriter,
                 NodeLabel.If,
                 position.StartIndex);
             int id = syntaxNode.Id;
@@ -516,7 +516,7 @@ public static partial class WorkspaceCodeGraphTranslations
                 ResultCollection.tryOneOrNone<SyntaxNode>(eacc.Result);
             FSharpValueOption<SyntaxNode> result1 =
                 ResultCollection.tryOneOrNone<SyntaxNode>(ceacc.Result);
-            int num = Typex_CodeGraphWriter.CreateNode(graphWriter,
+            int num = CodeGraphWriterExtensions.CreateNode(graphWriter,
                 NodeLabel.Case,
                 position.StartIndex);
             if (result.Tag == 1) {

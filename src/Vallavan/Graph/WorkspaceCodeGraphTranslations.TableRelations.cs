@@ -26,7 +26,7 @@ namespace Vallavan.Graph
         {
           // The declaration node is written before the index entry so that IndexDeclaration can record the id
           // it was given; every edge below hangs off this same id.
-          var id = Typex_CodeGraphWriter.WriteTrigger(this.graphWriter, identifier);
+          var id = CodeGraphWriterExtensions.WriteTrigger(this.graphWriter, identifier);
           WorkspaceCodeGraphTranslations.IndexDeclaration(this.declarationIndex, this.identifierIndex, identifier, id, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
           var n = new SyntaxNode(id, SyntaxKind.Trigger);
           // When Detail is false nothing past this point is written, so annotations, parameters,
@@ -54,7 +54,7 @@ namespace Vallavan.Graph
                     throw new Exception("Expected a return type when node is of kind type");
                   else
                   {
-                    Typex_CodeGraphWriter.WriteTypeEdge(factory.graphWriter, id, EdgeLabel.Type, retOpt.Source.Value.Type, node.Id);
+                    CodeGraphWriterExtensions.WriteTypeEdge(factory.graphWriter, id, EdgeLabel.Type, retOpt.Source.Value.Type, node.Id);
                     break;
                   }
                 }
@@ -289,7 +289,7 @@ namespace Vallavan.Graph
       {
         if (this.detailingOptions.Detail)
         {
-          var id = Typex_CodeGraphWriter.WriteConditionFilter(this.graphWriter, feacc.Source);
+          var id = CodeGraphWriterExtensions.WriteConditionFilter(this.graphWriter, feacc.Source);
           {
             var single = ResultCollection.tryOneOrNone(feacc.Result);
             if (single.IsSome)
@@ -407,7 +407,7 @@ namespace Vallavan.Graph
       {
         if (this.detailingOptions.Detail)
         {
-          var id = Typex_CodeGraphWriter.WriteConditionField(this.graphWriter, extraOpt);
+          var id = CodeGraphWriterExtensions.WriteConditionField(this.graphWriter, extraOpt);
           {
             var f = ResultCollection.exactlyOne(fieldacc.Result);
             var fieldId = f.Id;
@@ -445,7 +445,7 @@ namespace Vallavan.Graph
           // The node id is derived from the data item identifier source, while the field must fold
           // to exactly one node; the field is also recorded for flow analysis under the enclosing
           // property.
-          var id = Typex_CodeGraphWriter.WriteConditionDataItemField(this.graphWriter, diacc.Source);
+          var id = CodeGraphWriterExtensions.WriteConditionDataItemField(this.graphWriter, diacc.Source);
           {
             var f = ResultCollection.exactlyOne(fieldacc.Result);
             var fieldId = f.Id;
@@ -482,7 +482,7 @@ namespace Vallavan.Graph
       }
       public override Microsoft.FSharp.Core.Unit Invoke(int tableSymbol)
       {
-        Typex_CodeGraphWriter.WriteSymbolEdge(this.graphWriter, this.calcFormulaId, EdgeLabel.Table, tableSymbol, this.context.SymbolNodes);
+        CodeGraphWriterExtensions.WriteSymbolEdge(this.graphWriter, this.calcFormulaId, EdgeLabel.Table, tableSymbol, this.context.SymbolNodes);
         return null;
       }
     }

@@ -278,7 +278,7 @@ public static partial class WorkspaceCodeGraphTranslations
         /// </summary>
         public override Unit Invoke(int baseSymbol)
         {
-            Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, tableExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
+            CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, tableExtensionId, EdgeLabel.Extends, baseSymbol, context.SymbolNodes);
             // F# represents unit as null, so returning null satisfies the Unit result type.
             return null!;
         }

@@ -28,7 +28,7 @@ internal sealed class FieldAccessTranslation : OptimizedClosures.FSharpFunc<FSha
   }
 
   public sealed override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Folder.Folded<S.Identifier, ImmutableList<SyntaxNode>> fieldacc, Vallavan.Folder.Folded<S.Property, ImmutableList<SyntaxNode>> pacc, ImmutableArray<Position> positions) {
-    var subject = Typex_CodeGraphWriter.WriteFieldModification(graphWriter, (fieldacc).Source);
+    var subject = CodeGraphWriterExtensions.WriteFieldModification(graphWriter, (fieldacc).Source);
     var subject_1 = detailingOptions.Detail;
     SyntaxNode subject_2;
     int fieldEdgeTarget;
@@ -154,7 +154,7 @@ internal sealed class FieldGroupDeclaration : Microsoft.FSharp.Core.FSharpFunc<I
   public sealed override ImmutableList<SyntaxNode> Invoke(ImmutableArray<Position> positions) {
     var subject = detailingOptions.Detail;
     if (subject == true){
-      var declarableEdgeTarget = Typex_CodeGraphWriter.WriteFieldGroup(graphWriter, id, no);
+      var declarableEdgeTarget = CodeGraphWriterExtensions.WriteFieldGroup(graphWriter, id, no);
       // The declaration must be recorded right after the node is created, before the children are
       // linked, so that identifierIndex maps id to the node id returned by WriteFieldGroup.
       WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, declarableEdgeTarget, IdentifierIndexing.Declaration);
@@ -329,7 +329,7 @@ internal sealed class TableEdgeWriter3 : Microsoft.FSharp.Core.FSharpFunc<int, M
   /// Returning null as Unit is how an F# unit result is expressed from C#.
   /// </summary>
   public sealed override Microsoft.FSharp.Core.Unit Invoke(int tsym) {
-    Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, dataItemId, EdgeLabel.Table, tsym, context.SymbolNodes);
+    CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, dataItemId, EdgeLabel.Table, tsym, context.SymbolNodes);
     return null;
   }
 }
@@ -354,7 +354,7 @@ internal sealed class QueryElementDeclaration : OptimizedClosures.FSharpFunc<FSh
   }
 
   public sealed override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Vallavan.Syntax.Identifier id, Vallavan.Syntax.ObjectReference tref, Vallavan.Folder.Folded<S.QueryElement, ImmutableList<SyntaxNode>> qeacc, Vallavan.Folder.Folded<S.Property, ImmutableList<SyntaxNode>> pacc) {
-    var dataItemId = Typex_CodeGraphWriter.WriteQueryDataItem(graphWriter, id);
+    var dataItemId = CodeGraphWriterExtensions.WriteQueryDataItem(graphWriter, id);
     // The declaration is recorded before the table link and the nested elements are written, so
     // that identifierIndex already maps id to this node when later identifier lookups run.
     WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, dataItemId, IdentifierIndexing.Declaration);

@@ -73,8 +73,8 @@ namespace Vallavan.Graph {
           // The edge target comes from the folded sub-result, and the source positions of that
           // sub-fold are passed along with it, so the key edge points at the key's own syntax
           // rather than the dictionary's.
-          if (key.IsSome) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, nodeId, EdgeLabel.LabelKey, keyacc.Source, key.Value.Id);
-          if (val.IsSome) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, nodeId, EdgeLabel.LabelValue, valueacc.Source, val.Value.Id);
+          if (key.IsSome) CodeGraphWriterExtensions.WriteTypeEdge(graphWriter, nodeId, EdgeLabel.LabelKey, keyacc.Source, key.Value.Id);
+          if (val.IsSome) CodeGraphWriterExtensions.WriteTypeEdge(graphWriter, nodeId, EdgeLabel.LabelValue, valueacc.Source, val.Value.Id);
           // The fold returns only the new dictionary node, not the key or value nodes. Those are
           // reachable through the edges just written.
           var output = new SyntaxNode(nodeId, SyntaxKind.Type);
@@ -102,7 +102,7 @@ namespace Vallavan.Graph {
           var e = ResultCollection.tryOneOrNone(eacc.Result);
           graphWriter.StartWriteNode(NodeLabel.List);
           var nodeId = graphWriter.StopWriteNode();
-          if (e.IsSome) Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, nodeId, EdgeLabel.LabelElement, eacc.Source, e.Value.Id);
+          if (e.IsSome) CodeGraphWriterExtensions.WriteTypeEdge(graphWriter, nodeId, EdgeLabel.LabelElement, eacc.Source, e.Value.Id);
           var output = new SyntaxNode(nodeId, SyntaxKind.Type);
           return ImmutableList<SyntaxNode>.Empty.Add(output);
         } else {
@@ -145,7 +145,7 @@ namespace Vallavan.Graph {
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folded<Expression, ImmutableList<SyntaxNode>> eacc, ImmutableArray<Position> positions) {
         // The annotation node is written whether or not detailing is on, so annotations always
         // appear in the result. Only their argument edges depend on the option.
-        var annotation = Typex_CodeGraphWriter.WriteAnnotation(graphWriter, id);
+        var annotation = CodeGraphWriterExtensions.WriteAnnotation(graphWriter, id);
         if (detailingOptions.Detail) {
           // Argument expressions are linked as actual parameters with flow skipped. This must
           // follow WriteAnnotation, because the edges need the annotation's id.
@@ -202,7 +202,7 @@ namespace Vallavan.Graph {
         this.permissionId = permissionId;
       }
       public override Microsoft.FSharp.Core.Unit Invoke(int osym) {
-        Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, permissionId, EdgeLabel.Object, osym, context.SymbolNodes);
+        CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, permissionId, EdgeLabel.Object, osym, context.SymbolNodes);
         // Returning null stands for F# unit. The caller uses this callback only for its side
         // effect of writing the edge.
         return null;
@@ -226,7 +226,7 @@ namespace Vallavan.Graph {
         if (detailingOptions.Detail) {
           // The permission node is written before the object lookup so that its id can be captured
           // by the linker callback.
-          var permissionId = Typex_CodeGraphWriter.WritePermission(graphWriter, pi);
+          var permissionId = CodeGraphWriterExtensions.WritePermission(graphWriter, pi);
           var optO = Vallavan.Syntax.Extensions.TryPermissionObject(pi);
           // A null option means the permission names no object. In that case the permission node
           // still exists but has no object edge.
@@ -284,7 +284,7 @@ namespace Vallavan.Graph {
         // Each property writer emits exactly one property node when detailing is on and nothing
         // otherwise. The writers differ only in which graph-writer call records the value.
         if (detailingOptions.Detail) {
-          var propertyNameId = Typex_CodeGraphWriter.WritePropertyValue(graphWriter, id, value);
+          var propertyNameId = CodeGraphWriterExtensions.WritePropertyValue(graphWriter, id, value);
           var output = new SyntaxNode(propertyNameId, SyntaxKind.Property);
           return ImmutableList<SyntaxNode>.Empty.Add(output);
         } else {
@@ -303,7 +303,7 @@ namespace Vallavan.Graph {
       }
       public override ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Property property, Identifier id, string value, ImmutableArray<Position> positions) {
         if (detailingOptions.Detail) {
-          var propertyPropertyId = Typex_CodeGraphWriter.WritePropertyValue(graphWriter, id, value);
+          var propertyPropertyId = CodeGraphWriterExtensions.WritePropertyValue(graphWriter, id, value);
           var output = new SyntaxNode(propertyPropertyId, SyntaxKind.Property);
           return ImmutableList<SyntaxNode>.Empty.Add(output);
         } else {
@@ -324,7 +324,7 @@ namespace Vallavan.Graph {
         if (detailingOptions.Detail) {
           // The whole string list goes to WritePropertyValues in one call, so a single node represents every
           // value. An empty list still produces a node.
-          var propertyPropertyId = Typex_CodeGraphWriter.WritePropertyValues(graphWriter, id, value);
+          var propertyPropertyId = CodeGraphWriterExtensions.WritePropertyValues(graphWriter, id, value);
           var output = new SyntaxNode(propertyPropertyId, SyntaxKind.Property);
           return ImmutableList<SyntaxNode>.Empty.Add(output);
         } else {

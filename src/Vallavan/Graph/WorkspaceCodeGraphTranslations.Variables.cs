@@ -39,7 +39,7 @@ namespace Vallavan.Graph
                 SyntaxNode source = ResultCollection.exactlyOne<SyntaxNode>(e1acc.Result);
                 // The In node is created first because both edges below, and the list elements,
                 // need its index as their source.
-                int item = Typex_CodeGraphWriter.CreateNode(graphWriter, NodeLabel.In, fromRange.StartIndex);
+                int item = CodeGraphWriterExtensions.CreateNode(graphWriter, NodeLabel.In, fromRange.StartIndex);
                 int endIndex = source.Id;
                 // The Element edge links the new node to the first operand's node.
                 graphWriter.StartWriteEdge(item, EdgeLabel.Element, endIndex);
@@ -80,7 +80,7 @@ namespace Vallavan.Graph
                 Position fromRange = p[0];
                 // The string goes to WriteLiteral unchanged, with no quote trimming, unlike the
                 // quoted-literal writer.
-                int item = Typex_CodeGraphWriter.WriteLiteral(graphWriter, s, fromRange.StartIndex);
+                int item = CodeGraphWriterExtensions.WriteLiteral(graphWriter, s, fromRange.StartIndex);
                 return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(item, SyntaxKind.Expression));
             }
         }
@@ -101,7 +101,7 @@ namespace Vallavan.Graph
                 Position fromRange = p[0];
                 // Trim removes every leading and trailing single quote, not just one pair. For
                 // example, "'abc'" becomes "abc", and "'''x'''" becomes "x".
-                int item = Typex_CodeGraphWriter.WriteQuotedLiteral(graphWriter, s.Trim('\''), fromRange.StartIndex);
+                int item = CodeGraphWriterExtensions.WriteQuotedLiteral(graphWriter, s.Trim('\''), fromRange.StartIndex);
                 return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(item, SyntaxKind.Expression));
             }
         }
@@ -122,7 +122,7 @@ namespace Vallavan.Graph
                 Position fromRange = p[0];
                 // The name text is passed through as written and tagged as an Expression node,
                 // like the literals.
-                int item = Typex_CodeGraphWriter.WriteName(graphWriter, s, fromRange.StartIndex);
+                int item = CodeGraphWriterExtensions.WriteName(graphWriter, s, fromRange.StartIndex);
                 return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(item, SyntaxKind.Expression));
             }
         }
@@ -143,7 +143,7 @@ namespace Vallavan.Graph
                 Position fromRange = p[0];
                 // The value passed is always true. No literal text reaches this writer, so the
                 // source form cannot change it.
-                int item = Typex_CodeGraphWriter.WriteBoolean(graphWriter, true, fromRange.StartIndex);
+                int item = CodeGraphWriterExtensions.WriteBoolean(graphWriter, true, fromRange.StartIndex);
                 return ImmutableList<SyntaxNode>.Empty.Add(new SyntaxNode(item, SyntaxKind.Expression));
             }
         }
@@ -290,7 +290,7 @@ namespace Vallavan.Graph
                     // The type part must yield zero or one node; the reference edge is added
                     // further down only when exactly one came back.
                     FSharpValueOption<SyntaxNode> fSharpValueOption = ResultCollection.tryOneOrNone<SyntaxNode>(folded2.Result);
-                    int item = Typex_CodeGraphWriter.WriteVariable(builder.graphWriter, identifier, scope);
+                    int item = CodeGraphWriterExtensions.WriteVariable(builder.graphWriter, identifier, scope);
                     // The new node is registered through IndexDeclaration as a Declaration before any edges are
                     // written, so the identifier indexes already hold it when annotation and type
                     // edges are added.
@@ -326,7 +326,7 @@ namespace Vallavan.Graph
                     {
                         // The Reference edge passes folded2.Source along with the node index, so
                         // WriteTypeEdge receives the originating syntax as well as the target.
-                        Typex_CodeGraphWriter.WriteTypeEdge(builder.graphWriter, item, EdgeLabel.Reference, folded2.Source, fSharpValueOption.Value.Id);
+                        CodeGraphWriterExtensions.WriteTypeEdge(builder.graphWriter, item, EdgeLabel.Reference, folded2.Source, fSharpValueOption.Value.Id);
                     }
                     // The result is tagged Variable, not Expression, so the enclosing merge can
                     // tell declarations apart from expressions.
@@ -445,7 +445,7 @@ namespace Vallavan.Graph
                     // The type must yield zero or one node. When it yields none, the parameter is
                     // still written, just without a Reference edge.
                     FSharpValueOption<SyntaxNode> fSharpValueOption = ResultCollection.tryOneOrNone<SyntaxNode>(tdacc.Result);
-                    int item = Typex_CodeGraphWriter.WriteParameter(graphWriter, id, pe);
+                    int item = CodeGraphWriterExtensions.WriteParameter(graphWriter, id, pe);
                     // The parameter node is registered as a Declaration through IndexDeclaration, so later uses
                     // of the same identifier can be linked to it.
                     IndexDeclaration(declarationIndex, identifierIndex, id, item, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
@@ -453,7 +453,7 @@ namespace Vallavan.Graph
                     // the only edge written here.
                     if (fSharpValueOption.Tag == 1)
                     {
-                        Typex_CodeGraphWriter.WriteTypeEdge(graphWriter, item, EdgeLabel.Reference, tdacc.Source, fSharpValueOption.Value.Id);
+                        CodeGraphWriterExtensions.WriteTypeEdge(graphWriter, item, EdgeLabel.Reference, tdacc.Source, fSharpValueOption.Value.Id);
                     }
                     // The node is tagged Parameter so that merges and consumers can keep it apart
                     // from Variable nodes.

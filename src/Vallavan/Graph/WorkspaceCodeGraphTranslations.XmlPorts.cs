@@ -12,7 +12,7 @@ namespace Vallavan.Graph
         {
             public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folder.Folded<FSharpOption<Identifier>, System.Collections.Immutable.ImmutableList<SyntaxNode>> fieldacc, Folder.Folded<Property, System.Collections.Immutable.ImmutableList<SyntaxNode>> pacc)
             {
-                var qeId = Typex_CodeGraphWriter.WriteQueryColumn(graphWriter, id);
+                var qeId = CodeGraphWriterExtensions.WriteQueryColumn(graphWriter, id);
                 // The declaration is indexed immediately after its node is created, so later
                 // identifier lookups can resolve to qeId.
                 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, qeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
@@ -73,7 +73,7 @@ namespace Vallavan.Graph
             /// </summary>
             public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folder.Folded<Identifier, System.Collections.Immutable.ImmutableList<SyntaxNode>> fieldacc, Folder.Folded<Property, System.Collections.Immutable.ImmutableList<SyntaxNode>> pacc)
             {
-                var qeId = Typex_CodeGraphWriter.WriteQueryFilter(graphWriter, id);
+                var qeId = CodeGraphWriterExtensions.WriteQueryFilter(graphWriter, id);
                 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, qeId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 if (detailingOptions.Detail)
                 {
@@ -218,7 +218,7 @@ namespace Vallavan.Graph
             {
                 // Writes one Table edge from the captured element to tsym, passing context.SymbolNodes
                 // through.
-                Typex_CodeGraphWriter.WriteSymbolEdge(graphWriter, tableElementId, EdgeLabel.Table, tsym, context.SymbolNodes);
+                CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, tableElementId, EdgeLabel.Table, tsym, context.SymbolNodes);
                 // Unit is represented as null in F# interop, so returning null is the expected
                 // result here.
                 return null;
@@ -253,7 +253,7 @@ namespace Vallavan.Graph
 
             public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, ObjectReference tref, Folder.Folded<XmlPortNode, System.Collections.Immutable.ImmutableList<SyntaxNode>> nacc, Folder.Folded<Property, System.Collections.Immutable.ImmutableList<SyntaxNode>> pacc)
             {
-                var pnId = Typex_CodeGraphWriter.WriteXmlPortTableElement(graphWriter, id);
+                var pnId = CodeGraphWriterExtensions.WriteXmlPortTableElement(graphWriter, id);
                 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, pnId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 // The reference is rebuilt with ObjectType.Instance, which keeps only
                 // tref.Reference and drops tref's own object type. A Table edge from this node is
@@ -285,7 +285,7 @@ namespace Vallavan.Graph
 
             public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folder.Folded<XmlPortNode, System.Collections.Immutable.ImmutableList<SyntaxNode>> nacc, Folder.Folded<Property, System.Collections.Immutable.ImmutableList<SyntaxNode>> pacc)
             {
-                var pnId = Typex_CodeGraphWriter.WriteXmlPortTextElement(graphWriter, id);
+                var pnId = CodeGraphWriterExtensions.WriteXmlPortTextElement(graphWriter, id);
                 // Child nodes are attached without flow tracking, and no declaration index entry
                 // is made for this node.
                 WorkspaceCodeGraphTranslations.WriteChildEdges(graphWriter, detailingOptions, pnId, nacc.Result, SyntaxKind.XmlPortNode, EdgeLabel.Node, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
@@ -381,7 +381,7 @@ namespace Vallavan.Graph
                 var pacc = this.pacc;
                 // Each call writes a new graph node. Invoking this closure twice for one position
                 // produces two separate nodes.
-                var pnId = Typex_CodeGraphWriter.WriteXmlPortFieldElement(owner.graphWriter, id);
+                var pnId = CodeGraphWriterExtensions.WriteXmlPortFieldElement(owner.graphWriter, id);
                 WorkspaceCodeGraphTranslations.IndexDeclaration(owner.declarationIndex, owner.identifierIndex, id, pnId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 WorkspaceCodeGraphTranslations.WriteChildEdges(owner.graphWriter, owner.detailingOptions, pnId, nacc.Result, SyntaxKind.XmlPortNode, EdgeLabel.Node, WorkspaceCodeGraphTranslations.FlowOptions.Skip);
                 SyntaxNode item;
@@ -416,7 +416,7 @@ namespace Vallavan.Graph
 
             public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folder.Folded<Property, System.Collections.Immutable.ImmutableList<SyntaxNode>> pacc)
             {
-                var pnId = Typex_CodeGraphWriter.WriteXmlPortTextNode(graphWriter, id);
+                var pnId = CodeGraphWriterExtensions.WriteXmlPortTextNode(graphWriter, id);
                 WorkspaceCodeGraphTranslations.WritePropertyEdges(graphWriter, pnId, pacc.Result);
                 var element = new SyntaxNode(pnId, SyntaxKind.XmlPortNode);
                 return System.Collections.Immutable.ImmutableList<SyntaxNode>.Empty.Add(element);
@@ -448,7 +448,7 @@ namespace Vallavan.Graph
 
             public override System.Collections.Immutable.ImmutableList<SyntaxNode> Invoke(FSharpList<SyntaxTranslation.Step> steps, Identifier id, Folder.Folded<Expression, System.Collections.Immutable.ImmutableList<SyntaxNode>> eacc, Folder.Folded<Property, System.Collections.Immutable.ImmutableList<SyntaxNode>> pacc, Position position)
             {
-                var pnId = Typex_CodeGraphWriter.WriteXmlPortFieldNode(graphWriter, id);
+                var pnId = CodeGraphWriterExtensions.WriteXmlPortFieldNode(graphWriter, id);
                 WorkspaceCodeGraphTranslations.IndexDeclaration(declarationIndex, identifierIndex, id, pnId, WorkspaceCodeGraphTranslations.IdentifierIndexing.Declaration);
                 SyntaxNode item;
                 int expressionId;

@@ -131,7 +131,7 @@ public sealed class WorkspaceCodeGraphTranslator
         WithWriter(w =>
         {
             foreach (var n in objects)
-                objectNodes[n.Symbol] = Typex_CodeGraphWriter.Node(w, NodeLabel.Object, n.Name, n.Number?.Value.ToString(), n.Type.ToString());
+                objectNodes[n.Symbol] = CodeGraphWriterExtensions.Node(w, NodeLabel.Object, n.Name, n.Number?.Value.ToString(), n.Type.ToString());
         });
         context.SymbolNodes = objectNodes.ToFrozenDictionary();
 

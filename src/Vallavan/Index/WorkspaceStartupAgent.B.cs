@@ -106,7 +106,7 @@ namespace Vallavan.Index
             [OptionalArgument] FSharpOption<ModuleFormats> acceptedModuleFormats)
         {
             IFileProvider fileProvider = FSharpAsync.RunSynchronously(
-                Typex_WorkspaceSourceRef.CreateDefaultFileProviderAsync(sourceRef, logger, loading, memoryCacheFiles, null), null, null);
+                WorkspaceSourceRefExtensions.CreateDefaultFileProviderAsync(sourceRef, logger, loading, memoryCacheFiles, null), null, null);
             ModuleFormats formats = acceptedModuleFormats == null ? default : acceptedModuleFormats.Value;
             Synchronicity loading_ = loading == null ? Synchronicity.Synchronous : loading.Value;
             var augmentation = PackageCachePathResolvers.CreateWorkspaceAugmentation(

@@ -147,7 +147,7 @@ namespace Vallavan.Index
             for (int i = 0; i < infos.Length; i++)
             {
                 AlObject source = declared != null && declared.Count == infos.Length ? declared[i] : null;
-                string name = Typex_Reference.TryName(infos[i].Object.Reference) is { IsValueSome: true } n ? n.Item : source?.Name;
+                string name = ReferenceExtensions.TryName(infos[i].Object.Reference) is { IsValueSome: true } n ? n.Item : source?.Name;
                 objects.Add(new ObjectSymbol(objects.Count, infos[i].Object, unit.ModuleId, unit.ScopePath, source?.Id, name,
                     source == null ? null : TryExtends(source), ns) { Syntax = source });
             }
@@ -229,14 +229,14 @@ namespace Vallavan.Index
         public static ObjectReferenceFormat Unqualified { get; } = new(1);
     }
 
-    public static class Typex_WorkspaceSymbolIndex
+    public static class WorkspaceSymbolIndexExtensions
     {
         /// <summary>An object as people read it: its kind, its number if it has one, and its name,
         /// in Qualified format prefixed by its namespace.</summary>
         public static string FormatObjectReference(WorkspaceSymbolIndex index, QualifiedObjectReference qref, ObjectReferenceFormat format)
         {
             var found = index.TryFindObject(qref.Object);
-            string name = found?.Value.Name ?? (qref.Object.Reference is Reference.IdReference id ? id.Item.ToString() : Typex_Reference.TryName(qref.Object.Reference).Item);
+            string name = found?.Value.Name ?? (qref.Object.Reference is Reference.IdReference id ? id.Item.ToString() : ReferenceExtensions.TryName(qref.Object.Reference).Item);
             if (format.Tag == ObjectReferenceFormat.Qualified.Tag && found?.Value.Namespace is { } ns)
                 name = string.Join(".", ns.Value.Identifiers.Select(i => i.Name)) + "." + name;
             string number = found?.Value.Number is { } n ? $" {n.Value}" : "";

@@ -127,7 +127,7 @@ namespace Vallavan.PrismCmd
       {
         // This runs before the rethrow, so the cache helper's AccessControl is handed to this call
         // on every failure of the startup body.
-        Typex_AccessControlTokenSource.Release(packageCacheHelper.AccessControl);
+        AccessControlTokenSourceExtensions.Release(packageCacheHelper.AccessControl);
         // Rethrowing through ExceptionDispatchInfo keeps the original stack trace. The handler
         // therefore never returns Some or None, and the exception always propagates to the caller.
         ExceptionDispatchInfo.Capture(ex).Throw();

@@ -33,7 +33,7 @@ namespace Vallavan.Syntax
         public static Reference NewIdReference(int item) => new IdReference(item);
     }
 
-    public static class Typex_Reference
+    public static class ReferenceExtensions
     {
         public static FSharpValueOption<QualifiedName> getQualifiedName(Reference reference) =>
             reference is Reference.NameReference n ? FSharpValueOption<QualifiedName>.NewValueSome(n.Item) : FSharpValueOption<QualifiedName>.ValueNone;

@@ -15,7 +15,7 @@ public static class CompilationUnitParsers {
     /// names the line and column.
     /// </summary>
     public static CompilationUnitFile defaultParser(PathComparison comparison, Serilog.ILogger logger, SourceFileInfo file, FSharpSet<PreprocessorSymbol> symbols, FSharpList<CompilerDirective> directives) {
-        var detected = Typex_WorkspaceFile.TryGetCompilationUnitType(file.Stamp.Path, comparison);
+        var detected = WorkspaceFileExtensions.TryGetCompilationUnitType(file.Stamp.Path, comparison);
         var type = detected.IsValueSome ? detected.Item : CompilationUnitType.Al;
         FSharpResult<CompilationUnitInfo, Exception> Result(Exception e) => FSharpResult<CompilationUnitInfo, Exception>.NewError(e);
         if (type != CompilationUnitType.Al)

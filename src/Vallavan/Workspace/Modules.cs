@@ -244,7 +244,7 @@ public sealed record RequiredModuleStatus(ResolvableVersionConstraints VersionCo
     /// (exactly, when exact).
     /// </summary>
     public bool Matches(ModuleRef moduleRef, Module module, bool exact) {
-        bool named = Typex_Module.MatchesModuleRef(module, moduleRef);
+        bool named = ModuleExtensions.MatchesModuleRef(module, moduleRef);
         var resolved = VersionConstraints.Resolve;
         return named && resolved.IsOk && resolved.ResultValue.IsSatisfiedBy(module.Version, exact);
     }
@@ -340,7 +340,7 @@ public static class PrismCommitVersions {
 public sealed record PackageCommit(PackageSignature Signature, PackageCommitVersion CommitVersion, DateTimeOffset LastModified);
 
 [CompilationMapping(SourceConstructFlags.Module)]
-public static class Typex_Module {
+public static class ModuleExtensions {
     public static Version GetVersion(Module module) => module.Version;
     public static bool IsSome(Module module) => module != null;
 

@@ -62,7 +62,7 @@ public sealed class PackageCacheAgent : ChannelAgent<PackageCacheAgentMessage>, 
 
     /// <summary>The packages of the module moduleRef names, highest version first.</summary>
     public IEnumerable<IPackageCacheModuleAgent> TryFindPackages(ModuleRef moduleRef) =>
-        Packages.Where(p => p.Module != null && Typex_Module.MatchesModuleRef(p.Module, moduleRef)).OrderByDescending(p => p.Module.Version).ToList();
+        Packages.Where(p => p.Module != null && ModuleExtensions.MatchesModuleRef(p.Module, moduleRef)).OrderByDescending(p => p.Module.Version).ToList();
 
     FSharpAsync<Unit> getOrAddAsync(IFileAccessor package, FSharpOption<Module> module, Reply<IPackageCacheModuleAgent> reply) =>
         Asyncs.FromTask(async ct =>

@@ -35,7 +35,7 @@ public sealed class AccessControlTokenSource {
     }
 }
 
-public static class Typex_AccessControlTokenSource {
+public static class AccessControlTokenSourceExtensions {
     /// <summary>Takes back every access granted by source.</summary>
     public static void Release(AccessControlTokenSource source) => source.Release();
 }
@@ -76,7 +76,7 @@ public sealed class TempPackageCacheHelper : IAsyncDisposable {
     bool Keep { get; init; }
 
     public async ValueTask DisposeAsync() {
-        Typex_AccessControlTokenSource.Release(AccessControl);
+        AccessControlTokenSourceExtensions.Release(AccessControl);
         await ((PackageCacheAgent)Agent).DisposeAsync();
         DeleteFolder();
     }

@@ -8,7 +8,7 @@ using Vallavan.Syntax;
 namespace Vallavan.Workspace;
 
 [CompilationMapping(SourceConstructFlags.Module)]
-public static class Typex_IWorkspaceDiscoveryAgent {
+public static class IWorkspaceDiscoveryAgentExtensions {
     /// <summary>
     /// Once discovery has completed, the workspace agent that loads its resolved modules, parsing
     /// .al files with the default parser. The agent is not started, so a caller can subscribe to
@@ -25,7 +25,7 @@ public static class Typex_IWorkspaceDiscoveryAgent {
 }
 
 [CompilationMapping(SourceConstructFlags.Module)]
-public static class Typex_IWorkspaceAgent {
+public static class IWorkspaceAgentExtensions {
     /// <summary>The artifacts the module agents found beside the compilation units: their translation (XLIFF) files.</summary>
     public static ImmutableArray<TranslationFileMetadata> DiscoverArtifactFiles(IWorkspaceAgent agent, ILogger logger) {
         var translations = agent.Modules.SelectMany(module => module.TranslationFileMetadata).ToImmutableArray();

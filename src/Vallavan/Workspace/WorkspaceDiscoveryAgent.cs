@@ -603,13 +603,13 @@ global::Vallavan.Basis.Agent.IAgentProtocol<WorkspaceDiscoveryAgentMessage>
   {
     global::Vallavan.Workspace.WorkspaceDiscoveryAgent _this = this;
     global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Workspace.VersionConstraint> value = 
-    global::Vallavan.Workspace.Typex_Module.getMicrosoftSystemDependency(candidate);
+    global::Vallavan.Workspace.ModuleExtensions.getMicrosoftSystemDependency(candidate);
     bool _arg3 = value == null
       || global::ModuleResolution.WorkspaceDiscoveryClosures.IsModuleVersionSatisfied(_this, 
       global::Vallavan.Workspace.ModuleRef.NewModuleId(
       global::Vallavan.Syntax.KnownModules.Microsoft.System.Id), value.Value);
     global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Workspace.VersionConstraint> value2 = 
-    global::Vallavan.Workspace.Typex_Module.getApplicationDependency(candidate);
+    global::Vallavan.Workspace.ModuleExtensions.getApplicationDependency(candidate);
     bool _arg4 = value2 == null
       || global::ModuleResolution.WorkspaceDiscoveryClosures.IsModuleVersionSatisfied(_this, 
       global::Vallavan.Workspace.ModuleRef.Application, value2.Value);
@@ -643,7 +643,7 @@ global::Vallavan.Basis.Agent.IAgentProtocol<WorkspaceDiscoveryAgentMessage>
     {
       global::Vallavan.Workspace.WorkspaceDiscoveryAgentState oldState2 = oldState;
       _this.state = newState;
-      global::Vallavan.Basis.Typex_OTel.AddTags<
+      global::Vallavan.Basis.OTelExtensions.AddTags<
       global::Vallavan.Workspace.WorkspaceDiscoveryAgentState>(
       global::System.Diagnostics.Activity.Current, "UpdateState", 
       global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<string, 
@@ -652,7 +652,7 @@ global::Vallavan.Basis.Agent.IAgentProtocol<WorkspaceDiscoveryAgentMessage>
       global::Vallavan.Workspace.WorkspaceDiscoveryAgentState>("state.old", oldState2), 
       global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<string, 
       global::Vallavan.Workspace.WorkspaceDiscoveryAgentState>>.Empty));
-      global::Vallavan.Basis.Typex_OTel.AddTags<
+      global::Vallavan.Basis.OTelExtensions.AddTags<
       global::Vallavan.Workspace.WorkspaceDiscoveryAgentState>(
       global::System.Diagnostics.Activity.Current, "UpdateState", 
       global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<string, 

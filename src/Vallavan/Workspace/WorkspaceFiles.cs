@@ -71,7 +71,7 @@ public abstract record WorkspaceFile {
 }
 
 [CompilationMapping(SourceConstructFlags.Module)]
-public static class Typex_WorkspaceFile {
+public static class WorkspaceFileExtensions {
     /// <summary>The stamp of the file (its path and read times).</summary>
     public static FileStamp FileRef(WorkspaceFile file) => file switch {
         WorkspaceFile.ModuleFile m => m.Item.Stamp,
@@ -320,7 +320,7 @@ public abstract record WorkspaceSourceRef {
 }
 
 [CompilationMapping(SourceConstructFlags.Module)]
-public static class Typex_IFileProvider {
+public static class IFileProviderExtensions {
     /// <summary>The stamp of path, without its contents.</summary>
     public static FileStamp GetFileStamp(IFileProvider provider, FilePath path) {
         var now = DateTimeOffset.Now;
@@ -357,7 +357,7 @@ public sealed record AlObjectInfo(ObjectReference Object, Position Start, Positi
 public sealed record QualifiedObjectReference(FilePath ScopePath, ObjectReference Object);
 
 [CompilationMapping(SourceConstructFlags.Module)]
-public static class Typex_WorkspaceSourceRef {
+public static class WorkspaceSourceRefExtensions {
     /// <summary>
     /// The provider a workspace is read through: its folder (for app.json, the file's folder; for
     /// an .app, that one file), kept in memory after the first read when memoryCacheFiles is Some
@@ -374,7 +374,7 @@ public static class Typex_WorkspaceSourceRef {
         };
         if (memoryCacheFiles != null && memoryCacheFiles.Value)
             provider = new MemoryCachedFileProvider(provider);
-        FileSystem.Typex_IFileProvider.LogSummary(provider, logger, Serilog.Events.LogEventLevel.Debug, FSharpOption<string>.Some(sourceRef.Type.ToString()));
+        FileSystem.IFileProviderExtensions.LogSummary(provider, logger, Serilog.Events.LogEventLevel.Debug, FSharpOption<string>.Some(sourceRef.Type.ToString()));
         return FSharpAsync.AwaitTask(Task.FromResult(provider));
     }
 }

@@ -179,7 +179,7 @@ namespace Vallavan.Graph.Procedural2
         public void StopWriteEdge() => builder.AddEdge(edgeFrom, edgeTo);
     }
 
-    public static class Typex_ProceduralGraphWriter
+    public static class ProceduralGraphWriterExtensions
     {
         /// <summary>A pool of writers into the builder, counting into the counter when given.</summary>
         public static ObjectPool<ICodeGraphWriter> GetBuilder(ProceduralModelBuilder builder, FSharpOption<CodeGraphCounter> counter, FSharpOption<ILogger> logger) =>

@@ -82,8 +82,8 @@ namespace Vallavan.Graph.Server
 
         internal void addServerInfoTags(Activity span)
         {
-            Typex_OTel.SetTag(span, "server.uri", serverInfo.BaseUri);
-            Typex_OTel.SetTag(span, "server.dataset", serverInfo.BasePath);
+            OTelExtensions.SetTag(span, "server.uri", serverInfo.BaseUri);
+            OTelExtensions.SetTag(span, "server.dataset", serverInfo.BasePath);
         }
 
         internal FSharpAsync<Stream> httpGetAsync(Uri uri) => Send(() => new HttpRequestMessage(HttpMethod.Get, uri));
@@ -132,7 +132,7 @@ namespace Vallavan.Graph.Server
                 {
                     uri = UrisModule.op_AmpEquals(uri, "startNodeId", objectNodeId.Value);
                 }
-                uri = UrisModule.op_AmpAmpEquals(uri, "predicateUri", ListModule.Map(PredicateUriMapper.Instance, Typex_CodeGraphDetail.edgeLabels(CodeGraphDetail.Procedural)));
+                uri = UrisModule.op_AmpAmpEquals(uri, "predicateUri", ListModule.Map(PredicateUriMapper.Instance, CodeGraphDetailExtensions.edgeLabels(CodeGraphDetail.Procedural)));
                 var nodeIds = new System.Collections.Generic.HashSet<int>();
                 var initial = new System.Collections.Generic.Dictionary<int, RelativeImmediateInsight>();
                 FSharpAsync<Unit> fold = ExtraTopLevelOperators.DefaultAsyncBuilder.Bind(httpGetAsync(uri), FuncConvert.FromFunc<Stream, FSharpAsync<Unit>>(body =>

@@ -164,7 +164,7 @@ namespace Vallavan.Graph.Sparql
         private static string NodeUri(int node) => $"<{RdfNamespaces.node.uri}{node}>";
 
         private static string EdgePath(CodeGraphDetail detail) =>
-            "(" + string.Join("|", Typex_CodeGraphDetail.edgeLabels(detail).Select(l => $"{RdfNamespaces.al.prefix}:{SemanticMeta.edgeLabels.Literal(l)}")) + ")";
+            "(" + string.Join("|", CodeGraphDetailExtensions.edgeLabels(detail).Select(l => $"{RdfNamespaces.al.prefix}:{SemanticMeta.edgeLabels.Literal(l)}")) + ")";
 
         /// <summary>The nodes reached from the origin along the detail's edges (In: the nodes
         /// that reach it), with their labels; rows JsonShapes.Flow.</summary>

@@ -86,7 +86,7 @@ public sealed partial class ObjectLanguageTranslationIndexAgent : ChannelAgent<O
     /// </summary>
     public static FSharpOption<ObjectLanguageTranslationIndexAgent> TryCreate(ObjectLanguageTranslationIndexAgentOptions options)
     {
-        var value = Typex_ObjectReference_Translation.TryGetTranslationNodeId(options.TargetObject.Object);
+        var value = ObjectReferenceTranslationExtensions.TryGetTranslationNodeId(options.TargetObject.Object);
         // Returns null, which F# reads as None, when the target object has no translation node id;
         // no agent is built in that case.
         if (!value.IsSome) return null;
@@ -231,12 +231,12 @@ public sealed partial class ObjectLanguageTranslationIndexAgent : ChannelAgent<O
     internal FMultiValueDictionary<TranslationId, ContextualizedXliffTranslationUnit> createEmptyMap()
     {
         var self = this;
-        return Typex_Map_FCollection.ToMultiValueDictionary(self.createMap());
+        return MapExtensions.ToMultiValueDictionary(self.createMap());
     }
 
     /// <summary>
     /// Formats a reference in qualified form using the options' symbol index, so it matches the
     /// workspace the agent was created for.
     /// </summary>
-    internal string fmtQref(QualifiedObjectReference qref) => Typex_WorkspaceSymbolIndex.FormatObjectReference(options.Symbols, qref, ObjectReferenceFormat.Qualified);
+    internal string fmtQref(QualifiedObjectReference qref) => WorkspaceSymbolIndexExtensions.FormatObjectReference(options.Symbols, qref, ObjectReferenceFormat.Qualified);
 }

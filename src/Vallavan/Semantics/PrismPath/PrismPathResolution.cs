@@ -194,7 +194,7 @@ namespace Vallavan.Semantics.PrismPath {
                             this.pc = 24;
                             // The step kind comes from the add positioning rather than a fixed
                             // kind, so the path records where the data items were inserted.
-                            this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.Typex_PrismPathStepKind.FromAddPositioning(addDataItems.node.positioning), addDataItems.node.addDataItems.Name);
+                            this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.PrismPathStepKindExtensions.FromAddPositioning(addDataItems.node.positioning), addDataItems.node.addDataItems.Name);
                             return 1;
                         }
                         case 41:
@@ -259,7 +259,7 @@ namespace Vallavan.Semantics.PrismPath {
                             else if (controlChange is global::Vallavan.Syntax.ConcreteControlChange.Move controlMove)
                             {
                                 this.pc = 43;
-                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.Typex_PrismPathStepKind.FromMovePositioning(controlMove.Item.Item1), controlName);
+                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.PrismPathStepKindExtensions.FromMovePositioning(controlMove.Item.Item1), controlName);
                             }
                             else
                             {
@@ -267,7 +267,7 @@ namespace Vallavan.Semantics.PrismPath {
                                 // Move must be Add, or an InvalidCastException is thrown.
                                 global::Vallavan.Syntax.ConcreteControlChange.Add controlAdd = (global::Vallavan.Syntax.ConcreteControlChange.Add)controlChange;
                                 this.pc = 41;
-                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.Typex_PrismPathStepKind.FromAddPositioning(controlAdd.Item.Item1), controlName);
+                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.PrismPathStepKindExtensions.FromAddPositioning(controlAdd.Item.Item1), controlName);
                             }
                             return 1;
                         }
@@ -296,7 +296,7 @@ namespace Vallavan.Semantics.PrismPath {
                             else if (actionChange is global::Vallavan.Syntax.ConcreteActionChange.Move actionMove)
                             {
                                 this.pc = 46;
-                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.Typex_PrismPathStepKind.FromMovePositioning(actionMove.Item.Item1), actionName);
+                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.PrismPathStepKindExtensions.FromMovePositioning(actionMove.Item.Item1), actionName);
                             }
                             else
                             {
@@ -304,7 +304,7 @@ namespace Vallavan.Semantics.PrismPath {
                                 // Move must be Add, or it throws.
                                 global::Vallavan.Syntax.ConcreteActionChange.Add actionAdd = (global::Vallavan.Syntax.ConcreteActionChange.Add)actionChange;
                                 this.pc = 44;
-                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.Typex_PrismPathStepKind.FromAddPositioning(actionAdd.Item.Item1), actionName);
+                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.PrismPathStepKindExtensions.FromAddPositioning(actionAdd.Item.Item1), actionName);
                             }
                             return 1;
                         }
@@ -327,7 +327,7 @@ namespace Vallavan.Semantics.PrismPath {
                             else if (viewChange is global::Vallavan.Syntax.ConcreteViewChange.Move viewMove)
                             {
                                 this.pc = 49;
-                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.Typex_PrismPathStepKind.FromMovePositioning(viewMove.positioning), viewName);
+                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.PrismPathStepKindExtensions.FromMovePositioning(viewMove.positioning), viewName);
                             }
                             else
                             {
@@ -335,7 +335,7 @@ namespace Vallavan.Semantics.PrismPath {
                                 // Move must be Add, or it throws.
                                 global::Vallavan.Syntax.ConcreteViewChange.Add viewAdd = (global::Vallavan.Syntax.ConcreteViewChange.Add)viewChange;
                                 this.pc = 47;
-                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.Typex_PrismPathStepKind.FromAddPositioning(viewAdd.positioning), viewName);
+                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.PrismPathStepKindExtensions.FromAddPositioning(viewAdd.positioning), viewName);
                             }
                             return 1;
                         }
@@ -358,7 +358,7 @@ namespace Vallavan.Semantics.PrismPath {
                             else if (analysisChange is global::Vallavan.Syntax.AnalysisViewChange.Move analysisMove)
                             {
                                 this.pc = 52;
-                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.Typex_PrismPathStepKind.FromMovePositioning(analysisMove.positioning), analysisViewName);
+                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.PrismPathStepKindExtensions.FromMovePositioning(analysisMove.positioning), analysisViewName);
                             }
                             else
                             {
@@ -366,7 +366,7 @@ namespace Vallavan.Semantics.PrismPath {
                                 // Move must be Add, or it throws.
                                 global::Vallavan.Syntax.AnalysisViewChange.Add analysisAdd = (global::Vallavan.Syntax.AnalysisViewChange.Add)analysisChange;
                                 this.pc = 50;
-                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.Typex_PrismPathStepKind.FromAddPositioning(analysisAdd.positioning), analysisViewName);
+                                this.current = PrismPathResolution.step(global::Vallavan.Syntax.PrismPath.PrismPathStepKindExtensions.FromAddPositioning(analysisAdd.positioning), analysisViewName);
                             }
                             return 1;
                         }

@@ -39,7 +39,7 @@ namespace Vallavan.Syntax.PrismPath
 
     public sealed record PrismPathStep(PrismPathStepKind Kind, PrismPathStepValue Value);
 
-    public static class Typex_PrismPathStepKind
+    public static class PrismPathStepKindExtensions
     {
         /// <summary>The step kind of an addafter/addbefore/addfirst/addlast change.</summary>
         public static PrismPathStepKind FromAddPositioning(Positioning p) => PrismPathStepKind.AddAfter + p.Tag;

@@ -69,7 +69,7 @@ namespace Vallavan.Syntax.Xliff
     /// <summary>A trans-unit of a translation file, under the translation id its note gives.</summary>
     public sealed record ContextualizedXliffTranslationUnit(TranslationId Id, string Source, string Target);
 
-    public static class Typex_ObjectReference_Translation
+    public static class ObjectReferenceTranslationExtensions
     {
         /// <summary>
         /// The first segment of the translation ids of an object's texts: its kind and the last
@@ -78,7 +78,7 @@ namespace Vallavan.Syntax.Xliff
         public static FSharpValueOption<TranslationNodeSourceId> TryGetTranslationNodeId(ObjectReference obj)
         {
             var kind = TranslationObjectType.tryObjectTypeToTranslationNodeKind(obj.Type);
-            var name = Typex_Reference.getQualifiedName(obj.Reference);
+            var name = ReferenceExtensions.getQualifiedName(obj.Reference);
             if (kind.IsValueNone || name.IsValueNone)
                 return FSharpValueOption<TranslationNodeSourceId>.ValueNone;
             var identifiers = name.Item.Identifiers;

@@ -12,7 +12,7 @@ namespace Vallavan.Graph
     /// WriteSymbolEdge write edges. The slices were renamed one by one, so several names forward to
     /// one writer.
     /// </summary>
-    public static class Typex_CodeGraphWriter
+    public static class CodeGraphWriterExtensions
     {
         internal static int Node(ICodeGraphWriter w, NodeLabel label, string name = null, string value = null, string type = null, int position = -1)
         {
@@ -135,10 +135,10 @@ namespace Vallavan.Graph
         }
     }
 
-    /// <summary>The page control, action and view writers (the same module as Typex_CodeGraphWriter).</summary>
+    /// <summary>The page control, action and view writers (the same module as CodeGraphWriterExtensions).</summary>
     public static class PageCodeGraphWriter
     {
-        private static int Named(ICodeGraphWriter w, NodeLabel label, Identifier id, string type) => Typex_CodeGraphWriter.Named(w, label, id, type: type);
+        private static int Named(ICodeGraphWriter w, NodeLabel label, Identifier id, string type) => CodeGraphWriterExtensions.Named(w, label, id, type: type);
         public static int WriteReferencingPageControlNode(ICodeGraphWriter w, Identifier id) => Named(w, NodeLabel.Control, id, "UserControl");
         public static int WritePageGroupNode(ICodeGraphWriter w, Identifier id) => Named(w, NodeLabel.ControlGroup, id, null);
         public static int WritePageAreaNode(ICodeGraphWriter w, Identifier id) => Named(w, NodeLabel.ControlArea, id, null);

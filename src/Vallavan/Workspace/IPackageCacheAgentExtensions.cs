@@ -11,7 +11,7 @@ namespace Vallavan.Workspace
 {
     [AutoOpen]
     [CompilationMapping(SourceConstructFlags.Module)]
-    public static class Typex_IPackageCacheAgent
+    public static class IPackageCacheAgentExtensions
     {
         [CompilationArgumentCounts(new int[] { 1, 1 })]
         public static ImmutableArray<IPackageCacheModuleAgent> ModulesAtOrAfterVersion(IPackageCacheAgent @this, Version version)

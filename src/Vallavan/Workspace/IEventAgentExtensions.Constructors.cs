@@ -1,6 +1,6 @@
 namespace Vallavan.Workspace
 {
-    public static partial class Typex_IEventAgent
+    public static partial class IEventAgentExtensions
     {
         internal sealed partial class ListCollectorStarter<TEvent>
         {

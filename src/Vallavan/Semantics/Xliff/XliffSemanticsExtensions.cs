@@ -12,7 +12,7 @@ namespace Vallavan.Semantics.Xliff
     using SourceIdOption = Microsoft.FSharp.Core.FSharpValueOption<Vallavan.Syntax.Xliff.TranslationNodeSourceId>;
 
     [AutoOpen]
-    public static class Typex_Xliff_Semantics
+    public static class XliffSemanticsExtensions
     {
         /// <summary>
         /// Wraps a kind and a name into a present value. ValueNone is the only way the callers
@@ -255,7 +255,7 @@ namespace Vallavan.Semantics.Xliff
         /// </summary>
         private static SourceIdOption tryQualifiedObjectToSourceId(QualifiedObjectReference qualifiedObject)
         {
-            var qualifiedNameQ = Typex_Reference.getQualifiedName(qualifiedObject.Object.Reference);
+            var qualifiedNameQ = ReferenceExtensions.getQualifiedName(qualifiedObject.Object.Reference);
             if (qualifiedNameQ.IsValueNone)
                 return SourceIdOption.ValueNone;
             var qualifiedName = qualifiedNameQ.Item;
@@ -367,7 +367,7 @@ namespace Vallavan.Semantics.Xliff
             if (targetType.IsValueNone)
                 return SourceIdOption.ValueNone;
 
-            var qualifiedNameQ = Typex_Reference.getQualifiedName(linkedObject.Reference);
+            var qualifiedNameQ = ReferenceExtensions.getQualifiedName(linkedObject.Reference);
             if (qualifiedNameQ.IsValueNone)
                 return SourceIdOption.ValueNone;
             var qualifiedName = qualifiedNameQ.Item;

@@ -13,7 +13,7 @@ namespace Vallavan.Workspace
 
     [CompilationMapping(SourceConstructFlags.Module)]
     [AutoOpen]
-    public static partial class Typex_IEventAgent
+    public static partial class IEventAgentExtensions
     {
         [CompilationArgumentCounts(new int[] { 1, 0 })]
         public static FSharpAsync<IEventAccumulator<ImmutableArray<TEvent>>> CollectEventsAsync<TEvent>(IEventAgent<TEvent> a)

@@ -7,7 +7,7 @@ using Microsoft.FSharp.Core;
 using Vallavan.Graph.Sparql;
 
 [AutoOpen]
-public static class Typex_ISparqlService
+public static class ISparqlServiceExtensions
 {
     extension(ISparqlService @this)
     {
