@@ -56,7 +56,7 @@ public static partial class WorkspaceCodeGraphTranslations
 
     /// <summary>Second pass: a Reference edge from the node declared under controlId to the node of
     /// the declaration its source expression's receiver resolves to, in the same object.</summary>
-    internal static void chq(IReadOnlyDictionary<int, IReadOnlyDictionary<int, FSharpList<TableRelation>>> tableRelationIndex, WorkspaceSymbolIndex symbolIndex, ICodeGraphWriter graphWriter, DispatchIndex dispatchIndex, GraphDetailingOptions detailingOptions, IReadOnlyDictionary<int, IReadOnlyDictionary<int, int>> declarationIndex, int currentObject, Dictionary<int, SemanticAnalysis.DeclarationReference> resolutions, SemanticAnalysis.NodePath ctx, Identifier controlId, FSharpOption<Identifier> receiver, Unit unitVar)
+    internal static void WriteReceiverReferenceEdge(IReadOnlyDictionary<int, IReadOnlyDictionary<int, FSharpList<TableRelation>>> tableRelationIndex, WorkspaceSymbolIndex symbolIndex, ICodeGraphWriter graphWriter, DispatchIndex dispatchIndex, GraphDetailingOptions detailingOptions, IReadOnlyDictionary<int, IReadOnlyDictionary<int, int>> declarationIndex, int currentObject, Dictionary<int, SemanticAnalysis.DeclarationReference> resolutions, SemanticAnalysis.NodePath ctx, Identifier controlId, FSharpOption<Identifier> receiver, Unit unitVar)
     {
         if (!detailingOptions.AccessEdges || !declarationIndex.TryGetValue(currentObject, out var declarations)
             || !resolutions.TryGetValue(receiver.Value.Position.StartIndex, out var resolution)) return;

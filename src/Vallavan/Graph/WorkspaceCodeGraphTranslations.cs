@@ -18,7 +18,7 @@ public static partial class WorkspaceCodeGraphTranslations
         { var scrutinee = Extensions.TryReceiverName(eacc.Source); if (scrutinee == null) {} else {
         // The final argument is passed as null, and the receiver name found above goes in as the
         // scrutinee.
-        chq(tableRelationIndex, symbolIndex, graphWriter, dispatchIndex, detailingOptions, declarationIndex, currentObject, resolutions, ctx, controlId, scrutinee, null);
+        WriteReceiverReferenceEdge(tableRelationIndex, symbolIndex, graphWriter, dispatchIndex, detailingOptions, declarationIndex, currentObject, resolutions, ctx, controlId, scrutinee, null);
         // Returns right after the single call, so each access writes edges at most once.
         return;
         }}

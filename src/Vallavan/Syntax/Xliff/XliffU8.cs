@@ -8,7 +8,7 @@ public static class XliffU8
 	/// <summary>
 	/// Matches by namespace URI and local name, so element prefixes don't matter.
 	/// </summary>
-	public static bool alf(XmlNode @this, XName name)
+	public static bool IsName(XmlNode @this, XName name)
 	{
 		return @this.IsName(name.Namespace.NamespaceName, name.LocalName);
 	}
