@@ -142,7 +142,7 @@ internal static partial class StartupAgentFactory
         {
             // The real folder comes first and the generated manifest second in the combined
             // provider.
-            Vallavan.FileSystem.IFileProvider _fileProvider = Vallavan.FileSystem.IFileProviderExtensions3.Concat(fileProvider, appJsonAugmentation);
+            Vallavan.FileSystem.IFileProvider _fileProvider = new Vallavan.FileSystem.CompositeFileProvider(fileProvider, appJsonAugmentation);
 
             this.logger.Debug("Creating workspace augmentation for packages");
             // Package cache paths are resolved against the combined provider, so the generated
@@ -160,7 +160,7 @@ internal static partial class StartupAgentFactory
             Vallavan.FileSystem.IFileProvider fileProviderAugmented =
                 fileProviderO == null
                     ? _fileProvider
-                    : Vallavan.FileSystem.IFileProviderExtensions3.Concat(_fileProvider, fileProviderO.Value);
+                    : new Vallavan.FileSystem.CompositeFileProvider(_fileProvider, fileProviderO.Value);
             this.logger.Debug("Creating workflow agent for artificial workspace");
             Vallavan.Index.WorkspaceStartupAgentOptions options =
                 new Vallavan.Index.WorkspaceStartupAgentOptions(

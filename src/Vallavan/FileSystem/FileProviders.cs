@@ -227,7 +227,3 @@ public static class IFileProviderExtensions {
     public static FSharpOption<DateTimeOffset> LastWriteTime(IFileProvider provider, FilePath path) => provider.LastWriteTime(path);
     public static FSharpOption<FileName> TryResolve(IFileProvider provider, FileName name) => provider.TryResolve(name);
 }
-
-public static class IFileProviderExtensions3 {
-    public static IFileProvider Concat(IFileProvider first, IFileProvider second) => new CompositeFileProvider(first, second);
-}

@@ -30,8 +30,7 @@ namespace Vallavan.Graph
         private static string Text<T>(FSharpOption<T> o) => o == null ? null : o.Value.ToString();
 
         // Code.
-        public static int CreateNode(ICodeGraphWriter w, NodeLabel label, int startIndex) => Node(w, label, position: startIndex);
-        public static int FlushWriteNode(this ICodeGraphWriter w, NodeLabel label, int startIndex) => CreateNode(w, label, startIndex);
+        public static int CreateNode(this ICodeGraphWriter w, NodeLabel label, int startIndex) => Node(w, label, position: startIndex);
         public static int WriteIdentifierNode(ICodeGraphWriter w, Identifier id) => Named(w, NodeLabel.Identifier, id);
         public static int WriteInvocationNode(ICodeGraphWriter w, Identifier id) => Named(w, NodeLabel.Invocation, id);
         public static int WriteNamedNode(ICodeGraphWriter w, string name, int startIndex) => Node(w, NodeLabel.Named, name, position: startIndex);

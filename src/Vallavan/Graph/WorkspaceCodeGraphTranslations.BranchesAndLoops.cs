@@ -80,7 +80,7 @@ public static partial class WorkspaceCodeGraphTranslations
             var s = tryOneOrNone(sacc.Result);
             // The node is written before any edge, because every edge below starts from the label
             // returned here.
-            var caseLabel = graphWriter.FlushWriteNode(NodeLabel.Of, startIndex);
+            var caseLabel = graphWriter.CreateNode(NodeLabel.Of, startIndex);
             // Unlike the loop folders, a case branch may carry several values, so all of them go
             // through WriteChildEdges instead of being reduced to exactly one.
             WriteChildEdges(graphWriter, detailingOptions, caseLabel, eacc.Result, SyntaxKind.Expression, EdgeLabel.Value,
@@ -142,7 +142,7 @@ public static partial class WorkspaceCodeGraphTranslations
             Folded<Statement, ImmutableList<SyntaxNode>> sacc, ImmutableArray<Position> p)
         {
             var startIndex = p[0].StartIndex;
-            var defaultLabel = graphWriter.FlushWriteNode(NodeLabel.CaseElse, startIndex);
+            var defaultLabel = graphWriter.CreateNode(NodeLabel.CaseElse, startIndex);
             WriteOptionalStatement(graphWriter, detailingOptions, sacc, defaultLabel);
             // The else branch is reported as a Statement, unlike ordinary branches, which are
             // reported as Case.
@@ -175,7 +175,7 @@ public static partial class WorkspaceCodeGraphTranslations
             // The condition must fold to exactly one node, while the body may fold to none or one.
             var e = exactlyOne(eacc.Result);
             var s = tryOneOrNone(sacc.Result);
-            var whileLabel = graphWriter.FlushWriteNode(NodeLabel.While, startIndex);
+            var whileLabel = graphWriter.CreateNode(NodeLabel.While, startIndex);
             graphWriter.StartWriteEdge(whileLabel, EdgeLabel.Condition, e.Id);
             graphWriter.StopWriteEdge();
             // In detailed mode, control flow runs to the condition first and then to the body,
@@ -223,7 +223,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             var startIndex = p[0].StartIndex;
             var e = exactlyOne(eacc.Result);
-            var repeatLabel = graphWriter.FlushWriteNode(NodeLabel.Repeat, startIndex);
+            var repeatLabel = graphWriter.CreateNode(NodeLabel.Repeat, startIndex);
             // The body edges are written before the condition edge, so in detailed mode the body's
             // Flow edge comes first, matching the body running before the test.
             WriteOptionalStatement(graphWriter, detailingOptions, sacc, repeatLabel);
@@ -316,7 +316,7 @@ public static partial class WorkspaceCodeGraphTranslations
             var s = tryOneOrNone(sacc.Result);
             // The node label comes from the loop direction, not from a fixed NodeLabel, so loops
             // that count up and loops that count down get different labels.
-            var repeatLabel = writer.FlushWriteNode(AlSyntaxExtensions.ForDirection(Direction), startIndex);
+            var repeatLabel = writer.CreateNode(AlSyntaxExtensions.ForDirection(Direction), startIndex);
             writer.StartWriteEdge(repeatLabel, EdgeLabel.Variable, e1.Id);
             writer.StopWriteEdge();
             // In detailed mode, each Flow edge follows its structural edge, which gives the flow
@@ -383,7 +383,7 @@ public static partial class WorkspaceCodeGraphTranslations
             var e1 = exactlyOne(e1acc.Result);
             var e2 = exactlyOne(e2acc.Result);
             var s = tryOneOrNone(sacc.Result);
-            var forEachLabel = graphWriter.FlushWriteNode(NodeLabel.ForEach, startIndex);
+            var forEachLabel = graphWriter.CreateNode(NodeLabel.ForEach, startIndex);
             graphWriter.StartWriteEdge(forEachLabel, EdgeLabel.Variable, e1.Id);
             graphWriter.StopWriteEdge();
             if (detailingOptions.Flow)
@@ -440,7 +440,7 @@ public static partial class WorkspaceCodeGraphTranslations
             var startIndex = p[0].StartIndex;
             var e = exactlyOne(eacc.Result);
             var s = tryOneOrNone(sacc.Result);
-            var withLabel = graphWriter.FlushWriteNode(NodeLabel.With, startIndex);
+            var withLabel = graphWriter.CreateNode(NodeLabel.With, startIndex);
             graphWriter.StartWriteEdge(withLabel, EdgeLabel.Expression, e.Id);
             graphWriter.StopWriteEdge();
             if (detailingOptions.Flow)
@@ -482,7 +482,7 @@ public static partial class WorkspaceCodeGraphTranslations
             // p must not be empty, because the node's start index is taken from its first
             // position.
             var startIndex = p[0].StartIndex;
-            var exitLabel = graphWriter.FlushWriteNode(NodeLabel.Exit, startIndex);
+            var exitLabel = graphWriter.CreateNode(NodeLabel.Exit, startIndex);
             return ImmutableList<SyntaxNode>.Empty.Add(new(exitLabel, SyntaxKind.Statement));
         }
     }
@@ -508,7 +508,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             var startIndex = p[0].StartIndex;
             var e = exactlyOne(eacc.Result);
-            var exitLabel = graphWriter.FlushWriteNode(NodeLabel.Exit, startIndex);
+            var exitLabel = graphWriter.CreateNode(NodeLabel.Exit, startIndex);
             graphWriter.StartWriteEdge(exitLabel, EdgeLabel.Expression, e.Id);
             graphWriter.StopWriteEdge();
             // The Flow edge to the value exists only in detailed mode.
