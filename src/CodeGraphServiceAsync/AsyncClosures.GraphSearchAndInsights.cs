@@ -332,7 +332,7 @@ namespace CodeGraphServiceAsync
             {
                 // For visits the commits strictly in array order, running one step after another
                 // over the shared node set and map.
-                var collectCommits = ExtraTopLevelOperators.DefaultAsyncBuilder.For<CommitAnalysisResult>((IEnumerable<CommitAnalysisResult>)commitInsights, new CollectCommitInsight(nodes, propagated));
+                var collectCommits = ExtraTopLevelOperators.DefaultAsyncBuilder.For<CommitAnalysisResult>(commitInsights, new CollectCommitInsight(nodes, propagated));
                 // Delay defers construction of the rest until the commit loop has finished, so it
                 // sees the completed node set and map.
                 var rest = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<ImmediateInsights>(new DelayedInsightsComputation(nodes, propagated));

@@ -106,7 +106,7 @@ namespace CodeGraphServiceAsync
             }
 
             public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
-                return AsyncActivation<Unit>.Success(ctxt, (Unit)null);
+                return AsyncActivation<Unit>.Success(ctxt, null);
             }
 
             internal static readonly UnitSuccessFunc UnitSuccessInstance = new UnitSuccessFunc();
@@ -372,7 +372,7 @@ namespace CodeGraphServiceAsync
             }
 
             public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) {
-                return AsyncActivation<Unit>.Success(ctxt, (Unit)null);
+                return AsyncActivation<Unit>.Success(ctxt, null);
             }
 
             internal static readonly AsyncStepRunner ReturnUnitSuccessInstance = new AsyncStepRunner();

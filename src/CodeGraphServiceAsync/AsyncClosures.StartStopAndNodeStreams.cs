@@ -52,7 +52,7 @@ internal static partial class AsyncClosures
           Vallavan.Graph.CodeGraphServiceStatusAssertionException a =
             (Vallavan.Graph.CodeGraphServiceStatusAssertionException)x;
           
-          reply.Fail((System.Exception)a);
+          reply.Fail(a);
           
           Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> e = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
           
@@ -171,7 +171,7 @@ internal static partial class AsyncClosures
           Vallavan.Graph.CodeGraphServiceStatusAssertionException a =
             (Vallavan.Graph.CodeGraphServiceStatusAssertionException)x;
           
-          reply.Fail((System.Exception)a);
+          reply.Fail(a);
           
           Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> d =
             Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();

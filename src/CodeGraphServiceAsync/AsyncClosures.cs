@@ -94,7 +94,7 @@ static partial class AsyncClosures
   /// </summary>
   internal static FSharpAsync<Unit> StartWithProgressAsync(GraphServerService _this, IProgress<CodeGraphStartProgressInfo> progress, FSharpOption<Exception> error)
   {
-    return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>) new DelayedFailureAsync(_this, progress, error));
+    return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new DelayedFailureAsync(_this, progress, error));
   }
 
   /// <summary>
@@ -162,7 +162,7 @@ static partial class AsyncClosures
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.Bind<Unit, ProcessShutdownKind>(ctxt, this.computation, (FSharpFunc<ProcessShutdownKind, FSharpAsync<Unit>>) new ProcessKilledHandler(this.@this, this.span));
+      return AsyncPrimitives.Bind<Unit, ProcessShutdownKind>(ctxt, this.computation, new ProcessKilledHandler(this.@this, this.span));
     }
   }
 
@@ -179,7 +179,7 @@ static partial class AsyncClosures
       // The process gets up to 2 seconds to shut down. The shutdown kind that comes back decides
       // whether the kill is reported.
       FSharpAsync<ProcessShutdownKind> computation = this.processToken.ShutdownAsync(FSharpOption<TimeSpan>.Some(TimeSpan.FromSeconds(2.0)));
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new ShutdownBinder(this.@this, this.span, computation));
+      return AsyncPrimitives.MakeAsync<Unit>(new ShutdownBinder(this.@this, this.span, computation));
     }
   }
 
@@ -201,13 +201,13 @@ static partial class AsyncClosures
       FSharpAsync<Unit> fsharpAsync;
       if (x is System.ObjectDisposedException odex)
       {
-        OTelExtensions.RecordException(this.span, (Exception) odex);
+        OTelExtensions.RecordException(this.span, odex);
         fsharpAsync = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       else
       {
         ExceptionDispatchInfo.Capture(x).Throw();
-        fsharpAsync = (FSharpAsync<Unit>) null;
+        fsharpAsync = null;
       }
       return FSharpOption<FSharpAsync<Unit>>.Some(fsharpAsync);
     }
@@ -229,7 +229,7 @@ static partial class AsyncClosures
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.TryWith<Unit>(ctxt, this.computation, (FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>) new DisposedExceptionHandler(this.span));
+      return AsyncPrimitives.TryWith<Unit>(ctxt, this.computation, new DisposedExceptionHandler(this.span));
     }
   }
 
@@ -247,8 +247,8 @@ static partial class AsyncClosures
     /// </summary>
     public override FSharpAsync<Unit> Invoke(System.Diagnostics.Activity span)
     {
-      FSharpAsync<Unit> computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>) new ShutdownWithTimeout(this.@this, this.processToken, span));
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new DisposedExceptionGuard(span, computation));
+      FSharpAsync<Unit> computation = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new ShutdownWithTimeout(this.@this, this.processToken, span));
+      return AsyncPrimitives.MakeAsync<Unit>(new DisposedExceptionGuard(span, computation));
     }
   }
 
@@ -272,7 +272,7 @@ static partial class AsyncClosures
       System.Diagnostics.Activity span = GraphServerService.trace.Info("serverProcessToken.Cancel");
       // Using disposes the span when the shutdown scope ends, whether it succeeds or fails, so the
       // activity is always closed.
-      return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<System.Diagnostics.Activity, Unit>(span, (FSharpFunc<System.Diagnostics.Activity, FSharpAsync<Unit>>) new ProcessTokenShutdownScope(this.@this, processToken));
+      return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<System.Diagnostics.Activity, Unit>(span, new ProcessTokenShutdownScope(this.@this, processToken));
     }
   }
 
@@ -303,7 +303,7 @@ static partial class AsyncClosures
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.TryWith<Unit>(ctxt, this.computation, (FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>) new CancelTokenErrorHandler(this.@this));
+      return AsyncPrimitives.TryWith<Unit>(ctxt, this.computation, new CancelTokenErrorHandler(this.@this));
     }
   }
 
@@ -323,7 +323,7 @@ static partial class AsyncClosures
       if (sparqlClient == null)
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       SparqlHttpClient sparqlHttpClient = sparqlClient.Value;
-      ((IDisposable) sparqlHttpClient).Dispose();
+      sparqlHttpClient.Dispose();
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
     }
   }
@@ -354,7 +354,7 @@ static partial class AsyncClosures
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.TryWith<Unit>(ctxt, this.computation, (FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>) new SparqlDisposeErrorHandler(this.@this));
+      return AsyncPrimitives.TryWith<Unit>(ctxt, this.computation, new SparqlDisposeErrorHandler(this.@this));
     }
   }
 
@@ -374,7 +374,7 @@ static partial class AsyncClosures
       if (graphClient == null)
         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       GraphHttpClient graphHttpClient = graphClient.Value;
-      ((IDisposable) graphHttpClient).Dispose();
+      graphHttpClient.Dispose();
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
     }
   }

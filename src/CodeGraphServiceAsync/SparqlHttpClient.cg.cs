@@ -56,16 +56,16 @@ namespace CodeGraphServiceAsync {
           FSharpAsync.AwaitTask<string>(responseMessage.Content.ReadAsStringAsync(cancellationToken));
           // On a non-success status the body is read as a string and passed with the span and
           // response to RaiseFailedResponse. The stream step below still follows once RaiseFailedResponse completes normally.
-          computation1 = AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>((FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<Microsoft.FSharp.Core.Unit>, AsyncReturn>) new RaiseFailedResponse(span, responseMessage, computation));
+          computation1 = AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new RaiseFailedResponse(span, responseMessage, computation));
         }
         FSharpAsync<Microsoft.FSharp.Core.Unit> computation2 = computation1;
         // Reading the body stream is delayed so it starts only after the failure branch has
         // finished, which means a failed response's body is read as text first and the stream read
         // never runs ahead of it.
         FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream> computation3 = 
-        Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Vallavan.Graph.Sparql.SparqlResultsStream>((FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream>>) new ReadResponseStream(cancellationToken, responseMessage));
-        FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream>> part2 = (FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream>>) new ReturnNextComputation(computation3);
-        return AsyncPrimitives.MakeAsync<Vallavan.Graph.Sparql.SparqlResultsStream>((FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<Vallavan.Graph.Sparql.SparqlResultsStream>, AsyncReturn>) new BindThenContinue(computation2, part2));
+        Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Vallavan.Graph.Sparql.SparqlResultsStream>(new ReadResponseStream(cancellationToken, responseMessage));
+        FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream>> part2 = new ReturnNextComputation(computation3);
+        return AsyncPrimitives.MakeAsync<Vallavan.Graph.Sparql.SparqlResultsStream>(new BindThenContinue(computation2, part2));
       }
     }
 
@@ -76,7 +76,7 @@ namespace CodeGraphServiceAsync {
         // The body is opened as a stream, not buffered, so rows can be deserialized while they
         // arrive. WrapResultsStream receives the response along with the stream read.
         FSharpAsync<System.IO.Stream> computation = FSharpAsync.AwaitTask<System.IO.Stream>(responseMessage.Content.ReadAsStreamAsync(cancellationToken));
-        return AsyncPrimitives.MakeAsync<Vallavan.Graph.Sparql.SparqlResultsStream>((FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<Vallavan.Graph.Sparql.SparqlResultsStream>, AsyncReturn>) new WrapResultsStream(responseMessage, computation));
+        return AsyncPrimitives.MakeAsync<Vallavan.Graph.Sparql.SparqlResultsStream>(new WrapResultsStream(responseMessage, computation));
       }
     }
 
@@ -106,7 +106,7 @@ namespace CodeGraphServiceAsync {
       public override AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Vallavan.Graph.Sparql.SparqlResultsStream> ctxt) {
         // Binds the pending send to ProcessResponse, so status handling starts only after the
         // response headers arrive.
-        return AsyncPrimitives.Bind<Vallavan.Graph.Sparql.SparqlResultsStream, HttpResponseMessage>(ctxt, this.computation, (FSharpFunc<HttpResponseMessage, FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream>>) new ProcessResponse(span, cancellationToken));
+        return AsyncPrimitives.Bind<Vallavan.Graph.Sparql.SparqlResultsStream, HttpResponseMessage>(ctxt, this.computation, new ProcessResponse(span, cancellationToken));
       }
     }
 
@@ -122,7 +122,7 @@ namespace CodeGraphServiceAsync {
         // SendAsync uses the client's shared http instance. The response is handed on to
         // ProcessResponse together with the span and token.
         FSharpAsync<HttpResponseMessage> computation = FSharpAsync.AwaitTask<HttpResponseMessage>(Client.http.SendAsync(message, cancellationToken));
-        return AsyncPrimitives.MakeAsync<Vallavan.Graph.Sparql.SparqlResultsStream>((FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<Vallavan.Graph.Sparql.SparqlResultsStream>, AsyncReturn>) new SendAndProcessResponse(span, cancellationToken, computation));
+        return AsyncPrimitives.MakeAsync<Vallavan.Graph.Sparql.SparqlResultsStream>(new SendAndProcessResponse(span, cancellationToken, computation));
       }
     }
 
@@ -180,12 +180,12 @@ namespace CodeGraphServiceAsync {
         // Sending is delayed so the message is fully built, with every format applied, before
         // SendAsync sees it.
         FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream> computation3 =
-        Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Vallavan.Graph.Sparql.SparqlResultsStream>((FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream>>) new SendRequestMessage(Client, 
+        Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Vallavan.Graph.Sparql.SparqlResultsStream>(new SendRequestMessage(Client, 
                                                                                                                                                                                                                                                  span, 
                                                                                                                                                                                                                                                  cancellationToken, 
                                                                                                                                                                                                                                                  message));
-        FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream>> part2 = (FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream>>) new ReturnFollowUpComputation(computation3);
-        return AsyncPrimitives.MakeAsync<Vallavan.Graph.Sparql.SparqlResultsStream>((FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<Vallavan.Graph.Sparql.SparqlResultsStream>, AsyncReturn>) new BindThenContinueWithStream(computation1, part2));
+        FSharpFunc<Microsoft.FSharp.Core.Unit, FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream>> part2 = new ReturnFollowUpComputation(computation3);
+        return AsyncPrimitives.MakeAsync<Vallavan.Graph.Sparql.SparqlResultsStream>(new BindThenContinueWithStream(computation1, part2));
       }
     }
 
@@ -200,7 +200,7 @@ namespace CodeGraphServiceAsync {
       [DebuggerNonUserCode]
       internal AwaitCancellationToken(Vallavan.Graph.Server.SparqlHttpClient client, String query, FSharpSet<Vallavan.Graph.Sparql.SparqlResultsFormat> accepts, Activity span, FSharpAsync<CancellationToken> computation) { this.Client = client; this.query = query; this.accepts = accepts; this.span = span; this.computation = computation; }
       public override AsyncReturn Invoke(Microsoft.FSharp.Control.AsyncActivation<Vallavan.Graph.Sparql.SparqlResultsStream> ctxt) {
-        return AsyncPrimitives.Bind<Vallavan.Graph.Sparql.SparqlResultsStream, CancellationToken>(ctxt, this.computation, (FSharpFunc<CancellationToken, FSharpAsync<Vallavan.Graph.Sparql.SparqlResultsStream>>) new BuildQueryRequest(Client, query, accepts, span));
+        return AsyncPrimitives.Bind<Vallavan.Graph.Sparql.SparqlResultsStream, CancellationToken>(ctxt, this.computation, new BuildQueryRequest(Client, query, accepts, span));
       }
     }
 
@@ -226,7 +226,7 @@ namespace CodeGraphServiceAsync {
         // The token comes from the running async workflow rather than a parameter, so cancelling
         // the caller's workflow cancels the HTTP send and every response read below.
         FSharpAsync<CancellationToken> computation = FSharpAsync.CancellationToken;
-        return AsyncPrimitives.MakeAsync<Vallavan.Graph.Sparql.SparqlResultsStream>((FSharpFunc<Microsoft.FSharp.Control.AsyncActivation<Vallavan.Graph.Sparql.SparqlResultsStream>, AsyncReturn>) new AwaitCancellationToken(Client, query, accepts, span, computation));
+        return AsyncPrimitives.MakeAsync<Vallavan.Graph.Sparql.SparqlResultsStream>(new AwaitCancellationToken(Client, query, accepts, span, computation));
       }
     }
 
@@ -286,7 +286,7 @@ namespace CodeGraphServiceAsync {
         // The token is taken when enumeration starts, not when the sequence is built, so each
         // enumeration is cancelled by its own workflow.
         return FSharp.Control.AsyncSeqExtensions.asyncSeq.Bind<CancellationToken, TResult>(FSharpAsync.CancellationToken, 
-                                                                                           (FSharpFunc<CancellationToken, FSharp.Control.IAsyncEnumerable<TResult>>) new DeserializeResultsStream<TResult>(sparqlStream, serializerOptions));
+                                                                                           new DeserializeResultsStream<TResult>(sparqlStream, serializerOptions));
       }
     }
 
@@ -302,7 +302,7 @@ namespace CodeGraphServiceAsync {
       /// <summary>
       /// A single shared instance per TResult, because the function holds no state.
       /// </summary>
-      internal static readonly SingleResultSequence<TResult> Instance = (SingleResultSequence<TResult>) new SingleResultSequence<TResult>();
+      internal static readonly SingleResultSequence<TResult> Instance = new SingleResultSequence<TResult>();
     }
 
     [Serializable]
@@ -328,7 +328,7 @@ namespace CodeGraphServiceAsync {
         // enumeration completes, fails or is stopped early. Deserialization must therefore finish
         // inside this scope.
         return AsyncSeqExtensions.asyncSeq.Using<Vallavan.Graph.Sparql.SparqlResultsStream, TResult>(sparqlStream, 
-                                                                                                     (FSharpFunc<Vallavan.Graph.Sparql.SparqlResultsStream, FSharp.Control.IAsyncEnumerable<TResult>>) new CollectDeserializedResults<TResult>(serializerOptions));
+                                                                                                     new CollectDeserializedResults<TResult>(serializerOptions));
       }
     }
     
@@ -343,7 +343,7 @@ namespace CodeGraphServiceAsync {
         // The query is sent only when the sequence is enumerated. Each enumeration sends it again
         // and opens a fresh stream.
         return AsyncSeqExtensions.asyncSeq.Bind(@this.ExecuteSparqlAcceptJsonAsync(query), 
-                                                (FSharpFunc<Vallavan.Graph.Sparql.SparqlResultsStream, FSharp.Control.IAsyncEnumerable<TResult>>) new UsingResultsStream<TResult>(serializerOptions));
+                                                new UsingResultsStream<TResult>(serializerOptions));
       }
     }
 
@@ -356,7 +356,7 @@ namespace CodeGraphServiceAsync {
         // instance per element type is enough.
         return Vallavan.Basis.AsyncSeq.ofAsyncEnum<T>(source); }
 
-      internal static readonly AsyncEnumerableToSeq<T> Instance = (AsyncEnumerableToSeq<T>) new AsyncEnumerableToSeq<T>();
+      internal static readonly AsyncEnumerableToSeq<T> Instance = new AsyncEnumerableToSeq<T>();
     }
     
     [Serializable]

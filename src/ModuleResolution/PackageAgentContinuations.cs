@@ -44,7 +44,7 @@ internal static partial class PackageAgentContinuations
     {
       // An empty list gives an empty array, never a default one, so later reads of Length are
       // valid.
-      @this.translations = ImmutableArray.CreateRange<TranslationFileMetadata>((IEnumerable<TranslationFileMetadata>)translationsList);
+      @this.translations = ImmutableArray.CreateRange<TranslationFileMetadata>(translationsList);
       clock.Stop();
       // A log entry is written only when at least one translation file was found. An empty scan
       // stays silent.
@@ -76,7 +76,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.Bind<Unit, FSharpList<TranslationFileMetadata>>(ctxt, computation, (FSharpFunc<FSharpList<TranslationFileMetadata>, FSharpAsync<Unit>>)
+      return AsyncPrimitives.Bind<Unit, FSharpList<TranslationFileMetadata>>(ctxt, computation,
         new TranslationsLoadedContinuation(@this, options, clock)
       );
     }
@@ -100,7 +100,7 @@ internal static partial class PackageAgentContinuations
       // Reads metadata only, for all accepted languages on both language filters. The agent is
       // read through its self reference, which must already be set when this runs.
       FSharpAsync<FSharpList<TranslationFileMetadata>> computation = FSharp.Control.AsyncSeq.toListAsync<TranslationFileMetadata>(WorkspaceTranslationScanner.loadTranslationFilesFromModuleAgentAsync(LanguagePrimitives.IntrinsicFunctions.CheckThis<WorkspacePackageModuleAgent>(@this.self.contents), WorkspaceTranslationScanner.LoadKind.Metadata, Vallavan.Syntax.Xliff.AcceptedLanguages.All, Vallavan.Syntax.Xliff.AcceptedLanguages.All, null, options.logger));
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+      return AsyncPrimitives.MakeAsync<Unit>(
         new LoadTranslationsBindState(@this, options, clock, computation)
       );
     }
@@ -155,14 +155,14 @@ internal static partial class PackageAgentContinuations
       b = o;
       // Without a physical location, a fixed placeholder is logged so the {physPath} slot is never
       // empty.
-      i[m] = b != null ? b.Value : ((object)"<not-applicable>");
+      i[m] = b != null ? b.Value : "<not-applicable>";
       i[3] = searchPattern;
       e.Information("{agent:l} zero compilation unit files at {path} which corresponds to physical path {physPath}.", i);
       Vallavan.FileSystem.IFileProviderExtensions.LogSummary(packageCacheModuleFileProvider, options.logger, Serilog.Events.LogEventLevel.Verbose, FSharpOption<string>.Some(@this.agentDescriptor));
       // Completed is set before the completion source is resolved, so anything woken by the
       // completion sees the final state.
       @this.state = WorkspacePackageModuleAgentState.Completed;
-      @this.completion.SetResult((Unit)null);
+      @this.completion.SetResult(null);
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
     }
   }
@@ -190,7 +190,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)
+      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation,
         new ZeroCompilationUnitLogger(@this, packageCacheModuleFileProvider, searchPattern, options, searchPath, physicalSearchPath)
       );
     }
@@ -343,7 +343,7 @@ internal static partial class PackageAgentContinuations
       // Anyone waiting for the file count is released here, before any parse result can arrive.
       @this.fileTally.SetResult(g);
       WorkspacePackageModuleAgent s = @this;
-      FSharpAsync<Unit> i = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>)
+      FSharpAsync<Unit> i = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(
         new LoadTranslationsAsyncStart(@this, c)
       );
       // The translation scan runs in parallel with parsing, under the agent's cancellation token.
@@ -354,7 +354,7 @@ internal static partial class PackageAgentContinuations
       if (f.Length == 0)
       {
         i = FSharpAsync.AwaitTask(@this.translationsTask);
-        return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+        return AsyncPrimitives.MakeAsync<Unit>(
           new ZeroCompilationUnitBind(@this, packageCacheModuleFileProvider, b, c, d, e, i)
         );
       }
@@ -363,14 +363,14 @@ internal static partial class PackageAgentContinuations
         IEnumerable<FilePath> m = f;
         // Requests are posted one after another in search order. Parse results can still come back
         // in any order.
-        i = ExtraTopLevelOperators.DefaultAsyncBuilder.For<FilePath>(m, (FSharpFunc<FilePath, FSharpAsync<Unit>>)
+        i = ExtraTopLevelOperators.DefaultAsyncBuilder.For<FilePath>(m,
           new ParseCompilationUnitFunc(@this, packageCacheModuleFileProvider, c)
         );
-        FSharpAsync<Unit> o = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>)
+        FSharpAsync<Unit> o = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(
           new TranslationsStartedLog(@this, c)
         );
         FSharpFunc<Unit, FSharpAsync<Unit>> p = new ContinueWithComputation(o);
-        return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+        return AsyncPrimitives.MakeAsync<Unit>(
           new SequentialBind(i, p)
         );
       }
@@ -443,11 +443,11 @@ internal static partial class PackageAgentContinuations
         @this.Options.logger.Error<string>("Unexpected missing package manifest in package cache module agent; expected to find {path}", b.Name);
         d = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
-      FSharpAsync<Unit> e = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>)
+      FSharpAsync<Unit> e = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(
         new ScanModuleFilesContinuation(@this, a, b)
       );
       FSharpFunc<Unit, FSharpAsync<Unit>> f = new ReturnComputation2(e);
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+      return AsyncPrimitives.MakeAsync<Unit>(
         new SequentialBind2(d, f)
       );
     }
@@ -468,7 +468,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)
+      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation,
         new CheckManifestContinuation(@this, packageAgentResult)
       );
     }
@@ -487,8 +487,8 @@ internal static partial class PackageAgentContinuations
     {
       @this.package = FSharpOption<IPackageCacheModuleAgent>.Some(packageAgentResult);
       // The package's files are read only after the package agent has finished committing.
-      FSharpAsync<Unit> a = FSharpAsync.Ignore<PackageCommit>(FSharpAsync.AwaitTask<PackageCommit>(((IProcessAgent<PackageCommit>)packageAgentResult).Completion));
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+      FSharpAsync<Unit> a = FSharpAsync.Ignore<PackageCommit>(FSharpAsync.AwaitTask<PackageCommit>(packageAgentResult.Completion));
+      return AsyncPrimitives.MakeAsync<Unit>(
         new PackageCacheBindContinuation(@this, packageAgentResult, a)
       );
     }
@@ -504,7 +504,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.Bind<Unit, IPackageCacheModuleAgent>(ctxt, computation, (FSharpFunc<IPackageCacheModuleAgent, FSharpAsync<Unit>>)
+      return AsyncPrimitives.Bind<Unit, IPackageCacheModuleAgent>(ctxt, computation,
         new PackageAgentResultContinuation(@this)
       );
     }
@@ -530,7 +530,7 @@ internal static partial class PackageAgentContinuations
       // Asks for the package with the resolved module as context. An existing cache entry is
       // reused.
       FSharpAsync<IPackageCacheModuleAgent> d = @this.Options.packageCacheAgent.GetOrAddAsync(a, FSharpOption<Module>.Some(@this.resolution.Module), null);
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+      return AsyncPrimitives.MakeAsync<Unit>(
         new AwaitPackageAgentBind(@this, d)
       );
     }
@@ -572,7 +572,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)
+      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation,
         new StartErrorLogContinuation(@this, ex)
       );
     }
@@ -594,7 +594,7 @@ internal static partial class PackageAgentContinuations
       Vallavan.Basis.OTelExtensions.RecordException(handleSpan, ex);
       // Events already triggered for scanned files are delivered before waiters are faulted.
       FSharpAsync<Unit> a = @this.fileUpdated.FlushAsync;
-      return FSharpOption<FSharpAsync<Unit>>.Some(AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+      return FSharpOption<FSharpAsync<Unit>>.Some(AsyncPrimitives.MakeAsync<Unit>(
         new StartErrorBind(@this, ex, a)
       ));
     }
@@ -612,7 +612,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.TryWith<Unit>(ctxt, computation, (FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>)
+      return AsyncPrimitives.TryWith<Unit>(ctxt, computation,
         new StartErrorHandler(@this, handleSpan)
       );
     }
@@ -627,10 +627,10 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpAsync<Unit> Invoke(Activity handleSpan)
     {
-      FSharpAsync<Unit> a = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>)
+      FSharpAsync<Unit> a = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(
         new GetOrAddPackageContinuation(@this, reply)
       );
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+      return AsyncPrimitives.MakeAsync<Unit>(
         new StartErrorTryWith(@this, handleSpan, a)
       );
     }
@@ -702,7 +702,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.TryWith<Unit>(ctxt, computation, (FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>)
+      return AsyncPrimitives.TryWith<Unit>(ctxt, computation,
         new StopErrorHandler(reply, handleSpan)
       );
     }
@@ -717,10 +717,10 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpAsync<Unit> Invoke(Activity handleSpan)
     {
-      FSharpAsync<Unit> a = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>)
+      FSharpAsync<Unit> a = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(
         new StoppedLogContinuation(@this, reply)
       );
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+      return AsyncPrimitives.MakeAsync<Unit>(
         new StopErrorTryWith(reply, handleSpan, a)
       );
     }
@@ -734,7 +734,7 @@ internal static partial class PackageAgentContinuations
     public override FSharpAsync<Unit> Invoke(Unit _arg13)
     {
       @this.state = WorkspacePackageModuleAgentState.Completed;
-      @this.completion.SetResult((Unit)null);
+      @this.completion.SetResult(null);
       return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
     }
   }
@@ -749,7 +749,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)
+      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation,
         new CompletedContinuation(@this)
       );
     }
@@ -763,7 +763,7 @@ internal static partial class PackageAgentContinuations
     public override FSharpAsync<Unit> Invoke(Unit _arg12)
     {
       FSharpAsync<Unit> a = FSharpAsync.AwaitTask(@this.translationsTask);
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+      return AsyncPrimitives.MakeAsync<Unit>(
         new AwaitTranslationsBind(@this, a)
       );
     }
@@ -779,7 +779,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)
+      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation,
         new AwaitTranslationsContinuation(@this)
       );
     }
@@ -813,7 +813,7 @@ internal static partial class PackageAgentContinuations
           // resolve completion. Reversing it could complete the agent with events undelivered or
           // translations not loaded.
           FSharpAsync<Unit> c = @this.fileUpdated.FlushAsync;
-          return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+          return AsyncPrimitives.MakeAsync<Unit>(
             new FlushBind(@this, c)
           );
         }
@@ -860,7 +860,7 @@ internal static partial class PackageAgentContinuations
           }
 
           Activity activity = WorkspacePackageModuleAgent.trace.Debug("HandleMessage.Start");
-          return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity, (FSharpFunc<Activity, FSharpAsync<Unit>>)
+          return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity,
             new HandleStartSpanContinuation(@this, item)
           );
         }
@@ -876,7 +876,7 @@ internal static partial class PackageAgentContinuations
           // Parse results use a Verbose span because there is one per file. Start and Stop use
           // Debug.
           Activity activity2 = WorkspacePackageModuleAgent.trace.Verbose("HandleMessage.CompilationUnitParseResult");
-          return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity2, (FSharpFunc<Activity, FSharpAsync<Unit>>)
+          return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity2,
             new CompilationUnitResultContinuation(@this, item2)
           );
         }
@@ -891,7 +891,7 @@ internal static partial class PackageAgentContinuations
         }
 
         Activity activity3 = WorkspacePackageModuleAgent.trace.Debug("HandleMessage.Stop");
-        return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity3, (FSharpFunc<Activity, FSharpAsync<Unit>>)
+        return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity3,
           new HandleStopSpanContinuation(@this, item3)
         );
       }
@@ -927,7 +927,7 @@ internal static partial class PackageAgentContinuations
     public override FSharpAsync<ErrorDirective> Invoke(Unit unitVar)
     {
       ErrorDirective value = ErrorDirective.Fail;
-      return AsyncPrimitives.MakeAsync<ErrorDirective>((FSharpFunc<AsyncActivation<ErrorDirective>, AsyncReturn>)
+      return AsyncPrimitives.MakeAsync<ErrorDirective>(
         new ErrorDirectiveResult(value)
       );
     }
@@ -980,7 +980,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncActivation<Unit>.Success(ctxt, (Unit)null);
+      return AsyncActivation<Unit>.Success(ctxt, null);
     }
 
     internal static readonly SuccessUnitResult SuccessUnitResultInstance = 
@@ -997,7 +997,7 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpAsync<Unit> Invoke(Unit _arg18)
     {
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+      return AsyncPrimitives.MakeAsync<Unit>(
         SuccessUnitResult.SuccessUnitResultInstance
       );
     }
@@ -1020,7 +1020,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)
+      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation,
         SuccessUnitAsync.SuccessUnitAsyncInstance
       );
     }
@@ -1043,9 +1043,9 @@ internal static partial class PackageAgentContinuations
       {
         // The call waits for the reply from the Start handler. That reply is sent before the
         // package is fetched, so this does not wait for scanning.
-        FSharpAsync<Unit> a2 = @this.PostAndAsyncReply<Unit>((FSharpFunc<Reply<Unit>, WorkspacePackageModuleAgentMessage>)
+        FSharpAsync<Unit> a2 = @this.PostAndAsyncReply<Unit>(
           StartMessageFactory.StartMessageFactoryInstance, AgentCancellation.AmbientPostToken);
-        return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+        return AsyncPrimitives.MakeAsync<Unit>(
           new AwaitUnitBind(a2)
         );
       }
@@ -1064,7 +1064,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)
+      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation,
         new StartCheckContinuation(@this)
       );
     }
@@ -1081,7 +1081,7 @@ internal static partial class PackageAgentContinuations
     public override FSharpAsync<Unit> Invoke(Activity _arg16)
     {
       FSharpAsync<Unit> a = @this.Options.reactor.Invoke(Operation<PrismEvent>.NewStarted(PrismEvent.WorkspacePackageModuleAgent));
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+      return AsyncPrimitives.MakeAsync<Unit>(
         new StartCheckBind(@this, a)
       );
     }
@@ -1100,7 +1100,7 @@ internal static partial class PackageAgentContinuations
       }
 
       Activity activity = WorkspacePackageModuleAgent.trace.Info("StartAsync");
-      return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity, (FSharpFunc<Activity, FSharpAsync<Unit>>)
+      return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity,
         new StartOperationContinuation(@this)
       );
     }
@@ -1116,7 +1116,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncActivation<Unit>.Success(ctxt, (Unit)null);
+      return AsyncActivation<Unit>.Success(ctxt, null);
     }
 
     internal static readonly UnitSuccessResult UnitSuccessResultInstance = 
@@ -1133,7 +1133,7 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpAsync<Unit> Invoke(Unit _arg20)
     {
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+      return AsyncPrimitives.MakeAsync<Unit>(
         UnitSuccessResult.UnitSuccessResultInstance
       );
     }
@@ -1156,7 +1156,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)
+      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation,
         UnitSuccessAsync.UnitSuccessAsyncInstance
       );
     }
@@ -1189,7 +1189,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncActivation<Unit>.Success(ctxt, (Unit)null);
+      return AsyncActivation<Unit>.Success(ctxt, null);
     }
 
     internal static readonly DiscardedUnitResult DiscardedUnitResultInstance = 
@@ -1206,7 +1206,7 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpAsync<Unit> Invoke(Unit _arg21)
     {
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+      return AsyncPrimitives.MakeAsync<Unit>(
         DiscardedUnitResult.DiscardedUnitResultInstance
       );
     }
@@ -1229,7 +1229,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)
+      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation,
         DiscardedUnitAsync.DiscardedUnitAsyncInstance
       );
     }
@@ -1245,9 +1245,9 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpAsync<Unit> Invoke(Unit unitVar)
     {
-      FSharpAsync<Unit> a = @this.PostAndAsyncReply<Unit>((FSharpFunc<Reply<Unit>, WorkspacePackageModuleAgentMessage>)
+      FSharpAsync<Unit> a = @this.PostAndAsyncReply<Unit>(
         CompleteMessageFactory.CompleteMessageFactoryInstance, AgentCancellation.AmbientPostToken);
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+      return AsyncPrimitives.MakeAsync<Unit>(
         new PostCompleteBind(a)
       );
     }
@@ -1303,7 +1303,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncActivation<Unit>.Success(ctxt, (Unit)null);
+      return AsyncActivation<Unit>.Success(ctxt, null);
     }
 
     internal static readonly ReadyUnitResult ReadyUnitResultInstance = 
@@ -1320,7 +1320,7 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpAsync<Unit> Invoke(Unit _arg22)
     {
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+      return AsyncPrimitives.MakeAsync<Unit>(
         ReadyUnitResult.ReadyUnitResultInstance
       );
     }
@@ -1343,7 +1343,7 @@ internal static partial class PackageAgentContinuations
 
     public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
     {
-      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<Unit>>)
+      return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation,
         ReadyUnitAsync.ReadyUnitAsyncInstance
       );
     }
@@ -1360,7 +1360,7 @@ internal static partial class PackageAgentContinuations
     public override FSharpAsync<Unit> Invoke(Unit unitVar)
     {
       FSharpAsync<Unit> a = @this.Options.reactor.Invoke(Operation<PrismEvent>.NewStopped(PrismEvent.WorkspacePackageModuleAgent));
-      return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+      return AsyncPrimitives.MakeAsync<Unit>(
         new StoppedBind(a)
       );
     }
@@ -1446,8 +1446,8 @@ internal static partial class PackageAgentContinuations
             FSharpOption<IPackageCacheModuleAgent> d = c;
             IPackageCacheModuleAgent e = d.Value;
             // The package agent is completed before Complete is posted to this agent.
-            f = ((IProcessAgent<PackageCommit>)e).CompleteAsync();
-            m = AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+            f = e.CompleteAsync();
+            m = AsyncPrimitives.MakeAsync<Unit>(
               new ContinueCompleteBind(f)
             );
           }
@@ -1456,11 +1456,11 @@ internal static partial class PackageAgentContinuations
           }
 
           b = m;
-          f = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>)
+          f = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(
             new PostCompleteContinuation(@this)
           );
           g = new ContinueWithComputation2(f);
-          o = AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+          o = AsyncPrimitives.MakeAsync<Unit>(
             new SequentialBind3(b, g)
           );
         }
@@ -1468,11 +1468,11 @@ internal static partial class PackageAgentContinuations
         a = o;
         // Runs after either branch, so the reactor hears Stopped even when the agent was already
         // in state 2 or 3.
-        b = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>)
+        b = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(
           new StoppedOperationContinuation(@this)
         );
         g = new ContinueWithComputation3(b);
-        return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>)
+        return AsyncPrimitives.MakeAsync<Unit>(
           new SequentialBind4(a, g)
         );
     }
@@ -1495,7 +1495,7 @@ internal static partial class PackageAgentContinuations
 
       Activity activity = WorkspacePackageModuleAgent.trace.Info("CompleteAsync");
 
-      return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity, (FSharpFunc<Activity, FSharpAsync<Unit>>)
+      return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity,
         new CompleteAsyncStateContinuation(@this)
       );
     }

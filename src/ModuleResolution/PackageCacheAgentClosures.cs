@@ -93,7 +93,7 @@ internal static partial class PackageCacheAgentClosures
          this.@this.state = WorkspacePackageCacheModuleAgentState.Completed;
          // SetResult throws if completion was already set, so this path must run at most once per
          // agent.
-         this.@this.completion.SetResult( (Microsoft.FSharp.Core.Unit) null );
+         this.@this.completion.SetResult(null);
          return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       
@@ -124,7 +124,7 @@ internal static partial class PackageCacheAgentClosures
       public override Microsoft.FSharp.Core.Unit Invoke(CompilationUnitFile arg00)
       {
          objectArg.CompilationUnitParseResult(arg00);
-         return (Microsoft.FSharp.Core.Unit) null;
+         return null;
       }
       
    }
@@ -293,7 +293,7 @@ internal static partial class PackageCacheAgentClosures
          // The start request is acknowledged before the manifest check and file discovery run, so
          // the caller's reply does not wait for, or report, discovery failures; those surface
          // through the completion task and the error state.
-         reply.Ok( (Microsoft.FSharp.Core.Unit)( null ) );
+         reply.Ok(null);
          FilePath localManifestFilePath = this.@this.options.PackageCacheModule.LocalPath.Combine(new string[]{ "NavxManifest.xml" });
          FSharpAsync< Microsoft.FSharp.Core.Unit > manifestCheck;
          // A missing manifest is only logged; discovery continues either way.
@@ -394,7 +394,7 @@ internal static partial class PackageCacheAgentClosures
          this.@this.options.Logger.Information< string >("{agent:l} stopped.", this.@this.agentDescriptor);
          // The reply is sent after the state and log are updated; if either step throws, the reply
          // is failed with that exception instead.
-         reply.Ok( (Microsoft.FSharp.Core.Unit)( null ) );
+         reply.Ok(null);
          return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       
@@ -456,7 +456,7 @@ internal static partial class PackageCacheAgentClosures
       {
          this.@this.state = WorkspacePackageCacheModuleAgentState.Completed;
          // As above, this must be the only place completion is set on the parse-result path.
-         this.@this.completion.SetResult( (Microsoft.FSharp.Core.Unit) null );
+         this.@this.completion.SetResult(null);
          return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
       }
       
@@ -645,7 +645,7 @@ internal static partial class PackageCacheAgentClosures
       {
       }
       
-      public override AsyncReturn Invoke(AsyncActivation< Microsoft.FSharp.Core.Unit > ctxt) => AsyncActivation< Microsoft.FSharp.Core.Unit >.Success( ctxt, (Microsoft.FSharp.Core.Unit)( null ) );
+      public override AsyncReturn Invoke(AsyncActivation< Microsoft.FSharp.Core.Unit > ctxt) => AsyncActivation< Microsoft.FSharp.Core.Unit >.Success( ctxt, null);
       internal static readonly UnitSuccess UnitSuccessInstance = new UnitSuccess();
    }
    
@@ -757,7 +757,7 @@ internal static partial class PackageCacheAgentClosures
       {
       }
       
-      public override AsyncReturn Invoke(AsyncActivation< Microsoft.FSharp.Core.Unit > ctxt) => AsyncActivation< Microsoft.FSharp.Core.Unit >.Success( ctxt, (Microsoft.FSharp.Core.Unit)( null ) );
+      public override AsyncReturn Invoke(AsyncActivation< Microsoft.FSharp.Core.Unit > ctxt) => AsyncActivation< Microsoft.FSharp.Core.Unit >.Success( ctxt, null);
       internal static readonly SuccessResult SuccessResultInstance = new SuccessResult();
    }
    
@@ -795,7 +795,7 @@ internal static partial class PackageCacheAgentClosures
       {
       }
       
-      public override AsyncReturn Invoke(AsyncActivation< Microsoft.FSharp.Core.Unit > ctxt) => AsyncActivation< Microsoft.FSharp.Core.Unit >.Success( ctxt, (Microsoft.FSharp.Core.Unit)( null ) );
+      public override AsyncReturn Invoke(AsyncActivation< Microsoft.FSharp.Core.Unit > ctxt) => AsyncActivation< Microsoft.FSharp.Core.Unit >.Success( ctxt, null);
       internal static readonly SuccessResultSecond SuccessResultSecondInstance = new SuccessResultSecond();
    }
    

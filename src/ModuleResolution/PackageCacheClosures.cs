@@ -16,7 +16,7 @@ namespace ModuleResolution
             {
                 // Failures of the wrapped computation are handed to the handler built from the
                 // agent. Whether they are swallowed depends on the option that handler returns.
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.TryWith<global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation, ((global::Microsoft.FSharp.Core.FSharpFunc<global::System.Exception, global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>>)(new global::ModuleResolution.PackageCacheClosures.PackageRemovalFailureHandler(@this))));
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.TryWith<global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation, new global::ModuleResolution.PackageCacheClosures.PackageRemovalFailureHandler(@this));
             }
         }
 
@@ -35,8 +35,8 @@ namespace ModuleResolution
             {
                 // Delay keeps the body from running until the guard below invokes it inside its
                 // try-with.
-                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> body = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>)(new global::ModuleResolution.PackageCacheClosures.RemoveFailedCommitPackage(@this, path, commitFileName))));
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::ModuleResolution.PackageCacheClosures.CommitErrorGuard(@this, body))));
+                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> body = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::ModuleResolution.PackageCacheClosures.RemoveFailedCommitPackage(@this, path, commitFileName));
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new global::ModuleResolution.PackageCacheClosures.CommitErrorGuard(@this, body));
             }
         }
 
@@ -53,7 +53,7 @@ namespace ModuleResolution
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
             {
-                ((global::Serilog.ILogger)this.@this.env.Log).Information<string, string>(
+                @this.env.Log.Information<string, string>(
                   commitError, "{agent:l} detected package with commit error; deleting package cache directory {path}.",
                   this.@this.agentDescriptor, result.path.Name
                 );
@@ -79,7 +79,7 @@ namespace ModuleResolution
 
             public override global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> Invoke(global::System.Exception dex)
             {
-                ((global::Serilog.ILogger)this.@this.env.Log).Warning<string, string>(
+                @this.env.Log.Warning<string, string>(
                   dex, "{agent:l} could not delete invalid package cache directory.",
                   this.@this.agentDescriptor, result.path.Name
                 );
@@ -108,7 +108,7 @@ namespace ModuleResolution
                 // This is the same try-with shape as ScanGuard. Only exceptions from the delete
                 // computation reach DeleteFailureHandler, and they never reach the scan's failure
                 // handler.
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.TryWith<global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation, ((global::Microsoft.FSharp.Core.FSharpFunc<global::System.Exception, global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>>)(new global::ModuleResolution.PackageCacheClosures.DeleteFailureHandler(@this, result))));
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.TryWith<global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation, new global::ModuleResolution.PackageCacheClosures.DeleteFailureHandler(@this, result));
             }
         }
 
@@ -143,7 +143,7 @@ namespace ModuleResolution
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
             {
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn>)(PackageCacheClosures.CompletedActivation.Instance)));
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(CompletedActivation.Instance);
             }
 
             /// <summary>
@@ -170,7 +170,7 @@ namespace ModuleResolution
                 // This runs the given computation and then completes with unit through the shared
                 // ReturnUnitAsync instance. It is used to await the FoundPackage trigger before
                 // RegisterPackageAgent finishes.
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.Bind<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation, ((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>)(PackageCacheClosures.ReturnUnitAsync.Instance)));
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.Bind<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation, ReturnUnitAsync.Instance);
             }
         }
 
@@ -198,7 +198,7 @@ namespace ModuleResolution
                 global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> triggerEvent =
                   this.@this.onEvent.TriggerAsync(Vallavan.Workspace.PackageCacheAgentEvent.NewFoundPackage(newInstance), null);
 
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::ModuleResolution.PackageCacheClosures.ContinueWithUnit(triggerEvent))));
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new global::ModuleResolution.PackageCacheClosures.ContinueWithUnit(triggerEvent));
             }
         }
 
@@ -223,7 +223,7 @@ namespace ModuleResolution
                 // so the map gets no entry and no FoundPackage event is raised. There is no
                 // try-with at this level, so the exception goes up through iterAsync to ScanGuard.
                 // There it fails the reply, and the remaining scan results are not processed.
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.Bind<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation, ((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>)(new global::ModuleResolution.PackageCacheClosures.RegisterPackageAgent(@this, result, newInstance))));
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.Bind<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation, new global::ModuleResolution.PackageCacheClosures.RegisterPackageAgent(@this, result, newInstance));
             }
         }
 
@@ -254,13 +254,13 @@ namespace ModuleResolution
                     // For example, three scan results with one commit error log a count of 2.
                     packageCount.contents = packageCount.contents + 0;
 
-                    global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> deletion = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>)(new global::ModuleResolution.PackageCacheClosures.DeletePackageDirectoryAsync(@this, result, commitError))));
+                    global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> deletion = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::ModuleResolution.PackageCacheClosures.DeletePackageDirectoryAsync(@this, result, commitError));
 
                     // A failed deletion must not end the scan. The delete runs inside a try-with
                     // whose handler logs a warning and returns a completed async, so iteration
                     // moves on to the next scan result. Without this guard, one undeletable
                     // directory would fail the whole start request.
-                    return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::ModuleResolution.PackageCacheClosures.DeletePackageDirectoryGuard(@this, result, deletion))));
+                    return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new global::ModuleResolution.PackageCacheClosures.DeletePackageDirectoryGuard(@this, result, deletion));
                 }
                 else
                 {
@@ -281,9 +281,9 @@ namespace ModuleResolution
                     // StartAsync only creates the start computation here; it is run by the Bind in
                     // RegisterPackageAgentGuard.
                     Vallavan.Workspace.IPackageCacheModuleAgent newInstance = this.@this.env.CreateProcessor.Invoke(coldDirectoryStartState);
-                    global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> start = ((Vallavan.Workspace.IProcessAgent<Vallavan.Workspace.PackageCommit>)newInstance).StartAsync();
+                    global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> start = newInstance.StartAsync();
 
-                    return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::ModuleResolution.PackageCacheClosures.RegisterPackageAgentGuard(@this, result, newInstance, start))));
+                    return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new global::ModuleResolution.PackageCacheClosures.RegisterPackageAgentGuard(@this, result, newInstance, start));
                 }
             }
         }
@@ -302,7 +302,7 @@ namespace ModuleResolution
                 // Delay makes ProcessScanResult run when iterAsync awaits the returned async, not
                 // when the handler is invoked. This keeps the count update in step with the
                 // sequential iteration.
-                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>)(new global::ModuleResolution.PackageCacheClosures.ProcessScanResult(@this, packageCount, result))));
+                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::ModuleResolution.PackageCacheClosures.ProcessScanResult(@this, packageCount, result));
             }
         }
 
@@ -324,7 +324,7 @@ namespace ModuleResolution
                 // scan has finished without an unhandled exception. On failure, ScanFailureHandler
                 // replies instead and the state is left unchanged.
                 this.@this.state = Vallavan.Workspace.PackageCacheAgentState.Started;
-                ((global::Serilog.ILogger)this.@this.env.Log).Information<string, int>(
+                @this.env.Log.Information<string, int>(
                   "{agent:l} found {count} packages and is now started",
                   this.@this.agentDescriptor, packageCount.contents
                 );
@@ -352,7 +352,7 @@ namespace ModuleResolution
             {
                 // The started state and the reply are applied only after the full iteration has
                 // completed.
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.Bind<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation, ((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>)(new global::ModuleResolution.PackageCacheClosures.MarkStartedAndReply(@this, reply, packageCount))));
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.Bind<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation, new global::ModuleResolution.PackageCacheClosures.MarkStartedAndReply(@this, reply, packageCount));
             }
         }
 
@@ -367,7 +367,7 @@ namespace ModuleResolution
 
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
             {
-                ((global::Serilog.ILogger)this.@this.env.Log).Information<string>("{agent:l} scanning for packages", this.@this.agentDescriptor);
+                @this.env.Log.Information<string>("{agent:l} scanning for packages", this.@this.agentDescriptor);
                 global::FSharp.Control.IAsyncEnumerable<Vallavan.Workspace.PackageCacheScanResult> scan =
                   Vallavan.Workspace.PackageCache.scanPackageCacheAsync(this.@this.env.PackageFileSystem, this.@this.env.Log);
                 // This is a mutable reference cell, not a plain int. The closures below copy their
@@ -377,9 +377,9 @@ namespace ModuleResolution
                 // iterAsync awaits each handler before pulling the next scan result. Packages are
                 // therefore processed one at a time, and the shared packageCount cell is never
                 // updated concurrently.
-                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> iteration = global::FSharp.Control.AsyncSeq.iterAsync<Vallavan.Workspace.PackageCacheScanResult>(((global::Microsoft.FSharp.Core.FSharpFunc<Vallavan.Workspace.PackageCacheScanResult, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>)(new global::ModuleResolution.PackageCacheClosures.ScanResultHandler(@this, packageCount))), scan);
+                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> iteration = global::FSharp.Control.AsyncSeq.iterAsync<Vallavan.Workspace.PackageCacheScanResult>(new global::ModuleResolution.PackageCacheClosures.ScanResultHandler(@this, packageCount), scan);
 
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::ModuleResolution.PackageCacheClosures.MarkStartedContinuation(@this, reply, packageCount, iteration))));
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new global::ModuleResolution.PackageCacheClosures.MarkStartedContinuation(@this, reply, packageCount, iteration));
             }
         }
 
@@ -431,7 +431,7 @@ namespace ModuleResolution
             {
                 // Every exception from the scan, processor starts and event triggers ends up here,
                 // except delete failures, which are already handled per package.
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.TryWith<global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation, ((global::Microsoft.FSharp.Core.FSharpFunc<global::System.Exception, global::Microsoft.FSharp.Core.FSharpOption<global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>>)(new global::ModuleResolution.PackageCacheClosures.ScanFailureHandler(@this, reply, handleSpan))));
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.TryWith<global::Microsoft.FSharp.Core.Unit>(ctxt, this.computation, new global::ModuleResolution.PackageCacheClosures.ScanFailureHandler(@this, reply, handleSpan));
             }
         }
 
@@ -450,8 +450,8 @@ namespace ModuleResolution
                 // opening log line, until ScanGuard runs it. That means exceptions thrown while
                 // the scan is being set up are also caught by ScanFailureHandler, not only those
                 // thrown during iteration.
-                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> scan = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>)(new global::ModuleResolution.PackageCacheClosures.ScanPackagesAsync(@this, reply))));
-                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(((global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Control.AsyncActivation<global::Microsoft.FSharp.Core.Unit>, global::Microsoft.FSharp.Control.AsyncReturn>)(new global::ModuleResolution.PackageCacheClosures.ScanGuard(@this, reply, handleSpan, scan))));
+                global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> scan = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::ModuleResolution.PackageCacheClosures.ScanPackagesAsync(@this, reply));
+                return global::Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<global::Microsoft.FSharp.Core.Unit>(new global::ModuleResolution.PackageCacheClosures.ScanGuard(@this, reply, handleSpan, scan));
             }
         }
 
@@ -471,7 +471,7 @@ namespace ModuleResolution
                 // whether by success or by a handled failure, which closes the span.
                 global::System.Diagnostics.Activity activitySpanMaybe = global::Vallavan.Workspace.PackageCacheAgent.trace.Debug("HandleMessage.Start");
 
-                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(activitySpanMaybe, ((global::Microsoft.FSharp.Core.FSharpFunc<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>>)(new global::ModuleResolution.PackageCacheClosures.ScanPackagesWithSpan(@this, reply))));
+                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Using<global::System.Diagnostics.Activity, global::Microsoft.FSharp.Core.Unit>(activitySpanMaybe, new global::ModuleResolution.PackageCacheClosures.ScanPackagesWithSpan(@this, reply));
             }
         }
     }

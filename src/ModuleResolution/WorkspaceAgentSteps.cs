@@ -35,7 +35,7 @@ namespace ModuleResolution
 			public global::Vallavan.Workspace.IWorkspaceModuleAgent agent;
 			public override FSharpAsync<Unit> Invoke(Unit _)
 			{
-				this.@this.workspaceOptions.logSink.Debug<string, string>("{agent:l} stopped module agent {moduleAgent}.", this.@this.agentDescriptor, ((global::Vallavan.Workspace.IProcessAgent<Unit>)agent).Descriptor);
+				this.@this.workspaceOptions.logSink.Debug<string, string>("{agent:l} stopped module agent {moduleAgent}.", this.@this.agentDescriptor, agent.Descriptor);
 				return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
 			}
 		}
@@ -60,7 +60,7 @@ namespace ModuleResolution
 			public global::Vallavan.Workspace.IWorkspaceModuleAgent agent;
 			public override FSharpAsync<Unit> Invoke(Unit unitVar)
 			{
-				FSharpAsync<Unit> a = ((global::Vallavan.Workspace.IProcessAgent<Unit>)agent).CompleteAsync();
+				FSharpAsync<Unit> a = agent.CompleteAsync();
 				return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Unit>(new WorkspaceAgentSteps.BindStopModuleAgentLog(this.@this, agent, a));
 			}
 		}
@@ -77,7 +77,7 @@ namespace ModuleResolution
 				global::Vallavan.Basis.ILoggerExtensions.LogException(this.@this.workspaceOptions.logSink, ex, "{agent:l} could not stop module agent {moduleAgent}.", new object[]
 				{
 					this.@this.agentDescriptor,
-					((global::Vallavan.Workspace.IProcessAgent<Unit>)agent).Descriptor
+					agent.Descriptor
 				});
 				return FSharpOption<FSharpAsync<Unit>>.Some(Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
 			}
@@ -201,7 +201,7 @@ namespace ModuleResolution
 			public global::Vallavan.Workspace.IWorkspaceModuleAgent agent;
 			public override FSharpAsync<Unit> Invoke(Unit _)
 			{
-				global::Vallavan.FileSystem.FilePath path = ((global::Vallavan.Workspace.IWorkspaceFileScope)agent).Path;
+				global::Vallavan.FileSystem.FilePath path = agent.Path;
 				this.@this.workspaceOptions.logSink.Debug<string, string>("{agent:l} observed successful completion of module agent {moduleAgent}.", this.@this.agentDescriptor, path.Name);
 				return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
 			}
@@ -228,7 +228,7 @@ namespace ModuleResolution
 				this.@this.Post(global::Vallavan.Workspace.WorkspaceAgentMessage.NewFileTallyCompleted(tally), null);
 				// The tally is posted before the module's completion is awaited, so the workspace
 				// can aggregate file counts while that module is still running.
-				FSharpAsync<Unit> a = FSharpAsync.AwaitTask<Unit>(((global::Vallavan.Workspace.IProcessAgent<Unit>)agent).Completion);
+				FSharpAsync<Unit> a = FSharpAsync.AwaitTask<Unit>(agent.Completion);
 				return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Unit>(new WorkspaceAgentSteps.LogModuleAgentCompletedBind(this.@this, agent, a));
 			}
 		}
@@ -251,7 +251,7 @@ namespace ModuleResolution
 			public global::Vallavan.Workspace.IWorkspaceModuleAgent agent;
 			public override FSharpAsync<Unit> Invoke(Unit unitVar)
 			{
-				FSharpAsync<uint> a = FSharpAsync.AwaitTask<uint>(((global::Vallavan.Workspace.IWorkspaceFileScope)agent).FileTally);
+				FSharpAsync<uint> a = FSharpAsync.AwaitTask<uint>(agent.FileTally);
 				return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Unit>(new WorkspaceAgentSteps.AwaitFileTallyBind(this.@this, agent, a));
 			}
 		}
@@ -276,7 +276,7 @@ namespace ModuleResolution
 				{
 					// Any other fault is logged and swallowed. The sequence then still waits and
 					// posts ModuleCompletion, so a failed module does not stall overall progress.
-					global::Vallavan.FileSystem.FilePath path = ((global::Vallavan.Workspace.IWorkspaceFileScope)agent).Path;
+					global::Vallavan.FileSystem.FilePath path = agent.Path;
 					global::Vallavan.Basis.ILoggerExtensions.LogException(this.@this.workspaceOptions.logSink, ex, "{agent:l} observed exceptional completion of module agent {moduleAgent}.", new object[]
 					{
 						this.@this.agentDescriptor,
@@ -544,7 +544,7 @@ namespace ModuleResolution
 			public global::Vallavan.Workspace.IWorkspaceModuleAgent newAgent;
 			public override FSharpAsync<Unit> Invoke(IDisposable _)
 			{
-				FSharpAsync<Unit> a = ((global::Vallavan.Workspace.IProcessAgent<Unit>)newAgent).StartAsync();
+				FSharpAsync<Unit> a = newAgent.StartAsync();
 				return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Unit>(new WorkspaceAgentSteps.DeliverNewModuleBind(this.@this, newAgent, a));
 			}
 		}
@@ -641,7 +641,7 @@ namespace ModuleResolution
 			public global::Vallavan.Workspace.IWorkspaceModuleAgent newAgent;
 			public override FSharpAsync<Unit> Invoke(IDisposable _)
 			{
-				FSharpAsync<Unit> a = ((global::Vallavan.Workspace.IProcessAgent<Unit>)newAgent).StartAsync();
+				FSharpAsync<Unit> a = newAgent.StartAsync();
 				return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Unit>(new WorkspaceAgentSteps.AddModuleAgentBind(this.@this, newAgent, a));
 			}
 		}
@@ -738,7 +738,7 @@ namespace ModuleResolution
 			public global::Vallavan.Workspace.IWorkspaceModuleAgent newAgent;
 			public override FSharpAsync<Unit> Invoke(IDisposable _)
 			{
-				FSharpAsync<Unit> a = ((global::Vallavan.Workspace.IProcessAgent<Unit>)newAgent).StartAsync();
+				FSharpAsync<Unit> a = newAgent.StartAsync();
 				return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Unit>(new WorkspaceAgentSteps.AddModuleAgentThenBind(this.@this, newAgent, a));
 			}
 		}
@@ -773,7 +773,7 @@ namespace ModuleResolution
 				this.@this.moduleMap = this.@this.moduleMap.SetItem(cacheAgent.Id, cacheAgent);
 				// The agent is subscribed to file updates before it is started, so no update
 				// emitted during startup is missed.
-				FSharpAsync<IDisposable> a = ((global::Vallavan.Workspace.IWorkspaceFileScope)cacheAgent).FileUpdated.SubscribeAsync(new WorkspaceAgentSteps.PostFileUpdatedForward(this.@this));
+				FSharpAsync<IDisposable> a = cacheAgent.FileUpdated.SubscribeAsync(new WorkspaceAgentSteps.PostFileUpdatedForward(this.@this));
 				return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Unit>(new WorkspaceAgentSteps.StartAgentThenBind(this.@this, cacheAgent, a));
 			}
 		}
@@ -848,7 +848,7 @@ namespace ModuleResolution
 					this.@this.moduleMap = this.@this.moduleMap.SetItem(packageAgent.Id, packageAgent);
 					// The subscription is made before StartAsync for the same reason as for the
 					// cache agent: updates emitted at startup still reach the workspace.
-					FSharpAsync<IDisposable> subscription = ((global::Vallavan.Workspace.IWorkspaceFileScope)packageAgent).FileUpdated.SubscribeAsync(new WorkspaceAgentSteps.PostFileUpdatedHandler(this.@this));
+					FSharpAsync<IDisposable> subscription = packageAgent.FileUpdated.SubscribeAsync(new WorkspaceAgentSteps.PostFileUpdatedHandler(this.@this));
 					return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Unit>(new WorkspaceAgentSteps.StartModuleAgentBind(this.@this, packageAgent, subscription));
 				}
 				if (resolved.DefinitionFileScopeRef.IsPackageCache)
@@ -891,7 +891,7 @@ namespace ModuleResolution
 				this.@this.modules = FSharpList<global::Vallavan.Workspace.IWorkspaceModuleAgent>.Cons(sourceAgent, this.@this.modules);
 				// Source modules are scoped to the parent folder of their definition file, using
 				// the workspace's own file provider rather than the package cache.
-				FSharpAsync<IDisposable> sourceSubscription = ((global::Vallavan.Workspace.IWorkspaceFileScope)sourceAgent).FileUpdated.SubscribeAsync(new WorkspaceAgentSteps.PostFileUpdated(this.@this));
+				FSharpAsync<IDisposable> sourceSubscription = sourceAgent.FileUpdated.SubscribeAsync(new WorkspaceAgentSteps.PostFileUpdated(this.@this));
 				return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Unit>(new WorkspaceAgentSteps.StartNewModuleAgentBind(this.@this, sourceAgent, sourceSubscription));
 			}
 		}
@@ -1253,8 +1253,8 @@ namespace ModuleResolution
 				global::Vallavan.Basis.ILoggerExtensions.LogException(this.@this.workspaceOptions.logSink, ex, "{agent:l} stopping due to {agent2:l} faulty completion.", new object[]
 				{
 					this.@this.agentDescriptor,
-					((global::Vallavan.Workspace.IProcessAgent<Unit>)completedModuleAgent).Descriptor,
-					((global::Vallavan.Workspace.IProcessAgent<Unit>)completedModuleAgent).Completion.Status
+					completedModuleAgent.Descriptor,
+					completedModuleAgent.Completion.Status
 				});
 				// On a fault, all module agents are stopped first. The state is set to Stopped and
 				// completion is faulted only afterwards.
@@ -1319,7 +1319,7 @@ namespace ModuleResolution
 			}
 			public override global::Vallavan.Basis.ProgressIndex Invoke(global::Vallavan.Workspace.IWorkspaceModuleAgent moduleAgent)
 			{
-				return ((global::Vallavan.Workspace.IProcessAgent<Unit>)moduleAgent).Progress;
+				return moduleAgent.Progress;
 			}
 			internal static readonly WorkspaceAgentSteps.GetModuleProgress Instance = new WorkspaceAgentSteps.GetModuleProgress();
 		}

@@ -51,7 +51,7 @@ internal static partial class WorkspaceAgentWorkflows
         public override FSharpAsync<Unit> Invoke(
             FSharpList<TranslationFileMetadata> translationsList)
         {
-            this.@this.translations = System.Collections.Immutable.ImmutableArray.CreateRange<TranslationFileMetadata>((IEnumerable<TranslationFileMetadata>) translationsList);
+            this.@this.translations = System.Collections.Immutable.ImmutableArray.CreateRange<TranslationFileMetadata>(translationsList);
             clock.Stop();
             if (this.@this.translations.Length > 0)
                 this.@this.Options.Logger.Debug<string, int, TimeSpan>("{agent:l} loaded metadata from {N} translation files in {Elapsed}", this.@this.agentDescriptor, this.@this.translations.Length, clock.Elapsed);
@@ -67,7 +67,7 @@ internal static partial class WorkspaceAgentWorkflows
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpAsync<FSharpList<TranslationFileMetadata>> computation;
 
-        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind(ctxt, computation, (FSharpFunc<FSharpList<TranslationFileMetadata>, FSharpAsync<Unit>>) new MetadataLoadedHandler(this.@this, clock));
+        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind(ctxt, computation, new MetadataLoadedHandler(this.@this, clock));
     }
 
     [Serializable]
@@ -81,7 +81,7 @@ internal static partial class WorkspaceAgentWorkflows
             // Loads metadata only, for all accepted languages, with no culture filter; the whole
             // sequence is collected into a list before the handler runs.
             FSharpAsync<FSharpList<TranslationFileMetadata>> computation = FSharp.Control.AsyncSeq.toListAsync<TranslationFileMetadata>(WorkspaceTranslationScanner.loadTranslationFilesFromModuleAgentAsync(LanguagePrimitives.IntrinsicFunctions.CheckThis<Vallavan.Workspace.WorkspaceSourceModuleAgent>(this.@this.self.contents), WorkspaceTranslationScanner.LoadKind.Metadata, Vallavan.Syntax.Xliff.AcceptedLanguages.All, Vallavan.Syntax.Xliff.AcceptedLanguages.All, null, this.@this.Options.Logger));
-            return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new LoadMetadataActivation(this.@this, stopwatch, computation));
+            return AsyncPrimitives.MakeAsync<Unit>(new LoadMetadataActivation(this.@this, stopwatch, computation));
         }
     }
 
@@ -101,9 +101,9 @@ internal static partial class WorkspaceAgentWorkflows
             this.@this.Options.Logger.Information<string, FilePath, string>("{agent:l} zero compilation unit files at {path} which corresponds to the physical path {physPath}.", this.@this.agentDescriptor, searchPath, physicalSearchPath == null ? "<not-applicable>" : physicalSearchPath.Value.Name);
             // Writes the file provider's state to the log at Verbose level, so an empty search can
             // be diagnosed.
-            Vallavan.FileSystem.IFileProviderExtensions.LogSummary(this.@this.Options.FileProvider, (ILogger) this.@this.Options.Logger, LogEventLevel.Verbose, FSharpOption<string>.Some(this.@this.agentDescriptor));
+            Vallavan.FileSystem.IFileProviderExtensions.LogSummary(this.@this.Options.FileProvider, @this.Options.Logger, LogEventLevel.Verbose, FSharpOption<string>.Some(this.@this.agentDescriptor));
             this.@this.state = WorkspaceSourceModuleAgentState.Completed;
-            this.@this.completion.SetResult((Unit) null);
+            this.@this.completion.SetResult(null);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
     }
@@ -119,7 +119,7 @@ internal static partial class WorkspaceAgentWorkflows
 
         public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
         {
-            return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, (FSharpFunc<Unit, FSharpAsync<Unit>>) new ReportEmptySearchWorkflow(this.@this, searchPath, physicalSearchPath));
+            return AsyncPrimitives.Bind<Unit, Unit>(ctxt, computation, new ReportEmptySearchWorkflow(this.@this, searchPath, physicalSearchPath));
         }
     }
 
@@ -135,7 +135,7 @@ internal static partial class WorkspaceAgentWorkflows
         public override Unit Invoke(CompilationUnitFile arg00)
         {
             this.objectArg.CompilationUnitParseResult(arg00);
-            return (Unit) null;
+            return null;
         }
     }
 
@@ -152,7 +152,7 @@ internal static partial class WorkspaceAgentWorkflows
             FSharpSet<PreprocessorSymbol> preprocessorSymbols = this.@this.resolution.Module.PreprocessorSymbols;
             // The parse callback posts back to this same agent, so results are handled one at a
             // time by its message loop.
-            CompilationUnitParseRequest compilationUnitParseRequest = new CompilationUnitParseRequest(fileProvider, compilationUnitPath1, moduleId, preprocessorSymbols, (FSharpFunc<CompilationUnitFile, Unit>) new ParseResultCallback(LanguagePrimitives.IntrinsicFunctions.CheckThis<Vallavan.Workspace.WorkspaceSourceModuleAgent>(this.@this.self.contents)));
+            CompilationUnitParseRequest compilationUnitParseRequest = new CompilationUnitParseRequest(fileProvider, compilationUnitPath1, moduleId, preprocessorSymbols, new ParseResultCallback(LanguagePrimitives.IntrinsicFunctions.CheckThis<Vallavan.Workspace.WorkspaceSourceModuleAgent>(this.@this.self.contents)));
             this.@this.Options.CompilationUnitParser.Parse(compilationUnitParseRequest);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
@@ -214,7 +214,7 @@ internal static partial class WorkspaceAgentWorkflows
             // unit, so listeners always see it first.
             this.@this.files = FSharpList<WorkspaceFile>.Cons(moduleFile, this.@this.files);
             this.@this.progress = this.@this.progress.Increment;
-            this.@this.fileUpdated.Trigger(moduleFile, (FSharpOption<TimeSpan>) null);
+            this.@this.fileUpdated.Trigger(moduleFile, null);
             FilePath path = this.@this.Options.ScopePath;
             FSharpOption<FileName> directory = Vallavan.FileSystem.IFileProviderExtensions.TryResolve(this.@this.Options.FileProvider, FileName.NewDirectory(path));
             this.@this.Options.Logger.Debug<string, string, FilePathPattern>("{agent:l} searching {searchPath} recursively using {searchPattern}.", this.@this.agentDescriptor, path.Name, WorkspaceFilePatterns.CompilationUnitFilePathPattern);
@@ -229,28 +229,28 @@ internal static partial class WorkspaceAgentWorkflows
             // instead, which tolerates it already being set.
             this.@this.fileTally.SetResult(total);
             Vallavan.Workspace.WorkspaceSourceModuleAgent @this = this.@this;
-            FSharpAsync<Unit> fsharpAsync1 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>) new LoadTranslationsWorkflow(this.@this));
+            FSharpAsync<Unit> fsharpAsync1 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new LoadTranslationsWorkflow(this.@this));
             // Translation metadata loads concurrently with parsing; the task is stored so that
             // whichever path finishes the agent can await it before completion is signalled.
-            @this.translationsTask = FSharpAsync.StartAsTask<Unit>(fsharpAsync1, (FSharpOption<TaskCreationOptions>) null, (FSharpOption<CancellationToken>) null);
+            @this.translationsTask = FSharpAsync.StartAsTask<Unit>(fsharpAsync1, null, null);
             // With no compilation units there will never be a parse result to drive completion, so
             // this branch waits for the translation metadata, marks the agent Started and then
             // Completed in one go and resolves the completion source itself.
             if (list.Length == 0)
             {
                 FSharpAsync<Unit> fsharpAsync2 = FSharpAsync.AwaitTask(this.@this.translationsTask);
-                return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new ReportEmptySearchActivation(this.@this, path, directory, fsharpAsync2));
+                return AsyncPrimitives.MakeAsync<Unit>(new ReportEmptySearchActivation(this.@this, path, directory, fsharpAsync2));
             }
-            IEnumerable<FilePath> source = (IEnumerable<FilePath>) list;
+            IEnumerable<FilePath> source = list;
             // Each compilation unit is only handed to the parser here; results come back later as
             // separate CompilationUnitParseResult messages through the callback, not inside this
             // loop.
-            FSharpAsync<Unit> fsharpAsync3 = ExtraTopLevelOperators.DefaultAsyncBuilder.For<FilePath>(source, (FSharpFunc<FilePath, FSharpAsync<Unit>>) new ParseCompilationUnitWorkflow(this.@this));
+            FSharpAsync<Unit> fsharpAsync3 = ExtraTopLevelOperators.DefaultAsyncBuilder.For<FilePath>(source, new ParseCompilationUnitWorkflow(this.@this));
             // The Started state is set only after every parse request has been posted, so parse
             // results arriving before that are judged by CanProcess against the earlier state.
-            FSharpAsync<Unit> fsharpAsync4 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>) new LogStartedWorkflow(this.@this));
-            FSharpFunc<Unit, FSharpAsync<Unit>> part2 = (FSharpFunc<Unit, FSharpAsync<Unit>>) new ConstantContinuation(fsharpAsync4);
-            return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new SequenceActivation(fsharpAsync3, part2));
+            FSharpAsync<Unit> fsharpAsync4 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new LogStartedWorkflow(this.@this));
+            FSharpFunc<Unit, FSharpAsync<Unit>> part2 = new ConstantContinuation(fsharpAsync4);
+            return AsyncPrimitives.MakeAsync<Unit>(new SequenceActivation(fsharpAsync3, part2));
         }
     }
 
@@ -295,7 +295,7 @@ internal static partial class WorkspaceAgentWorkflows
             // The start reply is acknowledged immediately, so the caller of StartAsync is released
             // before the module check and scan run; failures after this point surface through the
             // completion source, not the reply.
-            reply.Ok((Unit) null);
+            reply.Ok(null);
             FilePath filePath = this.@this.Options.Status.Resolution.Value.DefinitionPath;
             FSharpAsync<Unit> fsharpAsync1;
             // A missing module file is only logged as an error; scanning still proceeds along the
@@ -308,9 +308,9 @@ internal static partial class WorkspaceAgentWorkflows
             else
                 fsharpAsync1 = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             FSharpAsync<Unit> computation1 = fsharpAsync1;
-            FSharpAsync<Unit> fsharpAsync2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>) new ScanCompilationUnitsWorkflow(this.@this, filePath));
-            FSharpFunc<Unit, FSharpAsync<Unit>> part2 = (FSharpFunc<Unit, FSharpAsync<Unit>>) new ContinueWithComputation(fsharpAsync2);
-            return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new SequenceBindActivation(computation1, part2));
+            FSharpAsync<Unit> fsharpAsync2 = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new ScanCompilationUnitsWorkflow(this.@this, filePath));
+            FSharpFunc<Unit, FSharpAsync<Unit>> part2 = new ContinueWithComputation(fsharpAsync2);
+            return AsyncPrimitives.MakeAsync<Unit>(new SequenceBindActivation(computation1, part2));
         }
     }
 
@@ -325,7 +325,7 @@ internal static partial class WorkspaceAgentWorkflows
             this.@this.state = WorkspaceSourceModuleAgentState.NewError(this.ex);
             Vallavan.Basis.ILoggerExtensions.LogException(this.@this.Options.Logger, this.ex, "{agent:l} start error.", new object[1]
             {
-                (object) this.@this.agentDescriptor
+                @this.agentDescriptor
             });
             // TrySetException is used because the tally may already have been set if the failure
             // happened after scanning computed the total; completion is set with SetException,
@@ -344,7 +344,7 @@ internal static partial class WorkspaceAgentWorkflows
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpAsync<Unit> computation;
 
-        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, (FSharpFunc<Unit, FSharpAsync<Unit>>) new StartErrorHandler(this.@this, this.ex));
+        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, new StartErrorHandler(this.@this, this.ex));
     }
 
     [Serializable]
@@ -363,7 +363,7 @@ internal static partial class WorkspaceAgentWorkflows
             FSharpAsync<Unit> flushAsync = fileUpdated.FlushAsync;
             // On a start failure, pending file update notifications are flushed first, then the
             // error state is recorded and both result sources are failed.
-            return FSharpOption<FSharpAsync<Unit>>.Some((FSharpAsync<Unit>) AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new StartErrorActivation(this.@this, ex, flushAsync)));
+            return FSharpOption<FSharpAsync<Unit>>.Some(AsyncPrimitives.MakeAsync<Unit>(new StartErrorActivation(this.@this, ex, flushAsync)));
         }
     }
 
@@ -377,7 +377,7 @@ internal static partial class WorkspaceAgentWorkflows
 
         public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt)
         {
-            return AsyncPrimitives.TryWith<Unit>(ctxt, this.computation, (FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>) new StartFailureRecovery(this.@this, this.handleStartSpan));
+            return AsyncPrimitives.TryWith<Unit>(ctxt, this.computation, new StartFailureRecovery(this.@this, this.handleStartSpan));
         }
     }
 
@@ -389,8 +389,8 @@ internal static partial class WorkspaceAgentWorkflows
 
         public override FSharpAsync<Unit> Invoke(Activity handleStartSpan)
         {
-            var a = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>) new ValidateModuleWorkflow(this.@this, this.reply));
-            return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new StartTryWithActivation(this.@this, handleStartSpan, a));
+            var a = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new ValidateModuleWorkflow(this.@this, this.reply));
+            return AsyncPrimitives.MakeAsync<Unit>(new StartTryWithActivation(this.@this, handleStartSpan, a));
         }
     }
 
@@ -406,7 +406,7 @@ internal static partial class WorkspaceAgentWorkflows
             // the state has already changed.
             this.@this.state = WorkspaceSourceModuleAgentState.Completed;
             this.@this.Options.Logger.Information<string>("{agent:l} stopped.", this.@this.agentDescriptor);
-            this.reply.Ok((Unit) null);
+            this.reply.Ok(null);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
     }
@@ -430,7 +430,7 @@ internal static partial class WorkspaceAgentWorkflows
             // Stop failures are reported to the caller through the reply and then swallowed, so
             // the agent's message loop keeps running.
             this.reply.Fail(ex);
-            return FSharpOption<FSharpAsync<Unit>>.Some((FSharpAsync<Unit>) ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
+            return FSharpOption<FSharpAsync<Unit>>.Some(ExtraTopLevelOperators.DefaultAsyncBuilder.Zero());
         }
     }
 
@@ -450,7 +450,7 @@ internal static partial class WorkspaceAgentWorkflows
             this.computation = computation;
         }
 
-        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.TryWith<Unit>(ctxt, this.computation, (FSharpFunc<Exception, FSharpOption<FSharpAsync<Unit>>>) new StopFailureHandler(this.reply, this.handleStopSpan));
+        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.TryWith<Unit>(ctxt, this.computation, new StopFailureHandler(this.reply, this.handleStopSpan));
     }
 
     [Serializable]
@@ -461,8 +461,8 @@ internal static partial class WorkspaceAgentWorkflows
 
         public override FSharpAsync<Unit> Invoke(Activity handleStopSpan)
         {
-            var a = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>) new StoppedLogWorkflow(this.@this, this.reply));
-            return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new StopTryWithActivation(this.reply, handleStopSpan, a));
+            var a = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new StoppedLogWorkflow(this.@this, this.reply));
+            return AsyncPrimitives.MakeAsync<Unit>(new StopTryWithActivation(this.reply, handleStopSpan, a));
         }
     }
 
@@ -476,7 +476,7 @@ internal static partial class WorkspaceAgentWorkflows
             // Completed is set before the completion source is resolved, so code continuing from
             // the completion sees the final state.
             this.@this.state = WorkspaceSourceModuleAgentState.Completed;
-            this.@this.completion.SetResult((Unit) null);
+            this.@this.completion.SetResult(null);
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
     }
@@ -488,7 +488,7 @@ internal static partial class WorkspaceAgentWorkflows
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpAsync<Unit> computation;
 
-        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, (FSharpFunc<Unit, FSharpAsync<Unit>>) new CompletionWorkflow(this.@this));
+        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, new CompletionWorkflow(this.@this));
     }
 
     [Serializable]
@@ -499,7 +499,7 @@ internal static partial class WorkspaceAgentWorkflows
         public override FSharpAsync<Unit> Invoke(Unit _arg11)
         {
             FSharpAsync<Unit> computation = FSharpAsync.AwaitTask(this.@this.translationsTask);
-            return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new AwaitTranslationsActivation(this.@this, computation));
+            return AsyncPrimitives.MakeAsync<Unit>(new AwaitTranslationsActivation(this.@this, computation));
         }
     }
 
@@ -510,7 +510,7 @@ internal static partial class WorkspaceAgentWorkflows
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpAsync<Unit> computation;
 
-        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, (FSharpFunc<Unit, FSharpAsync<Unit>>) new AwaitTranslationsWorkflow(this.@this));
+        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, new AwaitTranslationsWorkflow(this.@this));
     }
 
     [Serializable]
@@ -528,7 +528,7 @@ internal static partial class WorkspaceAgentWorkflows
             WorkspaceFile workspaceFile = !this.@this.Options.KeepObjectsInMemory ? Vallavan.Workspace.WorkspaceFileExtensions.WithoutContents(fileInput) : fileInput;
             this.@this.files = FSharpList<WorkspaceFile>.Cons(workspaceFile, this.@this.files);
             this.@this.progress = this.@this.progress.Increment;
-            this.@this.fileUpdated.Trigger(fileInput, (FSharpOption<TimeSpan>) null);
+            this.@this.fileUpdated.Trigger(fileInput, null);
             // Completion is driven by the progress counter reaching the total set during scanning;
             // every parse result before that simply returns.
             if (!this.@this.progress.HasCompleted)
@@ -538,7 +538,7 @@ internal static partial class WorkspaceAgentWorkflows
             // reports Completed.
             var fileUpdated = this.@this.fileUpdated;
             FSharpAsync<Unit> flushAsync = fileUpdated.FlushAsync;
-            return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new CompletionBindActivation(this.@this, flushAsync));
+            return AsyncPrimitives.MakeAsync<Unit>(new CompletionBindActivation(this.@this, flushAsync));
         }
     }
 
@@ -555,7 +555,7 @@ internal static partial class WorkspaceAgentWorkflows
             if (!this.@this.state.CanProcess(this.msg))
             {
                 this.msg.ReplyDroppedMessage();
-                this.msg.Descriptor.LogTo((ILogger) this.@this.Options.Logger, this.@this.agentDescriptor, false);
+                this.msg.Descriptor.LogTo(@this.Options.Logger, this.@this.agentDescriptor, false);
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
             WorkspaceSourceModuleAgentMessage msg = this.msg;
@@ -576,21 +576,21 @@ internal static partial class WorkspaceAgentWorkflows
                     if (Vallavan.Workspace.WorkspaceSourceModuleAgent.InstanceTally < 3)
                         LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                     activity = Vallavan.Workspace.WorkspaceSourceModuleAgent.trace.Debug("HandleMessage.Start");
-                    return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity, (FSharpFunc<Activity, FSharpAsync<Unit>>) new StartMessageWorkflow(this.@this, reply));
+                    return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity, new StartMessageWorkflow(this.@this, reply));
                 }
                 WorkspaceSourceModuleAgentMessage.CompilationUnitParseResult unitParseResult = (WorkspaceSourceModuleAgentMessage.CompilationUnitParseResult) this.msg;
                 CompilationUnitFile item = unitParseResult.item;
                 if (Vallavan.Workspace.WorkspaceSourceModuleAgent.InstanceTally < 3)
                     LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                 activity = Vallavan.Workspace.WorkspaceSourceModuleAgent.trace.Verbose("HandleMessage.CompilationUnitParseResult");
-                return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity, (FSharpFunc<Activity, FSharpAsync<Unit>>) new ParseResultWorkflow(this.@this, item));
+                return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity, new ParseResultWorkflow(this.@this, item));
             }
             WorkspaceSourceModuleAgentMessage.Complete complete = (WorkspaceSourceModuleAgentMessage.Complete) this.msg;
             reply = complete.item;
             if (Vallavan.Workspace.WorkspaceSourceModuleAgent.InstanceTally < 3)
                 LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
             activity = Vallavan.Workspace.WorkspaceSourceModuleAgent.trace.Debug("HandleMessage.Stop");
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity, (FSharpFunc<Activity, FSharpAsync<Unit>>) new StopMessageWorkflow(this.@this, reply));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity, new StopMessageWorkflow(this.@this, reply));
         }
     }
 
@@ -617,7 +617,7 @@ internal static partial class WorkspaceAgentWorkflows
         public override FSharpAsync<ErrorDirective> Invoke(Unit unitVar)
         {
             ErrorDirective value = ErrorDirective.Fail;
-            return AsyncPrimitives.MakeAsync<ErrorDirective>((FSharpFunc<AsyncActivation<ErrorDirective>, AsyncReturn>) new ErrorDirectiveActivation(value));
+            return AsyncPrimitives.MakeAsync<ErrorDirective>(new ErrorDirectiveActivation(value));
         }
 
         internal static readonly FailDirectiveWorkflow Instance = new FailDirectiveWorkflow();
@@ -683,7 +683,7 @@ internal static partial class WorkspaceAgentWorkflows
         {
         }
 
-        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncActivation<Unit>.Success(ctxt, (Microsoft.FSharp.Core.Unit) null);
+        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncActivation<Unit>.Success(ctxt, null);
 
         internal static readonly UnitSuccessActivation Instance = new UnitSuccessActivation();
     }
@@ -696,7 +696,7 @@ internal static partial class WorkspaceAgentWorkflows
         {
         }
 
-        public override FSharpAsync<Unit> Invoke(Microsoft.FSharp.Core.Unit _arg16) => AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) UnitSuccessActivation.Instance);
+        public override FSharpAsync<Unit> Invoke(Microsoft.FSharp.Core.Unit _arg16) => AsyncPrimitives.MakeAsync<Unit>(UnitSuccessActivation.Instance);
 
         internal static readonly UnitReturnWorkflow Instance = new UnitReturnWorkflow();
     }
@@ -710,7 +710,7 @@ internal static partial class WorkspaceAgentWorkflows
         [DebuggerNonUserCode]
         internal UnitReturnBindActivation(FSharpAsync<Unit> computation) => this.computation = computation;
 
-        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, (FSharpFunc<Unit, FSharpAsync<Unit>>) UnitReturnWorkflow.Instance);
+        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, UnitReturnWorkflow.Instance);
     }
 
     [Serializable]
@@ -726,8 +726,8 @@ internal static partial class WorkspaceAgentWorkflows
             // StartAsync again after starting does nothing beyond raising the Started event.
             if (state.Equals(initial, LanguagePrimitives.GenericEqualityComparer))
             {
-                FSharpAsync<Unit> computation = this.@this.PostAndAsyncReply<Microsoft.FSharp.Core.Unit>((FSharpFunc<Reply<Microsoft.FSharp.Core.Unit>, WorkspaceSourceModuleAgentMessage>) StartMessageFactory.Instance, AgentCancellation.AmbientPostToken);
-                return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new UnitReturnBindActivation(computation));
+                FSharpAsync<Unit> computation = this.@this.PostAndAsyncReply<Microsoft.FSharp.Core.Unit>(StartMessageFactory.Instance, AgentCancellation.AmbientPostToken);
+                return AsyncPrimitives.MakeAsync<Unit>(new UnitReturnBindActivation(computation));
             }
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
         }
@@ -740,7 +740,7 @@ internal static partial class WorkspaceAgentWorkflows
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpAsync<Unit> computation;
 
-        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, (FSharpFunc<Unit, FSharpAsync<Unit>>) new StartPostWorkflow(this.@this));
+        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, new StartPostWorkflow(this.@this));
     }
 
     [Serializable]
@@ -754,7 +754,7 @@ internal static partial class WorkspaceAgentWorkflows
             // the start before scanning begins.
             var value = this.@this.Options.Reactor.Invoke(Operation<PrismEvent>.NewStarted(PrismEvent.WorkspaceSourceModuleAgent));
             FSharpAsync<Microsoft.FSharp.Core.Unit> computation = value;
-            return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new StartedEventActivation(this.@this, computation));
+            return AsyncPrimitives.MakeAsync<Unit>(new StartedEventActivation(this.@this, computation));
         }
     }
 
@@ -768,7 +768,7 @@ internal static partial class WorkspaceAgentWorkflows
             if (Vallavan.Workspace.WorkspaceSourceModuleAgent.InstanceTally < 3)
                 LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
             Activity activity = Vallavan.Workspace.WorkspaceSourceModuleAgent.trace.Info("StartAsync");
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Microsoft.FSharp.Core.Unit>(activity, (FSharpFunc<Activity, FSharpAsync<Microsoft.FSharp.Core.Unit>>) new StartedEventWorkflow(this.@this));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Microsoft.FSharp.Core.Unit>(activity, new StartedEventWorkflow(this.@this));
         }
     }
 
@@ -797,7 +797,7 @@ internal static partial class WorkspaceAgentWorkflows
         {
         }
 
-        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncActivation<Unit>.Success(ctxt, (Microsoft.FSharp.Core.Unit) null);
+        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncActivation<Unit>.Success(ctxt, null);
 
         internal static readonly ImmediateUnitActivation Instance = new ImmediateUnitActivation();
     }
@@ -810,7 +810,7 @@ internal static partial class WorkspaceAgentWorkflows
         {
         }
 
-        public override FSharpAsync<Unit> Invoke(Microsoft.FSharp.Core.Unit _arg18) => AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) ImmediateUnitActivation.Instance);
+        public override FSharpAsync<Unit> Invoke(Microsoft.FSharp.Core.Unit _arg18) => AsyncPrimitives.MakeAsync<Unit>(ImmediateUnitActivation.Instance);
 
         internal static readonly ImmediateUnitWorkflow Instance = new ImmediateUnitWorkflow();
     }
@@ -824,7 +824,7 @@ internal static partial class WorkspaceAgentWorkflows
         [DebuggerNonUserCode]
         internal ImmediateUnitBindActivation(FSharpAsync<Unit> computation) => this.computation = computation;
 
-        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, (FSharpFunc<Unit, FSharpAsync<Unit>>) ImmediateUnitWorkflow.Instance);
+        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, ImmediateUnitWorkflow.Instance);
     }
 
     [Serializable]
@@ -835,7 +835,7 @@ internal static partial class WorkspaceAgentWorkflows
         {
         }
 
-        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncActivation<Unit>.Success(ctxt, (Microsoft.FSharp.Core.Unit) null);
+        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncActivation<Unit>.Success(ctxt, null);
 
         internal static readonly UnitCompletionActivation Instance = new UnitCompletionActivation();
     }
@@ -851,7 +851,7 @@ internal static partial class WorkspaceAgentWorkflows
         public override FSharpAsync<Unit> Invoke(
           Microsoft.FSharp.Core.Unit _arg19)
         {
-            return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) UnitCompletionActivation.Instance);
+            return AsyncPrimitives.MakeAsync<Unit>(UnitCompletionActivation.Instance);
         }
 
         internal static readonly UnitCompletionWorkflow Instance = new UnitCompletionWorkflow();
@@ -866,7 +866,7 @@ internal static partial class WorkspaceAgentWorkflows
         [DebuggerNonUserCode]
         internal UnitCompletionBindActivation(FSharpAsync<Unit> computation) => this.computation = computation;
 
-        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, (FSharpFunc<Unit, FSharpAsync<Unit>>) UnitCompletionWorkflow.Instance);
+        public override AsyncReturn Invoke(AsyncActivation<Unit> ctxt) => AsyncPrimitives.Bind<Unit, Unit>(ctxt, this.computation, UnitCompletionWorkflow.Instance);
     }
 
     [Serializable]
@@ -878,7 +878,7 @@ internal static partial class WorkspaceAgentWorkflows
         {
             var value = this.@this.Options.Reactor.Invoke(Operation<PrismEvent>.NewStopped(PrismEvent.WorkspaceSourceModuleAgent));
             FSharpAsync<Microsoft.FSharp.Core.Unit> computation = value;
-            return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new UnitCompletionBindActivation(computation));
+            return AsyncPrimitives.MakeAsync<Unit>(new UnitCompletionBindActivation(computation));
         }
     }
 
@@ -931,16 +931,16 @@ internal static partial class WorkspaceAgentWorkflows
                     computation1 = ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                     break;
                 default:
-                    FSharpAsync<Unit> computation = this.@this.PostAndAsyncReply<Microsoft.FSharp.Core.Unit>((FSharpFunc<Reply<Microsoft.FSharp.Core.Unit>, WorkspaceSourceModuleAgentMessage>) CompleteMessageFactory.Instance, AgentCancellation.AmbientPostToken);
-                    computation1 = AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new ImmediateUnitBindActivation(computation));
+                    FSharpAsync<Unit> computation = this.@this.PostAndAsyncReply<Microsoft.FSharp.Core.Unit>(CompleteMessageFactory.Instance, AgentCancellation.AmbientPostToken);
+                    computation1 = AsyncPrimitives.MakeAsync<Unit>(new ImmediateUnitBindActivation(computation));
                     break;
             }
             var computation2 = computation1;
             // The Stopped event is raised after the Complete reply arrives, or at once when
             // posting was skipped.
-            var a = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.Unit>((FSharpFunc<Unit, FSharpAsync<Unit>>) new StoppedEventWorkflow(this.@this));
-            FSharpFunc<Unit, FSharpAsync<Unit>> part2 = (FSharpFunc<Unit, FSharpAsync<Unit>>) new DeferredContinuation(a);
-            return AsyncPrimitives.MakeAsync<Unit>((FSharpFunc<AsyncActivation<Unit>, AsyncReturn>) new StopSequenceActivation(computation2, part2));
+            var a = ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Microsoft.FSharp.Core.Unit>(new StoppedEventWorkflow(this.@this));
+            FSharpFunc<Unit, FSharpAsync<Unit>> part2 = new DeferredContinuation(a);
+            return AsyncPrimitives.MakeAsync<Unit>(new StopSequenceActivation(computation2, part2));
         }
     }
 
@@ -954,7 +954,7 @@ internal static partial class WorkspaceAgentWorkflows
             if (Vallavan.Workspace.WorkspaceSourceModuleAgent.InstanceTally < 3)
                 LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
             Activity activity = Vallavan.Workspace.WorkspaceSourceModuleAgent.trace.Info("CompleteAsync");
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Microsoft.FSharp.Core.Unit>(activity, (FSharpFunc<Activity, FSharpAsync<Microsoft.FSharp.Core.Unit>>) new CompleteMessageWorkflow(this.@this));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Microsoft.FSharp.Core.Unit>(activity, new CompleteMessageWorkflow(this.@this));
         }
     }
 }

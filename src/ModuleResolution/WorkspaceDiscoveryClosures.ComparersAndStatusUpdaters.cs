@@ -254,7 +254,7 @@ namespace ModuleResolution
                 RequiredModuleStatus updated = status;
                 // The Application constraints are added only when the new status's constraints
                 // differ from the previous ones, so an unchanged set is not added a second time.
-                if (!requiredModuleStatus.VersionConstraints.Equals((object)newRequiredModuleStatus.VersionConstraints, LanguagePrimitives.GenericEqualityComparer))
+                if (!requiredModuleStatus.VersionConstraints.Equals(newRequiredModuleStatus.VersionConstraints, LanguagePrimitives.GenericEqualityComparer))
                     updated = updated.AddVersionConstraints(ModuleRef.Application, newRequiredModuleStatus.VersionConstraints);
                 // The resolution is copied with its module reference replaced by
                 // ModuleRef.Application. It is then recorded under Application rather than under

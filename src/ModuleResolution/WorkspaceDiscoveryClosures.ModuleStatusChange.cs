@@ -303,7 +303,7 @@ namespace ModuleResolution
             FSharpFunc<RequiredModuleStatus, RequiredModuleStatus> update
         )
         {
-            Vallavan.Basis.OTelExtensions.SetTag(span, "module.ref", (object)moduleRef.Name);
+            Vallavan.Basis.OTelExtensions.SetTag(span, "module.ref", moduleRef.Name);
             ApplyModuleStatusUpdate
             (
                 @this,

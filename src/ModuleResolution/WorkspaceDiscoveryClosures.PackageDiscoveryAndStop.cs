@@ -277,7 +277,7 @@ namespace ModuleResolution
                 Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> computation;
                 // The discovery event source is disposed asynchronously; the ValueTask is turned
                 // into a Task so it can be awaited as an F# async.
-                ValueTask disposal = ((IAsyncDisposable)@this.onDiscovery).DisposeAsync();
+                ValueTask disposal = @this.onDiscovery.DisposeAsync();
                 computation = Microsoft.FSharp.Control.FSharpAsync.AwaitTask(disposal.AsTask());
                 return Microsoft.FSharp.Control.AsyncPrimitives.MakeAsync<Microsoft.FSharp.Core.Unit>(new WorkspaceDiscoveryClosures.BindComputation2(computation));
             }

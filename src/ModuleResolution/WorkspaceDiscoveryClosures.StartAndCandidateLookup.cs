@@ -368,7 +368,7 @@ namespace ModuleResolution
             {
                 // Candidates are tried in the order given by getSortedDiscoveries, and results
                 // stream in that order.
-                return global::FSharp.Control.AsyncSeqExtensions.asyncSeq.For<WorkspaceDiscovery, global::Vallavan.Workspace.ResolvedModule>((IEnumerable<WorkspaceDiscovery>)@this.getSortedDiscoveries(),
+                return global::FSharp.Control.AsyncSeqExtensions.asyncSeq.For<WorkspaceDiscovery, global::Vallavan.Workspace.ResolvedModule>(@this.getSortedDiscoveries(),
                     /* [<Closure>] */
                     new ResolveFromDiscovery(@this, requiredModuleRef, requiredModuleStatus));
             }
@@ -444,14 +444,14 @@ namespace ModuleResolution
                 // This is written only when no cached candidate passed both checks. It lists what
                 // was considered, highest version first.
                 ILogWriterExtensions.WriteLine(writer, new LogInstr[] {
-                    LogVar.Of("agent:l", ((object)@this.agentDescriptor)),
+                    LogVar.Of("agent:l", @this.agentDescriptor),
                     LogInstr.NewText(" could not resolve "),
-                    LogVar.Of("requiredModuleRef", ((object)requiredModuleRef)),
+                    LogVar.Of("requiredModuleRef", requiredModuleRef),
                     LogInstr.NewText("from package cache: zero full matches:")
                 });
                 ILogWriterExtensions.WriteLine(writer, new LogInstr[] {
                     LogInstr.NewText("Version constraints: "),
-                    LogVar.Of("versionConstraints", ((object)requiredModuleStatus.VersionConstraints.Resolve))
+                    LogVar.Of("versionConstraints", requiredModuleStatus.VersionConstraints.Resolve)
                 });
                 writer.Indent();
                 // Each candidate gets its path on one line and its version indented beneath it.
@@ -528,7 +528,7 @@ namespace ModuleResolution
                 // Each agent's commit is awaited before its module is yielded. A faulted or
                 // cancelled Completion surfaces as an exception in the enumeration.
                 return global::FSharp.Control.AsyncSeqExtensions.asyncSeq.Bind<global::Vallavan.Workspace.PackageCommit, global::Vallavan.Workspace.ResolvedModule>(
-                    FSharpAsync.AwaitTask<global::Vallavan.Workspace.PackageCommit>(((global::Vallavan.Workspace.IProcessAgent<global::Vallavan.Workspace.PackageCommit>)agent).Completion),
+                    FSharpAsync.AwaitTask<global::Vallavan.Workspace.PackageCommit>(agent.Completion),
                     /* [<Closure>] */
                     new PackageCommitResolver(requiredModuleRef, agent));
             }

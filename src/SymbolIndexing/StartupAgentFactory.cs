@@ -482,7 +482,7 @@ internal static partial class StartupAgentFactory
                 // before the regular agent runs, and that agent builds its own provider. The cast
                 // assumes every provider returned here implements IAsyncDisposable; if one does
                 // not, the cast throws.
-                _awaitTask = FSharpAsync.AwaitTask(((System.IAsyncDisposable)fileProvider).DisposeAsync().AsTask());
+                _awaitTask = FSharpAsync.AwaitTask(fileProvider.DisposeAsync().AsTask());
 
                 return AsyncPrimitives
                     .MakeAsync(new RegularAgentBindFunction(this.regularAsync, _awaitTask));
@@ -1071,7 +1071,7 @@ internal static partial class StartupAgentFactory
             // Continues when either the workspace agent or the symbol agent completes first. This
             // keeps the wait from hanging on the workspace if the symbol agent ends early, for
             // example by faulting.
-            FSharpAsync<System.Threading.Tasks.Task> computation = FSharpAsync.AwaitTask<System.Threading.Tasks.Task>(System.Threading.Tasks.Task.WhenAny((System.Threading.Tasks.Task)((Vallavan.Workspace.IProcessAgent<Microsoft.FSharp.Core.Unit>)this.@this.workspaceAgent.Value).Completion, (System.Threading.Tasks.Task)this.@this.workspaceSymbolsAgent.Value.Completion));
+            FSharpAsync<System.Threading.Tasks.Task> computation = FSharpAsync.AwaitTask<System.Threading.Tasks.Task>(System.Threading.Tasks.Task.WhenAny(((Vallavan.Workspace.IProcessAgent<Unit>)@this.workspaceAgent.Value).Completion, @this.workspaceSymbolsAgent.Value.Completion));
             return AsyncPrimitives.MakeAsync(new AwaitFirstTaskBindFunction(this.@this, computation));
         }
     }

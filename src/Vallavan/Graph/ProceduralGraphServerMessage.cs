@@ -112,18 +112,18 @@ namespace Vallavan.Graph
             {
                 if (this is global::Vallavan.Graph.ProceduralGraphServerMessage.Stop stop)
                 {
-                    return global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Basis.Agent.IReply>.Some((global::Vallavan.Basis.Agent.IReply)stop._reply);
+                    return global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Basis.Agent.IReply>.Some(stop._reply);
                 }
                 else if (this is global::Vallavan.Graph.ProceduralGraphServerMessage.FindGraphAsync findGraph)
                 {
-                    return global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Basis.Agent.IReply>.Some((global::Vallavan.Basis.Agent.IReply)findGraph._reply);
+                    return global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Basis.Agent.IReply>.Some(findGraph._reply);
                 }
                 else
                 {
                     // Start is the fallback because it is the only case not tested above. The cast
                     // throws InvalidCastException for any subclass other than Start, Stop or
                     // FindGraphAsync.
-                    return global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Basis.Agent.IReply>.Some((global::Vallavan.Basis.Agent.IReply)((global::Vallavan.Graph.ProceduralGraphServerMessage.Start)this)._reply);
+                    return global::Microsoft.FSharp.Core.FSharpOption<global::Vallavan.Basis.Agent.IReply>.Some(((Start)this)._reply);
                 }
             }
         }

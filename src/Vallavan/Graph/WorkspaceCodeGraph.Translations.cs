@@ -42,7 +42,7 @@ namespace Vallavan.Graph
                 // The first operand's nodes come before the second's, which keeps source order.
                 // AddRange returns a new list and leaves both inputs unchanged. Two empty inputs
                 // give an empty list.
-                return result.AddRange((IEnumerable<SyntaxNode>)toAppend);
+                return result.AddRange(toAppend);
             }
         }
 
@@ -221,7 +221,7 @@ namespace Vallavan.Graph
             {
                 var result = view1acc.Result;
                 var toAppend = view2acc.Result;
-                return result.AddRange((IEnumerable<SyntaxNode>)toAppend);
+                return result.AddRange(toAppend);
             }
         }
 
@@ -347,7 +347,7 @@ namespace Vallavan.Graph
                 var toAppend = aview2acc.Result;
                 // Joins one analysis view change with the folded rest of the list: the head's
                 // nodes first, then the tail's.
-                return result.AddRange((IEnumerable<SyntaxNode>)toAppend);
+                return result.AddRange(toAppend);
             }
         }
 
@@ -437,7 +437,7 @@ namespace Vallavan.Graph
             {
                 var result = dsi1acc.Result;
                 var toAppend = dsi2acc.Result;
-                return result.AddRange((IEnumerable<SyntaxNode>)toAppend);
+                return result.AddRange(toAppend);
             }
         }
 
@@ -462,7 +462,7 @@ namespace Vallavan.Graph
             public override Unit Invoke(int tsym)
             {
                 // The context's map is passed as read-only, so this call only reads it.
-                CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, dataItemId, EdgeLabel.Table, tsym, (IReadOnlyDictionary<int, int>)context.SymbolNodes);
+                CodeGraphWriterExtensions.WriteSymbolEdge(graphWriter, dataItemId, EdgeLabel.Table, tsym, context.SymbolNodes);
                 // F# represents its unit value as null, so returning null is the normal result of
                 // a unit-returning function.
                 return null;

@@ -129,7 +129,7 @@ namespace Vallavan.Graph
             // first, then those from id2acc; either list may be empty.
             ImmutableList<SyntaxNode> a = id1acc.Result;
             ImmutableList<SyntaxNode> b = id2acc.Result;
-            return a.AddRange((IEnumerable<SyntaxNode>) b);
+            return a.AddRange(b);
           }
           internal static readonly WorkspaceCodeGraphTranslations.IdentifierListConcatenation IdentifierConcatenator = new WorkspaceCodeGraphTranslations.IdentifierListConcatenation();
         }
@@ -152,7 +152,7 @@ namespace Vallavan.Graph
           {
             // The result order is e1acc's nodes followed by e2acc's. The position array is
             // ignored.
-            return e1acc.Result.AddRange((IEnumerable<SyntaxNode>) e2acc.Result);
+            return e1acc.Result.AddRange(e2acc.Result);
           }
           internal static readonly WorkspaceCodeGraphTranslations.ExpressionListConcatenation ExpressionConcatenator = new WorkspaceCodeGraphTranslations.ExpressionListConcatenation();
         }
@@ -216,7 +216,7 @@ namespace Vallavan.Graph
             // The single identifier's nodes precede those of the rest of the qualified name.
             ImmutableList<SyntaxNode> a = id1acc.Result;
             ImmutableList<SyntaxNode> b = id2acc.Result;
-            return a.AddRange((IEnumerable<SyntaxNode>) b);
+            return a.AddRange(b);
           }
           internal static readonly WorkspaceCodeGraphTranslations.QualifiedNameConcatenation QualifiedNameConcatenator = new WorkspaceCodeGraphTranslations.QualifiedNameConcatenation();
         }

@@ -140,7 +140,7 @@ public static partial class WorkspaceCodeGraphTranslations
         {
             TypeDefinition.Simple s => (s.Item1.Name, null),
             TypeDefinition.Object o => (o.Item1.Type.ToString(), o.Item1),
-            _ => (type.GetType().Name, (ObjectReference)null),
+            _ => (type.GetType().Name, null),
         };
         var node = CodeGraphWriterExtensions.Node(w, NodeLabel.Type, name,
             reference == null ? null : ReferenceExtensions.TryName(reference.Reference) is { IsSome: true } n ? n.Value : null);

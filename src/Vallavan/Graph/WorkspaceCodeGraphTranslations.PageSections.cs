@@ -39,7 +39,7 @@ namespace Vallavan.Graph
       {
         var first = paa1cc.Result;
         var second = paa2cc.Result;
-        return first.AddRange((IEnumerable<SyntaxNode>)second);
+        return first.AddRange(second);
       }
 
       static ConcatNodeListsFunction()
@@ -114,7 +114,7 @@ namespace Vallavan.Graph
         SyntaxNode layoutNode;
         Folded<PageExtensionLayout, ImmutableList<SyntaxNode>> layoutAcc;
         // A null option means the view has no layout of its own, so no edge is written.
-        if ((object)laccOpt != null)
+        if (laccOpt != null)
         {
           layoutAcc = laccOpt.Value;
           layoutNode = ResultCollection.exactlyOne(layoutAcc.Result);
@@ -146,7 +146,7 @@ namespace Vallavan.Graph
       {
         var first = pv1acc.Result;
         var second = pv2acc.Result;
-        return first.AddRange((IEnumerable<SyntaxNode>)second);
+        return first.AddRange(second);
       }
 
       static ConcatPageViewListsFunction()
@@ -203,7 +203,7 @@ namespace Vallavan.Graph
       {
         var first = av1acc.Result;
         var second = av2acc.Result;
-        return first.AddRange((IEnumerable<SyntaxNode>)second);
+        return first.AddRange(second);
       }
 
       static ConcatAnalysisViewListsFunction()
@@ -402,7 +402,7 @@ namespace Vallavan.Graph
         WorkspaceCodeGraphTranslations.WritePropertyEdges(factory.graphWriter, nodeId, properties.Result);
         // A null option means the request page has no layout, and then no Layout edge is written.
         // When present, the folded layout result must hold exactly one node, or exactlyOne fails.
-        if ((object)layoutOpt != null)
+        if (layoutOpt != null)
         {
           layoutAcc = layoutOpt.Value;
           layoutNode = ResultCollection.exactlyOne(layoutAcc.Result);
@@ -412,7 +412,7 @@ namespace Vallavan.Graph
         }
         // Same rule as the layout: a null option means no actions section, and a present one must
         // fold to exactly one node.
-        if ((object)actionsOpt != null)
+        if (actionsOpt != null)
         {
           actionsAcc = actionsOpt.Value;
           actionsNode = ResultCollection.exactlyOne(actionsAcc.Result);

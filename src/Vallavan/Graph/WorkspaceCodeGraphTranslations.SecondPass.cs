@@ -114,7 +114,7 @@ public static partial class WorkspaceCodeGraphTranslations
             var calls = Nodes(body).OfType<Expression>().SelectMany(e => e switch
             {
                 Expression.Binary { Item2: BinaryOperator.Member, Item1: Expression.IdentifierReference r, Item3: Expression.Invocation i } => [(r.Item, i.Item1)],
-                Expression.Invocation i => [((Identifier)null, i.Item1)],
+                Expression.Invocation i => [(null, i.Item1)],
                 _ => Array.Empty<(Identifier, Identifier)>(),
             }).DistinctBy(c => c.Item2.Position.StartIndex).ToList();
             foreach (var (receiver, name) in calls)

@@ -184,7 +184,7 @@ namespace Vallavan.Graph
                 ImmutableList<SyntaxNode> result2 = d2acc.Result;
                 // The results are concatenated with the first declaration first. For example, [a]
                 // and [b, c] give [a, b, c]. An empty side simply yields the other list.
-                return result.AddRange((global::System.Collections.Generic.IEnumerable<SyntaxNode>)result2);
+                return result.AddRange(result2);
             }
 
             internal static readonly ResultMerger Instance = new ResultMerger();
@@ -370,7 +370,7 @@ namespace Vallavan.Graph
                 ImmutableList<SyntaxNode> result2 = vdssacc.Result;
                 // The current declarations' nodes come before those from the remaining list, so
                 // the overall order follows the source.
-                return result.AddRange((global::System.Collections.Generic.IEnumerable<SyntaxNode>)result2);
+                return result.AddRange(result2);
             }
 
             internal static readonly VariableDeclarationsMerger Instance = new VariableDeclarationsMerger();
@@ -410,7 +410,7 @@ namespace Vallavan.Graph
                 ImmutableList<SyntaxNode> result2 = pd2acc.Result;
                 // The first parameter's nodes precede the second's, so the parameter order in the
                 // graph matches declaration order.
-                return result.AddRange((global::System.Collections.Generic.IEnumerable<SyntaxNode>)result2);
+                return result.AddRange(result2);
             }
 
             internal static readonly ParameterResultMerger Instance = new ParameterResultMerger();
@@ -481,7 +481,7 @@ namespace Vallavan.Graph
                     FSharpOption<Folded<global::Vallavan.Syntax.VariableDeclarations, ImmutableList<SyntaxNode>>> fSharpOption = vaccOpt;
                     ImmutableList<SyntaxNode> result2 = fSharpOption.Value.Result;
                     // The statement's nodes come first, followed by any declaration nodes.
-                    return result.AddRange((global::System.Collections.Generic.IEnumerable<SyntaxNode>)result2);
+                    return result.AddRange(result2);
                 }
                 return result;
             }

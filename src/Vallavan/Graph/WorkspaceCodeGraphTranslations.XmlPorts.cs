@@ -22,7 +22,7 @@ namespace Vallavan.Graph
                     // The optional field expression is linked only when it is present. When Source
                     // is null no Field edge and no flow entry are written, but the query element
                     // is still produced.
-                    if ((object)fieldacc.Source != null)
+                    if (fieldacc.Source != null)
                     {
                         // exactlyOne takes the single node that the field expression folded to.
                         // Its id becomes the target of the Field edge.
@@ -162,7 +162,7 @@ namespace Vallavan.Graph
                 var n = n2acc.Result;
                 // Keeps order: every node from the first fold comes before every node from the
                 // second. ImmutableList returns a new list, and both inputs stay unchanged.
-                return value.AddRange((System.Collections.Generic.IEnumerable<SyntaxNode>)n);
+                return value.AddRange(n);
             }
 
             static XmlPortNodeConcatenator()
@@ -513,7 +513,7 @@ namespace Vallavan.Graph
                 var ev = ev2acc.Result;
                 // Joins the two folds in order, first then second. An empty side contributes
                 // nothing.
-                return value.AddRange((System.Collections.Generic.IEnumerable<SyntaxNode>)ev);
+                return value.AddRange(ev);
             }
 
             static EnumValueConcatenator()

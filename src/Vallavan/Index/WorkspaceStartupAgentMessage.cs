@@ -226,7 +226,7 @@ public class WorkspaceStartupAgentMessage : IEquatable<WorkspaceStartupAgentMess
         return (this, obj) switch
         {
             (Start x, Start y) => LanguagePrimitives.GenericEqualityWithComparer(comp, x.item, y.item),
-            (InternalComplete x, InternalComplete y) => x.item.Equals((object)y.item, comp),
+            (InternalComplete x, InternalComplete y) => x.item.Equals(y.item, comp),
             (InternalStop x, InternalStop y) => LanguagePrimitives.GenericEqualityWithComparer(comp, x.item, y.item),
             (Stop x, Stop y) => LanguagePrimitives.GenericEqualityWithComparer(comp, x.item, y.item),
             _ => true,

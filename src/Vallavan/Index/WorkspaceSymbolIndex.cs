@@ -165,7 +165,7 @@ namespace Vallavan.Index
             {
                 if (!workspace.ModuleMap.TryGetValue(unit.ModuleId, out var module))
                     return null;
-                using var reader = new StreamReader(((IWorkspaceFileScope)module).FileProvider.OpenRead(unit.ScopePath));
+                using var reader = new StreamReader(module.FileProvider.OpenRead(unit.ScopePath));
                 return reader.ReadToEnd();
             }
             catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)

@@ -18,7 +18,7 @@ namespace Vallavan.Workspace
         {
             // Keeps a package when it has no commit, or when its commit version is equal to or newer
             // than version. Packages keep the order in which Packages enumerates them.
-            return System.Collections.Immutable.ImmutableArray.CreateRange<IPackageCacheModuleAgent>(((IEnumerable<IPackageCacheModuleAgent>)@this.Packages).Where(module =>
+            return System.Collections.Immutable.ImmutableArray.CreateRange<IPackageCacheModuleAgent>(@this.Packages.Where(module =>
             {
                 FSharpOption<PackageCommit> commit = module.Commit;
                 if (commit == null)

@@ -129,7 +129,7 @@ public abstract class ProceduralNodeProperty
     /// as well.
     /// </summary>
     public int CompareTo(global::Vallavan.Graph.Procedural2.ProceduralNodeProperty obj) =>
-        CompareTo((object)obj, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer);
+        CompareTo(obj, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer);
 
     /// <summary>
     /// An argument that is not a ProceduralNodeProperty throws at this cast.
@@ -175,7 +175,7 @@ public abstract class ProceduralNodeProperty
                 // MethodKind value. Only this case uses comp; the integer and string cases ignore
                 // it.
                 return ((global::Vallavan.Graph.Procedural2.ProceduralNodeProperty.MethodKind)this).item
-                    .CompareTo((object)((global::Vallavan.Graph.Procedural2.ProceduralNodeProperty.MethodKind)other).item, comp);
+                    .CompareTo(((MethodKind)other).item, comp);
             // Tag 0 lands here. Names compare by ordinal code units, not culture, so "Z" sorts
             // before "a". A null name sorts before any non-null name.
             default:

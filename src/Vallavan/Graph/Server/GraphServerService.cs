@@ -213,7 +213,7 @@ namespace Vallavan.Graph.Server
                 }
                 FSharpOption<GraphServerServiceActivationData> matchValue = this.activationData;
                 if (matchValue == null) {
-                    return (FSharpOption<WorkspaceCodeGraphIndex>) null;
+                    return null;
                 }
                 else {
                     FSharpOption<GraphServerServiceActivationData> matchValue_1 = matchValue;
@@ -233,7 +233,7 @@ namespace Vallavan.Graph.Server
                 }
                 FSharpOption<GraphServerServiceActivationData> matchValue = this.activationData;
                 if (matchValue == null) {
-                    return (FSharpOption<CodeGraphDetail>) null;
+                    return null;
                 }
                 else {
                     FSharpOption<GraphServerServiceActivationData> matchValue_1 = matchValue;
@@ -266,7 +266,7 @@ namespace Vallavan.Graph.Server
             }
             return this.PostAndAsyncReply<Microsoft.FSharp.Core.Unit>(
                 new AsyncClosures.StopFlow(progress),
-                (FSharpOption<CancellationToken>) null);
+                null);
         }
         
         /// <summary>
@@ -291,7 +291,7 @@ namespace Vallavan.Graph.Server
             }
             return this.PostAndAsyncReply<ChannelReader<int>>(
                 new AsyncClosures.FindNodesFlow(originNode, direction, detail, limit, readerStopToken),
-                (FSharpOption<CancellationToken>) null);
+                null);
         }
         
         FSharpAsync<ChannelReader<GraphSearchStep>> ICodeGraphService.FindGraphAsync(int originNode, FlowDirection direction, [OptionalArgument] FSharpOption<int> limit, [OptionalArgument] FSharpOption<CancellationToken> readerStopToken) {
@@ -300,7 +300,7 @@ namespace Vallavan.Graph.Server
             }
             return this.PostAndAsyncReply<ChannelReader<GraphSearchStep>>(
                 new AsyncClosures.FindGraphFlow(originNode, direction, limit, readerStopToken),
-                (FSharpOption<CancellationToken>) null);
+                null);
         }
         
         FSharpAsync<ImmediateInsights> ICodeGraphService.FindImmediateInsightsAsync([OptionalArgument] FSharpOption<int> baseObjectSymbol) {
@@ -318,7 +318,7 @@ namespace Vallavan.Graph.Server
             }
             return this.PostAndAsyncReply<ChannelReader<int>>(
                 new AsyncClosures.FindShortestPathFlow(fromNode, toNode, detail, readerStopToken),
-                (FSharpOption<CancellationToken>) null);
+                null);
         }
         
         FSharpAsync<ChannelReader<int>> ICodeGraphService.FindCommitsAsync(int originNode, [OptionalArgument] FSharpOption<CancellationToken> readerStopToken) {
@@ -327,7 +327,7 @@ namespace Vallavan.Graph.Server
             }
             return this.PostAndAsyncReply<ChannelReader<int>>(
                 new AsyncClosures.FindCommitsFlow(originNode, readerStopToken),
-                (FSharpOption<CancellationToken>) null);
+                null);
         }
         
         FSharpAsync<ChannelReader<RimdingAnalysisResult>> ICodeGraphService.FindRimdAsync(int originNode, int table, FSharpOption<CancellationToken> readerStopToken) {
@@ -336,7 +336,7 @@ namespace Vallavan.Graph.Server
             }
             return this.PostAndAsyncReply<ChannelReader<RimdingAnalysisResult>>(
                 new AsyncClosures.FindRimdFlow(originNode, table, readerStopToken),
-                (FSharpOption<CancellationToken>) null);
+                null);
         }
         
         FSharpAsync<ChannelReader<OnPremProcedureUsage>> ICodeGraphService.FindOnPremProcedureUsages([OptionalArgument] FSharpOption<CancellationToken> readerStopToken) {
@@ -345,7 +345,7 @@ namespace Vallavan.Graph.Server
             }
             return this.PostAndAsyncReply<ChannelReader<OnPremProcedureUsage>>(
                 new AsyncClosures.FindOnPremProcedureUsagesFlow(readerStopToken),
-                (FSharpOption<CancellationToken>) null);
+                null);
         }
         
         /// <summary>

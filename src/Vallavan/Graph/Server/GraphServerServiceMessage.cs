@@ -210,7 +210,7 @@ public abstract class GraphServerServiceMessage : IEquatable<GraphServerServiceM
         /// values stored while the old order held no longer match.
         /// </summary>
         internal override object[] Components => new object[] { detail, progress, reply };
-        internal override Agent.IReply AgentReply => (Agent.IReply)reply;
+        internal override Agent.IReply AgentReply => reply;
     }
 
     [Serializable]
@@ -228,7 +228,7 @@ public abstract class GraphServerServiceMessage : IEquatable<GraphServerServiceM
         public Agent.Reply<Unit> reply { get; }
 
         internal override object[] Components => new object[] { progress, reply };
-        internal override Agent.IReply AgentReply => (Agent.IReply)reply;
+        internal override Agent.IReply AgentReply => reply;
     }
 
     [Serializable]
@@ -249,7 +249,7 @@ public abstract class GraphServerServiceMessage : IEquatable<GraphServerServiceM
         public Agent.Reply<SparqlResultsStream> reply { get; }
 
         internal override object[] Components => new object[] { query, accept, reply };
-        internal override Agent.IReply AgentReply => (Agent.IReply)reply;
+        internal override Agent.IReply AgentReply => reply;
     }
 
     [Serializable]
@@ -283,7 +283,7 @@ public abstract class GraphServerServiceMessage : IEquatable<GraphServerServiceM
         /// reply objects are not equal.
         /// </summary>
         internal override object[] Components => new object[] { originNode, direction, detail, limit, reply, readerStopToken };
-        internal override Agent.IReply AgentReply => (Agent.IReply)reply;
+        internal override Agent.IReply AgentReply => reply;
     }
 
     [Serializable]
@@ -304,7 +304,7 @@ public abstract class GraphServerServiceMessage : IEquatable<GraphServerServiceM
         public FSharpOption<CancellationToken> readerStopToken { get; }
 
         internal override object[] Components => new object[] { nodeStream, reply, readerStopToken };
-        internal override Agent.IReply AgentReply => (Agent.IReply)reply;
+        internal override Agent.IReply AgentReply => reply;
     }
 
     [Serializable]
@@ -331,7 +331,7 @@ public abstract class GraphServerServiceMessage : IEquatable<GraphServerServiceM
         public FSharpOption<CancellationToken> readerStopToken { get; }
 
         internal override object[] Components => new object[] { originNode, direction, limit, reply, readerStopToken };
-        internal override Agent.IReply AgentReply => (Agent.IReply)reply;
+        internal override Agent.IReply AgentReply => reply;
     }
 
     [Serializable]
@@ -349,7 +349,7 @@ public abstract class GraphServerServiceMessage : IEquatable<GraphServerServiceM
         public Agent.Reply<ImmediateInsights> reply { get; }
 
         internal override object[] Components => new object[] { baseObjectSymbol, reply };
-        internal override Agent.IReply AgentReply => (Agent.IReply)reply;
+        internal override Agent.IReply AgentReply => reply;
     }
 
     [Serializable]
@@ -376,7 +376,7 @@ public abstract class GraphServerServiceMessage : IEquatable<GraphServerServiceM
         public FSharpOption<CancellationToken> readerStopToken { get; }
 
         internal override object[] Components => new object[] { fromNode, toNode, detail, reply, readerStopToken };
-        internal override Agent.IReply AgentReply => (Agent.IReply)reply;
+        internal override Agent.IReply AgentReply => reply;
     }
 
     [Serializable]
@@ -397,7 +397,7 @@ public abstract class GraphServerServiceMessage : IEquatable<GraphServerServiceM
         public FSharpOption<CancellationToken> readerStopToken { get; }
 
         internal override object[] Components => new object[] { originNode, reply, readerStopToken };
-        internal override Agent.IReply AgentReply => (Agent.IReply)reply;
+        internal override Agent.IReply AgentReply => reply;
     }
 
     [Serializable]
@@ -421,7 +421,7 @@ public abstract class GraphServerServiceMessage : IEquatable<GraphServerServiceM
         public FSharpOption<CancellationToken> readerStopToken { get; }
 
         internal override object[] Components => new object[] { originNode, table, reply, readerStopToken };
-        internal override Agent.IReply AgentReply => (Agent.IReply)reply;
+        internal override Agent.IReply AgentReply => reply;
     }
 
     [Serializable]
@@ -443,6 +443,6 @@ public abstract class GraphServerServiceMessage : IEquatable<GraphServerServiceM
         /// requests apart.
         /// </summary>
         internal override object[] Components => new object[] { reply, readerStopToken };
-        internal override Agent.IReply AgentReply => (Agent.IReply)reply;
+        internal override Agent.IReply AgentReply => reply;
     }
 }

@@ -102,7 +102,7 @@ public static class LanguageTranslation
 {
     /// <summary>The translation files the module agents of a workspace found, each in its module's context (none without a workspace, as for an index made from objects alone).</summary>
     public static ImmutableArray<ContextualizedXliffFile> workspaceTranslationFiles(IWorkspaceAgent workspace) =>
-        workspace is null ? ImmutableArray<ContextualizedXliffFile>.Empty : workspace.Modules.SelectMany(module => module.TranslationFileMetadata.Select(metadata => new ContextualizedXliffFile(module.Id, ((IWorkspaceFileScope)module).FileProvider, metadata))).ToImmutableArray();
+        workspace is null ? ImmutableArray<ContextualizedXliffFile>.Empty : workspace.Modules.SelectMany(module => module.TranslationFileMetadata.Select(metadata => new ContextualizedXliffFile(module.Id, module.FileProvider, metadata))).ToImmutableArray();
 
     /// <summary>Every translation file of the workspace, paired with whether it lies in the module.</summary>
     public static ImmutableArray<Tuple<ContextualizedXliffFile, TranslationFileMatch>> matchTranslationFilesToModule(WorkspaceSymbolIndex symbols, Guid targetModuleId, ILogger logger)

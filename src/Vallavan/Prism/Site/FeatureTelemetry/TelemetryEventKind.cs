@@ -1829,17 +1829,17 @@ public sealed class TelemetryEventKind : global::System.IEquatable<TelemetryEven
     /// null argument sorts before any case.
     /// </summary>
     public int CompareTo(global::Vallavan.Prism.Site.FeatureTelemetry.TelemetryEventKind obj) {
-        if ((object)this == obj) {
+        if (this == obj) {
             return 0;
         }
         else {
             // This is only true when the method is called on a null reference through a
             // non-virtual path. It ranks null below every case.
-            if ((object)this == null) {
+            if (this == null) {
                 return -1;
             }
             else {
-                if ((object)obj == null) {
+                if (obj == null) {
                     return 1;
                 }
                 else {
@@ -1873,15 +1873,15 @@ public sealed class TelemetryEventKind : global::System.IEquatable<TelemetryEven
         {
             // The reference check uses the original obj, so comparing an instance with itself
             // returns 0 before any tag is read.
-            if ((object)this == obj) {
+            if (this == obj) {
                 return 0;
             }
             else {
-                if ((object)this == null) {
+                if (this == null) {
                     return -1;
                 }
                 else {
-                    if ((object)_other == null) {
+                    if (_other == null) {
                         return 1;
                     }
                     else {
@@ -1903,7 +1903,7 @@ public sealed class TelemetryEventKind : global::System.IEquatable<TelemetryEven
     /// collide between distinct cases. The comparer argument is ignored.
     /// </summary>
     public int GetHashCode(global::System.Collections.IEqualityComparer comp) {
-        return (object)this == null ? 0 : this._tag;
+        return this == null ? 0 : this._tag;
     }
     /// <summary>
     /// A string that represents the name of this case.
@@ -2408,23 +2408,23 @@ public sealed class TelemetryEventKind : global::System.IEquatable<TelemetryEven
     /// always hash alike.
     /// </summary>
     public sealed override int GetHashCode() {
-        return this.GetHashCode((global::System.Collections.IEqualityComparer)global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
+        return this.GetHashCode(LanguagePrimitives.GenericEqualityComparer);
     }
     /// <summary>
     /// Equality compares tags only. The comparer argument is not consulted.
     /// </summary>
     public bool Equals(global::Vallavan.Prism.Site.FeatureTelemetry.TelemetryEventKind obj, global::System.Collections.IEqualityComparer comp) {
-        if ((object)this == obj) {
+        if (this == obj) {
             return true;
         }
         else {
             // This guards against a null receiver reached through a non-virtual call. A null
             // argument is never equal to an instance.
-            if ((object)this == null) {
+            if (this == null) {
                 return false;
             }
             else {
-                if ((object)obj == null) {
+                if (obj == null) {
                     return false;
                 }
                 else {
@@ -2436,15 +2436,15 @@ public sealed class TelemetryEventKind : global::System.IEquatable<TelemetryEven
         }
     }
     public bool Equals(global::Vallavan.Prism.Site.FeatureTelemetry.TelemetryEventKind obj) {
-        if ((object)this == obj) {
+        if (this == obj) {
             return true;
         }
         else {
-            if ((object)this == null) {
+            if (this == null) {
                 return false;
             }
             else {
-                if ((object)obj == null) {
+                if (obj == null) {
                     return false;
                 }
                 else {
@@ -2463,7 +2463,7 @@ public sealed class TelemetryEventKind : global::System.IEquatable<TelemetryEven
     public bool Equals(object obj, global::System.Collections.IEqualityComparer comp) {
         TelemetryEventKind _other = obj as TelemetryEventKind;
         {
-            return (object)this == obj || ((object)this != null && (object)_other != null && this.Equals(_other, comp));
+            return this == obj || (this != null && _other != null && this.Equals(_other, comp));
         }
     }
     /// <summary>
@@ -2473,7 +2473,7 @@ public sealed class TelemetryEventKind : global::System.IEquatable<TelemetryEven
     public sealed override bool Equals(object obj) {
         TelemetryEventKind _other = obj as TelemetryEventKind;
         {
-            return (object)_other == (object)this ? true : ((object)_other == null ? false : this.Equals(_other));
+            return _other == this ? true : (_other == null ? false : this.Equals(_other));
         }
     }
 }
