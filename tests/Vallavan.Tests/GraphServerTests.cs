@@ -61,7 +61,7 @@ public class GraphServerTests
         Assert.True(server.HasExited);
         // The stop ends once the files are deleted.
         Assert.False(Directory.Exists(triples));
-        ((IAsyncDisposable)service).DisposeAsync().AsTask().Wait();
+        service.DisposeAsync().AsTask().Wait();
     }
 
     static string SamplePath([System.Runtime.CompilerServices.CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "Sample");

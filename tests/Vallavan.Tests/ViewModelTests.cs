@@ -117,7 +117,7 @@ public class ViewModelTests
 
         var updatable = new UpdatableLazyViewModel();
         var changed = new List<string>();
-        ((INotifyPropertyChanged)updatable).PropertyChanged += (_, e) => changed.Add(e.PropertyName);
+        updatable.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
         Assert.Null(updatable.Value);
         updatable.Evaluator = new Lazy<object>(() => "first");
         Assert.Equal("first", updatable.Value);

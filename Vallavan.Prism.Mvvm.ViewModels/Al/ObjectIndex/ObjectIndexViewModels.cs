@@ -324,5 +324,5 @@ public sealed class ObjectIndexSortViewModel(ObjectIndexLevelViewModel level, Ob
     /// <summary>
     /// Compares by reference against the owning level's current selection.
     /// </summary>
-    public bool IsSelected => (object?)level.SelectedSorting == this;
+    public bool IsSelected => level.SelectedSorting == this;
 }
