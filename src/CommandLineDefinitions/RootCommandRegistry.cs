@@ -56,6 +56,6 @@ namespace CommandLineDefinitions
         /// A plain static int, so `++` from several threads is not atomic unless done through
         /// Interlocked.
         /// </summary>
-        internal static int FailureCount;
+        internal static int StaticInitState;
     }
 }

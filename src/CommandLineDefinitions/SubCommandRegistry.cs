@@ -22,6 +22,6 @@ namespace CommandLineDefinitions
         /// <summary>
         /// A plain static int, so concurrent updates need Interlocked to stay exact.
         /// </summary>
-        internal static int PendingCount;
+        internal static int StaticInitState;
     }
 }

@@ -24,7 +24,7 @@ internal static partial class PackageAgentContinuations
     // Every handler checks that this value is at least 3 before using the trace, and fails static
     // initialisation otherwise. Setting it last means it reaches 3 only after the trace is
     // assigned.
-    WorkspacePackageModuleAgent.InstanceCount = 3;
+    WorkspacePackageModuleAgent.StaticInitState = 3;
   }
 
   /// <summary>
@@ -854,7 +854,7 @@ internal static partial class PackageAgentContinuations
           // Any message that is neither Complete nor a parse result is handled as Start.
           WorkspacePackageModuleAgentMessage.Start start = (WorkspacePackageModuleAgentMessage.Start)(object)msg;
           Reply<Unit> item = start.item;
-          if (WorkspacePackageModuleAgent.InstanceCount < 3)
+          if (WorkspacePackageModuleAgent.StaticInitState < 3)
           {
             LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
           }
@@ -868,7 +868,7 @@ internal static partial class PackageAgentContinuations
         {
           WorkspacePackageModuleAgentMessage.CompilationUnitParseResult compilationUnitParseResult = (WorkspacePackageModuleAgentMessage.CompilationUnitParseResult)(object)msg;
           CompilationUnitFile item2 = compilationUnitParseResult.item;
-          if (WorkspacePackageModuleAgent.InstanceCount < 3)
+          if (WorkspacePackageModuleAgent.StaticInitState < 3)
           {
             LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
           }
@@ -885,7 +885,7 @@ internal static partial class PackageAgentContinuations
       {
         WorkspacePackageModuleAgentMessage.Complete complete = (WorkspacePackageModuleAgentMessage.Complete)(object)msg;
         Reply<Unit> item3 = complete.item;
-        if (WorkspacePackageModuleAgent.InstanceCount < 3)
+        if (WorkspacePackageModuleAgent.StaticInitState < 3)
         {
           LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
         }
@@ -1094,7 +1094,7 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpAsync<Unit> Invoke(Unit unitVar)
     {
-      if (WorkspacePackageModuleAgent.InstanceCount < 3)
+      if (WorkspacePackageModuleAgent.StaticInitState < 3)
       {
         LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
       }
@@ -1488,7 +1488,7 @@ internal static partial class PackageAgentContinuations
 
     public override FSharpAsync<Unit> Invoke(Unit unitVar)
     {
-      if (WorkspacePackageModuleAgent.InstanceCount < 3)
+      if (WorkspacePackageModuleAgent.StaticInitState < 3)
       {
         LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
       }

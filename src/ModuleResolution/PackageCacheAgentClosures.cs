@@ -18,13 +18,13 @@ namespace ModuleResolution;
 internal static partial class PackageCacheAgentClosures
 {
    [DebuggerBrowsable( DebuggerBrowsableState.Never)]
-   internal static int Counter;
+   internal static int StaticInitState;
    static PackageCacheAgentClosures()
    {
       // The trace must be assigned before the counter is set to 2, because the handlers check the
       // counter before using trace.
       WorkspacePackageCacheModuleAgent.trace = new Trace< WorkspacePackageCacheModuleAgent >( Vallavan.Basis.PrismActivitySources.activitySource );
-      WorkspacePackageCacheModuleAgent.SharedCounter = 2;
+      WorkspacePackageCacheModuleAgent.StaticInitState = 2;
    }
    [Serializable]
    internal sealed partial class TranslationsLoadedContinuation: FSharpFunc< FSharpList< TranslationFileMetadata >, FSharpAsync< Microsoft.FSharp.Core.Unit > >
@@ -551,7 +551,7 @@ internal static partial class PackageCacheAgentClosures
             // The trace field is assigned in the static constructor, which also sets the counter
             // to 2; a lower value means static initialisation has not finished, and using trace
             // would be invalid.
-            if (WorkspacePackageCacheModuleAgent.SharedCounter < 2)
+            if (WorkspacePackageCacheModuleAgent.StaticInitState < 2)
             {
                LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
             }
@@ -562,7 +562,7 @@ internal static partial class PackageCacheAgentClosures
          if (message is WorkspacePackageCacheModuleAgentMessage.CompilationUnitParseResult parseResult)
          {
             CompilationUnitFile file = parseResult.item;
-            if (WorkspacePackageCacheModuleAgent.SharedCounter < 2)
+            if (WorkspacePackageCacheModuleAgent.StaticInitState < 2)
             {
                LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
             }
@@ -574,7 +574,7 @@ internal static partial class PackageCacheAgentClosures
          // message case added to the union would fail this cast.
          WorkspacePackageCacheModuleAgentMessage.Start start = (WorkspacePackageCacheModuleAgentMessage.Start)message;
          reply = start.item;
-         if (WorkspacePackageCacheModuleAgent.SharedCounter < 2)
+         if (WorkspacePackageCacheModuleAgent.StaticInitState < 2)
          {
             LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
          }
@@ -727,7 +727,7 @@ internal static partial class PackageCacheAgentClosures
       public WorkspacePackageCacheModuleAgent @this;
       public override FSharpAsync< Microsoft.FSharp.Core.Unit > Invoke(Microsoft.FSharp.Core.Unit unitVar)
       {
-         if (WorkspacePackageCacheModuleAgent.SharedCounter < 2)
+         if (WorkspacePackageCacheModuleAgent.StaticInitState < 2)
          {
             LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
          }
@@ -913,7 +913,7 @@ internal static partial class PackageCacheAgentClosures
       public WorkspacePackageCacheModuleAgent @this;
       public override FSharpAsync< Microsoft.FSharp.Core.Unit > Invoke(Microsoft.FSharp.Core.Unit unitVar)
       {
-         if (WorkspacePackageCacheModuleAgent.SharedCounter < 2)
+         if (WorkspacePackageCacheModuleAgent.StaticInitState < 2)
          {
             LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
          }

@@ -14,7 +14,7 @@ namespace ModuleResolution
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly FSharpOption<long> DefaultTimeout;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static int UsageCount;
+        internal static int StaticInitState;
         static PackageHelpers()
         {
             // Created once per process in the static constructor, so every package helper shares

@@ -22,10 +22,10 @@ namespace ModuleResolution
 		}
 		static WorkspaceAgentSteps()
 		{
-			// The trace must be assigned before `initCount`, because the guards elsewhere check
-			// `initCount` to detect use before static initialization.
+			// The trace must be assigned before `StaticInitState`, because the guards elsewhere check
+			// `StaticInitState` to detect use before static initialization.
 			global::Vallavan.Workspace.WorkspaceAgent.trace = new global::Vallavan.Basis.Trace<global::Vallavan.Workspace.WorkspaceAgent>(global::Vallavan.Basis.PrismActivitySources.activitySource);
-			global::Vallavan.Workspace.WorkspaceAgent.initCount = 1;
+			global::Vallavan.Workspace.WorkspaceAgent.StaticInitState = 1;
 		}
 		[Serializable]
 		internal sealed partial class LogModuleAgentStopped : FSharpFunc<Unit, FSharpAsync<Unit>>
@@ -185,7 +185,7 @@ namespace ModuleResolution
 			public override FSharpAsync<Unit> Invoke(Unit unitVar)
 			{
 				// This guard fails if this runs before the static constructor has finished.
-				if (global::Vallavan.Workspace.WorkspaceAgent.initCount < 1)
+				if (global::Vallavan.Workspace.WorkspaceAgent.StaticInitState < 1)
 				{
 					LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
 				}
@@ -1031,7 +1031,7 @@ namespace ModuleResolution
 			public global::Vallavan.Basis.Agent.Reply<Unit> reply;
 			public override FSharpAsync<Unit> Invoke(Unit unitVar)
 			{
-				if (global::Vallavan.Workspace.WorkspaceAgent.initCount < 1)
+				if (global::Vallavan.Workspace.WorkspaceAgent.StaticInitState < 1)
 				{
 					LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
 				}
@@ -1454,7 +1454,7 @@ namespace ModuleResolution
 					case global::Vallavan.Workspace.WorkspaceAgentMessage.Tags.Complete:
 					{
 						global::Vallavan.Basis.Agent.Reply<Unit> reply = ((global::Vallavan.Workspace.WorkspaceAgentMessage.Complete)this.msg).Item;
-						if (global::Vallavan.Workspace.WorkspaceAgent.initCount < 1)
+						if (global::Vallavan.Workspace.WorkspaceAgent.StaticInitState < 1)
 						{
 							LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
 						}
@@ -1464,7 +1464,7 @@ namespace ModuleResolution
 					case global::Vallavan.Workspace.WorkspaceAgentMessage.Tags.ModuleCompletion:
 					{
 						global::Vallavan.Workspace.IWorkspaceModuleAgent completedModuleAgent = ((global::Vallavan.Workspace.WorkspaceAgentMessage.ModuleCompletion)this.msg).Item;
-						if (global::Vallavan.Workspace.WorkspaceAgent.initCount < 1)
+						if (global::Vallavan.Workspace.WorkspaceAgent.StaticInitState < 1)
 						{
 							LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
 						}
@@ -1474,7 +1474,7 @@ namespace ModuleResolution
 					case global::Vallavan.Workspace.WorkspaceAgentMessage.Tags.FileUpdated:
 					{
 						global::Vallavan.Workspace.WorkspaceFile updatedFile = ((global::Vallavan.Workspace.WorkspaceAgentMessage.FileUpdated)this.msg).Item;
-						if (global::Vallavan.Workspace.WorkspaceAgent.initCount < 1)
+						if (global::Vallavan.Workspace.WorkspaceAgent.StaticInitState < 1)
 						{
 							LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
 						}
@@ -1484,7 +1484,7 @@ namespace ModuleResolution
 					case global::Vallavan.Workspace.WorkspaceAgentMessage.Tags.FileTallyCompleted:
 					{
 						uint tally = ((global::Vallavan.Workspace.WorkspaceAgentMessage.FileTallyCompleted)this.msg).Item;
-						if (global::Vallavan.Workspace.WorkspaceAgent.initCount < 1)
+						if (global::Vallavan.Workspace.WorkspaceAgent.StaticInitState < 1)
 						{
 							LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
 						}
@@ -1648,7 +1648,7 @@ namespace ModuleResolution
 			public global::Vallavan.Workspace.WorkspaceAgent @this;
 			public override FSharpAsync<Unit> Invoke(Unit unitVar)
 			{
-				if (global::Vallavan.Workspace.WorkspaceAgent.initCount < 1)
+				if (global::Vallavan.Workspace.WorkspaceAgent.StaticInitState < 1)
 				{
 					LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
 				}
@@ -1825,7 +1825,7 @@ namespace ModuleResolution
 			public global::Vallavan.Workspace.WorkspaceAgent @this;
 			public override FSharpAsync<Unit> Invoke(Unit unitVar)
 			{
-				if (global::Vallavan.Workspace.WorkspaceAgent.initCount < 1)
+				if (global::Vallavan.Workspace.WorkspaceAgent.StaticInitState < 1)
 				{
 					LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
 				}

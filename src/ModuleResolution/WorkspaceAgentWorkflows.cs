@@ -26,16 +26,16 @@ internal static partial class WorkspaceAgentWorkflows
     /// Not read anywhere in this file.
     /// </summary>
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    internal static int StateCounter;
+    internal static int StaticInitState;
 
     /// <summary>
     /// Sets up the shared trace for all agent instances and then marks static initialisation done
-    /// by setting InstanceTally to 3, the value every later guard checks for.
+    /// by setting StaticInitState to 3, the value every later guard checks for.
     /// </summary>
     static WorkspaceAgentWorkflows()
     {
         Vallavan.Workspace.WorkspaceSourceModuleAgent.trace = new Trace<Vallavan.Workspace.WorkspaceSourceModuleAgent>(PrismActivitySources.activitySource);
-        Vallavan.Workspace.WorkspaceSourceModuleAgent.InstanceTally = 3;
+        Vallavan.Workspace.WorkspaceSourceModuleAgent.StaticInitState = 3;
     }
 
     [Serializable]
@@ -572,22 +572,22 @@ internal static partial class WorkspaceAgentWorkflows
                     WorkspaceSourceModuleAgentMessage.Start start = (WorkspaceSourceModuleAgentMessage.Start) this.msg;
                     reply = start.item;
                     // These checks guard against using the static trace before the static
-                    // constructor, which sets InstanceTally to 3, has run.
-                    if (Vallavan.Workspace.WorkspaceSourceModuleAgent.InstanceTally < 3)
+                    // constructor, which sets StaticInitState to 3, has run.
+                    if (Vallavan.Workspace.WorkspaceSourceModuleAgent.StaticInitState < 3)
                         LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                     activity = Vallavan.Workspace.WorkspaceSourceModuleAgent.trace.Debug("HandleMessage.Start");
                     return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity, new StartMessageWorkflow(this.@this, reply));
                 }
                 WorkspaceSourceModuleAgentMessage.CompilationUnitParseResult unitParseResult = (WorkspaceSourceModuleAgentMessage.CompilationUnitParseResult) this.msg;
                 CompilationUnitFile item = unitParseResult.item;
-                if (Vallavan.Workspace.WorkspaceSourceModuleAgent.InstanceTally < 3)
+                if (Vallavan.Workspace.WorkspaceSourceModuleAgent.StaticInitState < 3)
                     LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                 activity = Vallavan.Workspace.WorkspaceSourceModuleAgent.trace.Verbose("HandleMessage.CompilationUnitParseResult");
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity, new ParseResultWorkflow(this.@this, item));
             }
             WorkspaceSourceModuleAgentMessage.Complete complete = (WorkspaceSourceModuleAgentMessage.Complete) this.msg;
             reply = complete.item;
-            if (Vallavan.Workspace.WorkspaceSourceModuleAgent.InstanceTally < 3)
+            if (Vallavan.Workspace.WorkspaceSourceModuleAgent.StaticInitState < 3)
                 LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
             activity = Vallavan.Workspace.WorkspaceSourceModuleAgent.trace.Debug("HandleMessage.Stop");
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Unit>(activity, new StopMessageWorkflow(this.@this, reply));
@@ -765,7 +765,7 @@ internal static partial class WorkspaceAgentWorkflows
 
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
-            if (Vallavan.Workspace.WorkspaceSourceModuleAgent.InstanceTally < 3)
+            if (Vallavan.Workspace.WorkspaceSourceModuleAgent.StaticInitState < 3)
                 LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
             Activity activity = Vallavan.Workspace.WorkspaceSourceModuleAgent.trace.Info("StartAsync");
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Microsoft.FSharp.Core.Unit>(activity, new StartedEventWorkflow(this.@this));
@@ -951,7 +951,7 @@ internal static partial class WorkspaceAgentWorkflows
 
         public override FSharpAsync<Unit> Invoke(Unit unitVar)
         {
-            if (Vallavan.Workspace.WorkspaceSourceModuleAgent.InstanceTally < 3)
+            if (Vallavan.Workspace.WorkspaceSourceModuleAgent.StaticInitState < 3)
                 LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
             Activity activity = Vallavan.Workspace.WorkspaceSourceModuleAgent.trace.Info("CompleteAsync");
             return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<Activity, Microsoft.FSharp.Core.Unit>(activity, new CompleteMessageWorkflow(this.@this));

@@ -30,7 +30,7 @@ namespace ModuleResolution
                         // FailStaticInit throws if this static field of WorkspaceDiscoveryAgent is
                         // read before its static initialization has run far enough. The check has
                         // to come before trace is touched, so keep it ahead of the activity line.
-                        if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.instanceCount < 3)
+                        if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.StaticInitState < 3)
                         {
                             global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                         }
@@ -46,7 +46,7 @@ namespace ModuleResolution
                     {
                         global::Vallavan.Workspace.WorkspaceDiscoveryAgentMessage.CriticalDataflowError criticalDataflowError = (global::Vallavan.Workspace.WorkspaceDiscoveryAgentMessage.CriticalDataflowError)msg;
                         global::System.Exception error = criticalDataflowError.item;
-                        if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.instanceCount < 3)
+                        if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.StaticInitState < 3)
                         {
                             global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                         }
@@ -63,7 +63,7 @@ namespace ModuleResolution
                         global::Vallavan.Workspace.WorkspaceDiscoveryAgentMessage.OnDiscovery onDiscovery = (global::Vallavan.Workspace.WorkspaceDiscoveryAgentMessage.OnDiscovery)msg;
                         global::Vallavan.FileSystem.FilePath filePath = onDiscovery.item1;
                         global::Vallavan.Workspace.WorkspaceDiscovery discovery = onDiscovery.item2;
-                        if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.instanceCount < 3)
+                        if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.StaticInitState < 3)
                         {
                             global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                         }
@@ -76,7 +76,7 @@ namespace ModuleResolution
 
                     case global::Vallavan.Workspace.WorkspaceDiscoveryAgentMessage.Tags.ProcessDependencies:
                     {
-                        if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.instanceCount < 3)
+                        if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.StaticInitState < 3)
                         {
                             global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                         }
@@ -95,7 +95,7 @@ namespace ModuleResolution
                         // InvalidCastException.
                         global::Vallavan.Workspace.WorkspaceDiscoveryAgentMessage.Complete complete = (global::Vallavan.Workspace.WorkspaceDiscoveryAgentMessage.Complete)msg;
                         global::Vallavan.Basis.Agent.Reply<global::Microsoft.FSharp.Core.Unit> reply = complete.item;
-                        if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.instanceCount < 3)
+                        if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.StaticInitState < 3)
                         {
                             global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                         }
@@ -385,7 +385,7 @@ namespace ModuleResolution
             {
                 // Same static-initialization guard as in the message handler. It must stay ahead
                 // of the trace call.
-                if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.instanceCount < 3)
+                if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.StaticInitState < 3)
                 {
                 global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
                 }

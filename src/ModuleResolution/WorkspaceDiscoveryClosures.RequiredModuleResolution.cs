@@ -69,9 +69,9 @@ namespace ModuleResolution
       public override global::FSharp.Control.IAsyncEnumerable<global::Vallavan.Workspace.ResolvedModule> Invoke(Unit unit)
       {
         var builder = FSharp.Control.AsyncSeqExtensions.asyncSeq;
-        // The instanceCount guard makes sure the static fields of the agent type (the trace source
+        // The StaticInitState guard makes sure the static fields of the agent type (the trace source
         // included) are initialised before trace.Debug is called. Below 3, FailStaticInit throws.
-        if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.instanceCount < 3) {
+        if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.StaticInitState < 3) {
           LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
         }
 
@@ -191,7 +191,7 @@ namespace ModuleResolution
       public global::Vallavan.Workspace.WorkspaceDiscoveryAgent @this;
       public override FSharpAsync<Unit> Invoke(Unit unit)
       {
-        if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.instanceCount < 3) {
+        if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.StaticInitState < 3) {
           LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
         }
 
@@ -321,7 +321,7 @@ namespace ModuleResolution
         var resumeInner = resumeState == 4;
         var finishInner = resumeState == 3;
         if (starting) {
-          if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.instanceCount < 3) {
+          if (global::Vallavan.Workspace.WorkspaceDiscoveryAgent.StaticInitState < 3) {
             LanguagePrimitives.IntrinsicFunctions.FailStaticInit();
           }
 

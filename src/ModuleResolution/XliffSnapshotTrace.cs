@@ -14,5 +14,5 @@ internal static class XliffSnapshotTrace
     /// <summary>
     /// Plain static field; concurrent updates need Interlocked to stay exact.
     /// </summary>
-    internal static int EntryCount;
+    internal static int StaticInitState;
 }

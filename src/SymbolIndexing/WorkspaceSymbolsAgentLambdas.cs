@@ -19,9 +19,9 @@ namespace SymbolIndexing;
 internal static partial class WorkspaceSymbolsAgentLambdas {
   static WorkspaceSymbolsAgentLambdas() {
     WorkspaceSymbolsAgent.trace = new Trace<WorkspaceSymbolsAgent>(PrismActivitySources.activitySource);
-    WorkspaceSymbolsAgent.createdCount = 2;
+    WorkspaceSymbolsAgent.StaticInitState = 2;
     WorkspaceSymbolsAgent.lastId = 0;
-    WorkspaceSymbolsAgent.createdCount = 3;
+    WorkspaceSymbolsAgent.StaticInitState = 3;
   }
 
   internal sealed partial class StartedContinuation : FSharpFunc<Unit, FSharpAsync<Unit>> {

@@ -10,7 +10,7 @@ namespace App.Caching
         internal static readonly ATrace CliWrapTrace;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static int Counter;
+        internal static int StaticInitState;
 
         /// <summary>
         /// Runs once, before first use of any member, so CliWrapTrace is set before any caller

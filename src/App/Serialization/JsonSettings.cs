@@ -18,5 +18,5 @@ internal static class JsonSettings
   /// <summary>
   /// Static field, so it starts at zero.
   /// </summary>
-  internal static int Counter;
+  internal static int StaticInitState;
 }

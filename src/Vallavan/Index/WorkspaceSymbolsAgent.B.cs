@@ -67,7 +67,7 @@ public class WorkspaceSymbolsAgentStage {
 
 // Version B's glue: the agent's members hand over to the closures of WorkspaceSymbolsAgentLambdas.
 public sealed partial class WorkspaceSymbolsAgent {
-    internal static int createdCount;
+    internal static int StaticInitState;
 
     /// <summary>The closures' static part sets the trace; it runs before the first agent.</summary>
     static WorkspaceSymbolsAgent() {

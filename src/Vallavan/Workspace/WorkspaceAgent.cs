@@ -189,10 +189,10 @@ namespace Vallavan.Workspace
         internal FSharpAsync<Unit> completeDependentModules;
 
         /// <summary>
-        /// initCount is static and shared by all instances, while initializationStage belongs to
+        /// StaticInitState is static and shared by all instances, while initializationStage belongs to
         /// each instance; only initializationStage is checked by the guards below.
         /// </summary>
-        internal static int initCount;
+        internal static int StaticInitState;
         internal int initializationStage;
 
         internal FSharpAsync<Unit> StartAsync(Reply<Unit> reply)

@@ -62,7 +62,7 @@ global::Vallavan.Basis.Agent.IAgentProtocol<WorkspaceDiscoveryAgentMessage>
   global::System.Tuple<global::Vallavan.FileSystem.FilePath, 
   global::Vallavan.Workspace.PackagePathSettingResolution>> processPackageBlock;
 
-  internal static int instanceCount;
+  internal static int StaticInitState;
 
   internal int initGuard;
 
@@ -684,13 +684,13 @@ global::Vallavan.Basis.Agent.IAgentProtocol<WorkspaceDiscoveryAgentMessage>
 
   /// <summary>
   /// The static constructor resets the closure init counter before any instance is created;
-  /// touching the closures sets up the trace, and instanceCount then reaches 3, which the guards
+  /// touching the closures sets up the trace, and StaticInitState then reaches 3, which the guards
   /// in the closures wait for.
   /// </summary>
   static WorkspaceDiscoveryAgent()
   {
     global::ModuleResolution.WorkspaceDiscoveryClosures.InitStep = 0;
     _ = global::ModuleResolution.WorkspaceDiscoveryClosures.InitStep;
-    instanceCount = 3;
+    StaticInitState = 3;
   }
 }

@@ -25,13 +25,13 @@ public sealed class WorkspacePackageCacheModuleAgent
   internal static Trace<WorkspacePackageCacheModuleAgent>
     trace;
 
-  internal static int SharedCounter;
+  internal static int StaticInitState;
 
   // The closures' own static constructor never runs (only their nested classes are used), so the
   // trace and the counter their guards check are set here.
   static WorkspacePackageCacheModuleAgent() {
     trace = new Trace<WorkspacePackageCacheModuleAgent>(PrismActivitySources.activitySource);
-    SharedCounter = 2;
+    StaticInitState = 2;
   }
 
   internal readonly

@@ -31,14 +31,14 @@ namespace Vallavan.Workspace
     internal static Trace<WorkspacePackageModuleAgent> trace;
     #endregion
 
-    internal static int InstanceCount;
+    internal static int StaticInitState;
 
     // The continuations' own static constructor never runs (only their nested classes are used),
     // so the trace and the count their guards check are set here.
     static WorkspacePackageModuleAgent()
     {
       trace = new Trace<WorkspacePackageModuleAgent>(PrismActivitySources.activitySource);
-      InstanceCount = 3;
+      StaticInitState = 3;
     }
 
     internal ResolvedModule resolution;

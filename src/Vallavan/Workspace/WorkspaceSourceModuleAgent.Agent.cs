@@ -26,13 +26,13 @@ public sealed class WorkspaceSourceModuleAgent
 {
   internal static Trace<WorkspaceSourceModuleAgent> trace;
 
-  internal static int InstanceTally;
+  internal static int StaticInitState;
 
   // The workflows' own static constructor never runs (only their nested classes are used), so the
   // trace and the tally their guards check are set here.
   static WorkspaceSourceModuleAgent() {
     trace = new Trace<WorkspaceSourceModuleAgent>(PrismActivitySources.activitySource);
-    InstanceTally = 3;
+    StaticInitState = 3;
   }
 
   internal readonly FSharpRef<WorkspaceSourceModuleAgent> self;
