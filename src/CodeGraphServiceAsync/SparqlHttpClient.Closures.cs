@@ -7,7 +7,7 @@ using System.Threading;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 
-// The steps of SparqlHttpClient's query workflow that SparqlHttpClient.cg.cs names and nobody
+// The steps of SparqlHttpClient's query workflow that SparqlHttpClient.QueryWorkflow.cs names and nobody
 // declared: the failed-answer handler, the results-stream builder and the Accept-header adder.
 namespace CodeGraphServiceAsync {
   static partial class GraphClientFunctions {
