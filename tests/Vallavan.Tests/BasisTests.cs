@@ -109,5 +109,18 @@ public class BasisTests
         Assert.Contains(lines, l => l is ProcessDataLine.StandardOutput o && o.Item == "a");
         Assert.Contains(lines, l => l is ProcessDataLine.StandardError e && e.Item == "b");
         Assert.Equal(3, Assert.IsType<ProcessDataLine.Exit>(lines[^1]).Item);
+
+        // The progress and sequence forms end when the channel completes while they wait for a
+        // line; that happens rarely, so it takes many short runs to meet it.
+        var echo = new ProcessStartInfo("/bin/sh", new[] { "-c", "echo a" });
+        for (int run = 0; run < 600; run++)
+        {
+            var reported = new List<ProcessDataLine>();
+#pragma warning disable CS0618
+            FSharpAsync.RunSynchronously(ProcessCapture.StartToProgressAsync(echo, new GraphServerTests.SyncProgress<ProcessDataLine>(reported.Add), null), null, null);
+            Assert.IsType<ProcessDataLine.Exit>(reported[^1]);
+            Assert.IsType<ProcessDataLine.Exit>(FSharpAsync.RunSynchronously(AsyncSeq.toBlock(ProcessCapture.StartToAsyncSeq(echo, null)), null, null)[^1]);
+#pragma warning restore CS0618
+        }
     }
 }

@@ -72,7 +72,7 @@ public class GraphServerTests
         return Run(FSharp.Control.AsyncSeq.toArrayAsync(SparqlResultSetJsonParser.parseResultSetAsync(results))).Cast<SparqlResult.Variables>().ToList();
     }
 
-    sealed class SyncProgress<T>(Action<T> report) : IProgress<T>
+    internal sealed class SyncProgress<T>(Action<T> report) : IProgress<T>
     {
         public void Report(T value) => report(value);
     }

@@ -41,15 +41,14 @@ namespace Vallavan.Basis {
       return asyncSeq.Delay(FuncConvert.FromFunc<Unit, FSharp.Control.IAsyncEnumerable<ProcessDataLine>>(unitVar =>
         asyncSeq.Bind(FSharpAsync.CancellationToken, FuncConvert.FromFunc<CancellationToken, FSharp.Control.IAsyncEnumerable<ProcessDataLine>>(cancellationToken => {
           ChannelReader<ProcessDataLine> reader = StartToChannel(processStartInfo, cancellationToken, logger);
-          // The completion check runs before each read, so a channel that completes while a read
-          // is pending makes ReadAsync throw ChannelClosedException instead of ending the sequence
-          // quietly.
+          // Each step waits for a line or the end, so a channel that completes while the wait is
+          // pending ends the sequence quietly.
           return asyncSeq.While(
             FuncConvert.FromFunc<Unit, bool>(loopVar => !reader.Completion.IsCompleted),
             asyncSeq.Delay(FuncConvert.FromFunc<Unit, FSharp.Control.IAsyncEnumerable<ProcessDataLine>>(stepVar =>
               asyncSeq.Bind(
-                FSharpAsync.AwaitTask(reader.ReadAsync(cancellationToken).AsTask()),
-                FuncConvert.FromFunc<ProcessDataLine, FSharp.Control.IAsyncEnumerable<ProcessDataLine>>(dataLine => FSharp.Control.AsyncSeq.singleton<ProcessDataLine>(dataLine))))));
+                FSharpAsync.AwaitTask(reader.WaitToReadAsync(cancellationToken).AsTask()),
+                FuncConvert.FromFunc<bool, FSharp.Control.IAsyncEnumerable<ProcessDataLine>>(more => more && reader.TryRead(out ProcessDataLine dataLine) ? FSharp.Control.AsyncSeq.singleton<ProcessDataLine>(dataLine) : FSharp.Control.AsyncSeq.empty<ProcessDataLine>())))));
         }))));
     }
 
@@ -64,11 +63,12 @@ namespace Vallavan.Basis {
           ChannelReader<ProcessDataLine> reader = StartToChannel(processStartInfo, cancellationToken, logger);
           FSharpAsync<Unit> readAndReport = asyncBuilder.Delay(FuncConvert.FromFunc<Unit, FSharpAsync<Unit>>(stepVar =>
             asyncBuilder.Bind(
-              FSharpAsync.AwaitTask(reader.ReadAsync(cancellationToken).AsTask()),
-              FuncConvert.FromFunc<ProcessDataLine, FSharpAsync<Unit>>(dataLine => {
+              FSharpAsync.AwaitTask(reader.WaitToReadAsync(cancellationToken).AsTask()),
+              FuncConvert.FromFunc<bool, FSharpAsync<Unit>>(more => {
                 // Report runs on the reading thread; any dispatch to a captured context is up to
-                // the IProgress implementation.
-                progress.Report(dataLine);
+                // the IProgress implementation. A channel that completed while waiting has no line.
+                if (more && reader.TryRead(out ProcessDataLine dataLine))
+                  progress.Report(dataLine);
                 return asyncBuilder.Zero();
               }))));
           return asyncBuilder.While(FuncConvert.FromFunc<Unit, bool>(loopVar => !reader.Completion.IsCompleted), readAndReport);
