@@ -18,7 +18,7 @@ internal static partial class FlowSearchHelpers
     /// <summary>
     /// The breadth-first walk from start: each edge in breadth-first order, so steps come out
     /// sorted by depth. Only the first edge into a node queues it, so each node is expanded once
-    /// and cycles end; the last edge of a node's edges is marked Completed. Each enumeration
+    /// and cycles end; the last queued edge of a node's edges is marked Completed. Each enumeration
     /// starts again from start (queue, seen, pc and current are the walk's initial state).
     /// </summary>
     internal sealed class BreadthFirstFlowEnumerator : IEnumerable<FlowStep>
@@ -56,8 +56,8 @@ internal static partial class FlowSearchHelpers
                     if (seen.Add(nextNode))
                     {
                         queue.Enqueue(next);
+                        lastStep = next;
                     }
-                    lastStep = next;
                 }
                 if (lastStep != null)
                 {

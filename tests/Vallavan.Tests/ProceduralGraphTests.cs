@@ -13,21 +13,22 @@ namespace Vallavan.Tests;
 
 public class ProceduralGraphTests
 {
-    /// <summary>a → b, a → c, b → d, c → d, written as the translation writes.</summary>
-    private static ProceduralModel Diamond()
+    /// <summary>a → b, a → c, b → d, c → d and the extra edges, written as the translation writes.</summary>
+    private static ProceduralModel Diamond(params (string From, string To)[] extra)
     {
         var builder = new ProceduralModelBuilder(new NodeIdGenerator(null));
         ICodeGraphWriter writer = new ProceduralGraphWriter(builder.nodeIds, builder);
+        var nodes = new Dictionary<string, int>();
         int Node(string name)
         {
+            if (nodes.TryGetValue(name, out int id)) return id;
             writer.StartWriteNode(NodeLabel.Procedure);
             writer.WriteProperty(NodePropertyName.Name, name);
-            return writer.StopWriteNode();
+            return nodes[name] = writer.StopWriteNode();
         }
-        int a = Node("a"), b = Node("b"), c = Node("c"), d = Node("d");
-        foreach (var (from, to) in new[] { (a, b), (a, c), (b, d), (c, d) })
+        foreach (var (from, to) in new[] { ("a", "b"), ("a", "c"), ("b", "d"), ("c", "d") }.Concat(extra))
         {
-            writer.StartWriteEdge(from, EdgeLabel.Reference, to);
+            writer.StartWriteEdge(Node(from), EdgeLabel.Reference, Node(to));
             writer.StopWriteEdge();
         }
         return builder.ToModel();
@@ -55,6 +56,8 @@ public class ProceduralGraphTests
     public void TheLimitStopsOnlyAfterANodesLastEdge()
     {
         Assert.Equal(new[] { "a-b@1", "a-c@1" }, Flows(Diamond(), "a", FlowDirection.Forward, FSharpOption<int>.Some(1)));
+        // b's last edge leads to e, already seen: b's last queued edge, to d, ends its edges.
+        Assert.Equal(new[] { "a-b@1", "a-c@1", "a-e@1", "b-d@2" }, Flows(Diamond(("a", "e"), ("b", "e"), ("d", "f")), "a", FlowDirection.Forward, FSharpOption<int>.Some(4)));
     }
 
     internal static string SampleSource([System.Runtime.CompilerServices.CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "Sample", "src");

@@ -33,10 +33,10 @@ public partial class BreadthFirstSearch
                 if (seen.Add(nextNode) == true)
                 {
                     queue.Enqueue(next);
+                    // Tracks the last edge queued, so the completion mark below goes on a step
+                    // that is yielded.
+                    lastStep = next;
                 }
-                // Tracks the last edge listed, even one not queued, so the completion mark below
-                // may go on a step that is never yielded.
-                lastStep = next;
             }
 
             switch (lastStep)
