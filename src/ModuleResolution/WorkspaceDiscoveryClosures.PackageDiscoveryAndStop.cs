@@ -70,7 +70,7 @@ namespace ModuleResolution
                 Microsoft.FSharp.Core.FSharpResult<Vallavan.Workspace.Module, Exception> parseResult;
                 Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> processing;
                 // The path is the key here; an entry that parsed well is skipped only while the
-                // measured length matches the stored one.
+                // measured length and write time match the stored ones.
                 if (@this.discoveryMap.ContainsKey(path))
                 {
                     discovery = @this.discoveryMap[path];
@@ -79,9 +79,9 @@ namespace ModuleResolution
                         packageModule = ((WorkspaceDiscovery.PackageModule)discovery);
                         parseResult = packageModule.item7;
                         // A stored entry is skipped only when its parse result is Ok and its length
-                        // is unchanged; otherwise the file is processed again so a failed parse can
-                        // recover and a changed file is read anew.
-                        if (!parseResult.IsError && packageModule.item2 == fileLength)
+                        // and write time are unchanged; otherwise the file is processed again so a
+                        // failed parse can recover and a changed file is read anew.
+                        if (!parseResult.IsError && packageModule.item2 == fileLength && packageModule.item3 == lastWrite)
                         {
                             @this.Options.Logger.Debug<string>("{agent:l} found existing workspace package discovery with a maching path last name and file length, so ignoring.", @this.agentDescriptor);
                             return Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
