@@ -119,23 +119,24 @@ Agent.IAgentProtocol<WorkspaceSourceModuleAgentMessage>
 
                                 fileR.Value = fileR.Value with { Status = WorkspaceFileStatus.ParsedWithIssues };
 
-                                // Replaces the matching entry by FileInfo equality. If several
-                                // entries share a FileInfo, all of them receive this file's
-                                // result.
-                                files = ListModule.Map(
+                                // Replaces the matching entry by FileInfo equality, atomically,
+                                // so a list replaced meanwhile by a later message is not lost. If
+                                // several entries share a FileInfo, all of them receive this
+                                // file's result.
+                                ImmutableInterlocked.Update(ref files, list => ListModule.Map(
                                     mapping: FuncConvert.FromFunc<WorkspaceFile, WorkspaceFile>(i => i.FileInfo() == file.FileInfo() ? fileR.Value : i),
-                                    list: files
-                                );
+                                    list: list
+                                ));
                             }
                             else {
                                 var fileR = new FSharpRef<WorkspaceFile>(file);
 
                                 fileR.Value = fileR.Value with { Status = WorkspaceFileStatus.Parsed };
 
-                                files = ListModule.Map(
+                                ImmutableInterlocked.Update(ref files, list => ListModule.Map(
                                     mapping: FuncConvert.FromFunc<WorkspaceFile, WorkspaceFile>(i => i.FileInfo() == file.FileInfo() ? fileR.Value : i),
-                                    list: files
-                                );
+                                    list: list
+                                ));
                             }
 
                             lock (progress.Incrementer)
@@ -244,11 +245,11 @@ Agent.IAgentProtocol<WorkspaceSourceModuleAgentMessage>
                         }
                     );
 
-                    // Each completed state adds its weight to Total a second time. Count becomes
-                    // the number of completed items.
+                    // Each completed state advances Current by the weight its feed added to
+                    // Total. Count becomes the number of completed items.
                     foreach (var state in processed.Completed.Addition) {
                         lock (state.self.progress.Incrementer)
-                            state.self.progress.Incrementer.Total += state.weight;
+                            state.self.progress.Incrementer.Current += state.weight;
                         Interlocked.Increment(ref count);
                     }
                 }
